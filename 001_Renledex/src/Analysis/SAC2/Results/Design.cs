@@ -1,0 +1,15 @@
+using Renledex.Analysis.FlatSlabDesign;
+using Renledex.Analysis.SAC2.StandardSolvers;
+
+namespace Renledex.Analysis.SAC2.Results
+{
+    /// <summary>
+    /// Holds no state or behaviour.
+    /// </summary>
+    class Design
+    {
+        public Design()
+        {
+        }
+    }
+}

@@ -1,0 +1,14 @@
+using Renledex.Analysis.SAC2.StandardSolvers;
+
+namespace Renledex.Analysis.SAC2.Results
+{
+    /// <summary>
+    /// Holds no state or behaviour.
+    /// </summary>
+    class LiftingAndHandeling
+    {
+        public LiftingAndHandeling()
+        {
+        }
+    }
+}

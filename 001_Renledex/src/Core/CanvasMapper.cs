@@ -1,0 +1,97 @@
+using Renledex.Core.Geometry;
+using Renledex.Utilities;
+using System.Linq;
+using System.Windows.Controls;
+
+namespace Renledex.Core
+{
+    /// <summary>
+    /// Maps model coordinates to canvas coordinates with one uniform scale, so shapes keep their
+    /// proportions.
+    /// </summary>
+    public class CanvasMapper
+    {
+        public double ScaleX, ScaleY;
+        /// <summary>
+        /// PhysicalOrgin starts at the default Point2D, so in the first constructor model
+        /// coordinates are taken relative to that value.
+        /// </summary>
+        Point2D DrawingOrgin, PhysicalOrgin = new Point2D();
+        Canvas canvas;
+
+        public CanvasMapper(Point2D orgin, double width, double height, Canvas C,double useableWidth = 0, double useableHeight = 0)
+        {
+            DrawingOrgin = orgin;
+            
+            double width1 = C.ActualWidth;
+            // A usable size of 0 or less falls back to the canvas's laid-out size.
+            if(useableWidth >0)
+            {
+                width1 = useableWidth;
+            }
+            double height1 = C.ActualHeight;
+            if(useableHeight >0)
+            {
+                height1 = useableHeight;
+            }
+            // The smaller ratio makes the model fit both directions. For example, an 800x600 area
+            // and a 40x20 model give min(20, 30) = 20.
+            ScaleX = (width1 / width).Min(height1 / height);
+            ScaleY = ScaleX;
+            canvas = C;
+        }
+
+        public CanvasMapper(Rect model, System.Windows.Thickness dimensionMargins, Canvas C) 
+        {
+            PhysicalOrgin = model.TopLeft;
+            // Width and Height are NaN when not set explicitly, so the laid-out size is used
+            // instead.
+            double width = C.Width, height = C.Height;
+           
+            if(double.IsNaN(width))
+            {
+                width = C.ActualWidth;
+               
+            }
+
+            if (double.IsNaN(height))
+            {
+                height = C.ActualHeight;
+
+            }
+
+            double dimMarginX = (dimensionMargins.Left + dimensionMargins.Right);
+            double dimMarginY = (dimensionMargins.Top + dimensionMargins.Bottom);
+
+            double widthR = width - dimMarginX;
+            double heightR =height - dimMarginY;
+
+            // The scale fits the model inside the canvas minus the margins, using the tighter
+            // direction.
+            ScaleY = (widthR / model.Width).Min(heightR / model.Height);
+            ScaleX = ScaleY;
+
+            double DrawingWidth = ScaleX * model.Width;
+            double DrawingHeight = ScaleY * model.Height;
+
+            // The leftover space is split evenly to centre the drawing. For example, a width of
+            // 500, margins of 20 + 20 and a drawing of 400 give (500 - 40 - 400) / 2 + 20 = 50.
+            double xVal = (width-dimMarginX - DrawingWidth) / 2 + dimensionMargins.Left;
+            // The vertical offset is measured from the Bottom margin.
+            double yVal = (height- dimMarginY - DrawingHeight) / 2 + dimensionMargins.Bottom;
+
+            DrawingOrgin = new Point2D(xVal, yVal);
+            canvas = C;
+        }
+
+
+        /// <summary>
+        /// ScaleX and ScaleY are always set equal here, so this average equals either one.
+        /// </summary>
+        public double Scale { get { return 0.5 * (ScaleX + ScaleY); } }
+
+        public double MapX(double x) { return DrawingOrgin.X + (x - PhysicalOrgin.X) * ScaleX; }
+        public double MapY(double y) { return DrawingOrgin.Y + (y - PhysicalOrgin.Y) * ScaleY; }
+
+    }
+}

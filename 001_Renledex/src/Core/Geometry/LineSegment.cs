@@ -1,0 +1,271 @@
+using System;
+
+namespace Renledex.Core.Geometry
+{
+	[Serializable]
+	public class LineSegment : Line, IEquatable<LineSegment>
+	{
+		public LineSegment()
+		{
+		}
+
+		public LineSegment(Point point_a, Point point_b)
+			: base(point_a, point_b)
+		{
+		}
+
+		public LineSegment(LineSegment l)
+			: base(l)
+		{
+		}
+
+		public double Length()
+		{
+			return this.pts[0].Distance(this.pts[1]);
+		}
+		
+		public override bool Intersection(out Point intersect, Line line_2)
+		{
+			bool result;
+			if (!base.Intersection(out intersect, line_2))
+			{
+				result = false;
+			}
+			else
+			{
+				double num = this.Length();
+				double num2 = intersect.Distance(this.pts[0]);
+				double num3 = intersect.Distance(this.pts[1]);
+				// A point between the endpoints gives distances that sum to exactly the length;
+				// any point beyond either end gives more. So this keeps only hits within the
+				// segment's span, with no tolerance.
+				if (num2 + num3 > num)
+				{
+					result = false;
+				}
+				else
+				{
+					result = true;
+				}
+			}
+			return result;
+		}
+		public override bool Intersection(out Point intersect, LineSegment line_2)
+		{
+			bool result;
+			if (!base.Intersection(out intersect, line_2))
+			{
+				result = false;
+			}
+			else
+			{
+				double num = this.Length();
+				double num2 = intersect.Distance(this.pts[0]);
+				double num3 = intersect.Distance(this.pts[1]);
+				if (num2 + num3 > num)
+				{
+					result = false;
+				}
+				else
+				{
+					// Both spans must hold the point: it is checked against this segment, then
+					// against line_2.
+					num = line_2.Length();
+					double num4 = intersect.Distance(line_2.pts[0]);
+					num3 = intersect.Distance(line_2.pts[1]);
+					if (num4 + num3 > num)
+					{
+						result = false;
+					}
+					else
+					{
+						result = true;
+					}
+				}
+			}
+			return result;
+		}
+		public bool Equals(LineSegment other)
+		{
+			bool result;
+			if (other == null)
+			{
+				result = false;
+			}
+			else
+			{
+				// A segment with any null endpoint is never equal to anything, not even itself.
+				if (this.pts[0] == null || this.pts[1] == null || (other.pts[0] == null || other.pts[1] == null))
+				{
+					result = false;
+				}
+				else
+				{
+					// Direction does not matter: A→B equals B→A.
+					if (this.pts[0] == other.pts[0] && this.pts[1] == other.pts[1])
+					{
+						result = true;
+					}
+					else
+					{
+						if (this.pts[0] == other.pts[1] && this.pts[1] == other.pts[0])
+						{
+							result = true;
+						}
+						else
+						{
+							result = false;
+						}
+					}
+				}
+			}
+			return result;
+		}
+
+		public override bool Equals(object obj)
+		{
+			bool result;
+			if (obj == null)
+			{
+				result = false;
+			}
+			else
+			{
+				if (this.pts[0] == null || this.pts[1] == null)
+				{
+					result = false;
+				}
+				else
+				{
+					LineSegment lineSegment = obj as LineSegment;
+					if (lineSegment == null)
+					{
+						result = false;
+					}
+					else
+					{
+						if (lineSegment.pts[0] == null || lineSegment.pts[1] == null)
+						{
+							result = false;
+						}
+						else
+						{
+							result = this.Equals(lineSegment);
+						}
+					}
+				}
+			}
+			return result;
+		}
+
+		public static bool operator ==(LineSegment line1, LineSegment line2)
+		{
+			bool result;
+			// Two nulls compare equal; one null compares unequal.
+			if ((object)line1 == null && (object)line2 == null)
+			{
+				result = object.Equals((object)line1, (object)line2);
+			}
+			else
+			{
+				if ((object)line1 == null && (object)line2 != null)
+				{
+					result = object.Equals((object)line1, (object)line2);
+				}
+				else
+				{
+					if ((object)line1 != null && (object)line2 == null)
+					{
+						result = object.Equals((object)line1, (object)line2);
+					}
+					else
+					{
+						result = line1.Equals(line2);
+					}
+				}
+			}
+			return result;
+		}
+
+		public static bool operator !=(LineSegment line1, LineSegment line2)
+		{
+			bool result;
+			if ((object)line1 == null && (object)line2 == null)
+			{
+				result = !object.Equals((object)line1, (object)line2);
+			}
+			else
+			{
+				if ((object)line1 == null && (object)line2 != null)
+				{
+					result = !object.Equals((object)line1, (object)line2);
+				}
+				else
+				{
+					if ((object)line1 != null && (object)line2 == null)
+					{
+						result = !object.Equals((object)line1, (object)line2);
+					}
+					else
+					{
+						result = !line1.Equals(line2);
+					}
+				}
+			}
+			return result;
+		}
+		public override int GetHashCode()
+		{
+			// The sum does not depend on point order, so reversed segments hash alike, as Equals
+			// requires.
+			return this.pts[0].GetHashCode() + this.pts[1].GetHashCode();
+		}
+
+		/// <summary>
+		/// The sign follows pts[0]→pts[1], so equal reversed segments give negated deltas. For
+		/// example, (0,0,0)→(3,4,0) gives DeltaX 3, DeltaY 4 and Length 5.
+		/// </summary>
+		public double DeltaX()
+		{
+			return this.pts[1].X - this.pts[0].X;
+		}
+
+		public double DeltaY()
+		{
+			return this.pts[1].Y - this.pts[0].Y;
+		}
+
+		public double DeltaZ()
+		{
+			return this.pts[1].Z - this.pts[0].Z;
+		}
+		
+		public override bool OnLine(Point point)
+		{
+			double num = this.pts[0].Distance(point);
+			double num2 = this.Length();
+			bool result;
+			// The point must be within Length of both endpoints before the infinite-line test
+			// runs, which confines it to the span.
+			if (num <= num2)
+			{
+				if (this.pts[1].Distance(point) <= this.Length())
+				{
+					result = base.OnLine(point);
+					return result;
+				}
+			}
+			result = false;
+			return result;
+		}
+		public override bool Colinear(Line line)
+		{
+			return base.Colinear(line);
+		}
+		public Point NearestPoint(Point x0)
+		{
+			// On a tie, pts[1] is returned.
+			return (x0.Distance(this.pts[0]) < x0.Distance(this.pts[1])) ? this.pts[0] : this.pts[1];
+		}
+	}
+}

@@ -1,0 +1,5 @@
+using System.Windows;
+
+namespace Renledex.Core.Interfaces
+{
+}

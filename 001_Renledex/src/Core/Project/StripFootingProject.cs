@@ -1,0 +1,657 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Runtime.Serialization.Formatters.Binary;
+using System.Windows;
+using System.Windows.Input;
+using Renledex.Core.Force;
+using Renledex.Core.Foundations;
+using Renledex.Core.Material;
+using Renledex.Core.Reinforcement;
+using AlreDor;
+
+namespace Renledex.Core.Project
+{
+	[Serializable]
+	public class StripFootingProject : Project
+	{
+		private StripFooting stripFooting;
+
+		public ICommand AddCombinationCommand { get; set; }
+
+		public ICommand AddLoadCommand { get; set; }
+
+		public ICommand AddMeshSheetDesigCommand { get; set; }
+
+		public ICommand AddMeshSheetLocCommand { get; set; }
+
+		public ICommand AddMildLongReinfCommand { get; set; }
+
+		public ICommand AddMildTransReinfCommand { get; set; }
+
+		public ICommand AddSteelMaterialCommand { get; set; }
+
+		public ICommand EditMeshSheetDesigCommand { get; set; }
+
+		public ICommand EditMeshSheetLocCommand { get; set; }
+
+		public ICommand EditMildLongReinfCommand { get; set; }
+
+		public ICommand EditMildTransReinfCommand { get; set; }
+
+		public ICommand EditSteelMaterialCommand { get; set; }
+
+		public StripFooting Member
+		{
+			get
+			{
+				return stripFooting;
+			}
+			set
+			{
+				SetField(ref stripFooting, value, stripfooting_PropertyChanged);
+			}
+		}
+
+		public ICommand RemoveCombinationCommand { get; set; }
+
+		public ICommand RemoveLoadCommand { get; set; }
+
+		public ICommand RemoveMeshSheetDesigCommand { get; set; }
+
+		public ICommand RemoveMeshSheetLocCommand { get; set; }
+
+		public ICommand RemoveMildLongReinfCommand { get; set; }
+
+		public ICommand RemoveMildTransReinfCommand { get; set; }
+
+		public ICommand RemoveSteelMaterialCommand { get; set; }
+
+		List<LoadCombination> SelectedLoadCombinations { get; set; }
+
+		List<StripFootingLoadEntity> SelectedLoads { get; set; }
+
+		List<MeshSheetDesignation> SelectedMeshSheetDesig { get; set; }
+
+		List<MeshSheetLocation> SelectedMeshSheetLoc { get; set; }
+
+		List<MildRebarReinforcement> SelectedMildLongReinf { get; set; }
+
+		List<Steel> SelectedMildMaterials { get; set; }
+
+		List<MildRebarReinforcement> SelectedMildTransReinf { get; set; }
+
+		public static StripFootingProject OpenFile(string FileName)
+		{
+			StripFootingProject structure = null;
+			FileStream fileStream = new FileStream(FileName, FileMode.Open, FileAccess.Read);
+			try
+			{
+				structure = (StripFootingProject)(new BinaryFormatter()).Deserialize(fileStream);
+				structure.EstablishNotifyParents();
+			}
+			catch (Exception exception)
+			{
+				MessageBox.Show("Failed to open project.\r\n" + exception.Message);
+				throw;
+			}
+			finally
+			{
+				fileStream.Close();
+			}
+			return structure;
+		}
+
+		public void AddCombination()
+		{
+			Member.LoadCombinations.AddLoadCombination();
+		}
+
+		public void AddLoad()
+		{
+			StripFootingLoadEntity item = new StripFootingLoadEntity();
+			item.PropertyChanged += Load_PropertyChanged;
+			item.LoadCase = (Enum)Member.LoadTypes[0].Value;
+			Member.StripFootingLoadEntities.Add(item);
+		}
+
+		public void AddMeshSheetDesig()
+		{
+			MeshSheetDesignation meshSheetDesignation = new MeshSheetDesignation();
+			meshSheetDesignation.PropertyChanged += MeshSheetDesig_PropertyChanged;
+			Member.MeshSheetDesignations.Add(meshSheetDesignation);
+		}
+
+		public void AddMeshSheetLoc()
+		{
+			MeshSheetLocation meshSheetLocation = new MeshSheetLocation();
+			if (Member.MeshSheetDesignations.Count() > 0)
+			{
+				meshSheetLocation.Designation = Member.MeshSheetDesignations[0];
+			}
+			meshSheetLocation.PropertyChanged += MeshSheetLoc_PropertyChanged;
+			Member.MeshSheetLocations.Add(meshSheetLocation);
+		}
+
+		public void AddMildLongReinf()
+		{
+			MildRebarReinforcement mildRebarReinforcement = new MildRebarReinforcement();
+			if (Member.MildMaterialsProps.Count() > 0)
+			{
+				mildRebarReinforcement.SteelMaterial = Member.MildMaterialsProps[0];
+			}
+			mildRebarReinforcement.PropertyChanged += MildLongReinf_PropertyChanged;
+			Member.MildGridLongReinforcement.Add(mildRebarReinforcement);
+		}
+
+		public void AddMildTransReinf()
+		{
+			MildRebarReinforcement mildRebarReinforcement = new MildRebarReinforcement();
+			if (Member.MildMaterialsProps.Count() > 0)
+			{
+				mildRebarReinforcement.SteelMaterial = Member.MildMaterialsProps[0];
+			}
+			mildRebarReinforcement.PropertyChanged += MildTransReinf_PropertyChanged;
+			Member.MildGridTransReinforcement.Add(mildRebarReinforcement);
+		}
+
+		public void AddSteelMaterial()
+		{
+			Steel steel = new Steel();
+			steel.PropertyChanged += MildMat_PropertyChanged;
+			Member.MildMaterialsProps.Add(steel);
+		}
+
+		public bool CanRemoveCombination()
+		{
+			int num = 0;
+			while (num < Member.LoadCombinations.Collection.Count())
+			{
+				if (!Member.LoadCombinations.Collection[num].Selected)
+				{
+					num++;
+				}
+				else
+				{
+					return true;
+				}
+			}
+			return false;
+		}
+
+		public bool CanRemoveLoad()
+		{
+			return SelectedLoads.Count() > 0;
+		}
+
+		public bool CanRemoveMeshSheetDesig()
+		{
+			return SelectedMeshSheetDesig.Count() > 0;
+		}
+
+		public bool CanRemoveMeshSheetLoc()
+		{
+			return SelectedMeshSheetLoc.Count() > 0;
+		}
+
+		public bool CanRemoveMildLongReinf()
+		{
+			return SelectedMildLongReinf.Count() > 0;
+		}
+
+		public bool CanRemoveMildTransReinf()
+		{
+			return SelectedMildTransReinf.Count() > 0;
+		}
+
+		public bool CanRemoveSteelMaterial()
+		{
+			return SelectedMildMaterials.Count() > 0;
+		}
+
+		public void EditMeshSheetLoc()
+		{
+			bool? nullable;
+			bool flag = true;
+			winMeshSheetLocEditFooting _winMeshSheetLocEditFooting = new winMeshSheetLocEditFooting(SelectedMeshSheetLoc, Member);
+			nullable = _winMeshSheetLocEditFooting.ShowDialog();
+			bool? nullable1 = nullable;
+			if (!(nullable1.GetValueOrDefault() == flag & nullable1.HasValue))
+			{
+				return;
+			}
+			if (SelectedMeshSheetLoc.Count <= 1)
+			{
+				SelectedMeshSheetLoc[0].LocFromStart = ModifyStringsDoubles.ToString(SelectedMeshSheetLoc[0].LocFromStart, _winMeshSheetLocEditFooting.txtXPos.Text);
+				SelectedMeshSheetLoc[0].Depth = ModifyStringsDoubles.ToString(SelectedMeshSheetLoc[0].Depth, _winMeshSheetLocEditFooting.txtDepth.Text);
+				SelectedMeshSheetLoc[0].Designation = (MeshSheetDesignation)_winMeshSheetLocEditFooting.cmbDesignation.EditValue;
+				return;
+			}
+			if (_winMeshSheetLocEditFooting.txtXPos.Text != string.Empty)
+			{
+				foreach (MeshSheetLocation selectedMeshSheetLoc in SelectedMeshSheetLoc)
+				{
+					selectedMeshSheetLoc.LocFromStart = ModifyStringsDoubles.ToString(selectedMeshSheetLoc.LocFromStart, _winMeshSheetLocEditFooting.txtXPos.Text);
+				}
+			}
+			if (_winMeshSheetLocEditFooting.txtDepth.Text != string.Empty)
+			{
+				foreach (MeshSheetLocation meshSheetLocation in SelectedMeshSheetLoc)
+				{
+					meshSheetLocation.Depth = ModifyStringsDoubles.ToString(meshSheetLocation.Depth, _winMeshSheetLocEditFooting.txtDepth.Text);
+				}
+			}
+			if (_winMeshSheetLocEditFooting.cmbDesignation.Text != string.Empty)
+			{
+				foreach (MeshSheetLocation meshSheetLocation1 in SelectedMeshSheetLoc)
+				{
+					meshSheetLocation1.Designation = (MeshSheetDesignation)_winMeshSheetLocEditFooting.cmbDesignation.EditValue;
+				}
+			}
+		}
+
+		public void EditMildLongReinf()
+		{
+			bool? nullable;
+			bool flag = true;
+			winMildLongReinfEdit _winMildLongReinfEdit = new winMildLongReinfEdit(SelectedMildLongReinf, Member);
+			nullable = _winMildLongReinfEdit.ShowDialog();
+			bool? nullable1 = nullable;
+			if (!(nullable1.GetValueOrDefault() == flag & nullable1.HasValue))
+			{
+				return;
+			}
+			if (SelectedMildLongReinf.Count <= 1)
+			{
+				SelectedMildLongReinf[0].BarSize = (MildSizes)_winMildLongReinfEdit.cmbBarSize.EditValue;
+				SelectedMildLongReinf[0].CustomBarArea = ModifyStringsDoubles.ToString(SelectedMildLongReinf[0].CustomBarArea, _winMildLongReinfEdit.txtArea.Text);
+				SelectedMildLongReinf[0].CustomBarDiameter = ModifyStringsDoubles.ToString(SelectedMildLongReinf[0].CustomBarDiameter, _winMildLongReinfEdit.txtDiameter.Text);
+				SelectedMildLongReinf[0].Spacing = ModifyStringsDoubles.ToString(SelectedMildLongReinf[0].Spacing, _winMildLongReinfEdit.txtSpacing.Text);
+				SelectedMildLongReinf[0].LocOfFirstBar = ModifyStringsDoubles.ToString(SelectedMildLongReinf[0].LocOfFirstBar, _winMildLongReinfEdit.txtLocFromStart.Text);
+				SelectedMildLongReinf[0].Depth = ModifyStringsDoubles.ToString(SelectedMildLongReinf[0].Depth, _winMildLongReinfEdit.txtDepth.Text);
+				SelectedMildLongReinf[0].Length = ModifyStringsDoubles.ToString(SelectedMildLongReinf[0].Length, _winMildLongReinfEdit.txtLength.Text);
+				foreach (Steel mildMaterialsProp in Member.MildMaterialsProps)
+				{
+					if (mildMaterialsProp.Label != _winMildLongReinfEdit.cmbMaterial.Text)
+					{
+						continue;
+					}
+					SelectedMildLongReinf[0].SteelMaterial = mildMaterialsProp;
+				}
+			}
+			else
+			{
+				if (_winMildLongReinfEdit.cmbBarSize.Text != string.Empty)
+				{
+					foreach (MildRebarReinforcement selectedMildLongReinf in SelectedMildLongReinf)
+					{
+						selectedMildLongReinf.BarSize = (MildSizes)_winMildLongReinfEdit.cmbBarSize.EditValue;
+					}
+				}
+				if (_winMildLongReinfEdit.txtArea.Text != string.Empty)
+				{
+					foreach (MildRebarReinforcement mildRebarReinforcement1 in SelectedMildLongReinf)
+					{
+						mildRebarReinforcement1.CustomBarArea = ModifyStringsDoubles.ToString(mildRebarReinforcement1.CustomBarArea, _winMildLongReinfEdit.txtArea.Text);
+					}
+				}
+				if (_winMildLongReinfEdit.txtDiameter.Text != string.Empty)
+				{
+					foreach (MildRebarReinforcement selectedMildLongReinf1 in SelectedMildLongReinf)
+					{
+						selectedMildLongReinf1.CustomBarDiameter = ModifyStringsDoubles.ToString(selectedMildLongReinf1.CustomBarDiameter, _winMildLongReinfEdit.txtDiameter.Text);
+					}
+				}
+				if (_winMildLongReinfEdit.txtSpacing.Text != string.Empty)
+				{
+					foreach (MildRebarReinforcement mildRebarReinforcement2 in SelectedMildLongReinf)
+					{
+						mildRebarReinforcement2.Spacing = ModifyStringsDoubles.ToString(mildRebarReinforcement2.Spacing, _winMildLongReinfEdit.txtSpacing.Text);
+					}
+				}
+				if (_winMildLongReinfEdit.txtLocFromStart.Text != string.Empty)
+				{
+					foreach (MildRebarReinforcement selectedMildLongReinf2 in SelectedMildLongReinf)
+					{
+						selectedMildLongReinf2.LocOfFirstBar = ModifyStringsDoubles.ToString(selectedMildLongReinf2.LocOfFirstBar, _winMildLongReinfEdit.txtLocFromStart.Text);
+					}
+				}
+				if (_winMildLongReinfEdit.txtDepth.Text != string.Empty)
+				{
+					foreach (MildRebarReinforcement selectedMildLongReinf3 in SelectedMildLongReinf)
+					{
+						selectedMildLongReinf3.Depth = ModifyStringsDoubles.ToString(selectedMildLongReinf3.Depth, _winMildLongReinfEdit.txtDepth.Text);
+					}
+				}
+				if (_winMildLongReinfEdit.txtLength.Text != string.Empty)
+				{
+					foreach (MildRebarReinforcement mildRebarReinforcement3 in SelectedMildLongReinf)
+					{
+						mildRebarReinforcement3.Length = ModifyStringsDoubles.ToString(mildRebarReinforcement3.Length, _winMildLongReinfEdit.txtLength.Text);
+					}
+				}
+				if (_winMildLongReinfEdit.cmbMaterial.Text != string.Empty)
+				{
+					foreach (MildRebarReinforcement selectedMildLongReinf4 in SelectedMildLongReinf)
+					{
+						foreach (Steel mildMaterialsProp1 in Member.MildMaterialsProps)
+						{
+							if (mildMaterialsProp1.Label != _winMildLongReinfEdit.cmbMaterial.Text)
+							{
+								continue;
+							}
+							selectedMildLongReinf4.SteelMaterial = mildMaterialsProp1;
+						}
+					}
+					return;
+				}
+			}
+		}
+
+		public void EditMildTransReinf()
+		{
+			bool? nullable;
+			bool flag = true;
+			winMildTransReinfEdit _winMildTransReinfEdit = new winMildTransReinfEdit(SelectedMildTransReinf, Member);
+			nullable = _winMildTransReinfEdit.ShowDialog();
+			bool? nullable1 = nullable;
+			if (!(nullable1.GetValueOrDefault() == flag & nullable1.HasValue))
+			{
+				return;
+			}
+			if (SelectedMildTransReinf.Count <= 1)
+			{
+				SelectedMildTransReinf[0].BarSize = (MildSizes)_winMildTransReinfEdit.cmbBarSize.EditValue;
+				SelectedMildTransReinf[0].CustomBarArea = ModifyStringsDoubles.ToString(SelectedMildTransReinf[0].CustomBarArea, _winMildTransReinfEdit.txtArea.Text);
+				SelectedMildTransReinf[0].CustomBarDiameter = ModifyStringsDoubles.ToString(SelectedMildTransReinf[0].CustomBarDiameter, _winMildTransReinfEdit.txtDiameter.Text);
+				SelectedMildTransReinf[0].NoOfBars = ModifyStringsDoubles.ToString(SelectedMildTransReinf[0].NoOfBars, _winMildTransReinfEdit.txtNoOfBars.Text);
+				SelectedMildTransReinf[0].Spacing = ModifyStringsDoubles.ToString(SelectedMildTransReinf[0].Spacing, _winMildTransReinfEdit.txtSpacing.Text);
+				SelectedMildTransReinf[0].LocOfFirstBar = ModifyStringsDoubles.ToString(SelectedMildTransReinf[0].LocOfFirstBar, _winMildTransReinfEdit.txtLocFromStart.Text);
+				SelectedMildTransReinf[0].Depth = ModifyStringsDoubles.ToString(SelectedMildTransReinf[0].Depth, _winMildTransReinfEdit.txtDepth.Text);
+				foreach (Steel mildMaterialsProp in Member.MildMaterialsProps)
+				{
+					if (mildMaterialsProp.Label != _winMildTransReinfEdit.cmbMaterial.Text)
+					{
+						continue;
+					}
+					SelectedMildTransReinf[0].SteelMaterial = mildMaterialsProp;
+				}
+			}
+			else
+			{
+				if (_winMildTransReinfEdit.cmbBarSize.Text != string.Empty)
+				{
+					foreach (MildRebarReinforcement mildRebarReinforcement1 in SelectedMildTransReinf)
+					{
+						mildRebarReinforcement1.BarSize = (MildSizes)_winMildTransReinfEdit.cmbBarSize.EditValue;
+					}
+				}
+				if (_winMildTransReinfEdit.txtArea.Text != string.Empty)
+				{
+					foreach (MildRebarReinforcement selectedMildTransReinf in SelectedMildTransReinf)
+					{
+						selectedMildTransReinf.CustomBarArea = ModifyStringsDoubles.ToString(selectedMildTransReinf.CustomBarArea, _winMildTransReinfEdit.txtArea.Text);
+					}
+				}
+				if (_winMildTransReinfEdit.txtDiameter.Text != string.Empty)
+				{
+					foreach (MildRebarReinforcement selectedMildTransReinf1 in SelectedMildTransReinf)
+					{
+						selectedMildTransReinf1.CustomBarDiameter = ModifyStringsDoubles.ToString(selectedMildTransReinf1.CustomBarDiameter, _winMildTransReinfEdit.txtDiameter.Text);
+					}
+				}
+				if (_winMildTransReinfEdit.txtNoOfBars.Text != string.Empty)
+				{
+					foreach (MildRebarReinforcement mildRebarReinforcement2 in SelectedMildTransReinf)
+					{
+						mildRebarReinforcement2.NoOfBars = ModifyStringsDoubles.ToString(mildRebarReinforcement2.NoOfBars, _winMildTransReinfEdit.txtNoOfBars.Text);
+					}
+				}
+				if (_winMildTransReinfEdit.txtSpacing.Text != string.Empty)
+				{
+					foreach (MildRebarReinforcement selectedMildTransReinf2 in SelectedMildTransReinf)
+					{
+						selectedMildTransReinf2.Spacing = ModifyStringsDoubles.ToString(selectedMildTransReinf2.Spacing, _winMildTransReinfEdit.txtSpacing.Text);
+					}
+				}
+				if (_winMildTransReinfEdit.txtLocFromStart.Text != string.Empty)
+				{
+					foreach (MildRebarReinforcement mildRebarReinforcement3 in SelectedMildTransReinf)
+					{
+						mildRebarReinforcement3.LocOfFirstBar = ModifyStringsDoubles.ToString(mildRebarReinforcement3.LocOfFirstBar, _winMildTransReinfEdit.txtLocFromStart.Text);
+					}
+				}
+				if (_winMildTransReinfEdit.txtDepth.Text != string.Empty)
+				{
+					foreach (MildRebarReinforcement selectedMildTransReinf3 in SelectedMildTransReinf)
+					{
+						selectedMildTransReinf3.Depth = ModifyStringsDoubles.ToString(selectedMildTransReinf3.Depth, _winMildTransReinfEdit.txtDepth.Text);
+					}
+				}
+				if (_winMildTransReinfEdit.cmbMaterial.Text != string.Empty)
+				{
+					foreach (MildRebarReinforcement mildRebarReinforcement4 in SelectedMildTransReinf)
+					{
+						foreach (Steel mildMaterialsProp1 in Member.MildMaterialsProps)
+						{
+							if (mildMaterialsProp1.Label != _winMildTransReinfEdit.cmbMaterial.Text)
+							{
+								continue;
+							}
+							mildRebarReinforcement4.SteelMaterial = mildMaterialsProp1;
+						}
+					}
+					return;
+				}
+			}
+		}
+
+		public void RemoveCombination()
+		{
+			int num = 0;
+			while (num < Member.LoadCombinations.Collection.Count())
+			{
+				if (!Member.LoadCombinations.Collection[num].Selected)
+				{
+					num++;
+				}
+				else
+				{
+					Member.LoadCombinations.Collection.RemoveAt(num);
+				}
+			}
+		}
+
+		public void RemoveLoad()
+		{
+			int count = SelectedLoads.Count;
+			for (int i = 0; i < count; i++)
+			{
+				StripFootingLoadEntity item = SelectedLoads[0];
+				item.Selected = false;
+				item.PropertyChanged -= Load_PropertyChanged;
+				Member.StripFootingLoadEntities.Remove(item);
+			}
+		}
+
+		public void RemoveMeshSheetDesig()
+		{
+			int count = SelectedMeshSheetDesig.Count;
+			for (int i = 0; i < count; i++)
+			{
+				MeshSheetDesignation item = SelectedMeshSheetDesig[0];
+				item.Selected = false;
+				item.PropertyChanged -= MeshSheetDesig_PropertyChanged;
+				Member.MeshSheetDesignations.Remove(item);
+			}
+		}
+
+		public void RemoveMeshSheetLoc()
+		{
+			int count = SelectedMeshSheetLoc.Count;
+			for (int i = 0; i < count; i++)
+			{
+				MeshSheetLocation item = SelectedMeshSheetLoc[0];
+				item.Selected = false;
+				item.PropertyChanged -= MeshSheetLoc_PropertyChanged;
+				Member.MeshSheetLocations.Remove(item);
+			}
+		}
+
+		public void RemoveMildLongReinf()
+		{
+			int count = SelectedMildLongReinf.Count;
+			for (int i = 0; i < count; i++)
+			{
+				MildRebarReinforcement item = SelectedMildLongReinf[0];
+				item.Selected = false;
+				item.PropertyChanged -= MildLongReinf_PropertyChanged;
+				Member.MildGridLongReinforcement.Remove(item);
+			}
+		}
+
+		public void RemoveMildTransReinf()
+		{
+			int count = SelectedMildTransReinf.Count;
+			for (int i = 0; i < count; i++)
+			{
+				MildRebarReinforcement item = SelectedMildTransReinf[0];
+				item.Selected = false;
+				item.PropertyChanged -= MildTransReinf_PropertyChanged;
+				Member.MildGridTransReinforcement.Remove(item);
+			}
+		}
+
+		public void RemoveSteelMaterial()
+		{
+			int count = SelectedMildMaterials.Count;
+			for (int i = 0; i < count; i++)
+			{
+				Steel item = SelectedMildMaterials[0];
+				item.Selected = false;
+				item.PropertyChanged -= MildMat_PropertyChanged;
+				Member.MildMaterialsProps.Remove(item);
+			}
+		}
+
+		public bool SaveFile(string FileName)
+		{
+			FileStream fileStream = new FileStream(FileName, FileMode.Create);
+			BinaryFormatter binaryFormatter = new BinaryFormatter();
+			try
+			{
+				binaryFormatter.Serialize(fileStream, this);
+			}
+			catch (Exception exception)
+			{
+				MessageBox.Show("Failed to save project.\r\n" + exception.Message, "Error", MessageBoxButton.OK, MessageBoxImage.Hand);
+				return false;
+			}
+			finally
+			{
+				fileStream.Close();
+			}
+			return true;
+		}
+
+		private void Load_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+		{
+			if (e.PropertyName != "Selected")
+			{
+				return;
+			}
+			if (!((StripFootingLoadEntity)sender).Selected)
+			{
+				SelectedLoads.Remove((StripFootingLoadEntity)sender);
+			}
+			else
+			{
+				SelectedLoads.Add((StripFootingLoadEntity)sender);
+			}
+		}
+
+		private void MeshSheetDesig_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+		{
+			if (e.PropertyName != "Selected")
+			{
+				return;
+			}
+			if (!((MeshSheetDesignation)sender).Selected)
+			{
+				SelectedMeshSheetDesig.Remove((MeshSheetDesignation)sender);
+			}
+			else
+			{
+				SelectedMeshSheetDesig.Add((MeshSheetDesignation)sender);
+			}
+		}
+
+		private void MeshSheetLoc_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+		{
+			if (e.PropertyName != "Selected")
+			{
+				return;
+			}
+			if (!((MeshSheetLocation)sender).Selected)
+			{
+				SelectedMeshSheetLoc.Remove((MeshSheetLocation)sender);
+			}
+			else
+			{
+				SelectedMeshSheetLoc.Add((MeshSheetLocation)sender);
+			}
+		}
+
+		private void MildLongReinf_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+		{
+			if (e.PropertyName != "Selected")
+			{
+				Member.CreateMildReinforcement();
+				return;
+			}
+			if (!((MildRebarReinforcement)sender).Selected)
+			{
+				SelectedMildLongReinf.Remove((MildRebarReinforcement)sender);
+				return;
+			}
+			SelectedMildLongReinf.Add((MildRebarReinforcement)sender);
+		}
+
+		private void MildMat_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+		{
+			if (e.PropertyName != "Selected")
+			{
+				return;
+			}
+			if (!((Steel)sender).Selected)
+			{
+				SelectedMildMaterials.Remove((Steel)sender);
+			}
+			else
+			{
+				SelectedMildMaterials.Add((Steel)sender);
+			}
+		}
+
+		private void MildTransReinf_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+		{
+			if (e.PropertyName != "Selected")
+			{
+				Member.CreateMildReinforcement();
+				return;
+			}
+			if (!((MildRebarReinforcement)sender).Selected)
+			{
+				SelectedMildTransReinf.Remove((MildRebarReinforcement)sender);
+				return;
+			}
+			SelectedMildTransReinf.Add((MildRebarReinforcement)sender);
+		}
+
+		private void stripfooting_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+		{
+			NotifyPropertyChanged(string.Format("StripFooting.{0}", e.PropertyName));
+		}
+	}
+}

@@ -1,0 +1,7 @@
+namespace Renledex.Interface
+{
+    /// <summary>
+    /// Navigation types cover the static, service and strength views.
+    /// </summary>
+    public enum NavigationTypes { Static, Service, Strength };
+}

@@ -1,0 +1,19 @@
+using System.Collections.ObjectModel;
+using System.Collections.Generic;
+
+namespace Renledex.Utilities
+{
+    public static class ObservableCollectionExtensionMethods
+    {
+        /// <summary>
+        /// Adds items one by one, so each add raises its own change notification.
+        /// </summary>
+        public static void AddRange<T>(this ObservableCollection<T> array, IEnumerable<T> range)
+        {
+            foreach (var item in range)
+            {
+                array.Add(item);
+            }
+        }
+    }
+}
