@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Renledex.Core.Geometry;
 using Renledex.Core.Force;
-using Renledex.Core.Record;
 
 
 using Renledex.Analysis.SAC2.Results;

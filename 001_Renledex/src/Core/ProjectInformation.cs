@@ -396,10 +396,10 @@ namespace Renledex.Core
             }
             set
             {
-                if (Enum.IsDefined(typeof(Force), value) == true)
+                if (Enum.IsDefined(typeof(Utilities.Enums.Force), value) == true)
                 {
                     Force unit;
-                    unit = (Force)Enum.Parse(typeof(Force), value);
+                    unit = (Utilities.Enums.Force)Enum.Parse(typeof(Utilities.Enums.Force), value);
                     OutputUnits._forceSmall = unit;
                     NotifyPropertyChanged("ForceSmall_Str");
                 }
@@ -426,10 +426,10 @@ namespace Renledex.Core
             }
             set
             {
-                if (Enum.IsDefined(typeof(Force), value) == true)
+                if (Enum.IsDefined(typeof(Utilities.Enums.Force), value) == true)
                 {
                     Force unit;
-                    unit = (Force)Enum.Parse(typeof(Force), value);
+                    unit = (Utilities.Enums.Force)Enum.Parse(typeof(Utilities.Enums.Force), value);
                     OutputUnits._forceLarge = unit;
                     NotifyPropertyChanged("ForceLarge_Str");
                 }
@@ -772,7 +772,7 @@ namespace Renledex.Core
             }
         }
 
-        public Force ForceSmall
+        public Utilities.Enums.Force ForceSmall
         {
             get { return OutputUnits._forceSmall; }
             set
@@ -782,7 +782,7 @@ namespace Renledex.Core
             }
         }
 
-        public Force ForceLarge
+        public Utilities.Enums.Force ForceLarge
         {
             get { return OutputUnits._forceLarge; }
             set
@@ -1103,8 +1103,8 @@ namespace Renledex.Core
             public Area _areaLarge;
             public Density _densitySmall;
             public Density _densityLarge;
-            public Force _forceSmall;
-            public Force _forceLarge;
+            public Utilities.Enums.Force _forceSmall;
+            public Utilities.Enums.Force _forceLarge;
             public LineLoad _lineLoadSmall;
             public LineLoad _lineLoadLarge;
             public Moment _momentSmall;
@@ -1165,8 +1165,8 @@ namespace Renledex.Core
                 _areaLarge = (Area)reader.ReadInt32();
                 _densitySmall = (Density)reader.ReadInt32();
                 _densityLarge = (Density)reader.ReadInt32();
-                _forceSmall = (Force)reader.ReadInt32();
-                _forceLarge = (Force)reader.ReadInt32();
+                _forceSmall = (Utilities.Enums.Force)reader.ReadInt32();
+                _forceLarge = (Utilities.Enums.Force)reader.ReadInt32();
                 _lineLoadSmall = (LineLoad)reader.ReadInt32();
                 _lineLoadLarge = (LineLoad)reader.ReadInt32();
                 _momentSmall = (Moment)reader.ReadInt32();

@@ -1058,7 +1058,7 @@ namespace Renledex.Utilities
             return this;
         }
 
-        public void WriteFile(ref Renledex.Core.RenledexWriter writer, ref System.Collections.Generic.Dictionary<object, int> references, bool checkReferences = true)
+        public void WriteFile(ref Renledex.Utilities.RenledexWriter writer, ref System.Collections.Generic.Dictionary<object, int> references, bool checkReferences = true)
         {
             // An object already written is stored as its id alone, and ReadFile then returns the
             // matching earlier instance without reading any fields.

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using devDept.Eyeshot.Translators;
 using devDept.Eyeshot.Entities;
 using devDept.Eyeshot;
 using devDept.Geometry;

@@ -16,7 +16,6 @@ using Renledex.Core.Geometry;
 using System.Windows.Controls;
 using System.Windows.Resources;
 using Renledex.Core.Math;
-using Renledex.Analysis.SAC;
 using Renledex.Analysis.SAC2.Methods;
 using Renledex.Core.Reinforcement;
 

@@ -1,6 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
-using Renledex.Core.Members.CompressionMember;
+using static Renledex.Core.Members.CompressionMember;
 using Renledex.Core.Project;
 using Renledex.Interface.Compression;
 

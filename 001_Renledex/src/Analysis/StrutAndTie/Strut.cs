@@ -1,6 +1,4 @@
 using System;
-using Renledex.Core.Materials;
-using Renledex.Analysis.SAC2.Main;
 using Renledex.Core.Structure;
 using Renledex.Core.Geometry;
 using Renledex.Core.Section;

@@ -3,7 +3,6 @@ using Renledex.Utilities;
 using System;
 using System.Xml.Serialization;
 using Renledex.Core.Geometry;
-using Renledex.Utilities.Helpers;
 using System.Windows.Controls;
 using System.Windows.Shapes;
 using System.Windows;

@@ -1,4 +1,3 @@
-using MathNet.Numerics.LinearAlgebra;
 using Renledex.Core.Geometry;
 using Renledex.Core.Reinforcement;
 using Renledex.Core;

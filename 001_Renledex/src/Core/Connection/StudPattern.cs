@@ -13,11 +13,11 @@ using System.Windows;
 using Renledex.Core.Entity;
 using Renledex.Core.Voids;
 using Renledex.Utilities;
-using Renledex.Core.Units;
 using Renledex.Core.Reinforcement;
 
 namespace Renledex.Core.Connection
 {
+    using Math = System.Math;
 	[Serializable]
 	public class StudPattern : StaticEntity
 	{

@@ -4,6 +4,7 @@ using System;
 
 namespace Renledex.Core.Connection
 {
+    using Math = System.Math;
 	[Serializable]
 	public class Weld : StaticEntity
 	{

@@ -1,12 +1,8 @@
-using Renledex.Analysis.SAC3.SectionData;
-using Renledex.Analysis.SAC5.Buckling;
-using Renledex.Analysis.SAC5.Include;
-using Renledex.Analysis.SAC5.Result;
-using Renledex.Analysis.SAC5.Shell;
 using System;
 
 namespace Renledex.Core.DesignCodes
 {
+    using Math = System.Math;
     public static class CSA_CHBDC_2006
     {
         #region LoadFactors

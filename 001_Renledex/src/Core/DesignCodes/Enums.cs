@@ -1,5 +1,3 @@
-using Renledex.Analysis.DynamicSAC;
-using Renledex.Core.Design;
 using Renledex.Utilities;
 
 namespace Renledex.Core.DesignCodes

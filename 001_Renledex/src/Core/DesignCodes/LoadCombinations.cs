@@ -1,4 +1,3 @@
-using Renledex.Analysis.DynamicSAC;
 using Renledex.Utilities;
 using System;
 using System.Collections;

@@ -8,6 +8,7 @@ using System.IO;
 
 namespace Renledex.Core.Force
 {
+    using Math = System.Math;
 	/// <summary>
 	/// Represents a concentrated load applied at a vertical location
 	/// </summary>

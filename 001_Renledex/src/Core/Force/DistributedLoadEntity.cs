@@ -11,6 +11,7 @@ using Renledex.Utilities;
 
 namespace Renledex.Core.Force
 {
+    using Math = System.Math;
     [Serializable]
     public class DistributedLoadEntity : StaticEntity, IRenledexRead<DistributedLoadEntity>, IRenledexWrite
     {

@@ -8,6 +8,7 @@ using Renledex.Core.Members;
 
 namespace Renledex.Core.Force
 {
+    using Math = System.Math;
     [Serializable]
     public class LoadCombination : StaticEntity, IRenledexRead<LoadCombination>, IRenledexWrite
     {

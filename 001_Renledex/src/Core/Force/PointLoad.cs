@@ -3,11 +3,13 @@ using System.Collections.Generic;
 using System.IO;
 using Renledex.Core.Entity;
 using Renledex.Core.Interfaces;
+using Renledex.Utilities;
 using Renledex.Core.Geometry;
 using Renledex.Analysis.SAC2.Results;
 
 namespace Renledex.Core.Force
 {
+    using Math = System.Math;
     [Serializable]
     public class PointLoad : BaseLoad, IRenledexRead<PointLoad>, IRenledexWrite
     {

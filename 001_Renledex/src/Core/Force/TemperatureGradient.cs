@@ -9,6 +9,7 @@ using Renledex.Core.Members;
 
 namespace Renledex.Core.Force
 {
+    using Math = System.Math;
     [Serializable]
     public class TemperatureGradient
     {

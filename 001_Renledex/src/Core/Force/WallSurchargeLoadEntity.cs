@@ -74,19 +74,4 @@ namespace Renledex.Core.Force
 
     }
 
-    #region Enums
-
-    public enum WallSurchargeSide
-    {
-        Interior,
-        Exterior
-    }
-
-    public enum WallSurchargeType
-    {
-        Soil,
-        Load,
-        Water
-    }
-    #endregion
 }

@@ -1,5 +1,4 @@
 using Renledex.Core.Geometry;
-using MathNet.Numerics.LinearAlgebra;
 using Renledex.Utilities;
 
 namespace Renledex.Core.Foundations

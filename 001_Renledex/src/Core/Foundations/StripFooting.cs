@@ -18,6 +18,7 @@ using Renledex.Utilities.RangeValidation;
 
 namespace Renledex.Core.Foundations
 {
+    using Math = System.Math;
 	[Serializable]
 	public class StripFooting : StaticEntity
 	{

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using MathNet.Numerics.LinearAlgebra;
 
 namespace Renledex.Core.Geometry
 {

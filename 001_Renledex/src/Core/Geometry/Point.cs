@@ -2,6 +2,7 @@ using System;
 
 namespace Renledex.Core.Geometry
 {
+    using Math = System.Math;
 	/// <summary>
 	/// Tridimensional Point
 	/// </summary>

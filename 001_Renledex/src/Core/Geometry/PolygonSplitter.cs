@@ -3,6 +3,7 @@ using System.Collections.Generic;
 
 namespace Renledex.Core.Geometry
 {
+    using Math = System.Math;
     //All methods are static
 
     public static class PolygonSplitter

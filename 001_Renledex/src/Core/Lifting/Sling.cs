@@ -5,6 +5,7 @@ using Renledex.Core.Geometry;
 
 namespace Renledex.Core.Lifting
 {
+    using Math = System.Math;
     public class Sling : StaticEntity
     {
         public RollingBlock BottomConnection1 { get => _BottomConnection1; set => SetField(ref _BottomConnection1, value); }

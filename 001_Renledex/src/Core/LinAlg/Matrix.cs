@@ -4,6 +4,7 @@ using Renledex.Utilities;
 
 namespace Renledex.Core.LinAlg
 {
+    using Math = System.Math;
     /// <summary>
     /// Dense row-major matrix; rows and columns must match the dimensions of data, which every
     /// constructor here keeps in step.

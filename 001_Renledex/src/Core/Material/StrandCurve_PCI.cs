@@ -1,6 +1,5 @@
 using System;
 using Renledex.Core;
-using Renledex.Core.Member;
 using Renledex.Core.Voids;
 using Renledex.Utilities;
 using Renledex.Core.Interfaces;

@@ -1,5 +1,4 @@
 using System;
-using Renledex.Core.Member;
 using Renledex.Core.Material;
 using Renledex.Core.Voids;
 using Renledex.Utilities;

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Renledex.Core.Graphics;
 using devDept.Geometry;
 using System.Windows.Media.Media3D;
 

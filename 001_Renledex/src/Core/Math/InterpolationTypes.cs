@@ -2,12 +2,9 @@ using System;
 using Renledex.Core;
 using Renledex.Core.Math;
 using Renledex.Utilities;
-using Renledex.Core.GenexIterations;
-using Renledex.Utilities.Extensions;
 using Renledex.Core.Interfaces;
 using Renledex.Core.Geometry;
 using Renledex.Core.Reinforcement;
-using Renledex.Core.Optimization;
 using System.ComponentModel;
 
 namespace Renledex.Core.Math

@@ -1,6 +1,7 @@
 using System;
 namespace Renledex.Core.Members
 {
+    using Math = System.Math;
 	/// <summary>
 	/// Development lengths per the 2014 concrete code; inputs in psi and inches, results in inches.
 	/// </summary>

@@ -1,5 +1,4 @@
 using Renledex.Analysis.SAC2.Methods;
-using Renledex.Core.Enums;
 using Renledex.Core.Geometry;
 using Renledex.Core.Reinforcement;
 using Renledex.Core.Section;
@@ -10,6 +9,7 @@ using System.Linq;
 
 namespace Renledex.Core.Members
 {
+    using Math = System.Math;
     public class ACI318_14_ShearChecks
     {
         private double A_m;

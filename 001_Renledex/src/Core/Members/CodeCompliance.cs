@@ -10,6 +10,7 @@ using Renledex.Utilities;
 
 namespace Renledex.Core.Members
 {
+    using Math = System.Math;
     [global::System.Serializable()]
     public class CodeCompliance : Renledex.Core.Entity.StaticEntity, Renledex.Core.Interfaces.IRenledexRead<CodeCompliance>, Renledex.Core.Interfaces.IRenledexWrite
     {

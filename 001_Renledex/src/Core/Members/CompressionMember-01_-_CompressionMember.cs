@@ -9,6 +9,7 @@ using System.IO;
 
 namespace Renledex.Core.Members
 {
+    using Math = System.Math;
     public partial class CompressionMember : StaticEntity, IRenledexWrite, IRenledexRead<CompressionMember>
     {
         public partial class MemberReveals : Entity.StaticEntity, Interfaces.IRenledexWrite, Interfaces.IRenledexRead<MemberReveals>

@@ -1,26 +1,14 @@
 using Renledex.Analysis.SAC2.Results;
-using Renledex.Analysis.Section;
-using Renledex.Analysis.Section.Prestress;
 using Renledex.Core.BoundaryConditions;
-using Renledex.Core.CommentContoller;
 using Renledex.Core.Connection;
 using Renledex.Core.Entity;
 using Renledex.Core.Geometry;
 using Renledex.Core.Interfaces;
 using Renledex.Core.Material;
-using Renledex.Core.PanelCustom;
 using Renledex.Core.Reinforcement;
 using Renledex.Core.Section;
-using Renledex.Core.Stability;
-using Renledex.Core.SteelMember;
-using Renledex.Core.SteelPlate;
-using Renledex.Core.Tolerances;
-using Renledex.Core.User;
-using Renledex.RaldeDor;
-using Renledex.Serialization;
 using Renledex.Utilities;
 using Renledex.Utilities.RangeValidation;
-using RenledexUtilities.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -29,6 +17,7 @@ using System.Runtime.CompilerServices;
 
 namespace Renledex.Core.Members
 {
+    using Math = System.Math;
     public partial class CompressionMember : StaticEntity, IRenledexRead<CompressionMember>, IRenledexWrite
     {
         #region Methods

@@ -2,35 +2,19 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Renledex.Core.Entity;
-using Renledex.Core.FileIO;
-using Renledex.Core.Utilities;
 using Renledex.Utilities;
 using Renledex.Core.BoundaryConditions;
-using Renledex.Core.Members.LoadBearing;
-using Renledex.Materials;
 using Renledex.Core.Section;
 using Renledex.Core.Reinforcement;
-using Renledex.Core.GlobalDefaults;
-using Renledex.Core.Analysis;
 using Renledex.Core.Material;
 using Renledex.Core.Geometry;
 using Renledex.Core.Interfaces;
 using Renledex.Core.Connection;
-using Renledex.Core.Connection.Embedment;
-using Renledex.Core.Load;
-using Renledex.Core.Loading;
-using Renledex.Core.Units;
-using Renledex.Core.Panels;
-using Renledex.Core.Display;
-using Renledex.Core.GeometryInformation;
-using Renledex.Core.Stress;
-using Renledex.Core.MSA;
-using Renledex.Core.OpeningSystem;
 using Renledex.Analysis.SAC2.Results;
-using Renledex.Analysis.SAC2.FEA;
 
 namespace Renledex.Core.Members
 {
+    using Math = System.Math;
     public partial class CompressionMember : StaticEntity, IRenledexRead<CompressionMember>, IRenledexWrite
     {
         public static partial class CompressionMemberMethods

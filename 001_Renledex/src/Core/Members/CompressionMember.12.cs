@@ -11,11 +11,11 @@ using Renledex.Core.Interfaces;
 using System.IO;
 using Renledex.Core.Entity;
 using Renledex.Utilities;
-using Renledex.Analysis.Design;
 
 
 namespace Renledex.Core.Members
 {
+    using Math = System.Math;
     /// <summary>
     /// This class encapsulates the section analysis of a compression member.
     /// </summary>

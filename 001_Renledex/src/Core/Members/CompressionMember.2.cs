@@ -1,5 +1,4 @@
 using Renledex.Core;
-using Renledex.Core.Analysis.Strength.Columns;
 using Renledex.Core.BoundaryConditions;
 using Renledex.Core.Connection;
 using Renledex.Core.Entity;
@@ -21,10 +20,11 @@ using System.IO;
 using System.Linq;
 using Renledex.Analysis.SAC2.Results;
 using Renledex.Utilities;
-using Renledex.Utilities.EnumerationExtension;
+using static Renledex.Utilities.EnumerationExtension;
 
 namespace Renledex.Core.Members
 {
+    using Math = System.Math;
 	public partial class CompressionMember : StaticEntity, IRenledexRead<CompressionMember>, IRenledexWrite
 	{
 		#region Vars

@@ -10,6 +10,7 @@ using System.Collections.Generic;
 
 namespace Renledex.Core.Members
 {
+    using Math = System.Math;
     public partial class CompressionMember : StaticEntity, IRenledexRead<CompressionMember>, IRenledexWrite
     {
         #region Methods

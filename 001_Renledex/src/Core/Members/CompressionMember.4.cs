@@ -5,7 +5,7 @@ using System.IO;
 using System.Windows;
 using System.Xml.Serialization;
 
-using Renledex.Analysis.SAC2.Results.Design;
+using static Renledex.Analysis.SAC2.Results.Design;
 using Renledex.Core.BoundaryConditions;
 using Renledex.Core.Entity;
 using Renledex.Core.Force;

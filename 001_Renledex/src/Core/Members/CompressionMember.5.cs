@@ -1,28 +1,10 @@
 using Renledex.Core;
 using Renledex.Core.Project;
-using Renledex.Core.Members.Worksheets;
 using Renledex.Utilities.RangeValidation;
-using Renledex.Utilities.EnumerationValidation;
-using eStructures.Materials;
-using Renledex.Core.Core.Profiles.Calculation;
-using eStructures.StandardOptions.AnalysisOptions;
-using eStructures.StandardOptions.DesignOptions;
-using eStructures.StandardOptions.GeneralOptions;
-using eStructures.ReinforcingBar;
-using Renledex.Core.Errors;
-using Renledex.Core.FileHandling;
 using Renledex.Core.Interfaces;
-using Renledex.Core.Members.Analyses;
-using Renledex.Core.Members.Properties;
-using Renledex.Core.Profiles;
 using Renledex.Core.Reinforcement;
-using Renledex.Entity;
 using Renledex.Interface.Compression;
-using Renledex.Interface.Strut;
-using eStructures.Design.UKCode;
-using eStructures.Core.Enums;
 using Renledex.Core.Entity;
-using Renledex.Core.Project.Properties;
 
 namespace Renledex.Core.Members
 {

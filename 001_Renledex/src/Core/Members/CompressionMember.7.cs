@@ -12,6 +12,7 @@ using devDept.Eyeshot;
 using devDept.Geometry;
 
 namespace Renledex.Core.Members {
+    using Math = System.Math;
     /// <summary>
     ///     Entity file that stores compression member data.
     /// </summary>

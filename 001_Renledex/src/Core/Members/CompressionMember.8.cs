@@ -16,6 +16,7 @@ using static Renledex.Analysis.SAC2.Methods.Structural;
 
 namespace Renledex.Core.Members
 {
+    using Math = System.Math;
     public partial class CompressionMember : StaticEntity, IRenledexRead<CompressionMember>, IRenledexWrite
     {
         #region Methods

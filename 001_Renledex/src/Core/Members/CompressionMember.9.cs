@@ -7,7 +7,6 @@ using System.Collections.ObjectModel;
 using Renledex.Core.Voids;
 using Renledex.Core.Connection;
 using Renledex.Core.Section;
-using Renledex.Core.Concrete;
 using Renledex.Core.Reinforcement;
 using Renledex.Core.Members;
 using Renledex.Core.Entity;

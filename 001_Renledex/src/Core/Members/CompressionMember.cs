@@ -8,16 +8,13 @@ namespace Renledex.Core.Members
 	using System.Windows;
 	using System.Xml.Serialization;
 	using BoundaryConditions;
-	using Collections;
 	using Connection;
 	using Entity;
-	using Error;
 	using Force;
 	using Geometry;
 	using Interfaces;
 	using Material;
 	using Reinforcement;
-	using Stranded;
 	using StrippingHandling;
 	using Structure;
 	using Renledex.Utilities;
@@ -27,7 +24,6 @@ namespace Renledex.Core.Members
 	/// <summary>
 	/// This routine takes care of the structural analysis and calculation for compression element
 	/// </summary>
-	[Serializable]
 	public partial class CompressionMember : StaticEntity, IRenledexRead<CompressionMember>, IRenledexWrite
 	{
 		 #region Fields

@@ -3,7 +3,6 @@ namespace Renledex.Core.Members
     using System;
     using System.Collections.Generic;
     using Renledex.Core.Entity;
-    using Renledex.Core.Extensions;
     using Renledex.Core.Interfaces;
     using Renledex.Utilities;
 

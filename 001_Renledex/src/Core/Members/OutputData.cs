@@ -15,6 +15,7 @@ using System.Linq;
 
 namespace Renledex.Core.Members
 {
+    using Math = System.Math;
     /// <summary>
     /// Collects every reportable result of one analysis run for a compression member and raises
     /// change notifications for the bound views. Most result fields are [NonSerialized], so after

@@ -6,7 +6,7 @@ using System.Linq;
 using Renledex.Core;
 using Renledex.Utilities;
 using Renledex.Core.Force;
-using Renledex.Analysis.SAC2.Methods.Structural;
+using static Renledex.Analysis.SAC2.Methods.Structural;
 using Renledex.Analysis.SAC2.Postprocessing;
 using Renledex.Core.Entity;
 using Renledex.Core.Connection;
@@ -15,8 +15,6 @@ using Renledex.Core.Section;
 using Renledex.Core.Voids;
 using Renledex.Core.Reinforcement;
 using Renledex.Core.Math;
-using Renledex.Core.Load;
-using Renledex.Core.Section.Concrete;
 
 namespace Renledex.Core.Members
 {

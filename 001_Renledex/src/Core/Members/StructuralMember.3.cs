@@ -6,7 +6,7 @@ using Renledex.Core.Entity;
 using Renledex.Core.Force;
 using Renledex.Core.Connection;
 using Renledex.Core.Geometry;
-using Renledex.Analysis.SAC2.Methods.Structural;
+using static Renledex.Analysis.SAC2.Methods.Structural;
 using Renledex.Core.Reinforcement;
 using Renledex.Core.Section;
 using Renledex.Core.Math;

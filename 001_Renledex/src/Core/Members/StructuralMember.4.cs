@@ -1,4 +1,4 @@
-using ACI318_14;
+using static Renledex.Core.Members.ACI318_14;
 using Renledex.Analysis.SAC2;
 using Renledex.Analysis.SAC2.Results;
 using Renledex.Analysis.SAC2.Preprocessing;
@@ -18,6 +18,7 @@ using static Renledex.Analysis.SAC2.Methods.Structural;
 
 namespace Renledex.Core.Members
 {
+    using Math = System.Math;
     public partial class StructuralMember : StaticEntity
     {
         public double GetReinforcementCover(double sectionLoc, Point2D bar)

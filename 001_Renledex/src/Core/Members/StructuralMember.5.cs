@@ -4,19 +4,17 @@ using System.Collections.Generic;
 using System.Linq;
 using Renledex.Utilities;
 using Renledex.Core.Reinforcement;
-using Renledex.Core.Loads;
 using Renledex.Core.Section;
 using Renledex.Core.Geometry;
 using Renledex.Core.Material;
 using Renledex.Core.Entity;
 using Renledex.Core.BoundaryConditions;
-using Renledex.Core.SectionProperties;
-using Renledex.Core.Prestress;
 
-using ACI318_14;
+using static Renledex.Core.Members.ACI318_14;
 
 namespace Renledex.Core.Members
 {
+    using Math = System.Math;
     /// <summary>
     /// Encapsulates all structural components used to analyze member resistance.
     /// </summary>

@@ -10,15 +10,16 @@ using Renledex.Core.Reinforcement;
 using Renledex.Core.Entity;
 using Renledex.Core.Voids;
 
-using ACI318_14;
+using static Renledex.Core.Members.ACI318_14;
 using Renledex.Utilities;
 using Renledex.Analysis.SAC2.Methods;
-using Renledex.Analysis.SAC2.Methods.Structural;
+using static Renledex.Analysis.SAC2.Methods.Structural;
 using Renledex.Analysis.SAC2.Preprocessing;
 using Renledex.Core.Connection;
 
 namespace Renledex.Core.Members
 {
+    using Math = System.Math;
     /// <summary>
     /// This class is the "Super class" for examining segments of wall on the member-level. Other
     /// analysis routines can then be build from one single StructuralMember, or using several.

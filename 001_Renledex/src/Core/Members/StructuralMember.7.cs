@@ -7,20 +7,15 @@ using static Renledex.Analysis.SAC2.Methods.Structural;
 using Renledex.Analysis.SAC2.Preprocessing;
 using Renledex.Analysis.SAC2.Results;
 using Renledex.Core.BoundaryConditions;
-using Renledex.Core.Enumerations;
-using Renledex.Core.Units;
-using Renledex.Drawing.Geometry.Shapes.Line;
-using Renledex.ExceptionHandling;
 using Renledex.Core.Entity;
 using Renledex.Core.Force;
 using Renledex.Core.Geometry;
-using Renledex.Core.Message;
-using Renledex.Core.MaterialProperty;
 using Renledex.Core.Reinforcement;
 using Renledex.Core.Section;
 
 namespace Renledex.Core.Members
 {
+    using Math = System.Math;
     public partial class StructuralMember : StaticEntity
     {
         /// <summary>

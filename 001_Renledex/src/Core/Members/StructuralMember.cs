@@ -1,4 +1,4 @@
-using Renledex.Analysis.SAC2.Methods.Structural;
+using static Renledex.Analysis.SAC2.Methods.Structural;
 using Renledex.Analysis.SAC2.Results;
 using Renledex.Core.BoundaryConditions;
 using Renledex.Core.Connection;
@@ -15,6 +15,7 @@ using System.Linq;
 
 namespace Renledex.Core.Members
 {
+    using Math = System.Math;
 	[Serializable]
 	public partial class StructuralMember : StaticEntity
 	{

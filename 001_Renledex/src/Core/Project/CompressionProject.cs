@@ -7,9 +7,8 @@ using Renledex.Core.Members;
 using Renledex.Core.Section;
 using Renledex.Core.StrippingHandling;
 using Renledex.Core.Structure;
-using Renledex.Core.Structure.StructuralSystem;
+using static Renledex.Core.Structure.StructuralSystem;
 using Renledex.Core.Voids;
-using Renledex.Settings;
 using Renledex.Utilities;
 using Renledex.Utilities.Enums;
 using System;
@@ -24,13 +23,10 @@ using Renledex.Analysis.SAC2.Preprocessing;
 using Renledex.Core;
 using Renledex.Core.Interfaces;
 using Renledex.Core.Material;
-using Renledex.Core.Force.LoadGeneration;
 using System.Windows.Controls;
-using Renledex.Core.LateralStability;
 using Renledex.Utilities.RangeValidation;
 using System.Windows;
 using System.Windows.Input;
-using Renledex.Core.KnifeBearingDetails;
 using Renledex.Core.Connection;
 using Renledex.Interface;
 using Renledex.Core.Reinforcement;
@@ -38,6 +34,7 @@ using System.Collections.ObjectModel;
 
 namespace Renledex.Core.Project
 {
+    using Math = System.Math;
     /// <summary>
     /// This Class is used for when a Precast Wall Panel unit is not defined and will define a panel.
     /// </summary>

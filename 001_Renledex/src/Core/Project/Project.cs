@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
 using System.Windows.Markup;
+using DependsOnAttribute = Renledex.Utilities.DependsOnAttribute;
 
 namespace Renledex.Core.Project
 {

@@ -6,7 +6,6 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Input;
-using Renledex.Core.Utilities;
 using Renledex.Core.Material;
 using Renledex.Core.Force;
 using Renledex.Core.Reinforcement;

@@ -11,6 +11,7 @@ using System.Linq;
 
 namespace Renledex.Core.Reinforcement
 {
+    using Math = System.Math;
     /// <summary>
     /// Bar size entry in the reinforcement library: a nominal size, its layer count, whether it is
     /// offered, and the spacings it may use.

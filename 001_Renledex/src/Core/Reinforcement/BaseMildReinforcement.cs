@@ -2,7 +2,6 @@ using Renledex.Core.Entity;
 using Renledex.Core.Interfaces;
 using Renledex.Core.Material;
 using Renledex.Core.Math;
-using Renledex.Core.Sections;
 using Renledex.Utilities;
 using System;
 using System.Linq.Expressions;

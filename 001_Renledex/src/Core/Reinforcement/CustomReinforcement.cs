@@ -6,6 +6,7 @@ using Renledex.Core.Interfaces;
 
 namespace Renledex.Core.Reinforcement
 {
+    using Math = System.Math;
     [Serializable]
     public class CustomReinforcement : AbstractReinforcement, IRenledexRead<CustomReinforcement>, IRenledexWrite
     {

@@ -6,11 +6,11 @@ using Renledex.Core.Interfaces;
 using System.IO;
 using Renledex.Utilities;
 using Renledex.Core.Material;
-using Renledex.Core.Extensions;
 using Renledex.Utilities.RangeValidation;
 
 namespace Renledex.Core.Reinforcement
 {
+    using Math = System.Math;
     /// <summary>
     /// Represents a weld mesh.
     /// </summary>

@@ -6,7 +6,6 @@ using Renledex.Core.Interfaces;
 using System.IO;
 using Renledex.Utilities;
 using Renledex.Core.Material;
-using Renledex.Core.Extensions;
 using Renledex.Utilities.RangeValidation;
 
 namespace Renledex.Core.Reinforcement

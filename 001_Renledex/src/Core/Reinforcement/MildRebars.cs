@@ -11,6 +11,7 @@ using Renledex.Core.Reinforcement;
 
 namespace Renledex.Core.Reinforcement
 {
+    using Math = System.Math;
     [Serializable]
     public class MildRebars : BaseMildReinforcement
 	{            

@@ -1,4 +1,5 @@
 namespace Renledex.Core.Section {
+    using Math = System.Math;
     using Renledex.Core.Entity;
     using Renledex.Core.Geometry;
     using Renledex.Core.Interfaces;

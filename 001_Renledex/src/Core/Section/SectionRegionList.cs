@@ -4,12 +4,11 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using Renledex.Core.Connection;
 using Renledex.Core.Geometry;
-using Renledex.Utilities.CrossSectionalShape;
-using Renledex.Utilities.Geometry;
 using Renledex.Utilities.RangeValidation;
 
 namespace Renledex.Core.Section
 {
+    using Math = System.Math;
     ///<summary>
     /// Used for defining the shape of particular instance of SectionVariability
     /// Define a Rectangular section variability along the beam by creating SectionVariability

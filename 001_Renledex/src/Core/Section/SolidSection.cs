@@ -2,11 +2,8 @@ using System;
 using Renledex.Core.Entity;
 using Renledex.Core.Material;
 using Renledex.Utilities;
-using Renledex.Utilities.Entity;
-using Renledex.Utilities.Geometry;
 using devDept.Eyeshot.Entities;
 using devDept.Geometry;
-using Renledex.Utilities.LoadCombination;
 
 namespace Renledex.Core.Section
 {

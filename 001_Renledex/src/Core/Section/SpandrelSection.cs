@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using Renledex.Core.Voids;
-using Renledex.Utilities.Entity;
 using Renledex.Core.Section;
 using Renledex.Core.Geometry;
 using Renledex.Core.Reinforcement;

@@ -4,12 +4,10 @@ using Renledex.Core.Geometry;
 using Renledex.Core.Material;
 using Renledex.Core.Interfaces;
 using Renledex.Utilities;
-using Renledex.Utilities.Extensions;
 using Renledex.Core.Voids;
 using Renledex.Core.Section;
 using Renledex.Core.LinAlg;
 using Renledex.Core.Math;
-using Renledex.Core.Optimization;
 using System.Windows;
 using System.Xml.Serialization;
 

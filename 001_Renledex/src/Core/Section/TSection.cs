@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel.DataAnnotations;
 using Renledex.Core.Voids;
-using Renledex.Utilities.Entity;
 using Renledex.Core.Section;
 using Renledex.Core.Geometry;
 

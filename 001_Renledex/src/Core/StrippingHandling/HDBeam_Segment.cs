@@ -1,4 +1,3 @@
-using Renledex.Utilities.Extensions;
 using System.Windows;
 using Renledex.Core.Geometry;
 using Renledex.Core.Section;

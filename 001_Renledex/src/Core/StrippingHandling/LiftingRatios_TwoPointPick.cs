@@ -1,5 +1,4 @@
 using Renledex.Core;
-using MathNet.Numerics.LinearAlgebra;
 using Renledex.Core.Interfaces;
 using Renledex.Core.Section;
 using System.ComponentModel;

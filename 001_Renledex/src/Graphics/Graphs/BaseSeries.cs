@@ -7,6 +7,7 @@ using System.Windows.Data;
 using System.Windows.Documents;
 using System.Windows.Media;
 using System.Windows.Shapes;
+using Line = System.Windows.Shapes.Line;
 
 namespace Renledex.Graphics.Graphs
 {

@@ -1,4 +1,3 @@
-using Renledex.Core.Containers;
 using Renledex.Core.Geometry;
 using Renledex.Core.Math;
 using Renledex.Culvert;

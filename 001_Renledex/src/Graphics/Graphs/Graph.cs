@@ -6,6 +6,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Shapes;
+using Line = System.Windows.Shapes.Line;
 
 namespace Renledex.Graphics.Graphs
 {

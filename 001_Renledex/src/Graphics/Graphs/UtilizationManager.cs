@@ -10,6 +10,7 @@ using System.Windows.Documents;
 using Renledex.Core.Geometry;
 using Renledex.Utilities;
 using Renledex.Interface;
+using Point = System.Windows.Point;
 
 namespace Renledex.Graphics.Graphs
 {

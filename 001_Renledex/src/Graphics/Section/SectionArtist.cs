@@ -8,6 +8,7 @@ using Renledex.Core.Members;
 using Renledex.Core.Reinforcement;
 using Renledex.Core.Section;
 using Renledex.Utilities;
+using Point = System.Windows.Point;
 
 namespace Renledex.Graphics.Section
 

@@ -2,23 +2,18 @@ using System;
 
 //Dependencies
 using Renledex.Analysis.SAC2;
-using Renledex.Analysis.SAC2.Forces;
 using Renledex.Analysis.SAC2.Results;
 
 //Local Dependencies
 using Renledex.Core;
 using Renledex.Core.Entity;
-using Renledex.Core.Fabrication;
 using Renledex.Core.Members;
-using Renledex.Core.Members.AISC;
 using Renledex.Core.Project;
 using Renledex.Core.Voids;
 using Renledex.Core.Reinforcement;
 using Renledex.Core.Connection;
-using Renledex.Core.Connection.Components;
-using Renledex.Core.Connection.AISC;
 using Renledex.Utilities;
-using Renledex.Utilities.Converter;
+using static Renledex.Utilities.Converter;
 using Renledex.Utilities.Enums;
 using Renledex.Utilities.RangeValidation;
 

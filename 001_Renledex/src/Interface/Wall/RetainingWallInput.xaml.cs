@@ -8,7 +8,6 @@ using System.Windows.Resources;
 using Renledex.Core.Material;
 using Renledex.Core.Force;
 using Renledex.Core.Project;
-using Renledex.Core.Librarys;
 using Renledex.Core.Reinforcement;
 
 namespace Renledex.Interface.Wall

@@ -11,7 +11,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Shapes;
-using Renledex.Interface.Retaining;
 using Renledex.Utilities;
 using Renledex.Utilities.Enums;
 using Renledex.Graphics.Dimension;

@@ -5,8 +5,7 @@ using System.Globalization;
 using System.Windows;
 using System.Windows.Data;
 using Renledex.Core.Reinforcement;
-using Renledex.Support;
-using Renledex.Utilities.EnumerationExtension;
+using static Renledex.Utilities.EnumerationExtension;
 
 namespace Renledex.Utilities.BindingConverters
 {

@@ -4,8 +4,7 @@ using System.ComponentModel;
 using System.Globalization;
 using System.Windows.Data;
 using Renledex.Core.Reinforcement;
-using Renledex.Support;
-using Renledex.Utilities.EnumerationExtension;
+using static Renledex.Utilities.EnumerationExtension;
 
 namespace Renledex.Utilities.BindingConverters
 {

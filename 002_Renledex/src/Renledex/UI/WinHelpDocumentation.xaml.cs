@@ -1,5 +1,4 @@
 using DevExpress.Pdf;
-using DevExpress.Pdf.Drawing;
 using DevExpress.Xpf.PdfViewer;
 using System;
 using System.Collections.Generic;

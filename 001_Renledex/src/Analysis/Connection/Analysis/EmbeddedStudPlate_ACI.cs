@@ -9,7 +9,6 @@ using System.Windows.Shapes;
 using System.Windows.Controls;
 using Renledex.Core.Entity;
 using Renledex.Graphics.Dimension;
-using Renledex.Core.Analysis;
 using System.Collections.Specialized;
 using Renledex.Core.Geometry;
 using System.Windows.Media;

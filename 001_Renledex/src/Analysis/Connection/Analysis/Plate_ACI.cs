@@ -1,10 +1,8 @@
 using Renledex.Core.Entity;
 using Renledex.Core.Connection;
-using Renledex.Core.Steel;
 using Renledex.Utilities;
 using DevExpress.Mvvm;
 using System;
-using Renledex.AISC.Helper;
 
 namespace Renledex.Analysis.Connection.Analysis
 {

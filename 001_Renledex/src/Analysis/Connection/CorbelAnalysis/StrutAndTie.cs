@@ -5,7 +5,6 @@ using System.Linq;
 using Renledex.Core.DesignCodes;
 using Renledex.Core.Force;
 using Renledex.Core.Interfaces;
-using Renledex.Serialization;
 using Renledex.Utilities;
 using Renledex.Analysis.StrutAndTie;
 using Renledex.Core.Material;

@@ -1,4 +1,3 @@
-using Renledex.Analysis.SAC2.Results.Charting;
 using System;
 using System.Linq;
 

@@ -1,20 +1,11 @@
 using Renledex.Utilities.RangeValidation;
-using Renledex.Utilities.ErrorValidation;
-using Renledex.Utilities.StringValidation;
-using Renledex.Core.UnitsConversion;
 using System;
 using System.Windows;
 using System.Windows.Controls;
 using DevExpress.Xpf.Ribbon;
 using DevExpress.Xpf.Core;
 using DevExpress.Xpf.LayoutControl;
-using Renledex.Core.Sections.ISections;
-using Renledex.Core.Sections.ValueSections;
 using System.Windows.Controls.Primitives;
-using Renledex.Analysis.SAC2.AttributesVoids;
-using Renledex.Analysis.SAC2.ClassViewGroups;
-using Renledex.Analysis.SAC2.Components.Connections;
-using Renledex.Analysis.SAC2.AreaPlacement;
 
 
 

@@ -6,9 +6,7 @@ using Renledex.Core.Voids;
 using Renledex.Core.Reinforcement;
 using Renledex.Core.Connection;
 using Renledex.Utilities.RangeValidation;
-using Renledex.Analysis.SAC2.Parameters;
 using Renledex.Analysis.SAC2.Results;
-using MateSolve;
 using AlreDor;
 
 namespace Renledex.Analysis.SAC2.Methods

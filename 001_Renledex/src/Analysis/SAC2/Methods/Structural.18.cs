@@ -6,14 +6,8 @@ using DevExpress.Xpf.Ribbon;
 using Renledex.Analysis;
 using Renledex.Core;
 using Renledex.Core.Members;
-using Renledex.Core.Loads;
-using Renledex.Core.ProjectInformation.Units;
-using Renledex.Scripting;
 using Renledex.Utilities;
-using Renledex.Core.Materials;
-using Renledex.Global;
 using System.Reflection;
-using Renledex.ProjectInformation;
 using Renledex.Analysis.SAC2.Results;
 
 namespace Renledex.Analysis.SAC2.Methods

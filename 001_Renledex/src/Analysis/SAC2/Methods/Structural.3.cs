@@ -1,6 +1,5 @@
 using System;
 using Renledex.Core;
-using Renledex.Mathematics;
 using Renledex.Analysis.SAC2.Results;
 
 namespace Renledex.Analysis.SAC2.Methods

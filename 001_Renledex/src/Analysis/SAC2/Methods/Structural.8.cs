@@ -12,7 +12,6 @@ namespace Renledex.Analysis.SAC2.Methods
     using System.Windows.Ink;
     using Renledex.Analysis.SAC2;
     using Renledex.Core;
-    using Renledex.Core.StrucInput;
 
     public static partial class Structural
     {

@@ -4,22 +4,12 @@ using System.Windows;
 using DevExpress.Xpf.Core;
 using DevExpress.Xpf.Ribbon;
 using Renledex.Analysis;
-using Renledex.Analysis.GirderProperties;
 using Renledex.Core;
 using Renledex.Core.Geometry;
 using Renledex.Core.Members;
-using Renledex.Core.Loads;
-using Renledex.Core.ProjectInformation.Units;
 using Renledex.Core.Reinforcement;
-using Renledex.Core.Sections;
-using Renledex.Scripting;
 using Renledex.Utilities;
-using Renledex.Core.Materials;
-using Renledex.Global;
 using System.Linq;
-using Renledex.ProjectInformation;
-using Renledex.Analysis.AASHTO.LRFD2010.Prestress;
-using Renledex.Reporting;
 
 namespace Renledex.Analysis.SAC2.Methods
 {

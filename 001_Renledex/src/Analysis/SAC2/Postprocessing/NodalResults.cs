@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using Renledex.Analysis.SAC2.Methods.Structural;
+using static Renledex.Analysis.SAC2.Methods.Structural;
 using Renledex.Analysis.SAC2.Results;
 
 namespace Renledex.Analysis.SAC2.Postprocessing

@@ -1,6 +1,6 @@
 #region Using Directives
 
-using Renledex.Analysis.SAC2.Methods.Structural;
+using static Renledex.Analysis.SAC2.Methods.Structural;
 using Renledex.Core.Members;
 using Renledex.Core.Section;
 using System;

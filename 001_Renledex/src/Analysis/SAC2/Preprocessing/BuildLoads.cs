@@ -2,7 +2,7 @@
 
 using System;
 using System.Collections.Generic;
-using Renledex.Analysis.SAC2.Methods.Structural;
+using static Renledex.Analysis.SAC2.Methods.Structural;
 using Renledex.Core.Force;
 using Renledex.Core.Geometry;
 using Renledex.Core.Members;

@@ -1,6 +1,6 @@
 using System.Linq;
-using Renledex.Analysis.SAC2.Methods.Biaxial;
-using Renledex.Analysis.SAC2.Methods.Structural;
+using static Renledex.Analysis.SAC2.Methods.Biaxial;
+using static Renledex.Analysis.SAC2.Methods.Structural;
 
 namespace Renledex.Analysis.SAC2.Preprocessing
 {

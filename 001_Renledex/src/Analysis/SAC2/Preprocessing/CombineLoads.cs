@@ -1,4 +1,4 @@
-using Renledex.Analysis.SAC2.Methods.Structural;
+using static Renledex.Analysis.SAC2.Methods.Structural;
 
 namespace Renledex.Analysis.SAC2.Preprocessing
 {

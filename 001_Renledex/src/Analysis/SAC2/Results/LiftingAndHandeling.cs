@@ -1,4 +1,3 @@
-using Renledex.Analysis.SAC2.StandardSolvers;
 
 namespace Renledex.Analysis.SAC2.Results
 {

@@ -13,8 +13,6 @@ using Renledex.Core.Project;
 using Renledex.Core.Math;
 using Renledex.Core.Entity;
 using Renledex.Core.BoundaryConditions;
-using Renledex.Core.Properties;
-using Renledex.Core.Members.SIMembers;
 using Renledex.Core;
 
 namespace Renledex.Interface.Compression
@@ -22,7 +20,7 @@ namespace Renledex.Interface.Compression
     /// <summary>
     /// This class handles adding the structural model to the CFPM drawings.
     /// </summary>
-	    public static class CompressionDrawings
+	    public static partial class CompressionDrawings
 	    {
         #region -- Methods --
         /// <summary>

@@ -10,7 +10,7 @@ using Renledex.Core.Project;
 
 namespace Renledex.Interface.Compression
 {
-    public static class CompressionDrawings
+    public static partial class CompressionDrawings
     {
 
         /// <summary>

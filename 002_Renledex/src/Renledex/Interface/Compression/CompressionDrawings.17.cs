@@ -11,7 +11,7 @@ using Renledex.Core.Members;
 
 namespace Renledex.Interface.Compression
 {
-    public static class CompressionDrawings
+    public static partial class CompressionDrawings
     {
         public static void DrawWallSide(ref Canvas memberCanvas, CompressionProject c, bool bDrawInsulation, 
                                         bool bDrawSupports, double exteriorPos, Thickness margins)

@@ -7,17 +7,11 @@ using DevExpress.Xpf.Core;
 using System.Windows.Shapes;
 using System.Windows.Media;
 using Renledex.Core.Project;
-using Renledex.Core.Rebar;
 using Renledex.Core.Geometry;
 using Renledex.Graphics.Dimension;
 using Renledex.Core;
-using Renledex.Interface.Graphics;
-using Utilities.ProgressDialogWindow;
-using Renledex.Core.PLUS;
 using Renledex.Utilities.Enums;
 using Renledex.Utilities;
-using Renledex.Core.Rebar.GeneralGUIS;
-using Renledex.Core.Rebar.MeshSpacings;
 using System.Windows.Shapes;
 
 namespace Renledex.Interface.Compression

@@ -8,9 +8,8 @@ using System.Windows.Media;
 using System.Windows.Shapes;
 using Renledex.Core.BoundaryConditions;
 using Renledex.Core.Force;
-using Renledex.Core.Members.CompressionMember;
+using static Renledex.Core.Members.CompressionMember;
 using Renledex.Core.Project;
-using Renledex.Core.References;
 using Renledex.Graphics;
 using Renledex.Utilities;
 

@@ -8,8 +8,6 @@ using System.Windows.Shapes;
 using System.Windows.Media;
 using System.Windows.Input;
 
-using PLUS;
-using DevExpress.Xpf;
 using DevExpress.Xpf.LayoutControl;
 using devDept.Eyeshot;
 

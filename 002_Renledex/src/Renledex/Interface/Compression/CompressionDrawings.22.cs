@@ -2,7 +2,6 @@ using Renledex.Core.Force;
 using Renledex.Core.Geometry;
 using Renledex.Core.LinAlg;
 using Renledex.Core.Math;
-using Renledex.Interface.WallDrawings;
 using Renledex.Utilities;
 using System;
 using System.Collections.Generic;
@@ -13,6 +12,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Shapes;
+using Point = System.Windows.Point;
 
 namespace Renledex.Interface.Compression
 {

@@ -1,4 +1,3 @@
-using Renledex.Core.CompleteDesignSections;
 using Renledex.Core.Geometry;
 using Renledex.Core.Reinforcement;
 using Renledex.Core.Members;

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 
 using Renledex.Core;
 using Renledex.Core.Wall;
-using Renledex.Core.CLT;
 using Renledex.Core.Project;
 
 namespace Renledex.Interface.Compression

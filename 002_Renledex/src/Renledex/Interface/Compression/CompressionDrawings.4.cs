@@ -8,7 +8,7 @@ using System.Windows.Shapes;
 using Renledex.Core;
 using Renledex.Core.Geometry;
 using Renledex.Core.Members;
-using Renledex.Core.Members.CompressionMember;
+using static Renledex.Core.Members.CompressionMember;
 using Renledex.Core.Project;
 using Renledex.Graphics.Dimension;
 using Renledex.Utilities;

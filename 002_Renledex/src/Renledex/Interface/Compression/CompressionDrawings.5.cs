@@ -1,6 +1,5 @@
 using Renledex.Core;
 using Renledex.Core.Geometry;
-using Renledex.Graphics.Panels;
 using Renledex.Graphics.Dimension;
 using System;
 using System.Collections.Generic;
@@ -11,9 +10,6 @@ using System.Windows.Media;
 using Renledex.Utilities;
 using CallaDor;
 using Renledex.Core.Members;
-using Renledex.Interface.Global;
-using Renledex.Graphics.Alignments;
-using Renledex.Graphics.Profiles;
 using Renledex.Utilities.Enums;
 
 namespace Renledex.Interface.Compression

@@ -7,7 +7,7 @@ using Renledex.Core;
 using Renledex.Core.Force;
 using Renledex.Core.Geometry;
 using Renledex.Core.Members;
-using Renledex.Core.Members.CompressionMember;
+using static Renledex.Core.Members.CompressionMember;
 using Renledex.Core.Section;
 using Renledex.Core.Project;
 using Renledex.Graphics.Dimension;

@@ -1,4 +1,3 @@
-using Renledex.Core.CompleteDesignSections;
 using Renledex.Core.Geometry;
 using Renledex.Core.Members;
 using Renledex.Core.Project;
@@ -9,9 +8,7 @@ using Microsoft.Win32;
 using System.Windows;
 using System.Windows.Controls;
 using Renledex.Core.Entity;
-using Renledex.Core.Project.Wall;
 using System.ComponentModel;
-using Renledex.Core.Project.Beam;
 using Renledex.UI;
 
 namespace Renledex.Interface.Compression

@@ -13,6 +13,7 @@ using Renledex.Graphics.Graphs;
 using Renledex.Graphics.Graphs.Series;
 using Renledex.Utilities;
 using Renledex.Utilities.Enums;
+using Point = System.Windows.Point;
 
 namespace Renledex.Interface.Compression
 {

@@ -9,7 +9,6 @@ using Renledex.Graphics.Graphs;
 using Renledex.Core.Project;
 using Renledex.Interface;
 using System.Windows.Media;
-using Renledex.Interface.Erection;
 using Renledex.Core.Geometry;
 using Renledex.Utilities.Enums;
 using Renledex.Core.Entity;

@@ -5,11 +5,8 @@ using DevExpress.Xpf.Bars;
 using Renledex.Core;
 using System.Windows;
 using Renledex.Core.Material;
-using Renledex.Loads;
 using System.Windows.Media;
-using Renledex.Core.Analysis;
 using Renledex.Core.Members;
-using Renledex.ExceptionSender;
 using System.Windows.Controls;
 
 namespace Renledex.Interface.Compression {

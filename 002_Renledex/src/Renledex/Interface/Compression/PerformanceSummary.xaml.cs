@@ -8,7 +8,7 @@ using Renledex.Core.Geometry;
 using Renledex.Core.Math;
 using Renledex.Core.Reinforcement;
 using Renledex.Graphics.Graphs;
-using Renledex.Interface.Compression.CompressionDrawings;
+using static Renledex.Interface.Compression.CompressionDrawings;
 using Renledex.Utilities;
 using CoreProject = Renledex.Core.Project.Project;
 using Length = Renledex.Utilities.Enums.Length;

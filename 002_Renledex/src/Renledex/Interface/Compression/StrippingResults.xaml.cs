@@ -9,8 +9,6 @@ using System.Windows.Media;
 
 using Renledex.Core.Project;
 using Renledex.Core.Members;
-using Renledex.Core.Types;
-using PLUS.GUI.Views;
 using Renledex.Core.Geometry;
 
 using Renledex.Graphics.Graphs;

@@ -6,9 +6,7 @@ using System.Windows.Controls;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 
-using Renledex.Core.Concrete;
 using Renledex.Core.Reinforcement;
-using Renledex.Core.Materials;
 using Renledex.Core.Members;
 using Renledex.Core.Project;
 using Renledex.Graphics.Graphs;

@@ -12,7 +12,6 @@ using System.Windows.Shapes;
 using Renledex.Core.Project;
 using DevExpress.Xpf.Grid;
 using Renledex.Interface.Compression;
-using Renledex.Core.HollowCore;
 using Renledex.Core.Entity;
 using Renledex.Core.Voids;
 

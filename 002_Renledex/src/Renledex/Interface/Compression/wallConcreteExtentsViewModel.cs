@@ -3,9 +3,8 @@ using System.Windows;
 using System.Windows.Controls;
 using DevExpress.Xpf.LayoutControl;
 using Renledex.Core.Members;
-using Renledex.Core.Members.CompressionMember;
+using static Renledex.Core.Members.CompressionMember;
 using Renledex.Core.Voids;
-using Renledex.Interface.Project;
 
 namespace Renledex.Interface.Compression
 {

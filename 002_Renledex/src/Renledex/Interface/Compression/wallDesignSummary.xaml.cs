@@ -8,12 +8,6 @@ using System.Windows.Documents;
 using System.Windows.Media.Imaging;
 using System.Windows.Shapes;
 using Renledex.Core.Project;
-using Renledex.Utilities.Interface.Controls;
-using Renledex.Utilities.Math;
-using Renledex.Utilities.WPF;
-using Renledex.Utilities.DevExpress;
-using Renledex.Utilities.Windows;
-using Renledex.Utility.PrimitiveExtensionMethods;
 
 namespace Renledex.Interface.Compression
 {

@@ -9,7 +9,7 @@ using System.Windows.Media;
 using DevExpress.Xpf.Editors;
 using devDept.Eyeshot;
 using System.Windows.Input;
-using Renledex.Core.Members.CompressionMember;
+using static Renledex.Core.Members.CompressionMember;
 using DevExpress.Xpf.Grid;
 using Renledex.Core;
 using Renledex.Core.Entity;

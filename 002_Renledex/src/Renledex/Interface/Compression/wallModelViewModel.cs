@@ -2,7 +2,7 @@ using Renledex.Core.BoundaryConditions;
 using Renledex.Core.Entity;
 using Renledex.Core.Force;
 using Renledex.Core.Math;
-using Renledex.Core.Members.CompressionMember;
+using static Renledex.Core.Members.CompressionMember;
 using Renledex.Core.Project;
 using CallaDor;
 using Microsoft.Win32;

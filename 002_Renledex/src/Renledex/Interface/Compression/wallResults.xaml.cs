@@ -17,7 +17,7 @@ using Renledex.Utilities;
 using System.ComponentModel;
 using System.Windows.Data;
 using System.Collections.ObjectModel;
-using Renledex.Core.Members.OutputData;
+using static Renledex.Core.Members.OutputData;
 using System.Runtime.CompilerServices;
 using Renledex.Core.Geometry;
 

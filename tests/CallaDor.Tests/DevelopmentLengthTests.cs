@@ -1,0 +1,17 @@
+using Renledex.Core.Members;
+using Xunit;
+
+namespace CallaDor.Tests
+{
+    public class DevelopmentLengthTests
+    {
+        [Fact]
+        public void RebarCompressionTakesLargerOfTheTwoExpressionsAndAtLeastEightInches()
+        {
+            // ACI 318-14 25.4.9.2: fy / (50 sqrt(fc)) db = 60000 / (50 * 63.246) * 1.0 = 18.97 in > 0.0003 fy db = 18 in.
+            Assert.Equal(18.974, ACI318_14_DevelopmentLength.DevelopmentLength_Rebar_Compression(4000, 60000, 1.0), 3);
+            // A #3 bar: 7.12 in and 6.75 in both fall under the 8 in floor.
+            Assert.Equal(8.0, ACI318_14_DevelopmentLength.DevelopmentLength_Rebar_Compression(4000, 60000, 0.375), 6);
+        }
+    }
+}
