@@ -26,6 +26,10 @@ public static class ListExtensions
         list.Add(addition);
         return true;
     }
+    public static bool IsNullOrEmpty<T>(this List<T> list)
+    {
+        return list == null || list.Count == 0;
+    }
     public static string Label<Q, T>(this Dictionary<Q, T> Dict)
     {
         // Each key is followed by "\n", so the result ends with a newline; an empty dictionary

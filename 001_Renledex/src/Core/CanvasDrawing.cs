@@ -8,6 +8,9 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Shapes;
+using Line = System.Windows.Shapes.Line;
+using Point = System.Windows.Point;
+using Polygon = System.Windows.Shapes.Polygon;
 
 namespace Renledex.Core
 {

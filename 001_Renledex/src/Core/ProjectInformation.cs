@@ -379,13 +379,13 @@ namespace Renledex.Core
                 // symbols are written out so that their capital letters are kept.
                 switch (OutputUnits._forceSmall)
                 {
-                    case Force.LB:
+                    case Utilities.Enums.Force.LB:
                         return OutputUnits._forceSmall.ToString().ToLower();
-                    case Force.K:
+                    case Utilities.Enums.Force.K:
                         return OutputUnits._forceSmall.ToString().ToLower();
-                    case Force.N:
+                    case Utilities.Enums.Force.N:
                         return "N";
-                    case Force.KN:
+                    case Utilities.Enums.Force.KN:
                         return "kN";
                     // Reached for any value outside the four listed members, for example an
                     // unknown integer restored by ReadFile. A binding that reads this property
@@ -398,7 +398,7 @@ namespace Renledex.Core
             {
                 if (Enum.IsDefined(typeof(Utilities.Enums.Force), value) == true)
                 {
-                    Force unit;
+                    Utilities.Enums.Force unit;
                     unit = (Utilities.Enums.Force)Enum.Parse(typeof(Utilities.Enums.Force), value);
                     OutputUnits._forceSmall = unit;
                     NotifyPropertyChanged("ForceSmall_Str");
@@ -412,13 +412,13 @@ namespace Renledex.Core
             {
                 switch (OutputUnits._forceLarge)
                 {
-                    case Force.LB:
+                    case Utilities.Enums.Force.LB:
                         return OutputUnits._forceLarge.ToString().ToLower();
-                    case Force.K:
+                    case Utilities.Enums.Force.K:
                         return OutputUnits._forceLarge.ToString().ToLower();
-                    case Force.N:
+                    case Utilities.Enums.Force.N:
                         return "N";
-                    case Force.KN:
+                    case Utilities.Enums.Force.KN:
                         return "kN";
                     default:
                         throw new Exception("No such unit");
@@ -428,7 +428,7 @@ namespace Renledex.Core
             {
                 if (Enum.IsDefined(typeof(Utilities.Enums.Force), value) == true)
                 {
-                    Force unit;
+                    Utilities.Enums.Force unit;
                     unit = (Utilities.Enums.Force)Enum.Parse(typeof(Utilities.Enums.Force), value);
                     OutputUnits._forceLarge = unit;
                     NotifyPropertyChanged("ForceLarge_Str");
@@ -912,8 +912,8 @@ namespace Renledex.Core
                     AreaSmall = Area.MM2;
                     AreaLarge = Area.M2;
                     AreaPerLength = AreaPerLength.MM2PM;
-                    ForceSmall = Force.N;
-                    ForceLarge = Force.KN;
+                    ForceSmall = Utilities.Enums.Force.N;
+                    ForceLarge = Utilities.Enums.Force.KN;
                     MomentSmall = Moment.NM;
                     MomentLarge = Moment.KNM;
                     LineLoadSmall = LineLoad.NPM;
@@ -939,8 +939,8 @@ namespace Renledex.Core
                     AreaSmall = Area.IN2;
                     AreaLarge = Area.FT2;
                     AreaPerLength = AreaPerLength.IN2PFT;
-                    ForceSmall = Force.LB;
-                    ForceLarge = Force.K;
+                    ForceSmall = Utilities.Enums.Force.LB;
+                    ForceLarge = Utilities.Enums.Force.K;
                     MomentSmall = Moment.KIPIN;
                     MomentLarge = Moment.KIPFT;
                     LineLoadSmall = LineLoad.PLF;

@@ -125,7 +125,7 @@ namespace Renledex.Utilities
             if (fractionOutput)
             {
                 feet = Math.Abs(feet);
-                if (units == Units.Imperial)
+                if (units == Units.USCustomary)
                 {
                     // E.g. 5.3 ft: num 5, remainder 3.6 in, inches 3, inchFraction 0.6, which
                     // rounds to 0.625 and gives 5'-3⅝".
@@ -219,7 +219,7 @@ namespace Renledex.Utilities
             else
             {
                 feet = Math.Abs(feet);
-                if (units == Units.Imperial)
+                if (units == Units.USCustomary)
                 {
                     var num = (int)feet;
                     var remainder = (feet - num) * 12;

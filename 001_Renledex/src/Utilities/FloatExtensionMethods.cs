@@ -806,7 +806,7 @@ namespace Renledex.Utilities
         }
 
         /// <summary>
-        /// Only IN2PF and MM2PM are handled, so every other pair throws. The factor is made from an
+        /// Only IN2PFT and MM2PM are handled, so every other pair throws. The factor is made from an
         /// area factor divided by a length factor.
         /// </summary>
         public static float Convert(AreaPerLength from, AreaPerLength to)
@@ -814,10 +814,10 @@ namespace Renledex.Utilities
             float val = 1;
             switch (from)
             {
-                case AreaPerLength.IN2PF:
+                case AreaPerLength.IN2PFT:
                     switch (to)
                     {
-                        case AreaPerLength.IN2PF:
+                        case AreaPerLength.IN2PFT:
                             return val;
                         case AreaPerLength.MM2PM:
                             // This is square inches per foot converted to square millimetres per
@@ -830,7 +830,7 @@ namespace Renledex.Utilities
                 case AreaPerLength.MM2PM:
                     switch (to)
                     {
-                        case AreaPerLength.IN2PF:
+                        case AreaPerLength.IN2PFT:
                             // This is square millimetres per metre converted to square inches per
                             // foot. For example, 0.0015500031 in² / 3.28084 ft is about 0.000472.
                             return val.MM2_IN2() / M_FT(1);

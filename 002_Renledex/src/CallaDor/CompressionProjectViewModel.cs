@@ -428,7 +428,7 @@ namespace CallaDor
             this.VerifyReinforcement();
 
             //Execute analysis
-            this.Project.BuildModel(ref runMainAnalysis);
+            this.Project.BuildModel(out runMainAnalysis);
             // SAC2
             if (!runMainAnalysis)
             {
@@ -436,6 +436,7 @@ namespace CallaDor
                 // AnalysisUpToDate stays false from the start of the run.
                 this.UpdateProgressBar(100, "Analysis Failed.");
                 Errors.Add("The model is not valid. Please verify concrete extents form a continuous member.");
+                this.project.UnpauseAndClearPropertyChanged();
                 return;
             }
 
@@ -447,22 +448,24 @@ namespace CallaDor
             // Set again after each progress update, because pumping messages in Wait can let the
             // cursor be reset.
             Mouse.SetCursor(Cursors.Wait);
-            this.Project.RunInPlaceAnalysis(ref runInPlaceAnalysis);
+            this.Project.RunInPlaceAnalysis(out runInPlaceAnalysis);
             if(! runInPlaceAnalysis)
             {
                 this.UpdateProgressBar(100, "Analysis Failed.");
                 Errors.Add("Structure is unstable. Please check extents, restraints, and material properties.");
+                this.project.UnpauseAndClearPropertyChanged();
                 return;
             }
             
 
             this.UpdateProgressBar(40, "Running Stripping and Handling Analysis...");
             Mouse.SetCursor(Cursors.Wait);
-            this.Project.RunSHAnalaysis(ref runStrippingAndHandlingAnalysis);
+            this.Project.RunSHAnalaysis(out runStrippingAndHandlingAnalysis);
             if(! runStrippingAndHandlingAnalysis)
             {
                 this.UpdateProgressBar(100, "Analysis Failed.");
                 Errors.Add("Structure is unstable. Please check extents, restraints, and material properties.");
+                this.project.UnpauseAndClearPropertyChanged();
                 return;
             }
 

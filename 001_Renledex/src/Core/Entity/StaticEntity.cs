@@ -5,6 +5,7 @@ using System.Collections.Specialized;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
+using System.Linq.Expressions;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using Renledex.Core.Interfaces;
@@ -55,7 +56,7 @@ namespace Renledex.Core.Entity
         /// Calls properties changed for each of the passed in arguments (if not a duplicate)
         /// </summary>
         /// <param name="property">The properties.</param>
-        public void NotifyPropertyChanged(String property)
+        public void NotifyPropertyChanged([CallerMemberName] String property = null)
         {
             //fill the properties queue if pause is requested to be implemented on the parent entity
             if (PausePropertyChanged)
@@ -506,6 +507,11 @@ namespace Renledex.Core.Entity
             }
             return false;
         }
+        protected Boolean SetField<T>(ref T field, T value, Expression<Func<T>> property)
+        {
+            return SetField(ref field, value, ((MemberExpression)property.Body).Member.Name);
+        }
+
         protected Boolean SetField<T>(ref T field, T value, [CallerMemberName] string propertyName = null)
         {
             if (!EqualityComparer<T>.Default.Equals(field, value))

@@ -72,6 +72,18 @@ namespace Renledex.Core.Force {
             return Force.MomentAbout(pt);
         }
 
+        public override double IntegrateX(Point x0, Point x) {
+            return Force.IntegrateX(x0, x);
+        }
+
+        public override double IntegrateY(Point x0, Point x) {
+            return Force.IntegrateY(x0, x);
+        }
+
+        public override double IntegrateZ(Point x0, Point x) {
+            return Force.IntegrateZ(x0, x);
+        }
+
         #endregion Methods
     }
 }

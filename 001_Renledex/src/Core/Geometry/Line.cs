@@ -32,6 +32,14 @@ namespace Renledex.Core.Geometry
         }
 
         /// <summary>
+        /// Copy of another line, with points of its own
+        /// </summary>
+        public Line(Line line)
+        {
+            pts = new Point[] { new Point(line.pts[0]), new Point(line.pts[1]) };
+        }
+
+        /// <summary>
         /// determines if this line and line_2 are coplanar
         /// </summary>
         /// <param name="line_2">line segment to challenge</param>

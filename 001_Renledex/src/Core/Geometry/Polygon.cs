@@ -319,56 +319,8 @@ namespace Renledex.Core.Geometry
         {
             var pol1 = new Point2D() { X = 0, Y = 0 };
 
-            // P is read as a four-corner rectangle. The first row of order holds the long side and
-            // the second row holds the opposite side.
-            var order = new int[2, 2] { { 0, 1 }, { 2, 3 } };
-
-            var l1 = System.Math.Sqrt(System.Math.Pow(P.Verticies[1].Y - P.Verticies[0].Y, 2) + System.Math.Pow(P.Verticies[1].X - P.Verticies[0].X, 2));
-            var l2 = System.Math.Sqrt(System.Math.Pow(P.Verticies[2].Y - P.Verticies[1].Y, 2) + System.Math.Pow(P.Verticies[2].X - P.Verticies[1].X, 2));
-
-            // When the second side is at least as long as the first, the long side is taken as 1-2
-            // and the opposite side as 3-0.
-            if (!(l1 > l2))
-                order = new int[2, 2] { { 1, 2 }, { 3, 0 } };
-
-            // Atan of dy/dx levels the long side with the X axis. A vertical side divides by zero,
-            // which gives plus or minus pi/2.
-            var rotationAngle = System.Math.Atan((P.Verticies[order[0, 1]].Y - P.Verticies[order[0, 0]].Y) / (P.Verticies[order[0, 1]].X - P.Verticies[order[0, 0]].X));
-
-            //Pull the polygons horizontal
-            Rotate(pol1, -rotationAngle);
-            // Both polygons are rotated in place about the origin. This changes the vertices of
-            // the caller's polygon P.
-            P.Rotate(pol1, -rotationAngle);
-
-            //Pull the polygon perpendicular with the part we are looking at
-            var takeOut = System.Math.Min(1, Biaxial.RelativeLocation(this, P.Verticies[order[0, 0]].Y));
-            var takeThrough = System.Math.Min(1, Biaxial.RelativeLocation(this, P.Verticies[order[1, 0]].Y));
-
-            double pos;
-            double wid;
-            if (takeOut < takeThrough)
-            {
-                pos = takeOut;
-                wid = takeThrough;
-            }
-            else
-            {
-                pos = takeThrough;
-                wid = takeOut;
-            }
-
-            var min = BoxMin();
-            var max = BoxMax();
-
-            if (pos < 0)
-            {
-                pos = 0;
-            }
-            if (wid > 1)
-            {
-                wid = 1;
-            }
+            //Pull the polygons horizontal and find the strip P covers
+            LevelStrip(P, pol1, out var rotationAngle, out var pos, out var wid);
 
             //Do the intersection
             var intersection = PolygonSplitter.RectangularIntersection(this, pos, wid);
@@ -387,6 +339,93 @@ namespace Renledex.Core.Geometry
             }
 
             return new MultiPolygon() { Polygons = intersection };
+        }
+
+        /// <summary>
+        /// Calculate what is left of the polygon once the rectangle P is taken away: the pieces
+        /// below P's strip and the pieces above it. It is worked out like Intersection, with the
+        /// same clipping routine run on the two ranges outside the strip. This polygon and P are
+        /// both turned back to their original orientation. Like Intersection, null is returned
+        /// when nothing is left.
+        /// </summary>
+        public MultiPolygon Subtraction(Polygon P)
+        {
+            var pol1 = new Point2D() { X = 0, Y = 0 };
+
+            LevelStrip(P, pol1, out var rotationAngle, out var pos, out var wid);
+
+            // An empty range (pos = 0 when the strip reaches the bottom, or wid = 1 when it reaches
+            // the top) gives no pieces.
+            var remainder = PolygonSplitter.RectangularIntersection(this, 0, pos);
+            remainder.AddRange(PolygonSplitter.RectangularIntersection(this, wid, 1));
+
+            Rotate(pol1, rotationAngle);
+            P.Rotate(pol1, rotationAngle);
+
+            for (int i = 0; i < remainder.Count; i++)
+            {
+                remainder[i].Rotate(pol1, rotationAngle);
+            }
+
+            if (remainder.Count == 0)
+                return null;
+
+            return new MultiPolygon() { Polygons = remainder };
+        }
+
+        /// <summary>
+        /// Shared first step of Intersection and Subtraction. P is read as a four-corner rectangle;
+        /// this polygon and P are rotated in place about pol1 (the origin) by -rotationAngle so the
+        /// long side of P lies along X. pos and wid are then the bottom and top of P's strip as
+        /// fractions of this polygon's height measured up from its lowest point, with pos raised
+        /// to at least 0 and wid lowered to at most 1.
+        /// </summary>
+        private void LevelStrip(Polygon P, Point2D pol1, out double rotationAngle, out double pos, out double wid)
+        {
+            // P is read as a four-corner rectangle. The first row of order holds the long side and
+            // the second row holds the opposite side.
+            var order = new int[2, 2] { { 0, 1 }, { 2, 3 } };
+
+            var l1 = System.Math.Sqrt(System.Math.Pow(P.Verticies[1].Y - P.Verticies[0].Y, 2) + System.Math.Pow(P.Verticies[1].X - P.Verticies[0].X, 2));
+            var l2 = System.Math.Sqrt(System.Math.Pow(P.Verticies[2].Y - P.Verticies[1].Y, 2) + System.Math.Pow(P.Verticies[2].X - P.Verticies[1].X, 2));
+
+            // When the second side is at least as long as the first, the long side is taken as 1-2
+            // and the opposite side as 3-0.
+            if (!(l1 > l2))
+                order = new int[2, 2] { { 1, 2 }, { 3, 0 } };
+
+            // Atan of dy/dx levels the long side with the X axis. A vertical side divides by zero,
+            // which gives plus or minus pi/2.
+            rotationAngle = System.Math.Atan((P.Verticies[order[0, 1]].Y - P.Verticies[order[0, 0]].Y) / (P.Verticies[order[0, 1]].X - P.Verticies[order[0, 0]].X));
+
+            Rotate(pol1, -rotationAngle);
+            // Both polygons are rotated in place about the origin. This changes the vertices of
+            // the caller's polygon P.
+            P.Rotate(pol1, -rotationAngle);
+
+            //Pull the polygon perpendicular with the part we are looking at
+            var takeOut = System.Math.Min(1, Biaxial.RelativeLocation(this, P.Verticies[order[0, 0]].Y));
+            var takeThrough = System.Math.Min(1, Biaxial.RelativeLocation(this, P.Verticies[order[1, 0]].Y));
+
+            if (takeOut < takeThrough)
+            {
+                pos = takeOut;
+                wid = takeThrough;
+            }
+            else
+            {
+                pos = takeThrough;
+                wid = takeOut;
+            }
+
+            if (pos < 0)
+            {
+                pos = 0;
+            }
+            if (wid > 1)
+            {
+                wid = 1;
+            }
         }
 
         /// <summary>

@@ -23,11 +23,11 @@ namespace Renledex.Core.Lifting
         public List<Sling> AllSlings()
         {
             var Slings = new List<Sling>();
-            if (BottomConnection1.BottomConnection == RollingBlock.RollingBlockConnection.Loop)
+            if (BottomConnection1.BottomConnection == RollingBlock.RollingBlockConnection.Sling)
             {
                 Slings.AddRange(BottomConnection1.BottomSling.AllSlings());
             }
-            if (BottomConnection2.BottomConnection == RollingBlock.RollingBlockConnection.Loop)
+            if (BottomConnection2.BottomConnection == RollingBlock.RollingBlockConnection.Sling)
             {
                 Slings.AddRange(BottomConnection2.BottomSling.AllSlings());
             }
@@ -60,11 +60,11 @@ namespace Renledex.Core.Lifting
             Blocks.Add(this.BottomConnection2);
             if (recurse)
             {
-                if (BottomConnection1.BottomConnection == RollingBlock.RollingBlockConnection.Loop)
+                if (BottomConnection1.BottomConnection == RollingBlock.RollingBlockConnection.Sling)
                 {
                     Blocks.AddRange(BottomConnection1.BottomSling.GetEnds(recurse));
                 }
-                if (BottomConnection2.BottomConnection == RollingBlock.RollingBlockConnection.Loop)
+                if (BottomConnection2.BottomConnection == RollingBlock.RollingBlockConnection.Sling)
                 {
                     Blocks.AddRange(BottomConnection2.BottomSling.GetEnds(recurse));
                 }
@@ -90,7 +90,7 @@ namespace Renledex.Core.Lifting
             var Blocks = new List<RollingBlock>();
             foreach (RollingBlock block in GetEnds(true))
             {
-                if (block.BottomConnection == RollingBlock.RollingBlockConnection.Hook)
+                if (block.BottomConnection == RollingBlock.RollingBlockConnection.Member)
                 {
                     Blocks.Add(block);
                 }

@@ -15,6 +15,11 @@ namespace Renledex.Core.Math
             return pt2;
         }
 
+        public static T Linear(T pt1, T pt2, double percent)
+        {
+            return (T) (object) ((double) (object) pt1 + ((double) (object) pt2 - (double) (object) pt1) * percent);
+        }
+
         public static T Interpolate(double loc1, T val1, double loc2, T val2, double loc,
             InterpolationTypes interpMthod)
         {
@@ -23,15 +28,15 @@ namespace Renledex.Core.Math
             var power = 1.0;
             switch (interpMthod)
             {
-                case InterpolationTypes.Square:
+                case InterpolationTypes.Quadratic:
                     power = 2.0;
                     break;
-                case InterpolationTypes.Exponential:
+                case InterpolationTypes.Cubic:
                     power = 3.0;
                     break;
                 // These two modes ignore loc and return the value at the smaller or larger
                 // location; on equal locations they return val2 and val1 respectively.
-                case InterpolationTypes.MinLocValue:
+                case InterpolationTypes.MinLocationValue:
                     if (loc1 < loc2) return val1;
                     return val2;
                 case InterpolationTypes.MaxLocationValue:

@@ -944,7 +944,7 @@ namespace Renledex.Core.Members
             if (compliance.SecondOrderEffect != SecondOrderEffects.None)
             {
                 betaD = compliance.BetaDManual;
-                if (compliance.PDeltaBetaD == BetaD.NoSway && TotalDeadNS != 0)
+                if (compliance.PDeltaBetaD == BetaD.NonSway && TotalDeadNS != 0)
                 {
                     betaD = Math.Min(Math.Abs(TotalVert / TotalDeadNS), 1);
                 }

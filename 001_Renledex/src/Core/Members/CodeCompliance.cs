@@ -183,7 +183,7 @@ namespace Renledex.Core.Members
             double relaxation = (Kre - J * (shrinkage + creep + elasticShortening)) * C;
 
             // total prestress losses
-            if (state == CompressionMember.MemberState.LiftingRehandling)
+            if (state == CompressionMember.MemberState.ShippingHandling)
             {
                 // During lifting or rehandling only elastic shortening is counted, because creep,
                 // shrinkage and relaxation are time-dependent. The result is a fraction of Fpi,

@@ -376,5 +376,16 @@ namespace Renledex.Core.Members
             ShippingHandling,
             Inplace
         }
+
+        public enum RestraintTypes
+        {
+            None,
+            Free,
+            Fixed,
+            Pinned,
+            Roller,
+            FixedToGrade,
+            PinnedToGrade
+        }
     }
 }

@@ -31,7 +31,7 @@ namespace Renledex.Core.Members
                     // flip.
                     var mild = mild2.Copy();
                     BaseMildReinforcement mildReinforcement = mild.Reinforcement;
-                    mildReinforcement.ReinfType = Types.Mild;
+                    mildReinforcement.ReinfType = Types.Rebar;
                     BaseMildReinforcement reinforcement2 = mild.Reinforcement;
                     Steel steelMild = member.SteelMild;
                     reinforcement2.Steel = steelMild;

@@ -476,7 +476,7 @@ namespace Renledex.Core.Members
 		{
 			get
 			{
-				return this.GetSideLocations();
+				return GetSideLocations();
 			}
 		}
 
@@ -870,7 +870,7 @@ namespace Renledex.Core.Members
 				// wythe centre.
 				double num2 = this.InteriorWytheThickness / 2.0;
 				num = num2;
-				bool flag2 = this.StructuralWythe == SideLocation.ExteriorWythe;
+				bool flag2 = this.StructuralWythe == SideLocation.Exterior;
 				if (flag2)
 				{
 					num = this.ExteriorWytheThickness / 2.0;

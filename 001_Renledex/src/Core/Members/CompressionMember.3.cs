@@ -104,7 +104,7 @@ namespace Renledex.Core.Members
 
             // At transfer the sections are built from the panel's orientation in the form. In
             // place they are built relative to the exterior side.
-            if (state == MemberState.Transfer)
+            if (state == MemberState.ShippingHandling)
             {
                 member.Sections = CompressionMemberMethods.BuildSections(this, TopInForm);
             }
@@ -141,7 +141,7 @@ namespace Renledex.Core.Members
             // Compression limits are stored negative, so compression is negative in this
             // convention. For example, a limit of 0.6 with Fci 4000 gives -2400, and a tension
             // limit of 7.5 gives about 474.
-            if (state == MemberState.Transfer)
+            if (state == MemberState.ShippingHandling)
             {
                 codeCompliance.AllowableCompressionStress = -CompressionStressLimitInitial * this.ConcreteData.Fci;
                 codeCompliance.AllowableTensileStress = TensionStressLimitInitial * Math.Sqrt(this.ConcreteData.Fci);

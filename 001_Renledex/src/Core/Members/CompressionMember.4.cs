@@ -613,7 +613,7 @@ namespace Renledex.Core.Members
                 int additionalCount = reader.ReadInt32();
                 for (int j = 0; j < additionalCount; j++)
                 {
-                    StrandReinforcement obj = StrandReinforcement.Read(ref reader, ref references, checkReferences);
+                    StrandReinforcement obj = Core.Reinforcement.StrandReinforcement.Read(ref reader, ref references, checkReferences);
                     StrandGridExtWytheReinforcement.Add(obj);
                 }
             }
@@ -644,7 +644,7 @@ namespace Renledex.Core.Members
                 int additionalCount = reader.ReadInt32();
                 for (int j = 0; j < additionalCount; j++)
                 {
-                    StrandReinforcement obj = StrandReinforcement.Read(ref reader, ref references, checkReferences);
+                    StrandReinforcement obj = Core.Reinforcement.StrandReinforcement.Read(ref reader, ref references, checkReferences);
                     StrandGridIntWytheReinforcement.Add(obj);
                 }
             }
@@ -675,7 +675,7 @@ namespace Renledex.Core.Members
                 int additionalCount = reader.ReadInt32();
                 for (int j = 0; j < additionalCount; j++)
                 {
-                    StrandReinforcement obj = StrandReinforcement.Read(ref reader, ref references, checkReferences);
+                    StrandReinforcement obj = Core.Reinforcement.StrandReinforcement.Read(ref reader, ref references, checkReferences);
                     StrandGridReinforcement.Add(obj);
                 }
             }

@@ -310,19 +310,12 @@ namespace Renledex.Core.Members
         {
             yield return ExtFaceSide.Left;
             yield return ExtFaceSide.Right;
-            yield return ExtFaceSide.Top;
-            yield return ExtFaceSide.Bottom;
         }
 
         private static IEnumerable<SideLocation> GetSideLocations()
         {
-            yield return SideLocation.FaceExt;
-            yield return SideLocation.FaceInt;
-            yield return SideLocation.FaceExtUpper;
-            yield return SideLocation.FaceIntUpper;
-            yield return SideLocation.FaceExtLower;
-            yield return SideLocation.FaceIntLower;
-            yield return SideLocation.FormExt;
+            yield return SideLocation.Exterior;
+            yield return SideLocation.Interior;
         }
 
         private void _ConcreteData_PropertyChanged(object sender, PropertyChangedEventArgs e)

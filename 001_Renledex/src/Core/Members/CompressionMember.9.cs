@@ -82,7 +82,7 @@ namespace Renledex.Core.Members
             {
                 foreach (AppliedLoad load in StructuralSystem.Connectivity[u].member.Loads)
                 {
-                    if (load.LoadType == ACI318_14_LoadTypes.Ws || load.LoadType == ACI318_14_LoadTypes.Wp || load.LoadType == ACI318_14_LoadTypes.W)
+                    if (load.LoadType.Equals(ACI318_14_LoadTypes.Ws) || load.LoadType.Equals(ACI318_14_LoadTypes.Wp) || load.LoadType.Equals(ACI318_14_LoadTypes.W))
                     { thereAreWindLoads = true; break; }
                 }
             }
@@ -91,7 +91,7 @@ namespace Renledex.Core.Members
             {
                 foreach (AppliedLoad load in StructuralSystem.Connectivity[u].member.Loads)
                 {
-                    if (load.LoadType == ACI318_14_LoadTypes.H_Max || load.LoadType == ACI318_14_LoadTypes.H_Min)
+                    if (load.LoadType.Equals(ACI318_14_LoadTypes.H_Max) || load.LoadType.Equals(ACI318_14_LoadTypes.H_Min))
                     { thereAreDynamicLoads = true; }
                 }
             }
@@ -249,7 +249,7 @@ namespace Renledex.Core.Members
         {
             double mass = 0, mass_times_location = 0, hstar;
 
-            List<Region<BaseSection>> memberSections = CompressionMemberMethods.BuildSections(this, TopInForm);
+            SectionRegionList memberSections = CompressionMemberMethods.BuildSections(this, TopInForm);
             foreach (Region<BaseSection> r in memberSections)
             {
                 MultiPolygon poly = r.iEnd.GetPolygon();

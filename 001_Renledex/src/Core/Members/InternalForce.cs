@@ -29,6 +29,10 @@ namespace Renledex.Core.Members
         private Result ty;
         private Result tz;
 
+        public InternalForce() : this(0)
+        {
+        }
+
         /// <summary>
         /// Sets every one of the fifteen results to the same value, which gives a uniform starting
         /// point such as all zeros.

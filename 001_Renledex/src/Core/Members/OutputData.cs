@@ -35,6 +35,21 @@ namespace Renledex.Core.Members
         public List<AnalysisPoint> analysisResults;
 
         /// <summary>
+        /// An empty result set for the member: the collections that the Create steps add to, and
+        /// the controlling results that the caller sets up first.
+        /// </summary>
+        public OutputData(CompressionMember member)
+        {
+            this.member = member;
+            AdditionalSections = new ObservableCollection<OutputSection>();
+            CriticalSections = new ObservableCollection<OutputSection>();
+            ControllingResults = new ControllingLoadCombinationResultProperties();
+            FactoredResults = new ObservableCollection<LoadCombinationResultProperties>();
+            ServiceComboResults = new ObservableCollection<ServiceCombinationResultProperties>();
+            UnfactoredResults = new ObservableCollection<LoadCaseResultProperties>();
+        }
+
+        /// <summary>
         /// One sampled location along the member, holding the max/min deflection, moment and shear
         /// found there.
         /// </summary>

@@ -30,17 +30,17 @@ namespace Renledex.Core.Members
             var Earthquake = false;
             foreach (var load in Loads)
             {
-                if (load.LoadType == ACI318_14_LoadTypes.Ws || load.LoadType == ACI318_14_LoadTypes.Wp || load.LoadType == ACI318_14_LoadTypes.W)
+                if (load.LoadType.Equals(ACI318_14_LoadTypes.Ws) || load.LoadType.Equals(ACI318_14_LoadTypes.Wp) || load.LoadType.Equals(ACI318_14_LoadTypes.W))
                 {
                     AnyWind = true;
-                    if (load.LoadType == ACI318_14_LoadTypes.Ws)
+                    if (load.LoadType.Equals(ACI318_14_LoadTypes.Ws))
                     {
                         Seismic = true;
                         if (Seismic)
                             continue;
                     }
 
-                    if (load.LoadType == ACI318_14_LoadTypes.Wp)
+                    if (load.LoadType.Equals(ACI318_14_LoadTypes.Wp))
                     {
                         Wind = true;
                         if (Wind)
@@ -48,14 +48,14 @@ namespace Renledex.Core.Members
                     }
                 }
 
-                if (load.LoadType == ACI318_14_LoadTypes.H_Max || load.LoadType == ACI318_14_LoadTypes.H_Min)
+                if (load.LoadType.Equals(ACI318_14_LoadTypes.H_Max) || load.LoadType.Equals(ACI318_14_LoadTypes.H_Min))
                 {
                     AbnormalContainmentLoads = true;
                     if (AbnormalContainmentLoads)
                         continue;
                 }
 
-                if (load.LoadType == ACI318_14_LoadTypes.E)
+                if (load.LoadType.Equals(ACI318_14_LoadTypes.E))
                     Earthquake = true;
             }
 
@@ -209,7 +209,7 @@ namespace Renledex.Core.Members
                 // Only D and H loads count as sustained; the sustained and total sums take only
                 // negative Fx as vertical, so a positive Fx never adds to them, while Fy of either
                 // sign counts.
-                if (load.LoadType == ACI318_14_LoadTypes.D || load.LoadType == ACI318_14_LoadTypes.H_Min || load.LoadType == ACI318_14_LoadTypes.H_Max)
+                if (load.LoadType.Equals(ACI318_14_LoadTypes.D) || load.LoadType.Equals(ACI318_14_LoadTypes.H_Min) || load.LoadType.Equals(ACI318_14_LoadTypes.H_Max))
                 {
                     if (load.Force.Fx < 0)
                         sustainedVertical += (load.Force.Fx);

@@ -249,7 +249,7 @@ namespace Renledex.Core.Members
                 return;
             }
             // Development lengths are set before the combinations that use them.
-            this.SetDevelopmentLengths(CompressionMember.MemberState.Isolated);
+            this.SetDevelopmentLengths(CompressionMember.MemberState.Inplace);
             this.RunServiceCombinations(out success);
             if (success == false)
             {

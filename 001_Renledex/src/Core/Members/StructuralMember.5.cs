@@ -48,7 +48,7 @@ namespace Renledex.Core.Members
 
                 // Bars and deformed mesh are scaled by Compliance.DevelopmentLengthMultiplier.
                 // Mesh results are used as returned.
-                if (mildReinforcement[i].Reinforcement.ReinfType != ReinforcementType.Mesh)
+                if (mildReinforcement[i].Reinforcement.ReinfType != Types.Mesh)
                 {
                     mildReinforcement[i].Reinforcement.StartDevelopmentLengthTension = ACI318_14_DevelopmentLength.DevelopmentLength_Rebar_Tension(
                         startSection.Material.Fc,
@@ -80,7 +80,7 @@ namespace Renledex.Core.Members
                 }
                 else
                 {
-                    if ((mildReinforcement[i].Reinforcement as BaseMeshReinforcement).BarType == BarType.Smooth)
+                    if ((mildReinforcement[i].Reinforcement as BaseMeshReinforcement).BarType == BarTypes.Smooth)
                     {
                         double crossSpacing = (mildReinforcement[i].Reinforcement as BaseMeshReinforcement).CrossSpacing;
 

@@ -49,7 +49,7 @@ namespace Renledex.Core.Members
             SetPercentComposite(InsulatedWallSection.CompositeStates.Deflection);
             inputData = BuildGeometry.BuildStructuralModel_PrismaticMembers(this, 0);
             model = new AnalysisModel();
-            Frame3D_Build.ThreeD_Frame_Build_AnalysisModel(inputData, ref model);
+            Structural.ThreeD_Frame_Build_AnalysisModel(inputData, ref model);
             result = RunSACModel(inputData, PLs, DLs, new List<TemperatureGradient>(), model, out success);
 
             // On failure the method returns null and leaves loadCaseResults unchanged.
@@ -200,7 +200,7 @@ namespace Renledex.Core.Members
                 // its model with temperature included.
                 var inputData = BuildGeometry.BuildStructuralModel_PrismaticMembers(this, lC.GetFactor(ACI318_14_LoadTypes.T));
                 var model = new AnalysisModel();
-                Frame3D_Build.ThreeD_Frame_Build_AnalysisModel(inputData, ref model);
+                Structural.ThreeD_Frame_Build_AnalysisModel(inputData, ref model);
                 // Load types with no loads are skipped and get no entry in loadCaseResults.
                 if ((PLs.Count + DLs.Count) == 0)
                     continue;
@@ -217,7 +217,7 @@ namespace Renledex.Core.Members
         }
         private void CalculateDeflections(InputData AnalysisInputs, bool P_Delta, List<PointLoad> PLs, List<DistributedLoad> DLs, ref AnalysisResult result, out bool success)
         {
-            result = CrackedSection.RunAnalysis(this, AnalysisInputs, PLs, DLs, default(List<TemperatureGradient>), 0, out success);
+            result = CrackedSection.RunAnalysis(this, AnalysisInputs, PLs, DLs, null, 0, out success);
         }
         private List<SolidPMDiagram> CreateInteractionDiagrams()
         {
@@ -302,7 +302,7 @@ namespace Renledex.Core.Members
         }
         private void InitializeResults()
         {
-            Compliance = new ACI318_14.ACI318_14();
+            Compliance = new ACI318_14();
         }
         private void InitializeSections()
         {

@@ -270,6 +270,34 @@ namespace Renledex.Core.Members
             GenerateLoadPattern(analysisOptions);
         }
 
+        /// <summary>
+        /// Every combination analysed as a whole: the in-place analysis.
+        /// </summary>
+        private void RunStructuralAnalysis_FullCombination(StrucutralMember_AnalysisOptions analysisOptions)
+        {
+            bool success;
+            RunAnalysis(out success);
+        }
+
+        private Dictionary<Enum, AnalysisResult> GenerateLoadCaseResults(StrucutralMember_AnalysisOptions analysisOptions)
+        {
+            bool success;
+            BuildLoadCaseResults(out success);
+            return loadCaseResults;
+        }
+
+        /// <summary>
+        /// The service and strength combinations that follow the load cases, as in RunAnalysis.
+        /// </summary>
+        private void GenerateLoadPattern(StrucutralMember_AnalysisOptions analysisOptions)
+        {
+            bool success;
+            SetDevelopmentLengths(CompressionMember.MemberState.Inplace);
+            RunServiceCombinations(out success);
+            if (success)
+                RunStrengthCombinations(out success, pmDiagrams = CreateInteractionDiagrams());
+        }
+
         private void sections_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
             NotifyPropertyChanged("Sections");

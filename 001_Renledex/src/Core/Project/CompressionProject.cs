@@ -1233,7 +1233,7 @@ namespace Renledex.Core.Project
             double hold = 0;
 
             // Transportation for final case is always Inplace + Final - Initial
-            if (this.Member.LossCalculation != CalculationMethods.Manual)
+            if (this.Member.LossCalculation != CalculationMethods.UserDefined)
             {
                 // total the initial losses
                 foreach (double v in this.Member.StructuralMember.GetAnalysisPoints())
@@ -1252,7 +1252,7 @@ namespace Renledex.Core.Project
 
             // here we need to perform a separate analysis to discover the final composite losses.
             // Create temp calc load case to perform analysis
-            if (this.Member.LossCalculation == CalculationMethods.Code1)
+            if (this.Member.LossCalculation == CalculationMethods.Calculated)
             {
                 LoadCombination tmpCalcCase = new LoadCombination();
 
@@ -1319,7 +1319,7 @@ namespace Renledex.Core.Project
         /// </summary>
         private void CalculateInitialLosses()
         {
-            if (this.Member.LossCalculation != CalculationMethods.Code1)
+            if (this.Member.LossCalculation != CalculationMethods.Calculated)
             {
                 List<double[]> Manual = new List<double[]>();
 

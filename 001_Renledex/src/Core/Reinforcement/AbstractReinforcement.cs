@@ -5,7 +5,7 @@ using Renledex.Utilities;
 namespace Renledex.Core.Reinforcement
 {
     [Serializable]
-    public class AbstractReinforcement : Entity.StaticEntity
+    public abstract class AbstractReinforcement : Entity.StaticEntity
     {
         private Material.Steel steelProperties;
         private bool epoxyCoated;
@@ -19,6 +19,18 @@ namespace Renledex.Core.Reinforcement
         {
       SteelProperties = new Material.Steel();
     }
+
+        public abstract double Area();
+        public abstract double Diameter();
+        public abstract double BendDiameter();
+
+        /// <summary>
+        /// Weight in lb/ft of a steel bar of this area at 490 pcf: A / 144 × 490.
+        /// </summary>
+        public virtual double UnitWeight()
+        {
+            return Area() / 144.0 * 490.0;
+        }
 
         public Material.Steel SteelProperties
         {

@@ -211,6 +211,26 @@ namespace Renledex.Core.Reinforcement
         }
 
         /// <summary>
+        /// Blends the strand count, area, diameter, pull ratio and material between this strand at
+        /// loc1 and val2 at loc2; size and end conditions are taken from this strand.
+        /// </summary>
+        public BasePrestressedReinforcement Interpolate(double loc1, BasePrestressedReinforcement val2, double loc2,
+            double loc, Math.InterpolationTypes method)
+        {
+            return new BasePrestressedReinforcement
+            {
+                size = size,
+                _StartCondition = _StartCondition,
+                _EndCondition = _EndCondition,
+                numberStrands = Math.Interpolation<double>.Interpolate(loc1, numberStrands, loc2, val2.numberStrands, loc, method),
+                strandArea = Math.Interpolation<double>.Interpolate(loc1, strandArea, loc2, val2.strandArea, loc, method),
+                nominalStrandDiameter = Math.Interpolation<double>.Interpolate(loc1, nominalStrandDiameter, loc2, val2.nominalStrandDiameter, loc, method),
+                effectivePullRatio = Math.Interpolation<double>.Interpolate(loc1, effectivePullRatio, loc2, val2.effectivePullRatio, loc, method),
+                Material = Material.Interpolate(loc1, val2.Material, loc2, loc, method)
+            };
+        }
+
+        /// <summary>
         /// Force = strands × area × Material.Ultimate × pull ratio × (1 − losses), where losses is
         /// a fraction. For example, 10 strands of 0.153, ultimate 270, ratio 0.75 and losses 0.2
         /// give 1.53 × 270 × 0.75 × 0.8 = 247.86.

@@ -113,7 +113,7 @@ namespace Renledex.Core.Reinforcement
                     // The "###.##" format drops a trailing zero and decimal, e.g. 4.0 prints "4"
                     // and 4.5 prints "4.5".
                     wire = WireSize.ToString("###.##");
-                    if (meshType == BarTypes.Plain)
+                    if (meshType == BarTypes.Smooth)
                         wire = "W" + wire;
                     else
                         wire = "D" + wire;
@@ -186,7 +186,7 @@ namespace Renledex.Core.Reinforcement
                 {
                     // One decimal place, e.g. 25.75 prints "25.8".
                     wire = WireSize.ToString("###.#");
-                    if (meshType == BarTypes.Plain)
+                    if (meshType == BarTypes.Smooth)
                         wire = "W" + wire;
                     else
                         wire = "D" + wire;

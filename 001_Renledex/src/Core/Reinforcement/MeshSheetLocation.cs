@@ -59,7 +59,7 @@ namespace Renledex.Core.Reinforcement
             if (d != null && d.LineWireSpacing > 0 && d.CrossWireSpacing > 0)
             {
                 var reinfWire = BaseMildReinforcement.Rebar(Designation.LineWireSize);
-                if (Designation.LineWireSize == Entity.MildSizes.Custom)
+                if (Designation.LineWireSize == MildSizes.Custom)
                 {
                     // A custom size is read as hundredths of a square inch, the same rule as the
                     // US mesh area.
@@ -67,7 +67,7 @@ namespace Renledex.Core.Reinforcement
                     reinfWire.Diameter = System.Math.Sqrt(4 * (Designation.LineWireCustomSize / 100) / System.Math.PI);
                 }
                 var reinfCross = BaseMildReinforcement.Rebar(Designation.CrossWireSize);
-                if (Designation.CrossWireSize == Entity.MildSizes.Custom)
+                if (Designation.CrossWireSize == MildSizes.Custom)
                 {
                     reinfCross.Area = Designation.CrossWireCustomSize / 100;
                     reinfCross.Diameter = System.Math.Sqrt(4 * (Designation.CrossWireCustomSize / 100) / System.Math.PI);

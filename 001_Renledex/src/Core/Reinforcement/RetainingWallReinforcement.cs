@@ -109,7 +109,7 @@ namespace Renledex.Core.Reinforcement
                         {
                             // Wire mesh resets to the smallest mesh size; every other type resets
                             // to #3 rebar.
-                            case WallReinfType.WireMesh:
+                            case WallReinfType.Mesh:
                                 BarSize = MildSizes.US_Mesh_D3;
                                 break;
                             default:

@@ -30,7 +30,7 @@ namespace Renledex.Utilities.BindingConverters
                     if (IsType(item, Types.Rebar))
 
                         barList.Add(item);
-                var members = new EnumerationExtension.EnumerationExtension(typeof(MildSizes));
+                var members = new EnumerationExtension(typeof(MildSizes));
                 var smooth = new EnumerationMember {Value = MildSizes.Custom, Description = members.GetDescription(MildSizes.Custom.ToString())};
                 // The MildSizes.Custom entry is appended only to the bar list.
                 barList.Add(smooth);

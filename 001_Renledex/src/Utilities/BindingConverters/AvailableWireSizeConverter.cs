@@ -27,7 +27,7 @@ namespace Renledex.Utilities.BindingConverters
                 foreach (var item in items)
                     if (IsType(item, BarTypes.Deformed))
                         deformedList.Add(item);
-                var members = new EnumerationExtension.EnumerationExtension(typeof (MildSizes));
+                var members = new EnumerationExtension(typeof (MildSizes));
                 var smooth = new EnumerationMember { Value = MildSizes.Custom, Description = members.GetDescription(MildSizes.Custom.ToString()) };
                 // The same Custom member instance ends both lists.
                 deformedList.Add(smooth);

@@ -205,9 +205,9 @@ namespace Renledex.Analysis.SAC2.Methods
             {
                 Model = new Structural.AnalysisModel();
                 disableSecondOrder = false;
-                // Second-order effects are turned off only for the ACI318_05 setting. Every other
+                // Second-order effects are turned off only for the None setting. Every other
                 // setting runs with them enabled.
-                if ((Member.Compliance as ACI318_14).SecondOrderEffect == ACI318_14.SecondOrderEffects.ACI318_05)
+                if ((Member.Compliance as ACI318_14).SecondOrderEffect == SecondOrderEffects.None)
                 {
                     checkNL = false;
                 }

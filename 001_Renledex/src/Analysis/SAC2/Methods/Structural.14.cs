@@ -2,9 +2,6 @@ using Renledex.Utilities.RangeValidation;
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using DevExpress.Xpf.Ribbon;
-using DevExpress.Xpf.Core;
-using DevExpress.Xpf.LayoutControl;
 using System.Windows.Controls.Primitives;
 
 

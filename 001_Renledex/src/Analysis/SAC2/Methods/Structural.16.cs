@@ -7,7 +7,6 @@ using Renledex.Core.Reinforcement;
 using Renledex.Core.Connection;
 using Renledex.Utilities.RangeValidation;
 using Renledex.Analysis.SAC2.Results;
-using AlreDor;
 
 namespace Renledex.Analysis.SAC2.Methods
 {

@@ -337,8 +337,8 @@ namespace Renledex.Analysis.SAC2.Methods
             public int[,] Pointer;
 
             /// <summary>
-            /// Only mem is created here. NodalLoads, Pointer and every array inside mem stay null
-            /// until they are assigned.
+            /// Only mem (with its four load families) is created here. NodalLoads, Pointer and every
+            /// array inside mem stay null until they are assigned.
             /// </summary>
             public AnalysisStaticLoads()
             {
@@ -371,6 +371,17 @@ namespace Renledex.Analysis.SAC2.Methods
                 ///  distributed projected loads
                 /// </summary>
                 public Projected projected;
+
+                /// <summary>
+                /// The four load families are created empty; the load builders fill their arrays.
+                /// </summary>
+                public Mem()
+                {
+                    global = new Global();
+                    local = new Local();
+                    others = new Others();
+                    projected = new Projected();
+                }
 
                 public class Global
                 {

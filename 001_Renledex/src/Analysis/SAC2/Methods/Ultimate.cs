@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Windows;
-using DevExpress.Xpf.Core;
-using DevExpress.Xpf.Ribbon;
 using Renledex.Analysis;
 using Renledex.Core;
 using Renledex.Core.Geometry;

@@ -640,9 +640,9 @@ namespace Renledex.Interface.Compression
                     dp.Add(new Point2D(cm.MapX(PanelWidth) + 3, cm.MapY((c.Member.ExteriorWytheThickness) / 12 + (c.Member.InsulationThickness) / 12)));
                     dp.Add(new Point2D(cm.MapX(PanelWidth) + 3, cm.MapY((c.Member.ExteriorWytheThickness) / 12 + (c.Member.InsulationThickness) / 12 + (c.Member.InteriorWytheThickness) / 12)));
 
-                    annotation.Add(EyeshotUltilies.FeetToString((c.Member.ExteriorWytheThickness) / 12, Units.inches, true));
-                    annotation.Add(EyeshotUltilies.FeetToString((c.Member.InsulationThickness) / 12, Units.inches, true));
-                    annotation.Add(EyeshotUltilies.FeetToString((c.Member.InteriorWytheThickness) / 12, Units.inches, true));
+                    annotation.Add(EyeshotUltilies.FeetToString((c.Member.ExteriorWytheThickness) / 12, Units.USCustomary, true));
+                    annotation.Add(EyeshotUltilies.FeetToString((c.Member.InsulationThickness) / 12, Units.USCustomary, true));
+                    annotation.Add(EyeshotUltilies.FeetToString((c.Member.InteriorWytheThickness) / 12, Units.USCustomary, true));
 
 
 
@@ -650,7 +650,7 @@ namespace Renledex.Interface.Compression
                 else
                 {
                     dp.Add(new Point2D(cm.MapX(PanelWidth) + 3, cm.MapY((c.Member.Thickness) / 12)));
-                    annotation.Add(EyeshotUltilies.FeetToString((c.Member.Thickness) / 12, Units.inches, true));
+                    annotation.Add(EyeshotUltilies.FeetToString((c.Member.Thickness) / 12, Units.USCustomary, true));
                 }
                 if (c.Member.NoOfLegs > 0)
                 {
@@ -720,7 +720,7 @@ namespace Renledex.Interface.Compression
                             added += pc[ i];
 
                             dp.Add(new Point2D(cm.MapX(PanelWidth) + 3, cm.MapY(c.Member.PanelThickness / (double)12 + (added / (double)12))));
-                            annotation.Add(EyeshotUltilies.FeetToString((pc[i]) / (double)12, Units.inches, true));
+                            annotation.Add(EyeshotUltilies.FeetToString((pc[i]) / (double)12, Units.USCustomary, true));
 
                         }
                     }
@@ -788,7 +788,7 @@ namespace Renledex.Interface.Compression
                         {
                             legOnTopLength += pc[i];
                             dp.Add(new Point2D(cm.MapX(PanelWidth) + 3, cm.MapY((legOnTopLength ) / (double)12)));
-                            annotation.Add(EyeshotUltilies.FeetToString((pc[i]) / (double)12, Units.inches, true));
+                            annotation.Add(EyeshotUltilies.FeetToString((pc[i]) / (double)12, Units.USCustomary, true));
                         }
                     }
                 }
@@ -800,16 +800,16 @@ namespace Renledex.Interface.Compression
                 {
                     dp.Add(new Point2D(cm.MapX(PanelWidth) + 3, cm.MapY((legOnTopLength) / (double)12 + c.Member.InteriorWytheThickness / (double)12)));
 
-                    annotation.Add(EyeshotUltilies.FeetToString((c.Member.InteriorWytheThickness) / 12, Units.inches, true));
+                    annotation.Add(EyeshotUltilies.FeetToString((c.Member.InteriorWytheThickness) / 12, Units.USCustomary, true));
 
                     dp.Add(new Point2D(cm.MapX(PanelWidth) + 3, cm.MapY((legOnTopLength) / (double)12 + (c.Member.InteriorWytheThickness) / 12 + (c.Member.InsulationThickness) / 12)));
 
-                    annotation.Add(EyeshotUltilies.FeetToString((c.Member.InsulationThickness) / 12, Units.inches, true));
+                    annotation.Add(EyeshotUltilies.FeetToString((c.Member.InsulationThickness) / 12, Units.USCustomary, true));
 
 
                     dp.Add(new Point2D(cm.MapX(PanelWidth) + 3, cm.MapY((legOnTopLength) / (double)12 + (c.Member.ExteriorWytheThickness) / 12 + (c.Member.InsulationThickness) / 12 + (c.Member.InteriorWytheThickness) / 12)));
 
-                    annotation.Add(EyeshotUltilies.FeetToString((c.Member.ExteriorWytheThickness) / 12, Units.inches, true));
+                    annotation.Add(EyeshotUltilies.FeetToString((c.Member.ExteriorWytheThickness) / 12, Units.USCustomary, true));
 
 
 
@@ -820,7 +820,7 @@ namespace Renledex.Interface.Compression
                 else
                 {
                     dp.Add(new Point2D(cm.MapX(PanelWidth) + 3, cm.MapY((legOnTopLength) / (double)12 + (c.Member.Thickness) / 12)));
-                    annotation.Add(EyeshotUltilies.FeetToString((c.Member.Thickness) / 12, Units.inches, true));
+                    annotation.Add(EyeshotUltilies.FeetToString((c.Member.Thickness) / 12, Units.USCustomary, true));
                 }
 
 
@@ -870,7 +870,7 @@ namespace Renledex.Interface.Compression
                 shift = new LineSegment2D( new Point2D(cm.MapX(0), cm.MapY(aRed) + scaleFactor), new Point2D(cm.MapX(PanelWidth), cm.MapY(aRed) + scaleFactor ));
 
                 annotation = new List<string>();
-                annotation.Add(EyeshotUltilies.FeetToString(PanelWidth, Units.inches, true));
+                annotation.Add(EyeshotUltilies.FeetToString(PanelWidth, Units.USCustomary, true));
 
                 dimLengthsAnnot = new List<double>();
                 for (int j = 0; j < annotation.Count(); j++)
@@ -971,7 +971,7 @@ namespace Renledex.Interface.Compression
                 annotation = new List<string>();
                 for (int i = 0; i < hole; i++)
                 {
-                    annotation.Add(EyeshotUltilies.FeetToString(dist1[i], Units.inches, true));
+                    annotation.Add(EyeshotUltilies.FeetToString(dist1[i], Units.USCustomary, true));
                 }
 
                 dimLengthsAnnot = new List<double>();

@@ -115,9 +115,9 @@ namespace Renledex.Interface.Compression
                 measurementLine = new LineSegment2D(new Point2D(mapper.MapX(panelLength) + unitSize, mapper.MapY(0d)), new Point2D(mapper.MapX(panelLength) + unitSize, mapper.MapY(panelHeight)));
 
                 texts = new List<string>();
-                texts.Add(EyeshotUltilies.FeetToString(c.Member.ExteriorWytheThickness / 12d, Units.US, true));
-                texts.Add(EyeshotUltilies.FeetToString(c.Member.InsulationThickness / 12d, Units.US, true));
-                texts.Add(EyeshotUltilies.FeetToString(c.Member.InteriorWytheThickness / 12d, Units.US, true));
+                texts.Add(EyeshotUltilies.FeetToString(c.Member.ExteriorWytheThickness / 12d, Units.USCustomary, true));
+                texts.Add(EyeshotUltilies.FeetToString(c.Member.InsulationThickness / 12d, Units.USCustomary, true));
+                texts.Add(EyeshotUltilies.FeetToString(c.Member.InteriorWytheThickness / 12d, Units.USCustomary, true));
                 textLengths = new List<double>();
 
                 for (int i = 0; i < texts.Count; i++)
@@ -138,7 +138,7 @@ namespace Renledex.Interface.Compression
                 measurementLine = new LineSegment2D(new Point2D(mapper.MapX(panelLength) + unitSize, mapper.MapY(0d)), new Point2D(mapper.MapX(panelLength) + unitSize, mapper.MapY(panelHeight)));
 
                 texts = new List<string>();
-                texts.Add(EyeshotUltilies.FeetToString(panelHeight, Units.US, true));
+                texts.Add(EyeshotUltilies.FeetToString(panelHeight, Units.USCustomary, true));
                 textLengths = new List<double>();
                 for (int i = 0; i < texts.Count; i++)
                 {
@@ -300,7 +300,7 @@ namespace Renledex.Interface.Compression
                     texts = new List<string>();
                     for (int i = 0; i < numBars; i++)
                     {
-                        texts.Add(EyeshotUltilies.FeetToString(barSpacing[i], Units.US, true));
+                        texts.Add(EyeshotUltilies.FeetToString(barSpacing[i], Units.USCustomary, true));
                     }
 
                     textLengths = new List<double>();
@@ -399,7 +399,7 @@ namespace Renledex.Interface.Compression
             // Draw the panel lengths.
             LineSegment2D dimensionLine = new LineSegment2D(new Point2D(mapper.MapX(0d), 2 * unitSize), new Point2D(mapper.MapX(panelLength), 2 * unitSize));
             List<string> lengthTexts = new List<string>();
-            lengthTexts.Add(EyeshotUltilies.FeetToString(panelLength, Units.US, true));
+            lengthTexts.Add(EyeshotUltilies.FeetToString(panelLength, Units.USCustomary, true));
             List<double> lengthTextLengths = new List<double>();
             for (int i = 0; i < lengthTexts.Count; i++)
             {
@@ -473,7 +473,7 @@ namespace Renledex.Interface.Compression
 
             for (int i = 0; i < numHeights; i++)
             {
-                heightTexts.Add(EyeshotUltilies.FeetToString(heights[i], Units.US, true));
+                heightTexts.Add(EyeshotUltilies.FeetToString(heights[i], Units.USCustomary, true));
             }
 
             List<double> heightTextLengths = new List<double>();

@@ -224,7 +224,7 @@ namespace Renledex.Interface.Compression
 
                 var line = new Renledex.Core.Geometry.LineSegment2D(new Renledex.Core.Geometry.Point2D(crossMapper.MapX(0), crossMapper.MapY(0) - spacing), new Renledex.Core.Geometry.Point2D(crossMapper.MapX(panelWidth), crossMapper.MapY(0) - spacing));
 
-                NotesList.Add(panelWidth.FeetToString(Units.Imperial, true));
+                NotesList.Add(panelWidth.FeetToString(Units.USCustomary, true));
                 foreach (string str in NotesList)
                     notesXLength.Add(Renledex.Graphics.Dimension.Dimension.MeasureString(str, fontSize, standardFontFamily, standardFontStyle, standardFontWeight, standardFontStretch).Width);
 
@@ -292,7 +292,7 @@ namespace Renledex.Interface.Compression
                     // width.
                     accTopDist += TopDimensions[i];
                     points1.Add(new Renledex.Core.Geometry.Point2D(crossMapper.MapX(accTopDist / 12.0), crossMapper.MapY(0) - 3));
-                    NotesList.Add((TopDimensions[i] / 12.0).FeetToString(Units.Imperial, true));
+                    NotesList.Add((TopDimensions[i] / 12.0).FeetToString(Units.USCustomary, true));
                 }
 
                 var line = new Renledex.Core.Geometry.LineSegment2D(new Renledex.Core.Geometry.Point2D(crossMapper.MapX(0), crossMapper.MapY(0) - spacing), new Renledex.Core.Geometry.Point2D(crossMapper.MapX(panelWidth), crossMapper.MapY(0) - spacing));
@@ -325,14 +325,14 @@ namespace Renledex.Interface.Compression
                     points1.Add(new Renledex.Core.Geometry.Point2D(crossMapper.MapX(panelWidth) + 3, crossMapper.MapY(c.Member.ExteriorWytheThickness / 12.0 + c.Member.InsulationThickness / 12.0)));
                     points1.Add(new Renledex.Core.Geometry.Point2D(crossMapper.MapX(panelWidth) + 3, crossMapper.MapY(c.Member.ExteriorWytheThickness / 12.0 + c.Member.InsulationThickness / 12.0 + c.Member.InteriorWytheThickness / 12.0)));
 
-                    NotesList.Add((c.Member.ExteriorWytheThickness / 12.0).FeetToString(Units.Imperial, true));
-                    NotesList.Add((c.Member.InsulationThickness / 12.0).FeetToString(Units.Imperial, true));
-                    NotesList.Add((c.Member.InteriorWytheThickness / 12.0).FeetToString(Units.Imperial, true));
+                    NotesList.Add((c.Member.ExteriorWytheThickness / 12.0).FeetToString(Units.USCustomary, true));
+                    NotesList.Add((c.Member.InsulationThickness / 12.0).FeetToString(Units.USCustomary, true));
+                    NotesList.Add((c.Member.InteriorWytheThickness / 12.0).FeetToString(Units.USCustomary, true));
                 }
                 else
                 {
                     points1.Add(new Renledex.Core.Geometry.Point2D(crossMapper.MapX(panelWidth) + 3, crossMapper.MapY(c.Member.Thickness / 12.0)));
-                    NotesList.Add((c.Member.Thickness / 12.0).FeetToString(Units.Imperial, true));
+                    NotesList.Add((c.Member.Thickness / 12.0).FeetToString(Units.USCustomary, true));
                 }
                 if (c.Member.NoOfLegs > 0)
                 {
@@ -380,7 +380,7 @@ namespace Renledex.Interface.Compression
                         {
                             accLegDist += legBoundaryDim[i];
                             points1.Add(new Renledex.Core.Geometry.Point2D(crossMapper.MapX(panelWidth) + 3, crossMapper.MapY(c.Member.PanelThickness / 12.0 + accLegDist / 12.0)));
-                            NotesList.Add((legBoundaryDim[i] / 12.0).FeetToString(Units.Imperial, true));
+                            NotesList.Add((legBoundaryDim[i] / 12.0).FeetToString(Units.USCustomary, true));
                         }
                     }
                 }
@@ -393,14 +393,14 @@ namespace Renledex.Interface.Compression
                     points1.Add(new Renledex.Core.Geometry.Point2D(crossMapper.MapX(panelWidth) + 3, crossMapper.MapY(c.Member.InteriorWytheThickness / 12.0 + c.Member.InsulationThickness / 12.0)));
                     points1.Add(new Renledex.Core.Geometry.Point2D(crossMapper.MapX(panelWidth) + 3, crossMapper.MapY(c.Member.InteriorWytheThickness / 12.0 + c.Member.InsulationThickness / 12.0 + c.Member.ExteriorWytheThickness / 12.0)));
 
-                    NotesList.Add((c.Member.InteriorWytheThickness / 12.0).FeetToString(Units.Imperial, true));
-                    NotesList.Add((c.Member.InsulationThickness / 12.0).FeetToString(Units.Imperial, true));
-                    NotesList.Add((c.Member.ExteriorWytheThickness / 12.0).FeetToString(Units.Imperial, true));
+                    NotesList.Add((c.Member.InteriorWytheThickness / 12.0).FeetToString(Units.USCustomary, true));
+                    NotesList.Add((c.Member.InsulationThickness / 12.0).FeetToString(Units.USCustomary, true));
+                    NotesList.Add((c.Member.ExteriorWytheThickness / 12.0).FeetToString(Units.USCustomary, true));
                 }
                 else
                 {
                     points1.Add(new Renledex.Core.Geometry.Point2D(crossMapper.MapX(panelWidth) + 3, crossMapper.MapY(c.Member.Thickness / 12.0)));
-                    NotesList.Add((c.Member.Thickness / 12.0).FeetToString(Units.Imperial, true));
+                    NotesList.Add((c.Member.Thickness / 12.0).FeetToString(Units.USCustomary, true));
                 }
                 if (c.Member.NoOfLegs > 0)
                 {
@@ -443,7 +443,7 @@ namespace Renledex.Interface.Compression
                         {
                             accLegDist += BottomTopBoundaryDimension[i];
                             points1.Add(new Renledex.Core.Geometry.Point2D(crossMapper.MapX(panelWidth) + 3, crossMapper.MapY(c.Member.PanelThickness / 12.0 + accLegDist / 12.0)));
-                            NotesList.Add((BottomTopBoundaryDimension[i] / 12.0).FeetToString(Units.Imperial, true));
+                            NotesList.Add((BottomTopBoundaryDimension[i] / 12.0).FeetToString(Units.USCustomary, true));
                         }
                     }
                 }
@@ -541,7 +541,7 @@ namespace Renledex.Interface.Compression
                 var line2 = new Renledex.Core.Geometry.LineSegment2D(new Renledex.Core.Geometry.Point2D(crossMapper.MapX(0), crossMapper.MapY(panelHeight) + spacing), new Renledex.Core.Geometry.Point2D(crossMapper.MapX(panelWidth), crossMapper.MapY(panelHeight) + spacing));
                 NotesList = new List<string>();
                 for (int i = 0; i < VidsCount; ++i)
-                    NotesList.Add(voidDimensions[i].FeetToString(Units.Imperial, true));
+                    NotesList.Add(voidDimensions[i].FeetToString(Units.USCustomary, true));
 
                 notesXLength = new List<double>();
                 foreach (string str in NotesList)

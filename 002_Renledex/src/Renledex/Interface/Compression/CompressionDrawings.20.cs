@@ -461,7 +461,7 @@ namespace Renledex.Interface.Compression
             studStrings = new List<string>();
             for (int i = 0; i < vertsCount; i++)
             {
-                studStrings.Add(Renledex.Utilities.EyeshotUltilies.FeetToString(studMeassures[i], Units.Imperial, true));
+                studStrings.Add(Renledex.Utilities.EyeshotUltilies.FeetToString(studMeassures[i], Units.USCustomary, true));
             }
             studlength = new List<double>();
             for (int i = 0; i < studStrings.Count(); i++)

@@ -205,7 +205,7 @@ namespace Renledex.Interface.Compression
                 BarDimensionObject barDimension = new BarDimensionObject { start = rebar.LocOfFirstBar / 12 };
                 barDimension.end = barDimension.start + (rebar.NoOfBars - 1) * rebar.Spacing / 12;
                 barDimension.depth = rebar.Depth;
-                spacing = EyeshotUltilies.FeetToString(rebar.Spacing / 12, Utilities.Enums.Units.Inches, true);
+                spacing = EyeshotUltilies.FeetToString(rebar.Spacing / 12, Utilities.Enums.Units.USCustomary, true);
                 if (rebar.NoOfBars > 2)
                 {
                     barDimension.label = string.Format("{0} @ {1} O.C.", rebar.NoOfBars - 1, spacing);

@@ -361,7 +361,7 @@ namespace Renledex.Interface.Compression
             // points, so there is one more point than text.
             var xmldimPoints = new List<Point2D> { new Point2D((cm.MapX(0.0D)), cm.MapY(0.0D) - 3.0D), new Point2D((cm.MapX(w)), cm.MapY(0.0D) - 3.0D) };
             var offsetRelDimLine = new LineSegment2D(new Point2D(cm.MapX(0.0D), cm.MapY(0.0D) - dimHeight), new Point2D(cm.MapX(w), cm.MapY(0.0D) - dimHeight));
-            var textItems = new List<string> { EyeshotUltilies.FeetToString(w, Units.Imperial, true) };
+            var textItems = new List<string> { EyeshotUltilies.FeetToString(w, Units.USCustomary, true) };
             var textwidths = new List<double>();
             for (int j = 0; j < textItems.Count(); j++)
             {
@@ -488,7 +488,7 @@ namespace Renledex.Interface.Compression
                 textItems = new List<string>();
                 for (int i = 0; i < dimCount; i++)
                 {
-                    textItems.Add(EyeshotUltilies.FeetToString(arrayDim[i], Units.Imperial, true));
+                    textItems.Add(EyeshotUltilies.FeetToString(arrayDim[i], Units.USCustomary, true));
                 }
 
                 textwidths = new List<double>();
@@ -557,7 +557,7 @@ namespace Renledex.Interface.Compression
 
             for (int i = 0; i < arrayCount; i++)
             {
-                textItems.Add(EyeshotUltilies.FeetToString(arrayh[i], Units.Imperial, true));
+                textItems.Add(EyeshotUltilies.FeetToString(arrayh[i], Units.USCustomary, true));
             }
 
             textwidths = new List<double>();
@@ -660,7 +660,7 @@ namespace Renledex.Interface.Compression
                 textItems = new List<string>();
                 for (int i = 0; i < dimCount; i++)
                 {
-                    textItems.Add(EyeshotUltilies.FeetToString(arrayDim[i], Units.Imperial, true));
+                    textItems.Add(EyeshotUltilies.FeetToString(arrayDim[i], Units.USCustomary, true));
                 }
 
                 textwidths = new List<double>();

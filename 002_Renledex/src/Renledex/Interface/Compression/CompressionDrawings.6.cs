@@ -267,7 +267,7 @@ namespace Renledex.Interface.Compression
 
 			for (int i = 0; i < ptsDim.Count; i++)
 			{
-				strXDim.Add(EyeshotUltilies.FeetToString(height, Units.English, true));
+				strXDim.Add(EyeshotUltilies.FeetToString(height, Units.USCustomary, true));
 			}
 
 			for (int i = 0; i < strXDim.Count; i++)
@@ -302,7 +302,7 @@ namespace Renledex.Interface.Compression
 			ptsDim.Add(new Point2D(mapper.MapX(thick) + 3, mapper.MapY(0.0)));
 			strXDim = new List<string>();
 
-			strXDim.Add(EyeshotUltilies.FeetToString(height, Units.English, true));
+			strXDim.Add(EyeshotUltilies.FeetToString(height, Units.USCustomary, true));
 
 
 			spinePlace = new LineSegment2D(new Point2D(mapper.MapX(thick) + 1.5 * OffsetDim, mapper.MapY(height)), new Point2D(mapper.MapX(thick) + 1.5 * OffsetDim, mapper.MapY(0.0)));
@@ -334,7 +334,7 @@ namespace Renledex.Interface.Compression
 
             // This label shows the combined thickness, legs included, not the panel thickness
             // alone.
-            strXDim.Add(EyeshotUltilies.FeetToString(thick, Units.English, true));
+            strXDim.Add(EyeshotUltilies.FeetToString(thick, Units.USCustomary, true));
 			
 			spinePlace = new LineSegment2D(new Point2D(mapper.MapX(0), mapper.MapY(height) + OffsetDim / 2),  new Point2D(mapper.MapX(thick), mapper.MapY(height) + OffsetDim / 2));
 			dimsXDim = new List<double>();

@@ -86,7 +86,7 @@ namespace Renledex.Interface.Compression
             points.Add(new Point2D(canvasMapperElevation.MapX(panelWidth), canvasMapperElevation.MapY(0) - 3));
             LineSegment2D dimLine = new LineSegment2D(new Point2D(canvasMapperElevation.MapX(0), canvasMapperElevation.MapY(0) - baseScale), new Point2D(canvasMapperElevation.MapX(panelWidth), canvasMapperElevation.MapY(0) - baseScale));
             List<string> texts = new List<string>();
-            texts.Add(EyeshotUltilies.FeetToString(panelWidth, Units.English, true));
+            texts.Add(EyeshotUltilies.FeetToString(panelWidth, Units.USCustomary, true));
             List<double> textWidths = new List<double>();
             for (int i = 0; i < texts.Count(); i++)
             {
@@ -193,7 +193,7 @@ namespace Renledex.Interface.Compression
                 texts = new List<string>();
                 for (int i = 0; i < openingCount; i++)
                 {
-                    texts.Add(EyeshotUltilies.FeetToString(xSpaces[i], Units.English, true));
+                    texts.Add(EyeshotUltilies.FeetToString(xSpaces[i], Units.USCustomary, true));
                 }
                 textWidths = new List<double>();
                 for (int i = 0; i < texts.Count(); i++)
@@ -256,7 +256,7 @@ namespace Renledex.Interface.Compression
             }
             for (int i = 0; i < blockCount; i++)
             {
-                texts.Add(EyeshotUltilies.FeetToString(blockLengths[i], Units.English, true));
+                texts.Add(EyeshotUltilies.FeetToString(blockLengths[i], Units.USCustomary, true));
             }
             textWidths = new List<double>();
             for (int i = 0; i < texts.Count(); i++)
@@ -349,7 +349,7 @@ namespace Renledex.Interface.Compression
             texts = new List<string>();
             for (int i = 0; i < openingCount; i++)
             {
-                texts.Add(EyeshotUltilies.FeetToString(ySpaces[i], Units.English, true));
+                texts.Add(EyeshotUltilies.FeetToString(ySpaces[i], Units.USCustomary, true));
             }
             textWidths = new List<double>();
             for (int i = 0; i < texts.Count(); i++)

@@ -297,7 +297,7 @@ namespace Renledex.Interface.Compression
             // Index 0 gives 8.3.2 and 8.3.3, and index 1 gives 8.3.4 and 8.3.5.
             textBlock.Text = string.Concat("8.3.", 2 + 2 * index, " Flexure Section - ",
                 EyeshotUltilies.FeetToString(flexureParameters.Location * Properties.Project.Member.Height,
-                    Units.Imperial, true), "from Bottom");
+                    Units.USCustomary, true), "from Bottom");
             textBlock.Margin = new Thickness(12.0, 0.0, 0.0, 0.0);
             textBlock.FontWeight = FontWeights.SemiBold;
             stackPanel.Children.Add(textBlock);
@@ -314,7 +314,7 @@ namespace Renledex.Interface.Compression
             var textBlock2 = new TextBlock();
             textBlock2.Text = string.Concat("8.3.", 3 + 2 * index, " Shear Section - ",
                 EyeshotUltilies.FeetToString(shearParameters.Location * Properties.Project.Member.Height,
-                    Units.Imperial, true), "from Bottom");
+                    Units.USCustomary, true), "from Bottom");
             textBlock2.Margin = new Thickness(12.0, 0.0, 0.0, 0.0);
             textBlock2.FontWeight = FontWeights.SemiBold;
             stackPanel2.Children.Add(textBlock2);
@@ -426,7 +426,7 @@ namespace Renledex.Interface.Compression
             graph.yAxis.TickProperties.VerticalAlignment = VerticalAlignment.Center;
             graph.yAxis.TickProperties.HorizontalAlignment = HorizontalAlignment.Right;
             graph.yAxis.TickProperties.TextAngle = 90.0;
-            var height = Renledex.Utilities.DoubleExtensionMethods.Convert(Properties.Project.Member.Height, Length.Feet,
+            var height = Renledex.Utilities.DoubleExtensionMethods.Convert(Properties.Project.Member.Height, Length.FT,
                 Properties.Project.Settings.LengthSmall);
             // Ticks split the height into fifths and tenths, so a height of 144 gives 28.8 and
             // 14.4.
@@ -447,17 +447,17 @@ namespace Renledex.Interface.Compression
                 // length unit. With inches, a 12 ft member gives 144, and a location of 0.25 plots
                 // at 36.
                 var location = designParameters.Location * height;
-                var moment = Renledex.Utilities.DoubleExtensionMethods.Convert(designParameters.Forces.Mz.Value, Moment.PoundInches,
+                var moment = Renledex.Utilities.DoubleExtensionMethods.Convert(designParameters.Forces.Mz.Value, Moment.LBIN,
                     Properties.Project.Settings.MomentLarge);
                 var capacity = Renledex.Utilities.DoubleExtensionMethods.Convert(designParameters.FlexureCapacityNominalNegative,
-                    Moment.PoundInches, Properties.Project.Settings.MomentLarge);
+                    Moment.LBIN, Properties.Project.Settings.MomentLarge);
                 // The negative nominal capacity is the default. The positive capacity is used only
                 // when the moment is above zero, so a zero moment is compared against the negative
                 // capacity.
                 if (moment > 0.0)
                 {
                     capacity = Renledex.Utilities.DoubleExtensionMethods.Convert(designParameters.FlexureCapacityNominalPositive,
-                        Moment.PoundInches, Properties.Project.Settings.MomentLarge);
+                        Moment.LBIN, Properties.Project.Settings.MomentLarge);
                 }
                 minMomentSeries.Data.Add(new Point2D(location, moment));
                 minCapacitySeries.Data.Add(new Point2D(location, capacity));
@@ -470,14 +470,14 @@ namespace Renledex.Interface.Compression
             foreach (var designParameters2 in Properties.MaxMomentResults)
             {
                 var location = designParameters2.Location * height;
-                var moment = Renledex.Utilities.DoubleExtensionMethods.Convert(designParameters2.Forces.Mz.Value, Moment.PoundInches,
+                var moment = Renledex.Utilities.DoubleExtensionMethods.Convert(designParameters2.Forces.Mz.Value, Moment.LBIN,
                     Properties.Project.Settings.MomentLarge);
                 var capacity = Renledex.Utilities.DoubleExtensionMethods.Convert(designParameters2.FlexureCapacityNominalNegative,
-                    Moment.PoundInches, Properties.Project.Settings.MomentLarge);
+                    Moment.LBIN, Properties.Project.Settings.MomentLarge);
                 if (moment > 0.0)
                 {
                     capacity = Renledex.Utilities.DoubleExtensionMethods.Convert(designParameters2.FlexureCapacityNominalPositive,
-                        Moment.PoundInches, Properties.Project.Settings.MomentLarge);
+                        Moment.LBIN, Properties.Project.Settings.MomentLarge);
                 }
                 maxMomentSeries.Data.Add(new Point2D(location, moment));
                 maxCapacitySeries.Data.Add(new Point2D(location, capacity));
@@ -576,7 +576,7 @@ namespace Renledex.Interface.Compression
             graph.yAxis.LabelProperties.Text = "Shear Force (" + Properties.ForceString + ")";
             graph.yAxis.StringFormatCode = "0";
             graph.yAxis.TickProperties.TextAngle = 90.0;
-            var height = Renledex.Utilities.DoubleExtensionMethods.Convert(Properties.Project.Member.Height, Length.Feet,
+            var height = Renledex.Utilities.DoubleExtensionMethods.Convert(Properties.Project.Member.Height, Length.FT,
                 Properties.Project.Settings.LengthSmall);
             graph.xAxis.AxisLocation = AxisLocations.AtMinimum;
             graph.xAxis.ManualAxisLocation = 0.0;
@@ -596,12 +596,12 @@ namespace Renledex.Interface.Compression
             foreach (var designParameters in Properties.MinShearResults)
             {
                 var location = designParameters.Location * height;
-                var shear = Renledex.Utilities.DoubleExtensionMethods.Convert(designParameters.Forces.Fy.Value, Force.Pounds,
+                var shear = Renledex.Utilities.DoubleExtensionMethods.Convert(designParameters.Forces.Fy.Value, Force.LB,
                     Properties.Project.Settings.ForceLarge);
                 // Capacity is taken as a magnitude and mirrored to plus and minus, so the fill
                 // marks shear beyond the envelope on either side.
                 var capacity = Renledex.Utilities.DoubleExtensionMethods.Abs(Renledex.Utilities.DoubleExtensionMethods.Convert(
-                    designParameters.ShearCapacityNominal.Value, Force.Pounds, Properties.Project.Settings.ForceLarge));
+                    designParameters.ShearCapacityNominal.Value, Force.LB, Properties.Project.Settings.ForceLarge));
                 minShearSeries.Data.Add(new Point2D(location, shear));
                 minCapacitySeries.Data.Add(new Point2D(location, capacity));
                 minNegativeCapacitySeries.Data.Add(new Point2D(location, -capacity));
@@ -615,10 +615,10 @@ namespace Renledex.Interface.Compression
             foreach (var designParameters2 in Properties.MaxShearResults)
             {
                 var location = designParameters2.Location * height;
-                var shear = Renledex.Utilities.DoubleExtensionMethods.Convert(designParameters2.Forces.Fy.Value, Force.Pounds,
+                var shear = Renledex.Utilities.DoubleExtensionMethods.Convert(designParameters2.Forces.Fy.Value, Force.LB,
                     Properties.Project.Settings.ForceLarge);
                 var capacity = Renledex.Utilities.DoubleExtensionMethods.Abs(Renledex.Utilities.DoubleExtensionMethods.Convert(
-                    designParameters2.ShearCapacityNominal.Value, Force.Pounds, Properties.Project.Settings.ForceLarge));
+                    designParameters2.ShearCapacityNominal.Value, Force.LB, Properties.Project.Settings.ForceLarge));
                 maxShearSeries.Data.Add(new Point2D(location, shear));
                 maxCapacitySeries.Data.Add(new Point2D(location, capacity));
                 maxNegativeCapacitySeries.Data.Add(new Point2D(location, -capacity));
@@ -703,7 +703,7 @@ namespace Renledex.Interface.Compression
             graph.yAxis.TickProperties.TextAngle = 90.0;
             graph.yAxis.StringFormatCode = "0.0";
             graph.yAxis.LabelProperties.Text = "Utilization";
-            var height = Renledex.Utilities.DoubleExtensionMethods.Convert(Properties.Project.Member.Height, Length.Feet,
+            var height = Renledex.Utilities.DoubleExtensionMethods.Convert(Properties.Project.Member.Height, Length.FT,
                 Properties.Project.Settings.LengthSmall);
             graph.xAxis.AxisLocation = AxisLocations.AtMinimum;
             graph.xAxis.ManualAxisLocation = 0.0;

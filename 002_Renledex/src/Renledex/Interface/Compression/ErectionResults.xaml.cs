@@ -238,7 +238,7 @@ namespace Renledex.Interface.Compression
             var text = new TextBlock();
             // param.Location is a fraction of height, so multiplying by the member height in feet
             // gives the distance from the bottom. Index 0 is titled 5.3.2.
-            text.Text = "5.3." + (2 + index).ToString() + " Section - " + EyeshotUltilies.FeetToString(param.Location * Properties.Project.Member.Height, Units.English, true) + "from Bottom";
+            text.Text = "5.3." + (2 + index).ToString() + " Section - " + EyeshotUltilies.FeetToString(param.Location * Properties.Project.Member.Height, Units.USCustomary, true) + "from Bottom";
             text.FontWeight = FontWeights.SemiBold;
 
             var margin = new Thickness();
@@ -286,7 +286,7 @@ namespace Renledex.Interface.Compression
 
             // Height is stored in feet and converted to the small length unit used on the x axis.
             // Ticks fall every tenth and every fifth of that length.
-            var len = Properties.Project.Member.Height.Convert(Length.Feet, Properties.Project.Settings.LengthSmall);
+            var len = Properties.Project.Member.Height.Convert(Length.FT, Properties.Project.Settings.LengthSmall);
             var min = double.PositiveInfinity;
             var max = double.NegativeInfinity;
 
@@ -448,7 +448,7 @@ namespace Renledex.Interface.Compression
             
             var graph = new Graph();
 
-            var len = Properties.Project.Member.Height.Convert(Length.Feet, Properties.Project.Settings.LengthSmall);
+            var len = Properties.Project.Member.Height.Convert(Length.FT, Properties.Project.Settings.LengthSmall);
             var min = double.PositiveInfinity;
             var max = double.NegativeInfinity;
 
@@ -572,7 +572,7 @@ namespace Renledex.Interface.Compression
             
             var graph = new Graph();
 
-            var len = Properties.Project.Member.Height.Convert(Length.Feet, Properties.Project.Settings.LengthSmall);
+            var len = Properties.Project.Member.Height.Convert(Length.FT, Properties.Project.Settings.LengthSmall);
             var min = double.PositiveInfinity;
             var max = double.NegativeInfinity;
 
@@ -707,7 +707,7 @@ namespace Renledex.Interface.Compression
 
             var graph = new Graph();
 
-            var len = Properties.Project.Member.Height.Convert(Length.Feet, Properties.Project.Settings.LengthSmall);
+            var len = Properties.Project.Member.Height.Convert(Length.FT, Properties.Project.Settings.LengthSmall);
             var min = double.PositiveInfinity;
             var max = double.NegativeInfinity;
 

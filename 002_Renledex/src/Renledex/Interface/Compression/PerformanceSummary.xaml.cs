@@ -150,7 +150,7 @@ namespace Renledex.Interface.Compression
             // Wall height is converted from inches to the project's small length unit. Each
             // result's Location is scaled by this value as a fraction of the height, so 0.5 on a
             // 120 in wall plots at 60 in.
-            var yAxisLength = DoubleExtensionMethods.Convert(ViewModel.Project.Member.Height, Length.Inches, ((CoreProject)ViewModel.Project).Settings.LengthSmall);
+            var yAxisLength = DoubleExtensionMethods.Convert(ViewModel.Project.Member.Height, Length.IN, ((CoreProject)ViewModel.Project).Settings.LengthSmall);
             var graph = new Graph();
             var plane = new BaseSeries();
             var fill = new BaseSeries();
@@ -272,7 +272,7 @@ namespace Renledex.Interface.Compression
 
         private void DrawDeflectionEnvelope(ref Canvas cvs, bool printing)
         {
-            var yAxisLength = DoubleExtensionMethods.Convert(ViewModel.Project.Member.Height, Length.Inches, ((CoreProject)ViewModel.Project).Settings.LengthSmall);
+            var yAxisLength = DoubleExtensionMethods.Convert(ViewModel.Project.Member.Height, Length.IN, ((CoreProject)ViewModel.Project).Settings.LengthSmall);
             var graph = new Graph();
             var plane = new BaseSeries();
             var limit1 = new BaseSeries();
@@ -411,7 +411,7 @@ namespace Renledex.Interface.Compression
 
         private void DrawMomentEnvelope(ref Canvas cvs, bool printing)
         {
-            var yAxisLength = DoubleExtensionMethods.Convert(ViewModel.Project.Member.Height, Length.Inches, ((CoreProject)ViewModel.Project).Settings.LengthSmall);
+            var yAxisLength = DoubleExtensionMethods.Convert(ViewModel.Project.Member.Height, Length.IN, ((CoreProject)ViewModel.Project).Settings.LengthSmall);
             var graph = new Graph();
             var plane = new BaseSeries();
             var limit1 = new BaseSeries();
@@ -670,7 +670,7 @@ namespace Renledex.Interface.Compression
 
         private void DrawTensionEnvelope(ref Canvas cvs, bool printing)
         {
-            var yAxisLength = DoubleExtensionMethods.Convert(ViewModel.Project.Member.Height, Length.Inches, ((CoreProject)ViewModel.Project).Settings.LengthSmall);
+            var yAxisLength = DoubleExtensionMethods.Convert(ViewModel.Project.Member.Height, Length.IN, ((CoreProject)ViewModel.Project).Settings.LengthSmall);
             var graph = new Graph();
             var plane = new BaseSeries();
             var fill = new BaseSeries();

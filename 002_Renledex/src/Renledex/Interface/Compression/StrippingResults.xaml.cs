@@ -315,7 +315,7 @@ namespace Renledex.Interface.Compression
             TextBlock tbTitle = new TextBlock();
             // Location is a fraction of Height, which is in feet here, e.g. 0.5 on a 20 ft wall
             // gives 10 ft. The number is "3.3." followed by 2 + index, so index 0 reads 3.3.2.
-            tbTitle.Text = "3.3." + (2 + index) + " Section - " + EyeshotUltilies.FeetToString(dp.Location*Properties.Project.Member.Height, Units.Imperial, true) + "from Bottom";
+            tbTitle.Text = "3.3." + (2 + index) + " Section - " + EyeshotUltilies.FeetToString(dp.Location*Properties.Project.Member.Height, Units.USCustomary, true) + "from Bottom";
             
             tbTitle.FontWeight = FontWeights.SemiBold;
             tbTitle.Margin = new Thickness(12, 0, 0, 0);

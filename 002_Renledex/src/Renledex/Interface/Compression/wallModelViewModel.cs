@@ -154,7 +154,7 @@ namespace Renledex.Interface.Compression
 
         public void AddRestraintExecute()
         {
-            var entity = new Restraint { DoF = DegreesOfFreedom.X_Translation };
+            var entity = new Restraint { DoF = DegreesOfFreedom.XTranslation };
             var bottomOfWall = 0d;
             foreach (StructuralSegment panel in Project.Member.StructuralSegments) bottomOfWall += panel.Length;
             // Puts the new restraint 2 above the summed panel length, e.g. panels of 3 and 4 give
