@@ -7,6 +7,13 @@ namespace Renledex.Utilities.BindingConverters
 {
     public partial class Int1And2ToBoolConverter : IValueConverter
     {
+        /// <summary>
+        /// True when the value is 1 or 2.
+        /// </summary>
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            return (value is int && ((int)value == 1 || (int)value == 2));
+        }
 
         /// <summary>
         /// One-way binding only; writing back always throws.

@@ -67,6 +67,16 @@ namespace Renledex.Utilities.BindingConverters
         }
 
         /// <summary>
+        /// Shows the stored value in DisplayUnits with StringFormat, as UnitConverter does for a
+        /// multi-binding.
+        /// </summary>
+        public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            Path = value;
+            return new UnitConverter().Convert(new[] { value, DisplayUnits, StringFormat }, targetType, StorageUnits, culture);
+        }
+
+        /// <summary>
         /// Parses the edited text and converts it from DisplayUnits into StorageUnits. The enum
         /// type is chosen from StorageUnits at run time, so DisplayUnits must be the same enum type
         /// or the cast throws.
