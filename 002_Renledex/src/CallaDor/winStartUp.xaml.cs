@@ -1,0 +1,61 @@
+using System.Windows;
+using System.Windows.Input;
+using Microsoft.Win32;
+
+namespace CallaDor
+{
+    /// <summary>
+    /// The first window: a new project, an open file or a recent file, each in a main window.
+    /// </summary>
+    public partial class winStartUp : Window
+    {
+        private readonly MRUList recentFiles = new MRUList();
+
+        public winStartUp()
+        {
+            InitializeComponent();
+            recentFiles.ReadMRUListFromFile();
+            lstRecent.ItemsSource = recentFiles.Files;
+        }
+
+        private void btnNew_Click(object sender, RoutedEventArgs e)
+        {
+            var window = new MainWindow();
+            window.ViewModel.NewProject();
+            ShowMainWindow(window);
+        }
+
+        private void btnOpen_Click(object sender, RoutedEventArgs e)
+        {
+            var dialog = new OpenFileDialog { Filter = "CallaDor File (.ewf)|*.ewf" };
+            if (dialog.ShowDialog() == true)
+                OpenProject(dialog.FileName);
+        }
+
+        private void lstRecent_MouseDoubleClick(object sender, MouseButtonEventArgs e)
+        {
+            if (lstRecent.SelectedItem != null)
+                OpenProject((string)lstRecent.SelectedItem);
+        }
+
+        private void OpenProject(string fileName)
+        {
+            var window = new MainWindow();
+            if (!window.ViewModel.OpenProject(fileName))
+            {
+                MessageBox.Show("The file could not be opened: " + fileName);
+                window.Close();
+                return;
+            }
+            window.Title = "CallaDor - " + System.IO.Path.GetFileNameWithoutExtension(fileName);
+            ShowMainWindow(window);
+        }
+
+        private void ShowMainWindow(MainWindow window)
+        {
+            Application.Current.MainWindow = window;
+            window.Show();
+            Close();
+        }
+    }
+}
