@@ -166,12 +166,19 @@ namespace Renledex.Core.Geometry
             {
                 if (DoIntersect(Verticies[i], this.Verticies[i + 1], p, end))
                 {
-                    // When p is collinear with an edge the ray touches, the answer comes from that
-                    // edge alone. A point on the perimeter therefore returns true straight away.
+                    // A point on the perimeter returns true straight away; an edge that only runs
+                    // along the ray is not a crossing.
                     if (Orientation(Verticies[i], p, Verticies[i + 1]) == 0)
-                        return OnSegment(Verticies[i], p, Verticies[i + 1]);
+                    {
+                        if (OnSegment(Verticies[i], p, Verticies[i + 1]))
+                            return true;
+                        continue;
+                    }
 
-                    count++;
+                    // Half-open rule: an edge counts only when it straddles the ray's height, so a
+                    // vertex on the ray is counted once, not by both of its edges.
+                    if ((Verticies[i].Y > p.Y) != (Verticies[i + 1].Y > p.Y))
+                        count++;
                 }
             }
 

@@ -256,9 +256,8 @@ namespace Renledex.Core.Members
                     {
                         var highVoid = new PolygonalSection();
                         highVoid.Polygon.Polygons.Add(voidPolygon);
-                        // lowVoid holds no polygon, so this comparison uses an empty section's
-                        // centroid rather than the void's position.
-                        if(lowVoid.Cy > section.Cy)
+                        // A void above the section's centroid belongs to the top wythe.
+                        if(voidPolygon.Centroid().Y > section.Cy)
                         {
                             section.TopWythe.Sections.Add(highVoid);
                         }
