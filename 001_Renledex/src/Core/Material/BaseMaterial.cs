@@ -16,7 +16,8 @@ namespace Renledex.Core.Material
     public class BaseMaterial : StaticEntity, IRenledexRead<BaseMaterial>, IRenledexWrite
     {
         #region Private Fields
-        private double elasticModulus;
+        // Steel's modulus, 29,000 ksi (ACI 318-14 20.2.2.2): concrete and strand set their own.
+        private double elasticModulus = 29000000;
         // Concrete's ratio: no material sets one of its own.
         private double poissonsRatio = 0.2;
         private double thermalExpansion;

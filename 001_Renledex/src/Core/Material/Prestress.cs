@@ -116,6 +116,7 @@ namespace Renledex.Core.Material
             // StrainCurve is left unchanged.
             if (curve != null)
                 curve.fpu = Ultimate;
+            SetYield();
         }
 
         public void WriteFile(ref RenledexWriter writer, ref Dictionary<object, int> references, bool checkReferences = true)

@@ -966,6 +966,7 @@ namespace Renledex.Core.Members
 			DunnagePoints = new ObservableCollection<BindableDouble>();
 			NoOfDunnagePoints = 2;
 			SteelMild = new Steel();
+			SteelMild.Yield = 60000.0;
 			SteelMesh = new Steel();
 			SteelMesh.Yield = 70000.0;
 			PrestressData = new Prestress();
