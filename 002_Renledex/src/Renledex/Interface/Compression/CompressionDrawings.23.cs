@@ -8,6 +8,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using Rect = System.Windows.Rect;
 
 namespace Renledex.Interface.Compression
 {
