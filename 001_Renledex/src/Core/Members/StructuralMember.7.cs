@@ -315,7 +315,7 @@ namespace Renledex.Core.Members
 
         /// <summary>
         /// Returns 0 when no essential condition matches, 1 for a single restraint, and 3 when a
-        /// restraint for dof below 3 also has its dof+3 counterpart restrained at the same
+        /// restraint for dof below 3 also has the rotation it bends with (Y with Z, Z with Y) restrained at the same
         /// location.
         /// </summary>
         private int SupportCondition(double location, int dof)
@@ -327,7 +327,7 @@ namespace Renledex.Core.Members
             {
                 if ((int)e.DoF == dof && Math.Abs(e.Location.X - location) <= tol)
                 {
-                    if (dof < 3 && SupportCondition(location, dof + 3) > 0)
+                    if (dof < 3 && SupportCondition(location, dof == 0 ? 3 : 6 - dof) > 0)
                     {
                         return 3;
                     }

@@ -560,7 +560,7 @@ namespace Renledex.Core.Project
                 // buckling calc.
                 XBar = (Vp / Bx);
 
-                double wc = buckling * Bx / XBar;
+                double wc = buckling * Member.Height * 12d / XBar;
 
                 result = Math.Max(result, wc);
 
