@@ -11,6 +11,9 @@ using Renledex.Core.Section;
 using Renledex.Utilities;
 using Xunit;
 
+// The engine keeps error lists in static fields, so test classes run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace CallaDor.Tests
 {
     public class WallAnalysisTests
