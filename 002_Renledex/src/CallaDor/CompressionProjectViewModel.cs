@@ -534,14 +534,14 @@ namespace CallaDor
             tempMember.TopEndBlock = 0;
             tempMember.BottomEndBlock = 0;
 
-            StructuralMember structuralMember = tempMember.GenerateStructuralMember(CompressionMember.MemberState.Raw);
+            StructuralMember structuralMember = tempMember.GenerateStructuralMember(CompressionMember.MemberState.Inplace);
             // Only the first section's i-end outline is used. Bar centroids are tested with Z as
             // the horizontal and Y as the vertical coordinate.
             Renledex.Core.Geometry.MultiPolygon polygon = structuralMember.Sections[0].iEnd.GetPolygon();
 
             foreach (LocatedReinforcement<BaseMildReinforcement> mildRebarItem in structuralMember.MildReinforcement)
             {
-                if (mildRebarItem.Reinforcement.ReinfType != Renledex.Core.Reinforcement.Types.None)
+                if (mildRebarItem.Reinforcement.ReinfType != Renledex.Core.Reinforcement.Types.Rebar)
                 {
                     continue;
                 }

@@ -25,6 +25,7 @@ using Renledex.Utilities;
 using Renledex.Interface;
 using Renledex.Interface.Compression;
 using ExceptionSender.ExceptionCatcher;
+using Rect = System.Windows.Rect;
 
 namespace CallaDor
 {
@@ -1490,8 +1491,8 @@ namespace CallaDor
             graph.xAxis.MajorUnits = 90;
             graph.xAxis.MaxValue = 360;
             graph.xAxis.MinValue = 0;
-            graph.xAxis.AxisLocation = AxisLocations.Crossing;
-            graph.xAxis.LabelPosition = LabelPositions.Outside;
+            graph.xAxis.AxisLocation = AxisLocations.UserDefined;
+            graph.xAxis.LabelPosition = LabelPositions.Low;
             graph.xAxis.ManualAxisLocation = 0;
             graph.xAxis.StringFormatCode = "0.0";
             graph.xAxis.LabelProperties.Visible = false;
@@ -1500,7 +1501,7 @@ namespace CallaDor
             graph.yAxis.MajorUnits = 0.5;
             graph.yAxis.MaxValue = 1;
             graph.yAxis.MinValue = -1;
-            graph.yAxis.AxisLocation = AxisLocations.Positive;
+            graph.yAxis.AxisLocation = AxisLocations.Minimum;
             graph.yAxis.LabelProperties.Visible = false;
 
             BaseSeries series = new BaseSeries();
@@ -1541,7 +1542,7 @@ namespace CallaDor
                 {
                     string output = ViewModel.Project.ExportResults(saveFileDialog1.FileName);
                     FileStream fs = new FileStream(saveFileDialog1.FileName, FileMode.Create);
-                    BinaryWriter sw = new BinaryWriter(fs);
+                    StreamWriter sw = new StreamWriter(fs);
                     sw.Write(output);
 
                     sw.Close();
