@@ -10,6 +10,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows.Media;
+using Mesh = devDept.Eyeshot.Entities.Mesh;
 
 namespace CallaDor
 {
@@ -66,7 +67,7 @@ namespace CallaDor
             entityList.Add(Solid.CreateBox<Solid_EdgeControl>(width, height, length), Layers["Concrete"]);
 
             // Add the member legs to the concrete
-            foreach (var leg in CompressionMember.CompressionMemberMethods.GetMemberLegs(member, member.TopInForm == SideLocation.Front))
+            foreach (var leg in CompressionMember.CompressionMemberMethods.GetMemberLegs(member, member.TopInForm == SideLocation.Exterior))
             {
                 leg.UpdateSectionProperties();
                 var polygon = leg.GetPolygon();
@@ -115,8 +116,8 @@ namespace CallaDor
                 if (strandLength * dia != 0)
                 {
                     Solid_EdgeControl strandSolid = Solid.CreateCylinder<Solid_EdgeControl>(dia / 2, strandLength, 8);
-                    // GetReinforcementDepth gives thickness − depth when the top in form is Back.
-                    // So the strand sits at Y = depth for Back and Y = thickness − depth
+                    // GetReinforcementDepth gives thickness − depth when the top in form is Interior.
+                    // So the strand sits at Y = depth for Interior and Y = thickness − depth
                     // otherwise. Mesh wires use that result directly, without subtracting it from
                     // the thickness.
                     strandSolid.Translate(strand.FirstPoint.Z, height - GetReinforcementDepth(strand.FirstPoint.Y, height) , x);
@@ -428,9 +429,9 @@ namespace CallaDor
                     double[] paddings = new double[] { reveals.Width * padding, reveals.Depth * padding, reveals.Height * padding };
                     var tempSolid = Solid.CreateBox<Solid_EdgeControl>(reveals.Width + paddings[0], reveals.Depth + paddings[1], reveals.Height + paddings[2]);
 
-                    // Front reveals are cut into the face at Y = 0; all others go into the face at
+                    // Exterior reveals are cut into the face at Y = 0; all others go into the face at
                     // Y = thickness.
-                    if (reveals.Face == SideLocation.Front)
+                    if (reveals.Face == SideLocation.Exterior)
                     {
                         tempSolid.Translate(reveals.XLoc, 0, reveals.YLoc);
                     }
@@ -831,11 +832,11 @@ namespace CallaDor
         }
         
         /// <summary>
-        /// Thickness 8 and depth 2 give 6 when the top in form is Back, and 2 otherwise.
+        /// Thickness 8 and depth 2 give 6 when the top in form is Interior, and 2 otherwise.
         /// </summary>
         private double GetReinforcementDepth(double inputDepth, double thickness)
         {
-            return ViewModel.Project.Member.TopInForm == SideLocation.Back ? thickness - inputDepth : inputDepth;
+            return ViewModel.Project.Member.TopInForm == SideLocation.Interior ? thickness - inputDepth : inputDepth;
         }
     }
 }

@@ -236,7 +236,7 @@ namespace CallaDor
             set 
             {
                 _ConcreteVisible = value;
-                if (viewportLayout1 != null)
+                if (viewportLayout1 != null && Layers.Count > 0)
                 {
                     int layerIndex = Layers["Concrete"];
                     Layer layer = viewportLayout1.Layers[layerIndex];
@@ -261,7 +261,7 @@ namespace CallaDor
             set
             {
                 _RebarVisible = value;
-                if (viewportLayout1 != null)
+                if (viewportLayout1 != null && Layers.Count > 0)
                 {
                     int layerIndex = Layers["Rebar"];
                     Layer layer = viewportLayout1.Layers[layerIndex];
@@ -285,7 +285,7 @@ namespace CallaDor
             set
             {
                 _MeshVisible = value;
-                if (viewportLayout1 != null)
+                if (viewportLayout1 != null && Layers.Count > 0)
                 {
                     int layerIndex = Layers["Mesh"];
                     Layer layer = viewportLayout1.Layers[layerIndex];
@@ -310,7 +310,7 @@ namespace CallaDor
             set
             {
                 _PrestressVisible = value;
-                if (viewportLayout1 != null)
+                if (viewportLayout1 != null && Layers.Count > 0)
                 {
                     int layerIndex = Layers["Prestress"];
                     Layer layer = viewportLayout1.Layers[layerIndex];
@@ -367,7 +367,7 @@ namespace CallaDor
             {
                 _EdgeLiftersVisible = value; 
 
-                if (viewportLayout1 != null)
+                if (viewportLayout1 != null && Layers.Count > 0)
                 {
                     int layerIndex = Layers["Edge Lifters"];
                     Layer layer = viewportLayout1.Layers[layerIndex];
@@ -392,7 +392,7 @@ namespace CallaDor
             {
                 _FaceLiftersVisible = value; 
 
-                if (viewportLayout1 != null)
+                if (viewportLayout1 != null && Layers.Count > 0)
                 {
                     int layerIndex = Layers["Face Lifters"];
                     Layer layer = viewportLayout1.Layers[layerIndex];
@@ -1475,7 +1475,7 @@ namespace CallaDor
             bool? bResult = saveFileDialog1.ShowDialog();
             if (bResult == true)
             {
-                viewportLayout1.RenderToBitmap(3).Save(saveFileDialog1.FileName);
+                viewportLayout1.RenderToBitmap(3).Save(saveFileDialog1.FileName, System.Drawing.Imaging.ImageFormat.Bmp);
             }
         }
 
@@ -1810,7 +1810,7 @@ namespace CallaDor
 
         private void progressBar_Click(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
-            modelCreationTimer.IsEnabled = true; ;
+            if (modelCreationTimer != null) { modelCreationTimer.IsEnabled = true; }
 
         }
 

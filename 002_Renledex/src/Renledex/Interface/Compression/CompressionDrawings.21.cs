@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using Rect = System.Windows.Rect;
 using System.Windows.Documents;
 using System.Windows.Shapes;
 using System.Windows.Media;
@@ -100,10 +101,10 @@ namespace Renledex.Interface.Compression
             double diameter;
             foreach (List<LocatedObject<BaseMildReinforcement>> currentSheet in meshSheets)
             {
-                // This is the depth from the opposite face. For TopInForm Building in the Error
+                // This is the depth from the opposite face. For TopInForm Interior in the Inplace
                 // state it is flipped back to the raw Y.
                 val = compMember.PanelThickness - currentSheet[0].Y;
-                if (compMember.TopInForm == SideLocation.Building && state == CompressionMember.MemberState.Error)
+                if (compMember.TopInForm == SideLocation.Interior && state == CompressionMember.MemberState.Inplace)
                 {
                     val = compMember.PanelThickness - val;
                 }
