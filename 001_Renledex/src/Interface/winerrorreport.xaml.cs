@@ -313,12 +313,13 @@ namespace Renledex.Interface
     {
         public winErrorReport()
         {
+            ViewModel = new ErrorReportViewModel();
             ViewModel.Report.customerEmail = "email address";
             ViewModel.Report.customerName = "customer name";
             InitializeComponent();
         }
 
-        public static readonly DependencyProperty ViewModelProperty = DependencyProperty.Register("ViewModel", typeof(ErrorReportViewModel), typeof(winErrorReport), new PropertyMetadata(new ErrorReportViewModel()));
+        public static readonly DependencyProperty ViewModelProperty = DependencyProperty.Register("ViewModel", typeof(ErrorReportViewModel), typeof(winErrorReport), new PropertyMetadata(null));
         public ErrorReportViewModel ViewModel
         {
             get { return (ErrorReportViewModel)GetValue(ViewModelProperty); }

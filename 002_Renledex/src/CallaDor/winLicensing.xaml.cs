@@ -22,7 +22,7 @@ namespace CallaDor
         }
 
         /// <summary>
-        /// RunDRM returns its results through the ref locals; only company name, demo flag and
+        /// RunDRM returns its results through the out locals; only company name, demo flag and
         /// licence ID are copied into settings.
         /// </summary>
         private void Activate_Click(object sender, RoutedEventArgs e)
@@ -40,7 +40,7 @@ namespace CallaDor
                 ldrm.CloseSoftwareKeyAPI();
                 // Settings and fields change only when RunDRM returns true; otherwise the window
                 // keeps showing the stored values.
-                if (ldrm.RunDRM(ref flag2, ref num, ref str, ref flag, ref num2, ref str2))
+                if (ldrm.RunDRM(out flag2, out num, out str, out flag, out num2, out str2))
                 {
                     CallaDor.Properties.Settings.Default.CompanyName = str;
                     CallaDor.Properties.Settings.Default.DemoMode = flag;
@@ -73,7 +73,7 @@ namespace CallaDor
                     ldrm.Deactivate();
                     // Only company name and licence ID are written here; DemoMode keeps whatever
                     // value is already stored.
-                    if (ldrm.RunDRM(ref flag2, ref num, ref str, ref flag, ref num2, ref str2))
+                    if (ldrm.RunDRM(out flag2, out num, out str, out flag, out num2, out str2))
                     {
                         CallaDor.Properties.Settings.Default.CompanyName = str;
                         CallaDor.Properties.Settings.Default.LicenseID = num;
