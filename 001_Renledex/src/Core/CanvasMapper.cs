@@ -84,6 +84,24 @@ namespace Renledex.Core
             canvas = C;
         }
 
+        /// <summary>
+        /// Fits a width by height model with its corner at 0,0. marginX and marginY are the whole
+        /// margins across and down (half on each side), as with the Thickness constructor.
+        /// </summary>
+        public CanvasMapper(double width, double height, double marginX, double marginY, Canvas C,
+            System.Windows.HorizontalAlignment horizontal = System.Windows.HorizontalAlignment.Center,
+            System.Windows.VerticalAlignment vertical = System.Windows.VerticalAlignment.Center)
+            : this(new Rect { Width = width, Height = height }, new System.Windows.Thickness(marginX / 2, marginY / 2, marginX / 2, marginY / 2), C)
+        {
+            // The Thickness constructor centres the drawing; a side alignment puts it against that
+            // side's margin instead. The vertical offset is measured from the bottom, as there.
+            double spareX = DrawingOrgin.X - marginX / 2, spareY = DrawingOrgin.Y - marginY / 2;
+            if (horizontal == System.Windows.HorizontalAlignment.Left) DrawingOrgin.X -= spareX;
+            if (horizontal == System.Windows.HorizontalAlignment.Right) DrawingOrgin.X += spareX;
+            if (vertical == System.Windows.VerticalAlignment.Bottom) DrawingOrgin.Y -= spareY;
+            if (vertical == System.Windows.VerticalAlignment.Top) DrawingOrgin.Y += spareY;
+        }
+
 
         /// <summary>
         /// ScaleX and ScaleY are always set equal here, so this average equals either one.

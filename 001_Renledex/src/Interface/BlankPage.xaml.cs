@@ -174,7 +174,6 @@ namespace Renledex.Interface
             // The last element popped is the one whose removal made the page fit, and it is
             // handled separately from the rest.
             UIElement e = stack.Pop();
-            IsSplittable(e);
             BlankPage p = new BlankPage();
             while (stack.Count > 0)
             {

@@ -429,6 +429,20 @@ namespace Renledex.Core.Project
         /// </summary>
         public void EditPrestressMaterial()
         {
+            var window = new CallaDor.winPrestressMatEdit(this.SelectedPrestressMaterials);
+            double fpu, ep;
+            // The entries go to every selected material; OK with a value that is not a number
+            // changes nothing.
+            if (window.ShowDialog() == true && double.TryParse(window.txtFpu.Text, out fpu) && double.TryParse(window.txtEp.Text, out ep))
+            {
+                foreach (Prestress prestressMaterial in this.SelectedPrestressMaterials)
+                {
+                    prestressMaterial.Ultimate = fpu;
+                    prestressMaterial.ElasticModulus = ep;
+                    if (window.cmbType.EditValue is StrandTypes)
+                        prestressMaterial.StrandType = (StrandTypes)window.cmbType.EditValue;
+                }
+            }
         }
 
         /// <summary>
@@ -436,6 +450,18 @@ namespace Renledex.Core.Project
         /// </summary>
         public void EditSteelMaterial()
         {
+            var window = new CallaDor.winMildSteelMatEdit(this.SelectedMildMaterials);
+            double fy, es;
+            // The entries go to every selected material; OK with a value that is not a number
+            // changes nothing.
+            if (window.ShowDialog() == true && double.TryParse(window.txtFy.Text, out fy) && double.TryParse(window.txtEs.Text, out es))
+            {
+                foreach (Steel mildMaterial in this.SelectedMildMaterials)
+                {
+                    mildMaterial.Yield = fy;
+                    mildMaterial.ElasticModulus = es;
+                }
+            }
         }
 
         /// <summary>

@@ -8,6 +8,7 @@ using System.Windows.Media;
 using System.Windows.Shapes;
 using Renledex.Core.Geometry;
 using Renledex.Core.Math;
+using Line = System.Windows.Shapes.Line;
 
 namespace Renledex.Graphics.Dimension
 {

@@ -8,6 +8,8 @@ using System.Windows.Documents;
 using System.Windows.Media;
 using System.Windows.Shapes;
 using Line = System.Windows.Shapes.Line;
+using Point = System.Windows.Point;
+using Polygon = System.Windows.Shapes.Polygon;
 
 namespace Renledex.Graphics.Graphs
 {

@@ -11,6 +11,7 @@ using System.Windows.Data;
 using System.Windows.Media;
 using System.Windows.Shapes;
 using Rect = Renledex.Core.Geometry.Rect;
+using Line = System.Windows.Shapes.Line;
 
 namespace Renledex.Graphics.Graphs
 {

@@ -7,6 +7,8 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Shapes;
 using Line = System.Windows.Shapes.Line;
+using Point = System.Windows.Point;
+using Polygon = System.Windows.Shapes.Polygon;
 
 namespace Renledex.Graphics.Graphs
 {
@@ -127,7 +129,7 @@ namespace Renledex.Graphics.Graphs
 		/// between its points. It reads graphArea and the axis ranges, so it only works after
 		/// DrawOnCanvas has built the graph area.
 		/// </summary>
-		public void FillArea(BaseSeries d1, BaseSeries d2, SolidColorBrush solidColorBrush, bool absValues)
+		public void FillArea(BaseSeries d1, BaseSeries d2, SolidColorBrush solidColorBrush, bool absValues = false)
 		{
 			var min = double.PositiveInfinity;
 			double max = double.NegativeInfinity;

@@ -9,6 +9,8 @@ using Renledex.Core.Reinforcement;
 using Renledex.Core.Section;
 using Renledex.Utilities;
 using Point = System.Windows.Point;
+using Rect = System.Windows.Rect;
+using LineSegment = System.Windows.Media.LineSegment;
 
 namespace Renledex.Graphics.Section
 

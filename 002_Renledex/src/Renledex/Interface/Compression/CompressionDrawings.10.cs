@@ -8,6 +8,7 @@ using System.Windows.Media;
 using System;
 using System.Linq;
 using Renledex.Core.Reinforcement;
+using Line = System.Windows.Shapes.Line;
 
 namespace Renledex.Interface.Compression
 {
@@ -34,13 +35,13 @@ namespace Renledex.Interface.Compression
             {
                 if (c.Member.Legs[legCount].Valid())
                 {
-                    if (c.Member.Legs[legCount].Side == SideLocation.Bottom)
+                    if (c.Member.Legs[legCount].Side == SideLocation.Interior)
                     {
                         // Only the deepest leg on each side counts, and legs that fail Valid() are
                         // ignored.
                         if (c.Member.Legs[legCount].Depth / 12 > ymin) ymin = c.Member.Legs[legCount].Depth / 12;
                     }
-                    if (c.Member.Legs[legCount].Side == SideLocation.Top)
+                    if (c.Member.Legs[legCount].Side == SideLocation.Exterior)
                     {
                         if (c.Member.Legs[legCount].Depth / 12 > mshDepth) mshDepth = c.Member.Legs[legCount].Depth / 12;
                     }
@@ -78,31 +79,31 @@ namespace Renledex.Interface.Compression
                     string size = "℄ ";
                     switch (obj.size)
                     {
-                        case MildSizes.ThreeBar:
+                        case MildSizes.US_Rebar_3:
                             size += "#3 bars";
                             break;
-                        case MildSizes.FourBar:
+                        case MildSizes.US_Rebar_4:
                             size += "#4 bars";
                             break;
-                        case MildSizes.FiveBar:
+                        case MildSizes.US_Rebar_5:
                             size += "#5 bars";
                             break;
-                        case MildSizes.SixBar:
+                        case MildSizes.US_Rebar_6:
                             size += "#6 bars";
                             break;
-                        case MildSizes.SevenBar:
+                        case MildSizes.US_Rebar_7:
                             size += "#7 bars";
                             break;
-                        case MildSizes.EightBar:
+                        case MildSizes.US_Rebar_8:
                             size += "#8 bars";
                             break;
-                        case MildSizes.NineBar:
+                        case MildSizes.US_Rebar_9:
                             size += "#9 bars";
                             break;
-                        case MildSizes.TenBar:
+                        case MildSizes.US_Rebar_10:
                             size += "#10 bars";
                             break;
-                        case MildSizes.ElevenBar:
+                        case MildSizes.US_Rebar_11:
                             size += "#11 bars";
                             break;
                         case MildSizes.Custom:
@@ -351,12 +352,12 @@ namespace Renledex.Interface.Compression
                     // Example: 6 by 6 spacing with 2.9 wires gives 6 x 6-W2.9 x W2.9. Any mesh
                     // type other than D is written as W.
                     string meshTxt = mesh.CrossWireSpacing.ToString() + " x " + mesh.LineWireSpacing.ToString() + "-";
-                    if (mesh.MeshType == BarTypes.D)
+                    if (mesh.MeshType == BarTypes.Deformed)
                         meshTxt += "D";
                     else
                         meshTxt += "W";
                     meshTxt += mesh.CrossWireSize.ToString("0.0") + " x ";
-                    if (mesh.MeshType == BarTypes.D)
+                    if (mesh.MeshType == BarTypes.Deformed)
                         meshTxt += "D";
                     else
                         meshTxt += "W";
@@ -562,7 +563,7 @@ namespace Renledex.Interface.Compression
                             addOffset = (c.Member.PanelWidth - c.Member.VoidLocations[count].LocFromStart / 12 - c.Member.VoidLocations[count].LocFromEnd / 12 - c.Member.VoidLocations[count].Designation.Width / 12) / 2;
                             spacing = 0;
                         }
-                        if (c.Member.VoidLocations[count].Designation.Shape == Core.Voids.VoidShapes.Circle)
+                        if (c.Member.VoidLocations[count].Designation.Shape == Core.Voids.VoidShapes.Ellipse)
                         {
                             for (int i = 0; i < c.Member.VoidLocations[count].NoOfVoids; ++i)
                             {
@@ -582,7 +583,7 @@ namespace Renledex.Interface.Compression
                             }
 
                         }
-                        else if (c.Member.VoidLocations[count].Designation.Shape == Core.Voids.VoidShapes.Square)
+                        else if (c.Member.VoidLocations[count].Designation.Shape == Core.Voids.VoidShapes.Rectangle)
                         {
                             for (int i = 0; i < c.Member.VoidLocations[count].NoOfVoids; ++i)
                             {
@@ -597,7 +598,7 @@ namespace Renledex.Interface.Compression
                                 // With the top in the form, Depth is measured up from the bottom
                                 // of the panel body to the bottom of the void. Otherwise it is
                                 // measured down from the top of the body to the top of the void.
-                                if (c.Member.TopInForm == SideLocation.Top)
+                                if (c.Member.TopInForm == SideLocation.Exterior)
                                 {
                                     System.Windows.Controls.Canvas.SetBottom(rect,
                                          mapping.MapY(controlLoc1 + (c.Member.VoidLocations[count].Depth / 12)));
@@ -612,7 +613,7 @@ namespace Renledex.Interface.Compression
                                 numVoids++;
                             }
                         }
-                        else if (c.Member.VoidLocations[count].Designation.Shape == Core.Voids.VoidShapes.Tee)
+                        else if (c.Member.VoidLocations[count].Designation.Shape == Core.Voids.VoidShapes.Triangle)
                         {
                             for (int i = 0; i < c.Member.VoidLocations[count].NoOfVoids; ++i)
                             {
@@ -625,7 +626,7 @@ namespace Renledex.Interface.Compression
                                 // void width apart and a third one void height away from the
                                 // first.
                                 Point1.X = mapping.MapX(c.Member.VoidLocations[count].LocFromStart / 12 + (i * spacing) / 12);
-                                if (c.Member.TopInForm == SideLocation.Top)
+                                if (c.Member.TopInForm == SideLocation.Exterior)
                                     Point1.Y = mapping.MapY(ymax - controlLoc1 - (c.Member.VoidLocations[count].Depth / 12));
                                 else
                                     Point1.Y = mapping.MapY(ymax - controlLoc1 - (c.Member.PanelThickness / 12) + (c.Member.VoidLocations[count].Depth / 12));
@@ -634,7 +635,7 @@ namespace Renledex.Interface.Compression
                                 Point2.Y = Point1.Y;
                                 System.Windows.Point Point3 = new System.Windows.Point();
                                 Point3.X = Point1.X;
-                                if (c.Member.TopInForm == SideLocation.Top)
+                                if (c.Member.TopInForm == SideLocation.Exterior)
                                     Point3.Y = Point1.Y - (c.Member.VoidLocations[count].Designation.Height / 12) * mapping.Scale;
                                 else
                                     Point3.Y = Point1.Y + (c.Member.VoidLocations[count].Designation.Height / 12) * mapping.Scale;
@@ -713,7 +714,7 @@ namespace Renledex.Interface.Compression
                     {
                         stepSum += angleSteps[index];
                         points.Add(new Renledex.Core.Geometry.Point2D(mapping.MapX(xWidth) + 3, mapping.MapY(stepSum / 12)));
-                        labels.Add(Renledex.Utilities.EyeshotUltilies.FeetToString(angleSteps[index] / 12, Units.imperial, true));
+                        labels.Add(Renledex.Utilities.EyeshotUltilies.FeetToString(angleSteps[index] / 12, Units.USCustomary, true));
                     }
                 }
             }
@@ -723,15 +724,15 @@ namespace Renledex.Interface.Compression
             // wythe otherwise.
             if (c.Member.NoOfWythes > 1 && c.Member.InsulationThickness > 0.0)
             {
-                if (c.Member.TopInForm == SideLocation.Top)
+                if (c.Member.TopInForm == SideLocation.Exterior)
                 {
                     points.Add(new Renledex.Core.Geometry.Point2D(mapping.MapX(xWidth) + 3, mapping.MapY(stepSum / 12 + c.Member.InteriorWytheThickness / 12)));
                     points.Add(new Renledex.Core.Geometry.Point2D(mapping.MapX(xWidth) + 3, mapping.MapY(stepSum / 12 + c.Member.InteriorWytheThickness / 12 + c.Member.InsulationThickness / 12)));
                     points.Add(new Renledex.Core.Geometry.Point2D(mapping.MapX(xWidth) + 3, mapping.MapY(stepSum / 12 + c.Member.ExteriorWytheThickness / 12 + +c.Member.InsulationThickness / 12 + c.Member.InteriorWytheThickness / 12)));
                     //labels
-                    labels.Add(Renledex.Utilities.EyeshotUltilies.FeetToString(c.Member.InteriorWytheThickness / 12, Units.imperial, true));
-                    labels.Add(Renledex.Utilities.EyeshotUltilies.FeetToString(c.Member.InsulationThickness / 12, Units.imperial, true));
-                    labels.Add(Renledex.Utilities.EyeshotUltilies.FeetToString(c.Member.ExteriorWytheThickness / 12, Units.imperial, true));
+                    labels.Add(Renledex.Utilities.EyeshotUltilies.FeetToString(c.Member.InteriorWytheThickness / 12, Units.USCustomary, true));
+                    labels.Add(Renledex.Utilities.EyeshotUltilies.FeetToString(c.Member.InsulationThickness / 12, Units.USCustomary, true));
+                    labels.Add(Renledex.Utilities.EyeshotUltilies.FeetToString(c.Member.ExteriorWytheThickness / 12, Units.USCustomary, true));
 
                 }
                 else
@@ -741,15 +742,15 @@ namespace Renledex.Interface.Compression
                     points.Add(new Renledex.Core.Geometry.Point2D(mapping.MapX(xWidth) + 3, mapping.MapY(stepSum / 12 + c.Member.ExteriorWytheThickness / 12 + c.Member.InsulationThickness / 12)));
                     points.Add(new Renledex.Core.Geometry.Point2D(mapping.MapX(xWidth) + 3, mapping.MapY(stepSum / 12 + c.Member.ExteriorWytheThickness / 12 + c.Member.InsulationThickness / 12 + c.Member.InteriorWytheThickness / 12)));
                     //labels
-                    labels.Add(Renledex.Utilities.EyeshotUltilies.FeetToString(c.Member.ExteriorWytheThickness / 12, Units.imperial, true));
-                    labels.Add(Renledex.Utilities.EyeshotUltilies.FeetToString(c.Member.InsulationThickness / 12, Units.imperial, true));
-                    labels.Add(Renledex.Utilities.EyeshotUltilies.FeetToString(c.Member.InteriorWytheThickness / 12, Units.imperial, true));
+                    labels.Add(Renledex.Utilities.EyeshotUltilies.FeetToString(c.Member.ExteriorWytheThickness / 12, Units.USCustomary, true));
+                    labels.Add(Renledex.Utilities.EyeshotUltilies.FeetToString(c.Member.InsulationThickness / 12, Units.USCustomary, true));
+                    labels.Add(Renledex.Utilities.EyeshotUltilies.FeetToString(c.Member.InteriorWytheThickness / 12, Units.USCustomary, true));
                 }
             }
             else
             {
                 points.Add(new Renledex.Core.Geometry.Point2D(mapping.MapX(xWidth) + 3, mapping.MapY(stepSum / 12 + c.Member.Thickness / 12)));
-                labels.Add(Renledex.Utilities.EyeshotUltilies.FeetToString(c.Member.Thickness / 12, Units.imperial, true));
+                labels.Add(Renledex.Utilities.EyeshotUltilies.FeetToString(c.Member.Thickness / 12, Units.USCustomary, true));
             }
 
             // Points were built with MapY, which is used with SetBottom and counts up from the
@@ -771,7 +772,7 @@ namespace Renledex.Interface.Compression
             List<LineSegment2D> recursivePoints = new List<LineSegment2D>();
             List<Renledex.Graphics.Dimension.LeaderedDim> leadedDim = new List<Renledex.Graphics.Dimension.LeaderedDim>();
             FilterDimensions(ref points, ref widths, ref labels, .00000001);
-            Renledex.Graphics.Dimension.Dimension.CreateDimensions(ref recursivePoints, ref leadedDim, points, dimensionControl, widths, -1, -memberDimensionDistanceToMember * 1 / 3, -memberDimensionDistanceToMember * 2 / 3, -memberDimensionDistanceToMember, 4);
+            Renledex.Graphics.Dimension.Dimension.CreateDimensions(out recursivePoints, out leadedDim, points, dimensionControl, widths, -1, -memberDimensionDistanceToMember * 1 / 3, -memberDimensionDistanceToMember * 2 / 3, -memberDimensionDistanceToMember, 4);
 
             // The text is turned −90 degrees for vertical strings; horizontal strings use 0.
             Renledex.Graphics.Dimension.Dimension.DrawDimensionOnCanvas(ref memberCanvas, recursivePoints, leadedDim, widths, System.Windows.Media.Brushes.Black, .5, fontSize, fontFamy, fontStyle, fontWeight, fontStretch, -90, labels);
@@ -807,7 +808,7 @@ namespace Renledex.Interface.Compression
                         values[Indx] = dim.start * 12;
                         // The gap is measured from the previous run's end, read back from values
                         // and converted to feet.
-                        labels.Add(Renledex.Utilities.EyeshotUltilies.FeetToString( dim.start - values[Indx - 1] / 12, Units.imperial, true));
+                        labels.Add(Renledex.Utilities.EyeshotUltilies.FeetToString( dim.start - values[Indx - 1] / 12, Units.USCustomary, true));
                         Indx += 1;
                         values[Indx] = dim.end * 12;
                         labels.Add(dim.label);
@@ -816,7 +817,7 @@ namespace Renledex.Interface.Compression
                     // The last slot closes the string at the panel's right edge.
                     noOfOffsets += 1;
                     values[noOfOffsets - 1] = c.Member.PanelWidth * 12;
-                    labels.Add(Renledex.Utilities.EyeshotUltilies.FeetToString((values[noOfOffsets - 1] - values[noOfOffsets - 2]) / 12, Units.imperial, true));
+                    labels.Add(Renledex.Utilities.EyeshotUltilies.FeetToString((values[noOfOffsets - 1] - values[noOfOffsets - 2]) / 12, Units.USCustomary, true));
 
                     points = new List<Core.Geometry.Point2D>();
                     // The dimension line sits 10 px below the points.
@@ -839,7 +840,7 @@ namespace Renledex.Interface.Compression
                     recursivePoints = new List<LineSegment2D>();
                     leadedDim = new List<Renledex.Graphics.Dimension.LeaderedDim>();
                     FilterDimensions(ref points, ref widths, ref labels, .00000001);
-                    Renledex.Graphics.Dimension.Dimension.CreateDimensions(ref recursivePoints, ref leadedDim, points, dimLoc, widths, -1, -memberDimensionDistanceToMember * 1 / 3, -memberDimensionDistanceToMember * 2 / 3, -memberDimensionDistanceToMember, 4);
+                    Renledex.Graphics.Dimension.Dimension.CreateDimensions(out recursivePoints, out leadedDim, points, dimLoc, widths, -1, -memberDimensionDistanceToMember * 1 / 3, -memberDimensionDistanceToMember * 2 / 3, -memberDimensionDistanceToMember, 4);
 
                     // The next string is placed below the lowest text of this one.
                     foreach (Renledex.Graphics.Dimension.LeaderedDim dim in leadedDim)
@@ -908,7 +909,7 @@ namespace Renledex.Interface.Compression
                         points.Add(new Core.Geometry.Point2D(minXdim, memberCanvas.Height - mapping.MapY(ymax) + (values[count] / 12) * mapping.Scale));
                     labels = new List<string>();
                     for (int count = 0; count < noOfOffsets; ++count)
-                        labels.Add(Renledex.Utilities.EyeshotUltilies.FeetToString(adjValues[count] / 12, Units.imperial, true));
+                        labels.Add(Renledex.Utilities.EyeshotUltilies.FeetToString(adjValues[count] / 12, Units.USCustomary, true));
                     //need to figure out the width of the strings.
                     widths = new List<double>();
                     for (int count = 0; count < labels.Count(); ++count)
@@ -919,7 +920,7 @@ namespace Renledex.Interface.Compression
                     recursivePoints = new List<LineSegment2D>();
                     leadedDim = new List<Renledex.Graphics.Dimension.LeaderedDim>();
                     FilterDimensions(ref points, ref widths, ref labels, .00000001);
-                    Renledex.Graphics.Dimension.Dimension.CreateDimensions(ref recursivePoints, ref leadedDim, points, dimLoc2, widths, -2, -memberDimensionDistanceToMember * 1 / 3, -memberDimensionDistanceToMember * 2 / 3, -memberDimensionDistanceToMember, 4);
+                    Renledex.Graphics.Dimension.Dimension.CreateDimensions(out recursivePoints, out leadedDim, points, dimLoc2, widths, -2, -memberDimensionDistanceToMember * 1 / 3, -memberDimensionDistanceToMember * 2 / 3, -memberDimensionDistanceToMember, 4);
 
                     foreach (Renledex.Graphics.Dimension.LeaderedDim dim in leadedDim)
                         minXdim = Math.Min(dim.textPosition[0] - maxPtSz / 2, minXdim);
@@ -1048,7 +1049,7 @@ namespace Renledex.Interface.Compression
                     //labels
                     labels = new List<string>();
                     for (int count = 0; count < noOfOffsets; ++count)
-                        labels.Add(Renledex.Utilities.EyeshotUltilies.FeetToString(adjValues[count] / 12, Units.imperial, true));
+                        labels.Add(Renledex.Utilities.EyeshotUltilies.FeetToString(adjValues[count] / 12, Units.USCustomary, true));
 
                     //need to figure out the width of the strings.
                     widths = new List<double>();
@@ -1063,7 +1064,7 @@ namespace Renledex.Interface.Compression
                     recursivePoints = new List<LineSegment2D>();
                     leadedDim = new List<Renledex.Graphics.Dimension.LeaderedDim>();
                     FilterDimensions(ref points, ref widths, ref labels, .00000001);
-                    Renledex.Graphics.Dimension.Dimension.CreateDimensions(ref recursivePoints, ref leadedDim, points, dimLoc, widths, -1, -memberDimensionDistanceToMember * 1 / 3, -memberDimensionDistanceToMember * 2 / 3, -memberDimensionDistanceToMember, 4);
+                    Renledex.Graphics.Dimension.Dimension.CreateDimensions(out recursivePoints, out leadedDim, points, dimLoc, widths, -1, -memberDimensionDistanceToMember * 1 / 3, -memberDimensionDistanceToMember * 2 / 3, -memberDimensionDistanceToMember, 4);
 
                     foreach (Renledex.Graphics.Dimension.LeaderedDim dim in leadedDim)
                         minHeightOfDim = Math.Max(dim.textPosition[1] + maxPtSz / 2, minHeightOfDim);
@@ -1126,7 +1127,7 @@ namespace Renledex.Interface.Compression
                         points.Add(new Core.Geometry.Point2D(minXdim, memberCanvas.Height - mapping.MapY(ymax) + (values[count] / 12) * mapping.Scale));
                     labels = new List<string>();
                     for (int count = 0; count < noOfOffsets; ++count)
-                        labels.Add(Renledex.Utilities.EyeshotUltilies.FeetToString(adjValues[count] / 12, Units.imperial, true));
+                        labels.Add(Renledex.Utilities.EyeshotUltilies.FeetToString(adjValues[count] / 12, Units.USCustomary, true));
                     //need to figure out the width of the strings.
                     widths = new List<double>();
                     for (int count = 0; count < noOfOffsets; ++count)
@@ -1137,7 +1138,7 @@ namespace Renledex.Interface.Compression
                     recursivePoints = new List<LineSegment2D>();
                     leadedDim = new List<Renledex.Graphics.Dimension.LeaderedDim>();
                     FilterDimensions(ref points, ref widths, ref labels, .00000001);
-                    Renledex.Graphics.Dimension.Dimension.CreateDimensions(ref recursivePoints, ref leadedDim, points, dimLoc2, widths, -1, -memberDimensionDistanceToMember * 1 / 3, -memberDimensionDistanceToMember * 2 / 3, -memberDimensionDistanceToMember, 4);
+                    Renledex.Graphics.Dimension.Dimension.CreateDimensions(out recursivePoints, out leadedDim, points, dimLoc2, widths, -1, -memberDimensionDistanceToMember * 1 / 3, -memberDimensionDistanceToMember * 2 / 3, -memberDimensionDistanceToMember, 4);
 
                     foreach (Renledex.Graphics.Dimension.LeaderedDim dim in leadedDim)
                         minXdim = Math.Min(dim.textPosition[0] - maxPtSz / 2, minXdim);
@@ -1198,13 +1199,13 @@ namespace Renledex.Interface.Compression
                 dimensionControl = new LineSegment2D(new Core.Geometry.Point2D(mapping.MapX(0), minHeightOfDim + 10), new Core.Geometry.Point2D(mapping.MapX(xWidth), minHeightOfDim + 10));
                 labels = new List<string>();
 
-                labels.Add(Renledex.Utilities.EyeshotUltilies.FeetToString(xWidth, Units.imperial, true));
+                labels.Add(Renledex.Utilities.EyeshotUltilies.FeetToString(xWidth, Units.USCustomary, true));
                 widths = new List<double>();
                 foreach (string labelStr in labels)
                     widths.Add(Renledex.Graphics.Dimension.Dimension.MeasureString(labelStr, fontSize, fontFamy, fontStyle, fontWeight, fontStretch).Width);
 
                 FilterDimensions(ref points, ref widths, ref labels, .00000001);
-                Renledex.Graphics.Dimension.Dimension.CreateDimensions(ref recursivePoints, ref leadedDim, points, dimensionControl, widths, -1, -memberDimensionDistanceToMember * 1 / 3, -memberDimensionDistanceToMember * 2 / 3, -memberDimensionDistanceToMember, 4);
+                Renledex.Graphics.Dimension.Dimension.CreateDimensions(out recursivePoints, out leadedDim, points, dimensionControl, widths, -1, -memberDimensionDistanceToMember * 1 / 3, -memberDimensionDistanceToMember * 2 / 3, -memberDimensionDistanceToMember, 4);
                 Renledex.Graphics.Dimension.Dimension.DrawDimensionOnCanvas(ref memberCanvas, recursivePoints, leadedDim, widths, System.Windows.Media.Brushes.Black, .5, fontSize, fontFamy, fontStyle, fontWeight, fontStretch, 0, labels);
                 return;
             }
@@ -1275,7 +1276,7 @@ namespace Renledex.Interface.Compression
             labels = new List<string>();
             for (int labelIndex = 0; labelIndex < numHoles; ++labelIndex)
             {
-                labels.Add(Renledex.Utilities.EyeshotUltilies.FeetToString(differences[labelIndex], Units.imperial, true));
+                labels.Add(Renledex.Utilities.EyeshotUltilies.FeetToString(differences[labelIndex], Units.USCustomary, true));
             }
             //need to figure out the width of the strings.
             widths = new List<double>();
@@ -1284,7 +1285,7 @@ namespace Renledex.Interface.Compression
                 widths.Add(Renledex.Graphics.Dimension.Dimension.MeasureString(labels[widthIndex], fontSize, fontFamy, fontStyle, fontWeight, fontStretch).Width);
             }
             FilterDimensions(ref points, ref widths, ref labels, .00000001);
-            Renledex.Graphics.Dimension.Dimension.CreateDimensions(ref recursivePoints, ref leadedDim, points, dimensionControl, widths, -1, -memberDimensionDistanceToMember * 1 / 3, -memberDimensionDistanceToMember * 2 / 3, -memberDimensionDistanceToMember, 4);
+            Renledex.Graphics.Dimension.Dimension.CreateDimensions(out recursivePoints, out leadedDim, points, dimensionControl, widths, -1, -memberDimensionDistanceToMember * 1 / 3, -memberDimensionDistanceToMember * 2 / 3, -memberDimensionDistanceToMember, 4);
             Renledex.Graphics.Dimension.Dimension.DrawDimensionOnCanvas(ref memberCanvas, recursivePoints, leadedDim, widths, System.Windows.Media.Brushes.Black, .5, fontSize, fontFamy, fontStyle, fontWeight, fontStretch, 0, labels);
         }
                 

@@ -16,6 +16,8 @@ using System.Windows.Media;
 using System.Windows.Shapes;
 using Renledex.Graphics.Dimension;
 using Renledex.Core.Members;
+using Line = System.Windows.Shapes.Line;
+using Polygon = System.Windows.Shapes.Polygon;
 
 
 
@@ -490,7 +492,7 @@ namespace Renledex.Interface.Compression
                         voidOffset = ((c.Member.PanelWidth - c.Member.VoidLocations[i].LocFromStart / 12 - c.Member.VoidLocations[i].LocFromEnd / 12 - c.Member.VoidLocations[i].Designation.Width / 12) / 2); spacing = 0;
                     }
 
-                    if (c.Member.VoidLocations[i].Designation.Shape == VoidShapes.Round)
+                    if (c.Member.VoidLocations[i].Designation.Shape == VoidShapes.Ellipse)
                     {
                         for (int j = 0; j < c.Member.VoidLocations[i].NoOfVoids; j++)
                         {
@@ -513,7 +515,7 @@ namespace Renledex.Interface.Compression
 
                         }
                     }
-                    else if (c.Member.VoidLocations[i].Designation.Shape == VoidShapes.Rectangular)
+                    else if (c.Member.VoidLocations[i].Designation.Shape == VoidShapes.Rectangle)
                     {
                         for (int j = 0; j < c.Member.VoidLocations[i].NoOfVoids; j++)
                         {
@@ -545,7 +547,7 @@ namespace Renledex.Interface.Compression
 
                         }
                     }
-                    else if (c.Member.VoidLocations[i].Designation.Shape == VoidShapes.Trapezoid)
+                    else if (c.Member.VoidLocations[i].Designation.Shape == VoidShapes.Triangle)
                     {
                         for (int j = 0; j < c.Member.VoidLocations[i].NoOfVoids; j++)
                         {
@@ -846,7 +848,7 @@ namespace Renledex.Interface.Compression
             List<LineSegment2D> cd = null;
             List<LeaderedDim> cdl = null;
 
-            Dimension.CreateDimensions(ref cd, ref cdl, dp, shift, dimLengthsAnnot, -1, scaleFactor * 1 / 3, scaleFactor * 2 / 3, scaleFactor, 4);
+            Dimension.CreateDimensions(out cd, out cdl, dp, shift, dimLengthsAnnot, -1, scaleFactor * 1 / 3, scaleFactor * 2 / 3, scaleFactor, 4);
 
             Dimension.DrawDimensionOnCanvas(ref memberCanvas, cd, cdl, dimLengthsAnnot, Brushes.Black, .5, fontSize, fontFamily, fontStyle, fontWeight, fontStretch, -90, annotation);
 
@@ -880,7 +882,7 @@ namespace Renledex.Interface.Compression
 
                 FilterDimensions(ref dp, ref dimLengthsAnnot, ref annotation, .00000001);
 
-                Dimension.CreateDimensions(ref cd, ref cdl, dp, shift, dimLengthsAnnot, -1, scaleFactor * 1 / 3, scaleFactor * 2 / 3, scaleFactor, 4);
+                Dimension.CreateDimensions(out cd, out cdl, dp, shift, dimLengthsAnnot, -1, scaleFactor * 1 / 3, scaleFactor * 2 / 3, scaleFactor, 4);
 
                 Dimension.DrawDimensionOnCanvas(ref memberCanvas, cd, cdl, dimLengthsAnnot, Brushes.Black, .5, fontSize, fontFamily, fontStyle, fontWeight, fontStretch, 0, annotation);
 
@@ -982,7 +984,7 @@ namespace Renledex.Interface.Compression
 
                 FilterDimensions(ref dp, ref dimLengthsAnnot, ref annotation, .00000001);
 
-                Dimension.CreateDimensions(ref cd, ref cdl, dp, shift, dimLengthsAnnot, -1, -scaleFactor * 1 / 3, -scaleFactor * 2 / 3, -scaleFactor, 4);
+                Dimension.CreateDimensions(out cd, out cdl, dp, shift, dimLengthsAnnot, -1, -scaleFactor * 1 / 3, -scaleFactor * 2 / 3, -scaleFactor, 4);
 
                 Dimension.DrawDimensionOnCanvas(ref memberCanvas, cd, cdl, dimLengthsAnnot, Brushes.Black, .5, fontSize, fontFamily, fontStyle, fontWeight, fontStretch, 0, annotation);
             }

@@ -678,7 +678,7 @@ namespace Renledex.Interface.Compression
                             ? (12 * width - c.Member.VoidLocations[i].LocFromEnd - c.Member.VoidLocations[i].LocFromStart - c.Member.VoidLocations[i].Designation.Width) / (c.Member.VoidLocations[i].NoOfVoids - 1)
                             : 0;
 
-                        if (c.Member.VoidLocations[i].Designation.Shape == VoidShapes.Circular)
+                        if (c.Member.VoidLocations[i].Designation.Shape == VoidShapes.Ellipse)
                         {
                             for (int j = 0; j < c.Member.VoidLocations[i].NoOfVoids; j++)
                             {
@@ -734,7 +734,7 @@ namespace Renledex.Interface.Compression
                             }
 
                         }
-                        else if (c.Member.VoidLocations[i].Designation.Shape == VoidShapes.Square)
+                        else if (c.Member.VoidLocations[i].Designation.Shape == VoidShapes.Rectangle)
                         {
                             for (int j = 0; j < c.Member.VoidLocations[i].NoOfVoids; j++)
                             {
@@ -768,7 +768,7 @@ namespace Renledex.Interface.Compression
                             }
 
                         }
-                        else if (c.Member.VoidLocations[i].Designation.Shape == VoidShapes.Triangular)
+                        else if (c.Member.VoidLocations[i].Designation.Shape == VoidShapes.Triangle)
                         {
                             for (int j = 0; j < c.Member.VoidLocations[i].NoOfVoids; j++)
                             {

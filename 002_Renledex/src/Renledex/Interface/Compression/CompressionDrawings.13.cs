@@ -126,7 +126,7 @@ namespace Renledex.Interface.Compression
                     textLengths.Add(stringMeasure.Width);
                 }
 
-                Dimension.CreateDimensions(ref dimensionLines, ref endCaps, points, measurementLine, textLengths, -1d, unitSize * (1 / 3d), unitSize * (2 / 3d), unitSize, 4d);
+                Dimension.CreateDimensions(out dimensionLines, out endCaps, points, measurementLine, textLengths, -1d, unitSize * (1 / 3d), unitSize * (2 / 3d), unitSize, 4d);
                 Dimension.DrawDimensionOnCanvas(ref memberCanvas, dimensionLines, endCaps, textLengths, Brushes.Black, 0.5, textSize, fontFamily, fontStyle, fontWeight, fontStretch, 0d, texts);
             }
             else
@@ -146,7 +146,7 @@ namespace Renledex.Interface.Compression
                     textLengths.Add(stringMeasure.Width);
                 }
 
-                Dimension.CreateDimensions(ref dimensionLines, ref endCaps, points, measurementLine, textLengths, -1d, unitSize * (1 / 3d), unitSize * (2 / 3d), unitSize, 4d);
+                Dimension.CreateDimensions(out dimensionLines, out endCaps, points, measurementLine, textLengths, -1d, unitSize * (1 / 3d), unitSize * (2 / 3d), unitSize, 4d);
                 Dimension.DrawDimensionOnCanvas(ref memberCanvas, dimensionLines, endCaps, textLengths, Brushes.Black, 0.5, textSize, fontFamily, fontStyle, fontWeight, fontStretch, 0d, texts);
             }
 
@@ -413,7 +413,7 @@ namespace Renledex.Interface.Compression
 
             List<LineSegment2D> lengthLines = null;
             List<LeaderedDim> lengthEndCaps = null;
-            Dimension.CreateDimensions(ref lengthLines, ref lengthEndCaps, lengthPoints, dimensionLine, lengthTextLengths, -1d, unitSize * (1 / 3d), unitSize * (2 / 3d), unitSize, 4d);
+            Dimension.CreateDimensions(out lengthLines, out lengthEndCaps, lengthPoints, dimensionLine, lengthTextLengths, -1d, unitSize * (1 / 3d), unitSize * (2 / 3d), unitSize, 4d);
             Dimension.DrawDimensionOnCanvas(ref memberCanvas, lengthLines, lengthEndCaps, lengthTextLengths, Brushes.Black, 0.5, textSize, fontFamily, fontStyle, fontWeight, fontStretch, 0d, lengthTexts);
 
             List<Point2D> heightPoints = new List<Point2D>();
@@ -485,7 +485,7 @@ namespace Renledex.Interface.Compression
 
             // The length dimension's line and end-cap lists are reused here. This is only sound
             // because the length dimension has already been drawn above.
-            Dimension.CreateDimensions(ref lengthLines, ref lengthEndCaps, heightPoints, heightLine, heightTextLengths, -1d, unitSize * (1 / 3d), unitSize * (2 / 3d), unitSize, 4d);
+            Dimension.CreateDimensions(out lengthLines, out lengthEndCaps, heightPoints, heightLine, heightTextLengths, -1d, unitSize * (1 / 3d), unitSize * (2 / 3d), unitSize, 4d);
             Dimension.DrawDimensionOnCanvas(ref memberCanvas, lengthLines, lengthEndCaps, heightTextLengths, Brushes.Black, 0.5, textSize, fontFamily, fontStyle, fontWeight, fontStretch, 0d, heightTexts);
             #endregion
             #endregion

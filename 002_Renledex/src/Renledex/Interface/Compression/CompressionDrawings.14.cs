@@ -14,6 +14,8 @@ using Renledex.Core.Math;
 using Renledex.Core.Entity;
 using Renledex.Core.BoundaryConditions;
 using Renledex.Core;
+using static Renledex.Core.Members.CompressionMember;
+using Drawing = Renledex.Graphics.Drawing;
 
 namespace Renledex.Interface.Compression
 {

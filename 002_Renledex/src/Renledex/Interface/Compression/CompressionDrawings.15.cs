@@ -12,6 +12,8 @@ using Renledex.Core.Project;
 using Renledex.Core.Voids;
 using Renledex.Utilities;
 using Renledex.Utilities.Enums;
+using Polygon = System.Windows.Shapes.Polygon;
+using Point = System.Windows.Point;
 
 namespace Renledex.Interface.Compression
 {
@@ -26,7 +28,7 @@ namespace Renledex.Interface.Compression
         /// </summary>
         public static void DrawVoids(ref Canvas memberCanvas, CompressionProject c)
         {
-            // Both lists start null and are passed by ref to CreateDimensions. The same variables
+            // Both lists start null and are passed out to CreateDimensions. The same variables
             // are reused by all three dimension strings.
             List<Renledex.Core.Geometry.LineSegment2D> lines = null;
             List<Renledex.Graphics.Dimension.LeaderedDim> dimensions = null;
@@ -39,17 +41,17 @@ namespace Renledex.Interface.Compression
             double lThickness = 0, TopLegDepth = 0, BottomLegDepth = 0;
             for (int i = 0; i < c.Member.Legs.Count(); i++)
             {
-                if (c.Member.Legs[i].Valid())
+                if (!c.Member.Legs[i].Valid())
                 {
                     continue;
                 }
                 // Only the deepest leg on each side counts, because legs on one side overlap in
                 // height. Depths 4 in and 6 in on the top side add 0.5 ft, not 0.833 ft.
-                if (c.Member.Legs[i].Side == SideLocation.TopInForm && c.Member.Legs[i].Depth / 12.0 > TopLegDepth)
+                if (c.Member.Legs[i].Side == SideLocation.Exterior && c.Member.Legs[i].Depth / 12.0 > TopLegDepth)
                 {
                     TopLegDepth = c.Member.Legs[i].Depth / 12.0;
                 }
-                if (c.Member.Legs[i].Side == SideLocation.BottomInForm && c.Member.Legs[i].Depth / 12.0 > BottomLegDepth)
+                if (c.Member.Legs[i].Side == SideLocation.Interior && c.Member.Legs[i].Depth / 12.0 > BottomLegDepth)
                 {
                     BottomLegDepth = c.Member.Legs[i].Depth / 12.0;
                 }
@@ -103,7 +105,7 @@ namespace Renledex.Interface.Compression
                     spaceBtwVoids = 0;
                 }
 
-                if (c.Member.VoidLocations[v].Designation.Shape == VoidShapes.Round)
+                if (c.Member.VoidLocations[v].Designation.Shape == VoidShapes.Ellipse)
                 {
                     for (int i = 0; i < c.Member.VoidLocations[v].NoOfVoids; i++)
                     {
@@ -122,7 +124,7 @@ namespace Renledex.Interface.Compression
                         VidsCount++;
                     }
                 }
-                else if (c.Member.VoidLocations[v].Designation.Shape == VoidShapes.Square)
+                else if (c.Member.VoidLocations[v].Designation.Shape == VoidShapes.Rectangle)
                 {
                     for (int i = 0; i < c.Member.VoidLocations[v].NoOfVoids; i++)
                     {
@@ -135,7 +137,7 @@ namespace Renledex.Interface.Compression
                         // Square voids take their depth from the face given by TopInForm. When
                         // that is TopInForm, depth is measured up from the bottom legs; otherwise
                         // it is measured down from the top of the panel thickness.
-                        if (c.Member.TopInForm == SideLocation.TopInForm)
+                        if (c.Member.TopInForm == SideLocation.Exterior)
                             Canvas.SetBottom(roundVoid, crossMapper.MapY(lThickness + c.Member.VoidLocations[v].Depth / 12.0));
                         else
                             Canvas.SetBottom(roundVoid, crossMapper.MapY(lThickness + c.Member.PanelThickness / 12.0 - c.Member.VoidLocations[v].Depth / 12.0) - roundVoid.Height);
@@ -143,7 +145,7 @@ namespace Renledex.Interface.Compression
                         VidsCount++;
                     }
                 }
-                else if (c.Member.VoidLocations[v].Designation.Shape == VoidShapes.Hexagon)
+                else if (c.Member.VoidLocations[v].Designation.Shape == VoidShapes.Triangle)
                 {
                     for (int i = 0; i < c.Member.VoidLocations[v].NoOfVoids; i++)
                     {
@@ -159,7 +161,7 @@ namespace Renledex.Interface.Compression
                         // The first corner is placed from the left edge plus i spacings, in the
                         // same way as the other shapes.
                         p1.X = crossMapper.MapX(c.Member.VoidLocations[v].LocFromStart / 12.0 + i * spaceBtwVoids / 12.0);
-                        if (c.Member.TopInForm == SideLocation.TopInForm)
+                        if (c.Member.TopInForm == SideLocation.Exterior)
                             p1.Y = crossMapper.MapY(panelHeight - lThickness - c.Member.VoidLocations[v].Depth / 12.0);
                         else
                             p1.Y = crossMapper.MapY(panelHeight - lThickness - c.Member.PanelThickness / 12.0 + c.Member.VoidLocations[v].Depth / 12.0);
@@ -172,7 +174,7 @@ namespace Renledex.Interface.Compression
                         p3.X = p1.X;
                         // The vertical leg of the triangle points up or down depending on
                         // TopInForm. Canvas Y grows downward, so subtracting moves the corner up.
-                        if (c.Member.TopInForm == SideLocation.TopInForm)
+                        if (c.Member.TopInForm == SideLocation.Exterior)
                             p3.Y = p1.Y - c.Member.VoidLocations[v].Designation.Height / 12.0 * crossMapper.Scale;
                         else
                             p3.Y = p1.Y + c.Member.VoidLocations[v].Designation.Height / 12.0 * crossMapper.Scale;
@@ -231,7 +233,7 @@ namespace Renledex.Interface.Compression
                 FilterDimensions(ref points1, ref notesXLength, ref NotesList, 0.00000001);
                 // With spacing 10, these offsets are 10, 20 and 30, three times those used in the
                 // leg case.
-                Renledex.Graphics.Dimension.Dimension.CreateDimensions(ref lines, ref dimensions, points1, line, notesXLength, -1, 3 * spacing * 1.0d / 3, 3 * spacing * 2.0d / 3, 3 * spacing, 4);
+                Renledex.Graphics.Dimension.Dimension.CreateDimensions(out lines, out dimensions, points1, line, notesXLength, -1, 3 * spacing * 1.0d / 3, 3 * spacing * 2.0d / 3, 3 * spacing, 4);
                 Renledex.Graphics.Dimension.Dimension.DrawDimensionOnCanvas(ref memberCanvas, lines, dimensions, notesXLength, Brushes.Black, 0.5, fontSize, standardFontFamily, standardFontStyle, standardFontWeight, standardFontStretch, 0, NotesList);
             }
             else
@@ -301,7 +303,7 @@ namespace Renledex.Interface.Compression
                     notesXLength.Add(Renledex.Graphics.Dimension.Dimension.MeasureString(str, fontSize, standardFontFamily, standardFontStyle, standardFontWeight, standardFontStretch).Width);
 
                 FilterDimensions(ref points1, ref notesXLength, ref NotesList, 0.00000001);
-                Renledex.Graphics.Dimension.Dimension.CreateDimensions(ref lines, ref dimensions, points1, line, notesXLength, -1, spacing * 1.0 / 3.0, spacing * 2.0 / 3.0, spacing, 4);
+                Renledex.Graphics.Dimension.Dimension.CreateDimensions(out lines, out dimensions, points1, line, notesXLength, -1, spacing * 1.0 / 3.0, spacing * 2.0 / 3.0, spacing, 4);
                 Renledex.Graphics.Dimension.Dimension.DrawDimensionOnCanvas(ref memberCanvas, lines, dimensions, notesXLength, Brushes.Black, 0.5, fontSize, standardFontFamily, standardFontStyle, standardFontWeight, standardFontStretch, 0, NotesList);
             }
 
@@ -315,7 +317,7 @@ namespace Renledex.Interface.Compression
             // With TopInForm on top, the exterior wythe is the first layer from the base;
             // otherwise the interior wythe is. The layer labels follow the same order as the
             // ticks.
-            if (c.Member.TopInForm == SideLocation.TopInForm)
+            if (c.Member.TopInForm == SideLocation.Exterior)
             {
                 // Three layers are shown only for a multi-wythe panel with insulation. Otherwise
                 // one overall thickness is shown.
@@ -457,7 +459,7 @@ namespace Renledex.Interface.Compression
                 notesXLength.Add(Renledex.Graphics.Dimension.Dimension.MeasureString(str, fontSize, standardFontFamily, standardFontStyle, standardFontWeight, standardFontStretch).Width);
 
             FilterDimensions(ref points1, ref notesXLength, ref NotesList, 0.00000001);
-            Renledex.Graphics.Dimension.Dimension.CreateDimensions(ref lines, ref dimensions, points1, line1, notesXLength, -1, spacing * 2.0 / 3.0, spacing * 3.0 / 3.0, spacing * 4.0 / 3.0, 4);
+            Renledex.Graphics.Dimension.Dimension.CreateDimensions(out lines, out dimensions, points1, line1, notesXLength, -1, spacing * 2.0 / 3.0, spacing * 3.0 / 3.0, spacing * 4.0 / 3.0, 4);
             // Labels are rotated -90 degrees so they read along the vertical line.
             Renledex.Graphics.Dimension.Dimension.DrawDimensionOnCanvas(ref memberCanvas, lines, dimensions, notesXLength, Brushes.Black, 0.5, fontSize, standardFontFamily, standardFontStyle, standardFontWeight, standardFontStretch, -90, NotesList);
             #endregion
@@ -550,7 +552,7 @@ namespace Renledex.Interface.Compression
                 FilterDimensions(ref points1, ref notesXLength, ref NotesList, 0.00000001);
                 // Direction 1 and negative offsets put this string on the opposite side from the
                 // top string, which uses -1 and positive offsets.
-                Renledex.Graphics.Dimension.Dimension.CreateDimensions(ref lines, ref dimensions, points1, line2, notesXLength, 1, -spacing * 1.0d / 3, -spacing * 2.0d / 3, -spacing, 4);
+                Renledex.Graphics.Dimension.Dimension.CreateDimensions(out lines, out dimensions, points1, line2, notesXLength, 1, -spacing * 1.0d / 3, -spacing * 2.0d / 3, -spacing, 4);
                 Renledex.Graphics.Dimension.Dimension.DrawDimensionOnCanvas(ref memberCanvas, lines, dimensions, notesXLength, Brushes.Black, 0.5, fontSize, standardFontFamily, standardFontStyle, standardFontWeight, standardFontStretch, 0, NotesList);
             }
             #endregion

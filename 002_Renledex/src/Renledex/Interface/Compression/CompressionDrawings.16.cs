@@ -35,10 +35,10 @@ namespace Renledex.Interface.Compression
             {
                 if (c.Member.Legs[legNumber].Valid())
                 {
-                    if (c.Member.Legs[legNumber].Side == SideLocation.Interior)
+                    if (c.Member.Legs[legNumber].Side == SideLocation.Exterior)
                         if (c.Member.Legs[legNumber].Depth / 12 > exteriorLegMax)
                             exteriorLegMax = c.Member.Legs[legNumber].Depth / 12;
-                    if (c.Member.Legs[legNumber].Side == SideLocation.Exterior)
+                    if (c.Member.Legs[legNumber].Side == SideLocation.Interior)
                         if (c.Member.Legs[legNumber].Depth / 12 > interiorLegMax)
                             interiorLegMax = c.Member.Legs[legNumber].Depth / 12;
                 }

@@ -204,7 +204,7 @@ namespace Renledex.Interface.Compression
             strings = new List<string>();
             for (int i = 0; i < array_len; ++i)
             {
-                strings.Add(EyeshotUltilies.FeetToString(LocalDistances[i], Units.U));
+                strings.Add(EyeshotUltilies.FeetToString(LocalDistances[i], Units.USCustomary));
             }
 
 
@@ -220,7 +220,7 @@ namespace Renledex.Interface.Compression
             // parallel.
             FilterDimensions(ref points, ref widths, ref strings);
 
-            Dimension.CreateDimensions(ref lineSegment2Ds, ref leaderedDims, points, linesegment2D, widths);
+            Dimension.CreateDimensions(out lineSegment2Ds, out leaderedDims, points, linesegment2D, widths, 1, -scale * 1 / 3, -scale * 2 / 3, -scale, 4);
             Dimension.DrawDimensionOnCanvas(ref memberCanvas, lineSegment2Ds, leaderedDims, widths, Brushes.Black, 0.5, dimensionFontSize, fontFamily, fontStyle, fontWeight, fontStretch, 0.0, strings);
 
 
@@ -238,9 +238,9 @@ namespace Renledex.Interface.Compression
 
             // The labels match the points above. For an 8 ft width they read 19.25 in, 57.5 in and
             // 19.25 in.
-            strings.Add(EyeshotUltilies.FeetToString(x * c.Member.PanelWidth, Units.U));
-            strings.Add(EyeshotUltilies.FeetToString((c.Member.PanelWidth - 2 * x * c.Member.PanelWidth), Units.U));
-            strings.Add(EyeshotUltilies.FeetToString(x * c.Member.PanelWidth, Units.U));
+            strings.Add(EyeshotUltilies.FeetToString(x * c.Member.PanelWidth, Units.USCustomary));
+            strings.Add(EyeshotUltilies.FeetToString((c.Member.PanelWidth - 2 * x * c.Member.PanelWidth), Units.USCustomary));
+            strings.Add(EyeshotUltilies.FeetToString(x * c.Member.PanelWidth, Units.USCustomary));
 
             widths = new List<double>();
 
@@ -257,7 +257,7 @@ namespace Renledex.Interface.Compression
 
 
 
-            Dimension.CreateDimensions(ref lineSegment2Ds, ref leaderedDims, points, linesegment2D, widths);
+            Dimension.CreateDimensions(out lineSegment2Ds, out leaderedDims, points, linesegment2D, widths, 1, -scale * 1 / 3, -scale * 2 / 3, -scale, 4);
 
             // A rotation of -90 sets the text along the vertical dimension line.
             Dimension.DrawDimensionOnCanvas(ref memberCanvas, lineSegment2Ds, leaderedDims, widths, Brushes.Black, 0.5, dimensionFontSize, fontFamily, fontStyle, fontWeight, fontStretch, -90, strings);

@@ -12,6 +12,7 @@ using static Renledex.Core.Members.CompressionMember;
 using Renledex.Core.Project;
 using Renledex.Graphics;
 using Renledex.Utilities;
+using Drawing = Renledex.Graphics.Drawing;
 
 namespace Renledex.Interface.Compression
 {

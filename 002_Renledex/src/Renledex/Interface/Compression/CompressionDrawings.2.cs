@@ -64,7 +64,7 @@ namespace Renledex.Interface.Compression
 
 
                 //Add the overall length dimension
-                dimensionStrings.Add(EyeshotUltilies.FeetToString(memberLength, Units.INCH, true));
+                dimensionStrings.Add(EyeshotUltilies.FeetToString(memberLength, Units.USCustomary, true));
                 // The measured text width of each string goes into dimensionSizes, which stays
                 // index-aligned with dimensionStrings.
                 dimensionSizes.Add(Renledex.Graphics.Dimension.Dimension.MeasureString(dimensionStrings[0], textSize, textFont, textStyle, textWeight, textStretch).Width);
@@ -77,7 +77,7 @@ namespace Renledex.Interface.Compression
                 FilterDimensions(ref pts, ref dimensionSizes, ref dimensionStrings, 1e-08);
 
                 //Create actual dimension objects
-                Renledex.Graphics.Dimension.Dimension.CreateDimensions(ref dimensionLines, ref leaders, pts, ln, dimensionSizes, 1, -smallDimensionSize * 1 / 3, -smallDimensionSize * 2 / 3, -smallDimensionSize, 4E+0);
+                Renledex.Graphics.Dimension.Dimension.CreateDimensions(out dimensionLines, out leaders, pts, ln, dimensionSizes, 1, -smallDimensionSize * 1 / 3, -smallDimensionSize * 2 / 3, -smallDimensionSize, 4E+0);
 
                 //Convert dimensions to canvas objects and draw them
                 Renledex.Graphics.Dimension.Dimension.DrawDimensionOnCanvas(ref memberCanvas, dimensionLines, leaders, dimensionSizes, Brushes.Black, 0.5, textSize, textFont, textStyle, textWeight, textStretch, 0, dimensionStrings);
@@ -230,7 +230,7 @@ namespace Renledex.Interface.Compression
                     for (int j = 0; j < ptsSize; j++)
                     {
                         //Create dimension strings
-                        dimensionStrings.Add(EyeshotUltilies.FeetToString(sizeLocDM[j], Units.INCH, true));
+                        dimensionStrings.Add(EyeshotUltilies.FeetToString(sizeLocDM[j], Units.USCustomary, true));
                     }
 
                     //Create the dimension size
@@ -246,7 +246,7 @@ namespace Renledex.Interface.Compression
                     List<LineSegment2D> dimensionLines = new List<LineSegment2D>();
                     List<LeaderedDim> dimensionLeader = new List<LeaderedDim>();
 
-                    Renledex.Graphics.Dimension.Dimension.CreateDimensions(ref dimensionLines, ref dimensionLeader, pts, ln, dimensionSizes, -1, -smallDimensionSize * 1 / 3, -smallDimensionSize * 2 / 3, -smallDimensionSize, 4E+0);
+                    Renledex.Graphics.Dimension.Dimension.CreateDimensions(out dimensionLines, out dimensionLeader, pts, ln, dimensionSizes, -1, -smallDimensionSize * 1 / 3, -smallDimensionSize * 2 / 3, -smallDimensionSize, 4E+0);
 
                     //Convert dimensions to canvas objects and draw them
                     Renledex.Graphics.Dimension.Dimension.DrawDimensionOnCanvas(ref memberCanvas, dimensionLines, dimensionLeader, dimensionSizes, Brushes.Black, 0.5, textSize, textFont, textStyle, textWeight, textStretch, 0, dimensionStrings);
@@ -325,7 +325,7 @@ namespace Renledex.Interface.Compression
 
                     for (int j = 0; j < size; j++)
                     {
-                        dimensionStrings.Add(EyeshotUltilies.FeetToString(temp[j], Units.INCH, true));
+                        dimensionStrings.Add(EyeshotUltilies.FeetToString(temp[j], Units.USCustomary, true));
                     }
                 }
 
@@ -342,7 +342,7 @@ namespace Renledex.Interface.Compression
                 List<LineSegment2D> dimensionLines = new List<LineSegment2D>();
                 List<LeaderedDim> dimensionLeader = new List<LeaderedDim>();
 
-                Renledex.Graphics.Dimension.Dimension.CreateDimensions(ref dimensionLines, ref dimensionLeader, pts, ln, dimensionSizes, -1, smallDimensionSize * 1 / 3, smallDimensionSize * 2 / 3, smallDimensionSize, 4E+0);
+                Renledex.Graphics.Dimension.Dimension.CreateDimensions(out dimensionLines, out dimensionLeader, pts, ln, dimensionSizes, -1, smallDimensionSize * 1 / 3, smallDimensionSize * 2 / 3, smallDimensionSize, 4E+0);
 
                 //Convert dimensions to canvas objects and draw them
                 Renledex.Graphics.Dimension.Dimension.DrawDimensionOnCanvas(ref memberCanvas, dimensionLines, dimensionLeader, dimensionSizes, Brushes.Black, 0.5, textSize, textFont, textStyle, textWeight, textStretch, -90, dimensionStrings);
@@ -464,7 +464,7 @@ namespace Renledex.Interface.Compression
                     for (int j = 0; j < ptsSize; j++)
                     {
                         //Create dimension strings
-                        dimensionStrings.Add(EyeshotUltilies.FeetToString(sizeLocDM[j], Units.INCH, true));
+                        dimensionStrings.Add(EyeshotUltilies.FeetToString(sizeLocDM[j], Units.USCustomary, true));
                     }
 
 
@@ -481,7 +481,7 @@ namespace Renledex.Interface.Compression
                     List<LineSegment2D> dimensionLines = new List<LineSegment2D>();
                     List<LeaderedDim> dimensionLeader = new List<LeaderedDim>();
 
-                    Renledex.Graphics.Dimension.Dimension.CreateDimensions(ref dimensionLines, ref dimensionLeader, pts, ln, dimensionSizes, -1, -smallDimensionSize * 1 / 3, -smallDimensionSize * 2 / 3, -smallDimensionSize, 4E+0);
+                    Renledex.Graphics.Dimension.Dimension.CreateDimensions(out dimensionLines, out dimensionLeader, pts, ln, dimensionSizes, -1, -smallDimensionSize * 1 / 3, -smallDimensionSize * 2 / 3, -smallDimensionSize, 4E+0);
 
                     //Convert dimensions to canvas objects and draw them
                     Renledex.Graphics.Dimension.Dimension.DrawDimensionOnCanvas(ref memberCanvas, dimensionLines, dimensionLeader, dimensionSizes, Brushes.Black, 0.5, textSize, textFont, textStyle, textWeight, textStretch, -90, dimensionStrings);

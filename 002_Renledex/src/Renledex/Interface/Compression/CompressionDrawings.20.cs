@@ -17,6 +17,8 @@ using Renledex.Core.Section;
 using Renledex.Graphics;
 using Renledex.Graphics.Section;
 using Renledex.Graphics.Dimension;
+using Line = System.Windows.Shapes.Line;
+using Point = System.Windows.Point;
 
 namespace Renledex.Interface.Compression
 {
@@ -477,7 +479,7 @@ namespace Renledex.Interface.Compression
             FilterDimensions(ref verts, ref studlength, ref studStrings, 1E-08);
             // dimensions and availableSpace start null and are passed by ref to receive the layout
             // that is drawn next.
-            Dimension.CreateDimensions(ref dimensions, ref availableSpace, verts, baseLine2, studlength, -1, 5, 10, 15, 4);
+            Dimension.CreateDimensions(out dimensions, out availableSpace, verts, baseLine2, studlength, -1, 5, 10, 15, 4);
             Dimension.DrawDimensionOnCanvas(ref memberCanvas, dimensions, availableSpace, studlength, System.Windows.Media.Brushes.Black, 0.5, size, fontFamily, fontStyle, fontWeight, fontStretch, 0, studStrings);
 
         }

@@ -13,6 +13,9 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Shapes;
 using Point = System.Windows.Point;
+using Line = System.Windows.Shapes.Line;
+using Polygon = System.Windows.Shapes.Polygon;
+using Rect = System.Windows.Rect;
 
 namespace Renledex.Interface.Compression
 {
@@ -122,7 +125,7 @@ namespace Renledex.Interface.Compression
                     draggable.XMax = memberCanvas.Width + draggable.XMin - line.StrokeThickness ;
                     Canvas.SetLeft(draggable, bounds.X - canvas.Width + line.StrokeThickness / 2);//Snap Left
                     memberCanvas.Children.Add(draggable);
-                    draggable.DragMode =  DraggableControl.DragModes.XDragOnly;
+                    draggable.DragMode =  DraggableControl.DragModes.Horizontal;
                     canvas.Cursor = Cursors.Hand;
                     draggable.Tag = item;
                     list.Add(draggable);
@@ -136,7 +139,7 @@ namespace Renledex.Interface.Compression
         /// than v, the earlier one is removed. Stepping i back compares the survivor with its new
         /// neighbour, so a tight cluster shrinks to its last point.
         /// </summary>
-        private static void FilterDimensions(ref List<Point2D> dimPoints, ref List<double> textWidths, ref List<string> dims, double v)
+        private static void FilterDimensions(ref List<Point2D> dimPoints, ref List<double> textWidths, ref List<string> dims, double v = 1e-8)
         {
             for (int i = 0; i < dimPoints.Count - 1; i++)
             {

@@ -13,6 +13,7 @@ using Renledex.Core.Project;
 using Renledex.Graphics.Dimension;
 using Renledex.Utilities;
 using Renledex.Utilities.Enums;
+using Line = System.Windows.Shapes.Line;
 
 
 namespace Renledex.Interface.Compression

@@ -190,15 +190,15 @@ namespace Renledex.Interface.Compression
 
                 if ((c.Member.NoOfWythes == 1))
                 {
-                    extentTexts.Add(EyeshotUltilies.FeetToString(c.Member.PanelThickness / 12, Renledex.Utilities.Enums.Units.imperial, true));
+                    extentTexts.Add(EyeshotUltilies.FeetToString(c.Member.PanelThickness / 12, Renledex.Utilities.Enums.Units.USCustomary, true));
                 }
                 else
                 {
-                    extentTexts.Add(EyeshotUltilies.FeetToString(xArray[0], Renledex.Utilities.Enums.Units.imperial, true));
+                    extentTexts.Add(EyeshotUltilies.FeetToString(xArray[0], Renledex.Utilities.Enums.Units.USCustomary, true));
 
                     for (int i = 1; i < index; i++)
                     {
-                        extentTexts.Add(EyeshotUltilies.FeetToString(xArray[i] - xArray[i - 1], Renledex.Utilities.Enums.Units.imperial, true));
+                        extentTexts.Add(EyeshotUltilies.FeetToString(xArray[i] - xArray[i - 1], Renledex.Utilities.Enums.Units.USCustomary, true));
                     }
                 }
                 //Now we need to loop through and add a second line
@@ -257,7 +257,7 @@ namespace Renledex.Interface.Compression
                     {
                         upperCase += yArrayNew[i];
                         extentPoints.Add(new Point2D(mapper.MapX(c.Member.PanelThickness / 12 + upperCase / 12), mapper.MapY(0) - 3));
-                        extentTexts.Add(EyeshotUltilies.FeetToString(yArrayNew[i] / 12, Renledex.Utilities.Enums.Units.imperial, true));
+                        extentTexts.Add(EyeshotUltilies.FeetToString(yArrayNew[i] / 12, Renledex.Utilities.Enums.Units.USCustomary, true));
                     }
                 }
 
@@ -277,7 +277,7 @@ namespace Renledex.Interface.Compression
 
                 // Positive offsets place this dimension on the y = 0 side. The reveal chain below
                 // uses negative offsets to sit on the opposite edge.
-                Dimension.CreateDimensions(ref extentLines, ref extentDims, extentPoints, textline
+                Dimension.CreateDimensions(out extentLines, out extentDims, extentPoints, textline
                     , textWidths, -1, 1.0 / 3 * tick, 2.0 / 3 * tick, tick, 4);
                 Dimension.DrawDimensionOnCanvas(ref memberCanvas, extentLines, extentDims, textWidths, System.Windows.Media.Brushes.Black, 0.5
                     , fontSize, fontFamily, fontStyle, fontWeight, fontStretch, 0, extentTexts);
@@ -341,7 +341,7 @@ namespace Renledex.Interface.Compression
                     {
                         upperCase += yArrayNew[i];
                         extentPoints.Add(new Point2D(mapper.MapX(upperCase / 12), mapper.MapY(0) - 3));
-                        extentTexts.Add(EyeshotUltilies.FeetToString(yArrayNew[i] / 12, Renledex.Utilities.Enums.Units.imperial, true));
+                        extentTexts.Add(EyeshotUltilies.FeetToString(yArrayNew[i] / 12, Renledex.Utilities.Enums.Units.USCustomary, true));
                     }
 
 
@@ -401,15 +401,15 @@ namespace Renledex.Interface.Compression
 
                 if ((c.Member.NoOfWythes == 1))
                 {
-                    extentTexts.Add(EyeshotUltilies.FeetToString(c.Member.PanelThickness / 12, Renledex.Utilities.Enums.Units.imperial, true));
+                    extentTexts.Add(EyeshotUltilies.FeetToString(c.Member.PanelThickness / 12, Renledex.Utilities.Enums.Units.USCustomary, true));
                 }
                 else
                 {
-                    extentTexts.Add(EyeshotUltilies.FeetToString(xArray[0], Renledex.Utilities.Enums.Units.imperial, true));
+                    extentTexts.Add(EyeshotUltilies.FeetToString(xArray[0], Renledex.Utilities.Enums.Units.USCustomary, true));
 
                     for (int i = 1; i < index; i++)
                     {
-                        extentTexts.Add(EyeshotUltilies.FeetToString(xArray[i] - xArray[i - 1], Renledex.Utilities.Enums.Units.imperial, true));
+                        extentTexts.Add(EyeshotUltilies.FeetToString(xArray[i] - xArray[i - 1], Renledex.Utilities.Enums.Units.USCustomary, true));
                     }
                 }
 
@@ -426,7 +426,7 @@ namespace Renledex.Interface.Compression
                 }
 
                 FilterDimensions(ref extentPoints, ref textWidths, ref extentTexts, 1e-08);
-                Dimension.CreateDimensions(ref extentLines2, ref extentDims2, extentPoints, textline2
+                Dimension.CreateDimensions(out extentLines2, out extentDims2, extentPoints, textline2
                     , textWidths, -1, 1.0 / 3 * tick, 2.0 / 3 * tick, tick, 4);
                 Dimension.DrawDimensionOnCanvas(ref memberCanvas, extentLines2, extentDims2, textWidths, System.Windows.Media.Brushes.Black, 0.5
                     , fontSize, fontFamily, fontStyle, fontWeight, fontStretch, 0, extentTexts);
@@ -520,7 +520,7 @@ namespace Renledex.Interface.Compression
                 extentTexts = new List<string>();
                 for (int i = 0; i < noOfReviels; i++)
                 {
-                    extentTexts.Add(EyeshotUltilies.FeetToString(xArray4[i], Renledex.Utilities.Enums.Units.imperial, true));
+                    extentTexts.Add(EyeshotUltilies.FeetToString(xArray4[i], Renledex.Utilities.Enums.Units.USCustomary, true));
                 }
 
                 #region Painting
@@ -533,7 +533,7 @@ namespace Renledex.Interface.Compression
 
                 FilterDimensions(ref extentPoints, ref textWidths3, ref extentTexts, 1e-08);
 
-                Dimension.CreateDimensions(ref extentLines3, ref extentDims3, extentPoints, textline3
+                Dimension.CreateDimensions(out extentLines3, out extentDims3, extentPoints, textline3
                     , textWidths3, -1, -1.0 / 3 * tick, -2.0 / 3 * tick, -tick, 4);
                 Dimension.DrawDimensionOnCanvas(ref memberCanvas, extentLines3, extentDims3, textWidths3, System.Windows.Media.Brushes.Black, 0.5
                     , fontSize, fontFamily, fontStyle, fontWeight, fontStretch, 0, extentTexts);

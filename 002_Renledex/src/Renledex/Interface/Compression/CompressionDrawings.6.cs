@@ -17,6 +17,7 @@ using Canvas = System.Windows.Controls.Canvas;
 using Dimension = Renledex.Graphics.Dimension.Dimension;
 using Line = System.Windows.Shapes.Line;
 using Shape = System.Windows.Shapes.Shape;
+using Point = System.Windows.Point;
 
 namespace Renledex.Interface.Compression
 {
@@ -284,7 +285,7 @@ namespace Renledex.Interface.Compression
 
 				// Side -1 with positive offsets puts this dimension on the left. The right and
 				// edge dimensions use side 1 with negated offsets.
-				Dimension.CreateDimensions(ref DimLinesDim, ref DimTextDim, ptsDim, spinePlace, dimsXDim, -1,
+				Dimension.CreateDimensions(out DimLinesDim, out DimTextDim, ptsDim, spinePlace, dimsXDim, -1,
 					OffsetDim * 1.0 / 3.0, OffsetDim * 2.0 / 3.0, OffsetDim, 4.0);
 
 				Dimension.DrawDimensionOnCanvas(ref memberCanvas, DimLinesDim, DimTextDim, dimsXDim, Brushes.Black, 0.5, fontSize, fontFamily,
@@ -317,7 +318,7 @@ namespace Renledex.Interface.Compression
 			FilterDimensions(ref ptsDim, ref dimsXDim, ref strXDim, 1e-08);
 
 
-			Dimension.CreateDimensions(ref DimLinesDim, ref DimTextDim, ptsDim, spinePlace, dimsXDim, 1,
+			Dimension.CreateDimensions(out DimLinesDim, out DimTextDim, ptsDim, spinePlace, dimsXDim, 1,
 				-OffsetDim * 1.0 / 3.0, -OffsetDim * 2.0 / 3.0, -OffsetDim, 4.0);
 
 			Dimension.DrawDimensionOnCanvas(ref memberCanvas, DimLinesDim, DimTextDim, dimsXDim, Brushes.Black, 0.5, fontSize, fontFamily,
@@ -348,7 +349,7 @@ namespace Renledex.Interface.Compression
 			FilterDimensions(ref ptsDim, ref dimsXDim, ref strXDim, 1e-08);
 
 
-			Dimension.CreateDimensions(ref DimLinesDim, ref DimTextDim, ptsDim, spinePlace, dimsXDim, 1,
+			Dimension.CreateDimensions(out DimLinesDim, out DimTextDim, ptsDim, spinePlace, dimsXDim, 1,
 				-OffsetDim * 1.0 / 3.0, -OffsetDim * 2.0 / 3.0, -OffsetDim, 4.0);
 
 			Dimension.DrawDimensionOnCanvas(ref memberCanvas, DimLinesDim, DimTextDim, dimsXDim, Brushes.Black, 0.5, fontSize, fontFamily,

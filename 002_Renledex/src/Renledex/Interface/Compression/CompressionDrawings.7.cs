@@ -107,9 +107,9 @@ namespace Renledex.Interface.Compression
                 LineSegment2D boundary = new LineSegment2D(new Point2D(cdraw.MapX(width) + length, cdraw.MapY(0)), new Point2D(cdraw.MapX(width) + length, cdraw.MapY(height)));
 
                 textStrings = new List<string>();
-                textStrings.Add(EyeshotUltilies.FeetToString(c.Member.ExteriorWytheThickness / 12, Units.Inch, true));
-                textStrings.Add(EyeshotUltilies.FeetToString(c.Member.InsulationThickness / 12, Units.Inch, true));
-                textStrings.Add(EyeshotUltilies.FeetToString(c.Member.InteriorWytheThickness / 12, Units.Inch, true));
+                textStrings.Add(EyeshotUltilies.FeetToString(c.Member.ExteriorWytheThickness / 12, Units.USCustomary, true));
+                textStrings.Add(EyeshotUltilies.FeetToString(c.Member.InsulationThickness / 12, Units.USCustomary, true));
+                textStrings.Add(EyeshotUltilies.FeetToString(c.Member.InteriorWytheThickness / 12, Units.USCustomary, true));
 
                 textWidths = new List<double>();
 
@@ -120,7 +120,7 @@ namespace Renledex.Interface.Compression
 
                 FilterDimensions(ref dimPoints, ref textWidths, ref textStrings);
 
-                Dimension.CreateDimensions(ref dimLines, ref dimTexts, dimPoints, boundary, textWidths, -1, length * 1.0 / 3.0, length * 2.0 / 3.0, length, 4);
+                Dimension.CreateDimensions(out dimLines, out dimTexts, dimPoints, boundary, textWidths, -1, length * 1.0 / 3.0, length * 2.0 / 3.0, length, 4);
                 Dimension.DrawDimensionOnCanvas(ref memberCanvas, dimLines, dimTexts, textWidths, Brushes.Black, 0.5, ftsize, ffamily, fstyle, fweight, fstretch, 0, textStrings);
                 #endregion
             }
@@ -136,7 +136,7 @@ namespace Renledex.Interface.Compression
                 LineSegment2D boundary = new LineSegment2D(new Point2D(cdraw.MapX(width) + length, cdraw.MapY(0)), new Point2D(cdraw.MapX(width) + length, cdraw.MapY(height)));
 
                 textStrings = new List<string>();
-                textStrings.Add(EyeshotUltilies.FeetToString(height, Units.Inch, true));
+                textStrings.Add(EyeshotUltilies.FeetToString(height, Units.USCustomary, true));
 
                 textWidths = new List<double>();
 
@@ -147,7 +147,7 @@ namespace Renledex.Interface.Compression
 
                 FilterDimensions(ref dimPoints, ref textWidths, ref textStrings);
 
-                Dimension.CreateDimensions(ref dimLines, ref dimTexts, dimPoints, boundary, textWidths, -1, length * 1.0 / 3.0, length * 2.0 / 3.0, length, 4);
+                Dimension.CreateDimensions(out dimLines, out dimTexts, dimPoints, boundary, textWidths, -1, length * 1.0 / 3.0, length * 2.0 / 3.0, length, 4);
                 Dimension.DrawDimensionOnCanvas(ref memberCanvas, dimLines, dimTexts, textWidths, Brushes.Black, 0.5, ftsize, ffamily, fstyle, fweight, fstretch, 0, textStrings);
                 #endregion
             }
@@ -270,7 +270,7 @@ namespace Renledex.Interface.Compression
                 List<string> textStrings2 = new List<string>();
 
                 for (int i = 0; i < numBars; i++)
-                    textStrings2.Add(EyeshotUltilies.FeetToString(bays[i], Units.Inch, true));
+                    textStrings2.Add(EyeshotUltilies.FeetToString(bays[i], Units.USCustomary, true));
 
                 List<double> textWidths2 = new List<double>();
 

@@ -112,7 +112,7 @@ namespace Renledex.Interface.Compression
 
             //Save the distances in string
             feetString = new List<string>();
-            feetString.Add(wide.FeetToString());
+            feetString.Add(wide.FeetToString(Units.USCustomary));
 
             //save these strings's widths
             feetWidth = new List<double>();
@@ -123,7 +123,7 @@ namespace Renledex.Interface.Compression
             FilterDimensions(ref dimPt, ref feetWidth, ref feetString);
             // The offsets are positive for the bottom and left strings and negated for the top and
             // right strings.
-            Dimension.CreateDimensions(ref lineHandle, ref leaderHandle, dimPt, dimLineSegment, feetWidth, -1.0,
+            Dimension.CreateDimensions(out lineHandle, out leaderHandle, dimPt, dimLineSegment, feetWidth, -1.0,
                 margin*1/3.0, margin*2.0/3.0, margin, 4.0);
             Dimension.DrawDimensionOnCanvas(ref memberCanvas, lineHandle, leaderHandle, feetWidth, Brushes.Black, 0.5,
                 fontSize, fontFamily,
@@ -240,7 +240,7 @@ namespace Renledex.Interface.Compression
                     new Point2D(canvasMapper.MapX(wide), (canvasMapper.MapY(tall) + margin)));
                 feetString = new List<string>();
                 for (var ii = 0; ii < numOfHoles; ii++)
-                    feetString.Add(dimVec2[ii].FeetToString());
+                    feetString.Add(dimVec2[ii].FeetToString(Units.USCustomary));
 
                 feetWidth = new List<double>();
                 for (var ii = 0; ii < feetString.Count(); ii++)
@@ -249,7 +249,7 @@ namespace Renledex.Interface.Compression
                             fontStyle, fontWeight, fontStretch).Width);
 
                 FilterDimensions(ref dimPt, ref feetWidth, ref feetString);
-                Dimension.CreateDimensions(ref lineHandle, ref leaderHandle,
+                Dimension.CreateDimensions(out lineHandle, out leaderHandle,
                     dimPt, dimLineSegment, feetWidth, -1.0, -margin*1/3.0, -margin*2.0/3.0, -margin,
                     4.0);
                 Dimension.DrawDimensionOnCanvas(ref memberCanvas, lineHandle, leaderHandle, feetWidth, Brushes.Black,
@@ -316,7 +316,7 @@ namespace Renledex.Interface.Compression
             feetString = new List<string>();
 
             for (var i = 0; i < NoOfVertDim; i++)
-                feetString.Add(dim[i].FeetToString());
+                feetString.Add(dim[i].FeetToString(Units.USCustomary));
 
             //save these strings's widths
             feetWidth = new List<double>();
@@ -327,7 +327,7 @@ namespace Renledex.Interface.Compression
                         fontStyle, fontWeight, fontStretch).Width);
             }
             FilterDimensions(ref dimPt, ref feetWidth, ref feetString);
-            Dimension.CreateDimensions(ref lineHandle, ref leaderHandle, dimPt, dimLineSegment, feetWidth, -1.0,
+            Dimension.CreateDimensions(out lineHandle, out leaderHandle, dimPt, dimLineSegment, feetWidth, -1.0,
                 margin*1/3.0,
                 margin*2.0/3.0, margin, 4.0);
             Dimension.DrawDimensionOnCanvas(ref memberCanvas, lineHandle, leaderHandle, feetWidth, Brushes.Black, 0.5,
@@ -430,7 +430,7 @@ namespace Renledex.Interface.Compression
                     new Point2D((canvasMapper.MapX(wide) + margin), canvasMapper.MapY(0)));
                 feetString = new List<string>();
                 for (var ii = 0; ii < numOfHoles; ii++)
-                    feetString.Add(dimVec2[ii].FeetToString());
+                    feetString.Add(dimVec2[ii].FeetToString(Units.USCustomary));
 
 
                 feetWidth = new List<double>();
@@ -440,7 +440,7 @@ namespace Renledex.Interface.Compression
                             fontStyle, fontWeight, fontStretch).Width);
 
                 FilterDimensions(ref dimPt, ref feetWidth, ref feetString);
-                Dimension.CreateDimensions(ref lineHandle, ref leaderHandle,
+                Dimension.CreateDimensions(out lineHandle, out leaderHandle,
                     dimPt, dimLineSegment, feetWidth, -1.0, -margin*1/3.0, -margin*2.0/3.0, -margin,
                     4.0);
                 Dimension.DrawDimensionOnCanvas(ref memberCanvas, lineHandle, leaderHandle, feetWidth, Brushes.Black,

@@ -97,7 +97,7 @@ namespace Renledex.Interface.Compression
             // Points, widths and texts are passed together so they stay index-aligned after
             // filtering.
             FilterDimensions(ref points, ref textWidths, ref texts, 1e-08);
-            Dimension.CreateDimensions(ref dimLines, ref leaders, points, dimLine, textWidths, -1, baseScale / 3, baseScale * 2 / 3, baseScale, 4);
+            Dimension.CreateDimensions(out dimLines, out leaders, points, dimLine, textWidths, -1, baseScale / 3, baseScale * 2 / 3, baseScale, 4);
             Dimension.DrawDimensionOnCanvas(ref memberCanvas, dimLines, leaders, textWidths, Brushes.Black, 0.5, fontSize, fontFamily, fontStyle, fontWeight, fontStretch, 0, texts);
 
             //Openings along the width (top)
@@ -203,7 +203,7 @@ namespace Renledex.Interface.Compression
                 FilterDimensions(ref points, ref textWidths, ref texts, 1e-08);
                 // Offsets have the opposite sign from the bottom string, which sits on the other
                 // side of the panel.
-                Dimension.CreateDimensions(ref dimLines, ref leaders, points, dimLine, textWidths, -1, -baseScale / 3, -baseScale * 2 / 3, -baseScale, 4);
+                Dimension.CreateDimensions(out dimLines, out leaders, points, dimLine, textWidths, -1, -baseScale / 3, -baseScale * 2 / 3, -baseScale, 4);
                 Dimension.DrawDimensionOnCanvas(ref memberCanvas, dimLines, leaders, textWidths, Brushes.Black, 0.5, fontSize, fontFamily, fontStyle, fontWeight, fontStretch, 0, texts);
             }
 
@@ -264,7 +264,7 @@ namespace Renledex.Interface.Compression
                 textWidths.Add(Dimension.MeasureString(texts[i], fontSize, fontFamily, fontStyle, fontWeight, fontStretch).Width);
             }
             FilterDimensions(ref points, ref textWidths, ref texts, 1e-08);
-            Dimension.CreateDimensions(ref dimLines, ref leaders, points, dimLine, textWidths, -1, baseScale / 3, baseScale * 2 / 3, baseScale, 4);
+            Dimension.CreateDimensions(out dimLines, out leaders, points, dimLine, textWidths, -1, baseScale / 3, baseScale * 2 / 3, baseScale, 4);
             // An angle of -90 turns the text to read along the vertical dimension line.
             Dimension.DrawDimensionOnCanvas(ref memberCanvas, dimLines, leaders, textWidths, Brushes.Black, 0.5, fontSize, fontFamily, fontStyle, fontWeight, fontStretch, -90, texts);
 
@@ -357,7 +357,7 @@ namespace Renledex.Interface.Compression
                 textWidths.Add(Dimension.MeasureString(texts[i], fontSize, fontFamily, fontStyle, fontWeight, fontStretch).Width);
             }
             FilterDimensions(ref points, ref textWidths, ref texts, 1e-08);
-            Dimension.CreateDimensions(ref dimLines, ref leaders, points, dimLine, textWidths, -1, -baseScale / 3, -baseScale * 2 / 3, -baseScale, 4);
+            Dimension.CreateDimensions(out dimLines, out leaders, points, dimLine, textWidths, -1, -baseScale / 3, -baseScale * 2 / 3, -baseScale, 4);
             Dimension.DrawDimensionOnCanvas(ref memberCanvas, dimLines, leaders, textWidths, Brushes.Black, 0.5, fontSize, fontFamily, fontStyle, fontWeight, fontStretch, -90, texts);
         }
     }

@@ -95,7 +95,7 @@ namespace Renledex.Interface.Compression
                     ViewModel.Parameters.PrestressLosses,
                     ViewModel.Parameters.Forces.Mz.Value,
                     ViewModel.Parameters.Forces.Fx.Value,
-                    ref Icracked, ref ydist);
+                    out Icracked, out ydist);
 
                 txtICrack.Text = string.Format("{0:0}", Icracked);
             }
@@ -111,7 +111,7 @@ namespace Renledex.Interface.Compression
             for(int i = 0; i < activeMild.Count; i++)
             {
                 
-                if(activeMild[i].Object.ReinfType == Types.Prestress)
+                if(activeMild[i].Object.ReinfType == Types.Mesh)
                 {
                     prestressMild.Add(activeMild[i]);
                     activeMild.RemoveAt(i);
@@ -121,7 +121,7 @@ namespace Renledex.Interface.Compression
                 }
             }
             // Here a zero moment counts as positive.
-            CompressionDrawings.DrawSection(ref cvsSectionView, ViewModel.Member, ViewModel.Parameters.Section, prestrand, activeMild, prestressMild, (ViewModel.Parameters.Forces.Mz.Value >= 0), "Exterior", "Interior", CompressionMember.MemberState.SERVICE);
+            CompressionDrawings.DrawSection(ref cvsSectionView, ViewModel.Member, ViewModel.Parameters.Section, prestrand, activeMild, prestressMild, (ViewModel.Parameters.Forces.Mz.Value >= 0), "Exterior", "Interior", CompressionMember.MemberState.Inplace);
             
             
             #endregion
@@ -226,12 +226,12 @@ namespace Renledex.Interface.Compression
             xmax = Math.Ceiling(xmax / g.xAxis.MajorUnits) * g.xAxis.MajorUnits;
             xmin = Math.Floor(xmin / g.xAxis.MajorUnits) * g.xAxis.MajorUnits;
 
-            g.xAxis.AxisLocation = AxisLocations.Vertical;
+            g.xAxis.AxisLocation = AxisLocations.UserDefined;
             g.xAxis.ManualAxisLocation = 0;
             // The x axis always starts at 0, whatever xmin is.
             g.xAxis.MinValue = 0;
             g.xAxis.MaxValue = xmax;
-            g.xAxis.LabelPosition = LabelPositions.Auto;
+            g.xAxis.LabelPosition = LabelPositions.NextToAxis;
             g.xAxis.LabelProperties.Text = "ϕMn (kip-ft)";
             g.xAxis.LabelProperties.FontWeight = FontWeights.Normal;
 

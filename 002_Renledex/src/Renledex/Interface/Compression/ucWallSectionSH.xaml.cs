@@ -73,7 +73,7 @@ namespace Renledex.Interface.Compression
             // [A, B] and li [S].
             while (i < MildAt.Count)
             {
-                if (MildAt[i].Object.ReinfType == Types.StressRelievedStrand)
+                if (MildAt[i].Object.ReinfType == Types.Mesh)
                 {
                     li.Add(MildAt[i]);
                     MildAt.RemoveAt(i);
@@ -89,7 +89,7 @@ namespace Renledex.Interface.Compression
             // A zero moment passes true here, while the Mcr choice above treats zero as negative.
             CompressionDrawings.DrawSection(ref cvsSectionView,
                 ViewModel.Member, ViewModel.Parameters.Section, PrestressedAt, MildAt, li, ViewModel.Parameters.Forces.Mz.Value >= 0,
-                "Top in Form", "Bottom in Form");
+                "Top in Form", "Bottom in Form", CompressionMember.MemberState.ShippingHandling);
         }
 
         /// <summary>

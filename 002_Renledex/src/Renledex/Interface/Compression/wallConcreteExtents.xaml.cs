@@ -162,7 +162,7 @@ namespace Renledex.Interface.Compression
             vis.Converter = new BooleanToVisibilityConverter();
             vis.UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged;
             BindingOperations.SetBinding(node.Element, StackPanel.VisibilityProperty, vis);
-            node.NavigationType = NavigationTypes.CloneView;
+            node.NavigationType = NavigationTypes.Static;
             node._ElementTab = Renledex.Core.UIHelpers.TryFindParent<TabItem>(this);
             nn.DataContext = node;
             return nn;

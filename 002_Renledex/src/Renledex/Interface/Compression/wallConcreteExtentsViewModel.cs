@@ -28,6 +28,18 @@ namespace Renledex.Interface.Compression
         public System.Windows.Input.ICommand RemoveReveal { get; set; }
         public System.Windows.Input.ICommand RemoveVoid { get; set; }
 
+        public wallConcreteExtentsViewModel()
+        {
+            AddHole = new Core.RelayCommand(AddHoleExecute, HolesCanBeAdded);
+            AddLeg = new Core.RelayCommand(AddLegExecute, LegsCanBeAdded);
+            AddReveal = new Core.RelayCommand(AddRevealExecute, RevealsCanBeAdded);
+            AddVoid = new Core.RelayCommand(AddVoidExecute, VoidsCanBeAdded);
+            RemoveHole = new Core.RelayCommand<DataGrid>(RemoveHoleExecute, HolesSelected);
+            RemoveLeg = new Core.RelayCommand<DataGrid>(RemoveLegExecute, LegsSelected);
+            RemoveReveal = new Core.RelayCommand<DataGrid>(RemoveRevealExecute, RevealsSelected);
+            RemoveVoid = new Core.RelayCommand<DataGrid>(RemoveVoidExecute, VoidsSelected);
+        }
+
         public MemberHoles SelectedHole
         {
             get
@@ -116,7 +128,7 @@ namespace Renledex.Interface.Compression
             // The designation has to exist before its shape can be set, so a new void starts as
             // one circular void.
             voidLocation.Designation = new VoidDesignation();
-            voidLocation.Designation.Shape = VoidShapes.Circle;
+            voidLocation.Designation.Shape = VoidShapes.Ellipse;
             voidLocation.NoOfVoids = 1;
 
             Project.Member.VoidLocations.Add(voidLocation);

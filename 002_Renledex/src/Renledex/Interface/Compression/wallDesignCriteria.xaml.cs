@@ -57,7 +57,7 @@ namespace Renledex.Interface.Compression
 			{
 				Label = "Design Criteria",
 				Element = designCriteria,
-				NavigationType = NavigationTypes.Structure,
+				NavigationType = NavigationTypes.Static,
 				_ElementTab = UIHelpers.TryFindParent<TabItem>(this)
 			};
 
@@ -82,7 +82,7 @@ namespace Renledex.Interface.Compression
 			{
 				Label = "Project Information",
 				Element = projectInformation,
-				NavigationType = NavigationTypes.Structure,
+				NavigationType = NavigationTypes.Static,
 				_ElementTab = UIHelpers.TryFindParent<TabItem>(this)
 			};
 
@@ -112,7 +112,7 @@ namespace Renledex.Interface.Compression
 			{
 				Label = "Specification Parameters",
 				Element = specificationParameters,
-				NavigationType = NavigationTypes.Structure,
+				NavigationType = NavigationTypes.Static,
 				_ElementTab = UIHelpers.TryFindParent<TabItem>(this)
 			};
 
@@ -167,7 +167,7 @@ namespace Renledex.Interface.Compression
 			NavigationNode itemnode = new NavigationNode();
 			itemnode.Label = label;
 			itemnode.Element = element;
-			itemnode.NavigationType = NavigationTypes.Structure;
+			itemnode.NavigationType = NavigationTypes.Static;
 			itemnode._ElementTab = UIHelpers.TryFindParent<TabItem>(this);
 			item.DataContext = itemnode;
 

@@ -29,6 +29,14 @@ namespace Renledex.Interface.Compression
 
         public ICommand RemoveServiceCombination { get; set; }
 
+        public wallDesignCriteriaViewModel()
+        {
+            AddCombination = new Core.RelayCommand(AddLoadCombinationExecte, CanAddLoadCombination);
+            AddServiceCombination = new Core.RelayCommand(AddServiceLoadCombinationExecute, CanAddServiceLoadCombination);
+            RemoveCombination = new Core.RelayCommand<DataGrid>(RemoveLoadCombinationExecute, LoadCombinationsSelected);
+            RemoveServiceCombination = new Core.RelayCommand<DataGrid>(RemoveServiceLoadCombinationExecute, ServiceLoadCombinationsSelected);
+        }
+
         #endregion
 
         #region Properties
@@ -105,7 +113,7 @@ namespace Renledex.Interface.Compression
             {
                 // Uniform and UniformAndLCL set the same factors. They leave H_Max and H_Min at
                 // whatever value a new combination starts with.
-                case MemberSpecifications.Uniform:
+                case MemberSpecifications.ACI_318_11:
                     {
                         //ULS
                         //Req.1
@@ -147,7 +155,7 @@ namespace Renledex.Interface.Compression
                         temp56b.E = 1;
                         break;
                     }
-                case MemberSpecifications.UniformAndLCL:
+                case MemberSpecifications.ACI_318_14:
                     {
                         //ULS
                         //Req.1
@@ -192,7 +200,7 @@ namespace Renledex.Interface.Compression
                 // Compared with Uniform, wind factors rise (0.5 to 0.8 in 5.6.d, 1 to 1.6 in 5.6.a
                 // and 5.6.c), and every row sets H_Max and H_Min explicitly. H_Max is 1.6 only in
                 // Req.2, 5.6.c and 5.6.b; elsewhere it is zeroed.
-                case MemberSpecifications.LCL:
+                case MemberSpecifications.ACI_318_08:
                     {
                         //ULS
                         //Req.1
@@ -253,7 +261,7 @@ namespace Renledex.Interface.Compression
                     }
                 // The first five rows are the same as in LCL, but Lateral stops after Req.5.6.a
                 // and has no Req.3, 5.6.c or 5.6.b rows.
-                case MemberSpecifications.Lateral:
+                case MemberSpecifications.ACI_318_05:
                     {
                         //ULS
                         //Req.1
@@ -305,7 +313,7 @@ namespace Renledex.Interface.Compression
             Project.Member.ServiceCombinations.Collection.Clear();
             switch (Project.Member.Spec)
             {
-                case MemberSpecifications.Uniform:
+                case MemberSpecifications.ACI_318_11:
                     {
                         //SLS
                         LoadCombination temp = Project.Member.ServiceCombinations.AddLoadCombination();
@@ -319,7 +327,7 @@ namespace Renledex.Interface.Compression
                         temp.H_Max = 1;
                         break;
                     }
-                case MemberSpecifications.UniformAndLCL:
+                case MemberSpecifications.ACI_318_14:
                     {
                         //SLS
                         LoadCombination temp = Project.Member.ServiceCombinations.AddLoadCombination();
@@ -333,7 +341,7 @@ namespace Renledex.Interface.Compression
                         temp.H_Max = 1;
                         break;
                     }
-                case MemberSpecifications.LCL:
+                case MemberSpecifications.ACI_318_08:
                     {
                         //SLS
                         LoadCombination temp = Project.Member.ServiceCombinations.AddLoadCombination();
@@ -347,7 +355,7 @@ namespace Renledex.Interface.Compression
                         temp.H_Max = 1;
                         break;
                     }
-                case MemberSpecifications.Lateral:
+                case MemberSpecifications.ACI_318_05:
                     {
                         LoadCombination temp = Project.Member.ServiceCombinations.AddLoadCombination();
                         temp.D = 1;

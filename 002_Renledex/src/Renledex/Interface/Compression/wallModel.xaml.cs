@@ -79,7 +79,7 @@ namespace Renledex.Interface.Compression
         private TreeViewItem CreateTreeViewItem(string label, StackPanel element)
         {
             var navNode = new NavigationNode();
-            navNode.NavigationType = NavigationTypes.NoCustomization;
+            navNode.NavigationType = NavigationTypes.Static;
             navNode.Label = label;
             navNode.Element = element;
             // Looked up from the current visual tree, so a tab is found only if this control

@@ -63,6 +63,22 @@ namespace Renledex.Interface.Compression
 
         public ICommand RemoveVertDistLoad { get; set; }
 
+        /// <summary>
+        /// The commands that have an Execute method below; the others stay unset.
+        /// </summary>
+        public wallModelViewModel()
+        {
+            AddConcLoad = new Core.RelayCommand(AddConcLoadExecute, ConcLoadCanBeAdded);
+            AddDistLoad = new Core.RelayCommand(AddDistLoadExecute, DistLoadCanBeAdded);
+            AddPanelAbove = new Core.RelayCommand(AddPanelAboveExecute, PanelCanBeAdded);
+            OpenPanelAbove = new Core.RelayCommand(OpenPanelAboveExecute, PanelCanBeAdded);
+            AddRestraint = new Core.RelayCommand(AddRestraintExecute, RestraintCanBeAdded);
+            RemoveConcLoad = new Core.RelayCommand<DataGrid>(RemoveConcLoadExecute, ConcLoadsSelected);
+            RemoveDistLoad = new Core.RelayCommand<DataGrid>(RemoveDistLoadExecute, DistLoadsSelected);
+            RemovePanelAbove = new Core.RelayCommand<DataGrid>(RemovePanelExecute, PanelsSelected);
+            RemoveRestraint = new Core.RelayCommand<DataGrid>(RemoveRestraintExecute, RestraintsSelected);
+        }
+
         public ConcentratedLoadEntity SelectedConcLoad
         {
             get { return selectedConcLoad; }
@@ -148,8 +164,8 @@ namespace Renledex.Interface.Compression
             new Restraint();
             // Index 0 is the top of the stack, since the panel lengths are summed from there down
             // to the bottom of the wall.
-            Project.Member.StructuralSegments.Insert(0, entity);
             entity.Label = "P" + (Project.Member.StructuralSegments.Count + 1).ToString();
+            Project.Member.StructuralSegments.Insert(0, entity);
         }
 
         public void AddRestraintExecute()

@@ -85,7 +85,7 @@ namespace Renledex.Interface.Compression
 			n.Label = label;
 			n.Element = element;
 			n._ElementTab = UIHelpers.TryFindParent<TabItem>(this);
-			n.NavigationType = NavigationTypes.General;
+			n.NavigationType = NavigationTypes.Static;
 			Binding b = new Binding();
 			b.Path = new PropertyPath("Visible");
 			b.Converter = new BooleanToVisibilityConverter();
@@ -377,7 +377,7 @@ namespace Renledex.Interface.Compression
 
 			if (cvsReinforcementSectionDrawing != null && cvsReinforcementSectionDrawing.Height > 0.0)
 			{
-				CompressionDrawings.DrawReinforcementSection(ref this.cvsReinforcementSectionDrawing, this.ViewModel.Project, false);
+				CompressionDrawings.DrawReinforcementSection(ref this.cvsReinforcementSectionDrawing, this.ViewModel.Project, false, 0d, false, true);
 			}
 		}
 		#endregion Drawing Methods
@@ -391,7 +391,7 @@ namespace Renledex.Interface.Compression
 				// Columns at visible positions 1 and 2 can only be edited when BarSize is
 				// Multiple. Because this goes by visible index, reordering the columns changes
 				// which ones are locked.
-				if ((e.Row as MildRebarReinforcement).BarSize != BarSizes.Multiple)
+				if ((e.Row as MildRebarReinforcement).BarSize != MildSizes.Custom)
 				{
 					if (e.Column.VisibleIndex == 1 || e.Column.VisibleIndex == 2)
 					{

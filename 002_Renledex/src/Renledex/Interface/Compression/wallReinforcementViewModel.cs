@@ -30,6 +30,17 @@ namespace Renledex.Interface.Compression {
         public ICommand RemoveMeshReinf { get; set; }
         public ICommand RemoveMildReinf { get; set; }
         public ICommand RemoveStrandReinf { get; set; }
+
+        public wallReinforcementViewModel() {
+            AddMeshReinf = new RelayCommand(AddMeshReinfExecute, MeshCanBeAdded);
+            AddMildReinf = new RelayCommand(AddMildReinfExecute, MildCanBeAdded);
+            AddStrandReinf = new RelayCommand(AddStrandReinfExecute, StrandCanBeAdded);
+            AddMinimumMesh = new RelayCommand<DataGrid>(AddMinimumMeshExecute, g => Project != null);
+            AddMinimumPrestress = new RelayCommand<DataGrid>(AddMinimumPretressExecute, g => Project != null);
+            RemoveMeshReinf = new RelayCommand<DataGrid>(RemoveMeshReinfExecute, MeshReinfSelected);
+            RemoveMildReinf = new RelayCommand<DataGrid>(RemoveMildReinfExecute, MildReinfSelected);
+            RemoveStrandReinf = new RelayCommand<DataGrid>(RemoveStrandReinfExecute, StrandReinfSelected);
+        }
         #endregion
 
         #region " Selected items "
@@ -87,7 +98,7 @@ namespace Renledex.Interface.Compression {
             newMildReinf.Spacing = 12;
             newMildReinf.LocOfFirstBar = 3.0;
             newMildReinf.Depth = 1.5;
-            newMildReinf.BarSize = MildSizes.No4;
+            newMildReinf.BarSize = MildSizes.US_Rebar_4;
 
             mbr.MildGridReinforcement.Add(newMildReinf);
         }
