@@ -73,13 +73,13 @@ namespace Renledex.Interface
                 "KeepWithNext",
                 typeof(bool),
                 typeof(DocumentOutline),
-                new FrameworkPropertyMetadata(null));
+                new FrameworkPropertyMetadata(false));
 
             PageBreakProperty = DependencyProperty.RegisterAttached(
                 "PageBreak",
                 typeof(bool),
                 typeof(DocumentOutline),
-                new FrameworkPropertyMetadata(null));
+                new FrameworkPropertyMetadata(false));
 
             // Defaults to an empty string rather than null, so readers get a string without a null
             // check.
@@ -93,7 +93,7 @@ namespace Renledex.Interface
                 "CustomPageMargins",
                 typeof(Thickness),
                 typeof(DocumentOutline),
-                new FrameworkPropertyMetadata(null));
+                new FrameworkPropertyMetadata(default(Thickness)));
         }
 
         #endregion Public Constructors

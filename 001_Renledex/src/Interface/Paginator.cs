@@ -326,6 +326,8 @@ namespace Renledex.Interface
                     System.Diagnostics.Debugger.Break();
                 }
                 content.Children.Add(added);
+                // Recorded for ResetSourceDocument, which puts the placed elements back.
+                sourceItems.Add(added);
                 // Filling the page exactly returns false and ends it. Only remaining space lets
                 // the next element be tried.
                 return contentHeight > content.DesiredSize.Height + ele.DesiredSize.Height;

@@ -237,12 +237,27 @@ namespace Renledex.Interface
 			grid1_GotFocus(null, null);
 		}
 
+		/// <summary>
+		/// Shows content1 in the first pane and content2 in the second (split view).
+		/// </summary>
 		public void CreatePages(StackPanel content1, StackPanel content2, System.Windows.Size pageSize, Thickness displayPadding)
 		{
+			CreatePages(content1, pageSize, displayPadding);
+			Document2Content = content2;
 		}
 
+		/// <summary>
+		/// Shows content in the first pane at the page size, with displayPadding round it, and makes
+		/// that pane the one that Print and Print Preview paginate.
+		/// </summary>
 		public void CreatePages(StackPanel content, System.Windows.Size pageSize, Thickness displayPadding = default)
 		{
+			PageWidth = pageSize.Width;
+			PageHeight = pageSize.Height;
+			DocumentMargin = displayPadding;
+			Document1Content = content;
+			grid1_GotFocus(null, null);
+			UpdatePageSize();
 			RegenerateDocumentOutline();
 		}
 
@@ -389,8 +404,16 @@ namespace Renledex.Interface
 			yield break;
 		}
 
+		/// <summary>
+		/// Rebuilds the focused pane's outline once its content has been laid out, so bookmarks
+		/// inside templates are found.
+		/// </summary>
 		private void RegenerateDocumentOutline()
 		{
+			if (stack == null)
+				return;
+			stack.UpdateLayout();
+			GenerateOutline(viewer as DocumentScroller, docOutline);
 		}
 
 		private void GetTreeViewItems(FrameworkElement uIElement, ref List<TreeViewItem> rtn, TreeViewItem parent)
@@ -652,8 +675,15 @@ namespace Renledex.Interface
 
 		public ICommand PrintPreviewCommand { get; set; }
 
+		/// <summary>
+		/// Lays the documents out at the page width, the way the paginator lays out their pages.
+		/// </summary>
 		public void UpdatePageSize()
 		{
+			viewer1.border.Width = PageWidth;
+			viewer2.border.Width = PageWidth;
+			viewer1.border.Padding = DocumentMargin;
+			viewer2.border.Padding = DocumentMargin;
 		}
 		#endregion
 

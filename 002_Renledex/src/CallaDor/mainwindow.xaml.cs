@@ -1609,7 +1609,7 @@ namespace CallaDor
             var ScaleItem = (((tabControl1.Items[0] as TabItem).Content as ScrollViewer).Content as FrameworkElement).LayoutTransform as System.Windows.Media.ScaleTransform;
             if (ScaleItem == null)
             {
-                ((tabControl1.Items[0] as TabItem).Content as ScrollViewer).Content.SetValue(System.Windows.Controls.Grid.LayoutTransformProperty, new System.Windows.Media.ScaleTransform(1, 1));
+                (((tabControl1.Items[0] as TabItem).Content as ScrollViewer).Content as FrameworkElement).SetValue(System.Windows.Controls.Grid.LayoutTransformProperty, new System.Windows.Media.ScaleTransform(1, 1));
             }
             double scale = (((((((tabControl1.Items[0] as TabItem).Content as ScrollViewer).Content as FrameworkElement).LayoutTransform) as System.Windows.Media.ScaleTransform).ScaleX));
 

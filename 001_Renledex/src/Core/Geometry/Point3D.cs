@@ -122,7 +122,7 @@ namespace Renledex.Core.Geometry
         /// <param name="loc">X value of the point you are trying to solve * for *</param>
         /// <param name="method">Type of interpolation</param>
         /// <returns></returns>
-        public Point3D Interpolate(double loc1, Point3D val2, double loc2, double loc, Math.InterpolationTypes method)
+        public Point3D Interpolate(double loc1, Point3D val2, double loc2, double loc, Math.InterpolationTypes method = Math.InterpolationTypes.Linear)
         {
             return new Point3D
             {

@@ -50,7 +50,7 @@ namespace Renledex.Core.Project
         [NonSerialized]
         public StructuralMember TransportationMember;
 
-        public string CompanyLogoPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), @"Renledex Software\Renledex Wall\DefaultCompanyLogo.bmp");
+        public string CompanyLogoPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), @"Renledex Software\CallaDor\DefaultCompanyLogo.jpg");
 
         public ICommand AddCombinationCommand { get; set; }
 

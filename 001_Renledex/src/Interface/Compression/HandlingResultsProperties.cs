@@ -13,7 +13,7 @@ using Enums = Renledex.Utilities.Enums;
 
 namespace Renledex.Interface.Compression
 {
-    [Serializable] public class HandlingResultsProperties : StaticEntity
+    [Serializable] public class HandlingResultsProperties : StaticEntity, IResultsDiagrams
     {
         #region Constructors and Destructor
 

@@ -17,7 +17,7 @@ namespace Renledex.Interface.Compression
     /// values, and Update needs both Project and a non-empty Result.
     /// </summary>
     [Serializable]
-    public class StrippingResultsProperties : StaticEntity
+    public class StrippingResultsProperties : StaticEntity, IResultsDiagrams
     {
         #region Field
         private SectionViewProperties _flexureSection;

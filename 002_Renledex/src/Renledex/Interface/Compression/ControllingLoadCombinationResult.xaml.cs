@@ -415,9 +415,9 @@ namespace Renledex.Interface.Compression
                 return;
             }
             var graph = new Graph();
-            graph.xAxis.AxisLocation = AxisLocations.AtMinimum;
+            graph.xAxis.AxisLocation = AxisLocations.Minimum;
             graph.xAxis.ManualAxisLocation = 0.0;
-            graph.xAxis.LabelPosition = LabelPositions.Bottom;
+            graph.xAxis.LabelPosition = LabelPositions.Low;
             graph.xAxis.LabelProperties.Text = "Location (" + Properties.LengthString + ")";
             graph.xAxis.StringFormatCode = "0.0";
             graph.yAxis.LabelProperties.TextAngle = 90.0;
@@ -578,9 +578,9 @@ namespace Renledex.Interface.Compression
             graph.yAxis.TickProperties.TextAngle = 90.0;
             var height = Renledex.Utilities.DoubleExtensionMethods.Convert(Properties.Project.Member.Height, Length.FT,
                 Properties.Project.Settings.LengthSmall);
-            graph.xAxis.AxisLocation = AxisLocations.AtMinimum;
+            graph.xAxis.AxisLocation = AxisLocations.Minimum;
             graph.xAxis.ManualAxisLocation = 0.0;
-            graph.xAxis.LabelPosition = LabelPositions.Bottom;
+            graph.xAxis.LabelPosition = LabelPositions.Low;
             graph.xAxis.MinorUnits = height / 10.0;
             graph.xAxis.MajorUnits = height / 5.0;
             graph.xAxis.MinValue = 0.0;
@@ -705,9 +705,9 @@ namespace Renledex.Interface.Compression
             graph.yAxis.LabelProperties.Text = "Utilization";
             var height = Renledex.Utilities.DoubleExtensionMethods.Convert(Properties.Project.Member.Height, Length.FT,
                 Properties.Project.Settings.LengthSmall);
-            graph.xAxis.AxisLocation = AxisLocations.AtMinimum;
+            graph.xAxis.AxisLocation = AxisLocations.Minimum;
             graph.xAxis.ManualAxisLocation = 0.0;
-            graph.xAxis.LabelPosition = LabelPositions.Bottom;
+            graph.xAxis.LabelPosition = LabelPositions.Low;
             graph.xAxis.LabelProperties.Text = "Location (" + Properties.LengthString + ")";
             graph.xAxis.StringFormatCode = "0.0";
             graph.xAxis.MinorUnits = height / 10.0;

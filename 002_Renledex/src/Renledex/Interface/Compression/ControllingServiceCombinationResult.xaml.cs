@@ -329,18 +329,18 @@ namespace Renledex.Interface.Compression
             if (project == null) return;
 
             Graph g = new Graph();
-            g.xAxis.AxisLocation = AxisLocations.BOTTOM;
-            g.xAxis.LabelPosition = LabelPositions.INSIDE;
+            g.xAxis.AxisLocation = AxisLocations.Minimum;
+            g.xAxis.LabelPosition = LabelPositions.NextToAxis;
             g.xAxis.LabelProperties.Text = "Location (" + Properties.LengthString + ")";
             g.xAxis.StringFormatCode = "0.0";
-            g.xAxis.MajorUnits = Height / 5.0;
-            g.xAxis.MinorUnits = Height / 10.0;
             g.xAxis.ManualAxisLocation = 0;
             g.xAxis.MinValue = 0;
-            // The member height, converted from inches to the small length unit, is the x-axis
+            // The member height, converted from feet to the small length unit, is the x-axis
             // span.
-            double dmax = Properties.Project.Member.Height.Convert(Length.IN, project.Settings.LengthSmall);
+            double dmax = Properties.Project.Member.Height.Convert(Length.FT, project.Settings.LengthSmall);
             g.xAxis.MaxValue = dmax;
+            g.xAxis.MajorUnits = dmax / 5.0;
+            g.xAxis.MinorUnits = dmax / 10.0;
             g.yAxis.LabelProperties.Text = "Deflection (" + project.Settings.LengthSmall_Str + ")";
             g.yAxis.StringFormatCode = "0.00";
             g.yAxis.TickProperties.HorizontalAlignment = HorizontalAlignment.Right;
@@ -457,16 +457,16 @@ namespace Renledex.Interface.Compression
             if (project == null) return;
 
             Graph g = new Graph();
-            g.xAxis.AxisLocation = AxisLocations.BOTTOM;
-            g.xAxis.LabelPosition = LabelPositions.INSIDE;
+            g.xAxis.AxisLocation = AxisLocations.Minimum;
+            g.xAxis.LabelPosition = LabelPositions.NextToAxis;
             g.xAxis.LabelProperties.Text = "Location (" + Properties.LengthString + ")";
             g.xAxis.StringFormatCode = "0.0";
-            g.xAxis.MajorUnits = Height / 5.0;
-            g.xAxis.MinorUnits = Height / 10.0;
             g.xAxis.ManualAxisLocation = 0;
             g.xAxis.MinValue = 0;
-            double dmax = Properties.Project.Member.Height.Convert(Length.IN, project.Settings.LengthSmall);
+            double dmax = Properties.Project.Member.Height.Convert(Length.FT, project.Settings.LengthSmall);
             g.xAxis.MaxValue = dmax;
+            g.xAxis.MajorUnits = dmax / 5.0;
+            g.xAxis.MinorUnits = dmax / 10.0;
             g.yAxis.LabelProperties.Text = "Stress (" + project.Settings.PressureSmall_Str + ")";
             g.yAxis.StringFormatCode = "0";
             g.yAxis.TickProperties.HorizontalAlignment = HorizontalAlignment.Right;
@@ -579,16 +579,16 @@ namespace Renledex.Interface.Compression
             if (project == null) return;
 
             Graph g = new Graph();
-            g.xAxis.AxisLocation = AxisLocations.BOTTOM;
-            g.xAxis.LabelPosition = LabelPositions.INSIDE;
+            g.xAxis.AxisLocation = AxisLocations.Minimum;
+            g.xAxis.LabelPosition = LabelPositions.NextToAxis;
             g.xAxis.LabelProperties.Text = "Location (" + Properties.LengthString + ")";
             g.xAxis.StringFormatCode = "0.0";
-            g.xAxis.MajorUnits = Height / 5.0;
-            g.xAxis.MinorUnits = Height / 10.0;
             g.xAxis.ManualAxisLocation = 0;
             g.xAxis.MinValue = 0;
-            double dmax = Properties.Project.Member.Height.Convert(Length.IN, project.Settings.LengthSmall);
+            double dmax = Properties.Project.Member.Height.Convert(Length.FT, project.Settings.LengthSmall);
             g.xAxis.MaxValue = dmax;
+            g.xAxis.MajorUnits = dmax / 5.0;
+            g.xAxis.MinorUnits = dmax / 10.0;
             g.yAxis.LabelProperties.Text = "Stress (" + project.Settings.PressureSmall_Str + ")";
             g.yAxis.StringFormatCode = "0";
             g.yAxis.TickProperties.HorizontalAlignment = HorizontalAlignment.Right;

@@ -277,47 +277,47 @@ namespace Renledex.Interface.Compression
 			str = string.Concat(new object[] { "(", rebar.NoOfBars, ") " });
 			switch (rebar.BarSize)
 			{
-				case Renledex.Core.Reinforcement.MildSizes.Num3:
+				case Renledex.Core.Reinforcement.MildSizes.US_Rebar_3:
 					{
 						str += "#3";
 						break;
 					}
-				case Renledex.Core.Reinforcement.MildSizes.Num4:
+				case Renledex.Core.Reinforcement.MildSizes.US_Rebar_4:
 					{
 						str += "#4";
 						break;
 					}
-				case Renledex.Core.Reinforcement.MildSizes.Num5:
+				case Renledex.Core.Reinforcement.MildSizes.US_Rebar_5:
 					{
 						str += "#5";
 						break;
 					}
-				case Renledex.Core.Reinforcement.MildSizes.Num6:
+				case Renledex.Core.Reinforcement.MildSizes.US_Rebar_6:
 					{
 						str += "#6";
 						break;
 					}
-				case Renledex.Core.Reinforcement.MildSizes.Num7:
+				case Renledex.Core.Reinforcement.MildSizes.US_Rebar_7:
 					{
 						str += "#7";
 						break;
 					}
-				case Renledex.Core.Reinforcement.MildSizes.Num8:
+				case Renledex.Core.Reinforcement.MildSizes.US_Rebar_8:
 					{
 						str += "#8";
 						break;
 					}
-				case Renledex.Core.Reinforcement.MildSizes.Num9:
+				case Renledex.Core.Reinforcement.MildSizes.US_Rebar_9:
 					{
 						str += "#9";
 						break;
 					}
-				case Renledex.Core.Reinforcement.MildSizes.Num10:
+				case Renledex.Core.Reinforcement.MildSizes.US_Rebar_10:
 					{
 						str += "#10";
 						break;
 					}
-				case Renledex.Core.Reinforcement.MildSizes.Num11:
+				case Renledex.Core.Reinforcement.MildSizes.US_Rebar_11:
 					{
 						str += "#11";
 						break;
@@ -331,7 +331,7 @@ namespace Renledex.Interface.Compression
 					}
 			}
 			// Length is held in inches and is converted to feet here.
-			str = string.Concat(str, " x ", EyeshotUltilies.FeetToString(rebar.Length / 12, Units.Standard, true));
+			str = string.Concat(str, " x ", EyeshotUltilies.FeetToString(rebar.Length / 12, Units.USCustomary, true));
 			return str;
 		}
 
@@ -372,8 +372,8 @@ namespace Renledex.Interface.Compression
 			this.ConcreteAt28Days = str;
 			fci = project.Member.ConcreteData.UnitWeight;
 			this.ConcreteDensity = string.Concat(fci.ToString(), " pcf");
-			this.DesignLength = EyeshotUltilies.FeetToString(project.Member.Height, Renledex.Utilities.Enums.Units.Standard, true);
-			this.DesignWidth = EyeshotUltilies.FeetToString(project.Member.PanelWidth, Renledex.Utilities.Enums.Units.Standard, true);
+			this.DesignLength = EyeshotUltilies.FeetToString(project.Member.Height, Renledex.Utilities.Enums.Units.USCustomary, true);
+			this.DesignWidth = EyeshotUltilies.FeetToString(project.Member.PanelWidth, Renledex.Utilities.Enums.Units.USCustomary, true);
 		}
 
 		private void SetReinforcement(CompressionProject project)
@@ -395,11 +395,11 @@ namespace Renledex.Interface.Compression
 				// With the top outside, bars at or below mid-thickness go to the bottom list.
 				// Otherwise only bars above mid-thickness go there. A bar exactly at mid-thickness
 				// goes to the bottom list when the top is outside and to the top list otherwise.
-				if (project.Member.TopInForm == Renledex.Core.Members.SideLocation.Outside && !(mildRebarReinforcement1.Depth < project.Member.PanelThickness / 2))
+				if (project.Member.TopInForm == Renledex.Core.Members.SideLocation.Exterior && !(mildRebarReinforcement1.Depth < project.Member.PanelThickness / 2))
 				{
 					mildRebarReinforcements1.Add(mildRebarReinforcement1);
 				}
-				else if (project.Member.TopInForm != Renledex.Core.Members.SideLocation.Outside && mildRebarReinforcement1.Depth < project.Member.PanelThickness / 2)
+				else if (project.Member.TopInForm != Renledex.Core.Members.SideLocation.Exterior && mildRebarReinforcement1.Depth < project.Member.PanelThickness / 2)
 				{
 					mildRebarReinforcements1.Add(mildRebarReinforcement1);
 				}
@@ -473,11 +473,11 @@ namespace Renledex.Interface.Compression
 			foreach (StrandReinforcement item in project.Member.StrandGridReinforcement)
 			{
 				StrandReinforcement strandReinforcement = item.Clone();
-				if (project.Member.TopInForm == Renledex.Core.Members.SideLocation.Outside && !(strandReinforcement.Depth < project.Member.PanelThickness / 2))
+				if (project.Member.TopInForm == Renledex.Core.Members.SideLocation.Exterior && !(strandReinforcement.Depth < project.Member.PanelThickness / 2))
 				{
 					strandReinforcements1.Add(strandReinforcement);
 				}
-				else if (project.Member.TopInForm != Renledex.Core.Members.SideLocation.Outside && strandReinforcement.Depth < project.Member.PanelThickness / 2)
+				else if (project.Member.TopInForm != Renledex.Core.Members.SideLocation.Exterior && strandReinforcement.Depth < project.Member.PanelThickness / 2)
 				{
 					strandReinforcements1.Add(strandReinforcement);
 				}

@@ -198,10 +198,10 @@ namespace Renledex.Interface.Compression
 
                 DocumentOutline.SetAllowSplit(newPanel, false);
 
-                // The section view is added before its heading, so the heading appears below it.
-                newPanel.Children.Add(sec);
-                
+                // The heading goes above its section view, as in flexSec and shearSec.
                 newPanel.Children.Add(text);
+                
+                newPanel.Children.Add(sec);
 
                 panel.Add(newPanel);
 
@@ -256,9 +256,9 @@ namespace Renledex.Interface.Compression
 
             DocumentOutline.SetAllowSplit(panel, false);
 
-            panel.Children.Add(sec);
-
             panel.Children.Add(text);
+
+            panel.Children.Add(sec);
 
             additionalSectionsStack.Children.RemoveAt(index);
 
@@ -309,7 +309,7 @@ namespace Renledex.Interface.Compression
             graph.Legend.Visible = false;
             
             graph.xAxis.ManualAxisLocation = 0;
-            graph.xAxis.LabelPosition = LabelPositions.Outside;
+            graph.xAxis.LabelPosition = LabelPositions.Low;
 
             graph.yAxis.StringFormatCode = "0";
             
@@ -325,7 +325,7 @@ namespace Renledex.Interface.Compression
             graph.yAxis.TickProperties.VerticalAlignment = VerticalAlignment.Center;
             graph.yAxis.TickProperties.HorizontalAlignment = HorizontalAlignment.Right;
 
-            graph.xAxis.AxisLocation = AxisLocations.Bottom;
+            graph.xAxis.AxisLocation = AxisLocations.Minimum;
 
             capPos.LineProperties.Stroke = Brushes.Blue;
             capNeg.LineProperties.Stroke = Brushes.Blue;
@@ -339,15 +339,15 @@ namespace Renledex.Interface.Compression
                 // height converts to 360 gives x = 90. Every diagram uses the same scaling.
                 var positionX = p.Location * len;
 
-                var capPosY = p.FlexureCapacityNominalPositive.Convert(Moment.KipFoot, Properties.Project.Settings.MomentLarge);
-                var capNegY = p.FlexureCapacityNominalNegative.Convert(Moment.KipFoot, Properties.Project.Settings.MomentLarge);
+                var capPosY = p.FlexureCapacityNominalPositive.Convert(Moment.KIPFT, Properties.Project.Settings.MomentLarge);
+                var capNegY = p.FlexureCapacityNominalNegative.Convert(Moment.KIPFT, Properties.Project.Settings.MomentLarge);
 
-                var dmdY = p.Forces.Mz.Value.Convert(Moment.KipFoot, Properties.Project.Settings.MomentLarge);
+                var dmdY = p.Forces.Mz.Value.Convert(Moment.KIPFT, Properties.Project.Settings.MomentLarge);
 
-                var cracY = 1.2 * p.McrPositive.Convert(Moment.KipFoot, Properties.Project.Settings.MomentLarge);
+                var cracY = 1.2 * p.McrPositive.Convert(Moment.KIPFT, Properties.Project.Settings.MomentLarge);
                 // McrNegative is mirrored below the axis, so it is read as a magnitude, while the
                 // negative capacity is plotted with its own sign.
-                var cracNY = -1.2 * p.McrNegative.Convert(Moment.KipFoot, Properties.Project.Settings.MomentLarge);
+                var cracNY = -1.2 * p.McrNegative.Convert(Moment.KIPFT, Properties.Project.Settings.MomentLarge);
 
                 capPos.Data.Add(new Point2D(positionX, capPosY));
                 capNeg.Data.Add(new Point2D(positionX, capNegY));
@@ -468,7 +468,7 @@ namespace Renledex.Interface.Compression
             graph.Legend.Visible = false;
             
             graph.xAxis.ManualAxisLocation = 0;
-            graph.xAxis.LabelPosition = LabelPositions.Outside;
+            graph.xAxis.LabelPosition = LabelPositions.Low;
 
             graph.yAxis.StringFormatCode = "0";
 
@@ -483,7 +483,7 @@ namespace Renledex.Interface.Compression
             graph.yAxis.TickProperties.VerticalAlignment = VerticalAlignment.Center;
             graph.yAxis.TickProperties.HorizontalAlignment = HorizontalAlignment.Right;
 
-            graph.xAxis.AxisLocation = AxisLocations.Bottom;
+            graph.xAxis.AxisLocation = AxisLocations.Minimum;
 
             dmdN.LineProperties.Stroke = Brushes.Blue;
             cap.LineProperties.Stroke = Brushes.Blue;
@@ -492,8 +492,8 @@ namespace Renledex.Interface.Compression
             {
                 var positionX = p.Location * len;
 
-                var dmd = p.Forces.Fy.Value.Convert(Force.KipsPerFoot, Properties.Project.Settings.ForceLarge);
-                var cap1 = p.ShearCapacityNominal.Value.Convert(Force.KipsPerFoot, Properties.Project.Settings.ForceLarge);
+                var dmd = p.Forces.Fy.Value.Convert(Force.K, Properties.Project.Settings.ForceLarge);
+                var cap1 = p.ShearCapacityNominal.Value.Convert(Force.K, Properties.Project.Settings.ForceLarge);
 
                 dmdP.Data.Add(new Point2D(positionX, dmd));
                 // dmdN carries the positive capacity and cap carries its negation, giving a
@@ -594,7 +594,7 @@ namespace Renledex.Interface.Compression
             cap2.LineProperties.Stroke = Brushes.Blue;
 
             graph.xAxis.ManualAxisLocation = 0;
-            graph.xAxis.LabelPosition = LabelPositions.Outside;
+            graph.xAxis.LabelPosition = LabelPositions.Low;
 
             graph.yAxis.StringFormatCode = "0";
 
@@ -609,7 +609,7 @@ namespace Renledex.Interface.Compression
             graph.yAxis.TickProperties.VerticalAlignment = VerticalAlignment.Center;
             graph.yAxis.TickProperties.HorizontalAlignment = HorizontalAlignment.Right;
 
-            graph.xAxis.AxisLocation = AxisLocations.Bottom;
+            graph.xAxis.AxisLocation = AxisLocations.Minimum;
 
             comp.LineProperties.Stroke = Brushes.Red;
             tens1.LineProperties.Stroke = Brushes.Green;
@@ -618,12 +618,12 @@ namespace Renledex.Interface.Compression
             {
                 var positionX = p.Location * len;
 
-                // Stresses and limits arrive in kips per square inch and are converted to the
+                // Stresses and limits arrive in psi and are converted to the
                 // project's small pressure unit.
-                var capY = p.TopStress.Value.Convert(Pressure.KipsPerSquareInch, Properties.Project.Settings.PressureSmall);
-                var capY2 = p.BotStress.Value.Convert(Pressure.KipsPerSquareInch, Properties.Project.Settings.PressureSmall);
-                var tensY = p.TensionLimit.Convert(Pressure.KipsPerSquareInch, Properties.Project.Settings.PressureSmall);
-                var compY = p.CompressionLimit.Convert(Pressure.KipsPerSquareInch, Properties.Project.Settings.PressureSmall);
+                var capY = p.TopStress.Value.Convert(Pressure.PSI, Properties.Project.Settings.PressureSmall);
+                var capY2 = p.BotStress.Value.Convert(Pressure.PSI, Properties.Project.Settings.PressureSmall);
+                var tensY = p.TensionLimit.Convert(Pressure.PSI, Properties.Project.Settings.PressureSmall);
+                var compY = p.CompressionLimit.Convert(Pressure.PSI, Properties.Project.Settings.PressureSmall);
 
                 cap2.Data.Add(new Point2D(positionX, capY2));
                 cap.Data.Add(new Point2D(positionX, capY));
@@ -711,7 +711,7 @@ namespace Renledex.Interface.Compression
             var min = double.PositiveInfinity;
             var max = double.NegativeInfinity;
 
-            var flx = new BaseSeries { PointType = BaseSeries.PointShape.DiamondSolid, Name = "Flexure" };
+            var flx = new BaseSeries { PointType = BaseSeries.PointShape.Circle, Name = "Flexure" };
             var shr = new BaseSeries { PointType = BaseSeries.PointShape.Square, Name = "Shear" };
             var cap = new BaseSeries { PointType = BaseSeries.PointShape.X, Name = "Capacity" };
 
@@ -727,7 +727,7 @@ namespace Renledex.Interface.Compression
             shr.LineProperties.Stroke = Brushes.Blue;
 
             graph.xAxis.ManualAxisLocation = 0;
-            graph.xAxis.LabelPosition = LabelPositions.Outside;
+            graph.xAxis.LabelPosition = LabelPositions.Low;
 
             graph.yAxis.StringFormatCode = "0.0";
             graph.yAxis.LabelProperties.Text = "Utilization";
@@ -741,7 +741,7 @@ namespace Renledex.Interface.Compression
             graph.yAxis.TickProperties.VerticalAlignment = VerticalAlignment.Center;
             graph.yAxis.TickProperties.HorizontalAlignment = HorizontalAlignment.Right;
 
-            graph.xAxis.AxisLocation = AxisLocations.Bottom;
+            graph.xAxis.AxisLocation = AxisLocations.Minimum;
 
             cap.LineProperties.Stroke = Brushes.Green;
             

@@ -73,18 +73,18 @@ namespace Renledex.Interface.Compression
         private void DrawAxialDiagram()
         {
             //Define Graph Properties
-            double compLength = Properties.Project.Member.Height.Convert(Length.Meters, Properties.Project.Settings.LengthSmall);
+            double compLength = Properties.Project.Member.Height.Convert(Length.FT, Properties.Project.Settings.LengthSmall);
 
             Graph diagram = new Graph();
             diagram.xAxis.LabelProperties.Text = "Location (" + Properties.LengthString + ")";
             diagram.xAxis.MinValue = 0;
             diagram.xAxis.MaxValue = compLength;
             diagram.xAxis.StringFormatCode = "0.0";
-            diagram.xAxis.LabelPosition = LabelPositions.Outside;
+            diagram.xAxis.LabelPosition = LabelPositions.Low;
             diagram.xAxis.TickProperties.TextAngle = 90;
             diagram.xAxis.StringFormatCode = "0.0";
-            diagram.xAxis.Title.Visible = false;
-            diagram.xAxis.AxisLocation = AxisLocations.AtMaxOnOppositeSide;
+            diagram.xAxis.LabelProperties.Visible = false;
+            diagram.xAxis.AxisLocation = AxisLocations.Maximum;
             diagram.xAxis.ManualAxisLocation = 0;
             // Five major and ten minor divisions along the member. For example, a length of 3000
             // gives majors every 600 and minors every 300.
@@ -108,8 +108,8 @@ namespace Renledex.Interface.Compression
                 // Location is scaled by the member length. A Location of 0.5 on a member 3.0 long
                 // plots at 1.5.
                 double locationX = result.Location * compLength;
-                // Results are held in newtons and shown in the project's large force unit.
-                double locationY = result.Forces.Fx.Value.Convert(Force.Newtons, Properties.Project.Settings.ForceLarge);
+                // Results are held in pounds and shown in the project's large force unit.
+                double locationY = result.Forces.Fx.Value.Convert(Force.LB, Properties.Project.Settings.ForceLarge);
                 series.Data.Add(new Point2D(locationX, locationY));
             }
 
@@ -167,18 +167,18 @@ namespace Renledex.Interface.Compression
         private void DrawMomentDiagram()
         {
             //Define Graph Properties
-            double compLength = Properties.Project.Member.Height.Convert(Length.Meters, Properties.Project.Settings.LengthSmall);
+            double compLength = Properties.Project.Member.Height.Convert(Length.FT, Properties.Project.Settings.LengthSmall);
 
             Graph diagram = new Graph();
             diagram.xAxis.LabelProperties.Text = "Location (" + Properties.LengthString + ")";
             diagram.xAxis.MinValue = 0;
             diagram.xAxis.MaxValue = compLength;
             diagram.xAxis.StringFormatCode = "0.0";
-            diagram.xAxis.LabelPosition = LabelPositions.Outside;
+            diagram.xAxis.LabelPosition = LabelPositions.Low;
             diagram.xAxis.TickProperties.TextAngle = 90;
             diagram.xAxis.StringFormatCode = "0.0";
-            diagram.xAxis.Title.Visible = false;
-            diagram.xAxis.AxisLocation = AxisLocations.AtMaxOnOppositeSide;
+            diagram.xAxis.LabelProperties.Visible = false;
+            diagram.xAxis.AxisLocation = AxisLocations.Maximum;
             diagram.xAxis.ManualAxisLocation = 0;
             diagram.xAxis.MajorUnits = compLength / 5;
             diagram.xAxis.MinorUnits = compLength / 10;
@@ -198,8 +198,8 @@ namespace Renledex.Interface.Compression
             foreach (Core.Members.DesignParameters result in Properties.Result)
             {
                 double locationX = result.Location * compLength;
-                // Moments are held in newton-metres and shown in the project's large moment unit.
-                double locationY = result.Forces.Mz.Value.Convert(Moment.NewtonMeters, Properties.Project.Settings.MomentLarge);
+                // Moments are held in pound-inches and shown in the project's large moment unit.
+                double locationY = result.Forces.Mz.Value.Convert(Moment.LBIN, Properties.Project.Settings.MomentLarge);
                 series.Data.Add(new Point2D(locationX, locationY));
             }
 
@@ -249,18 +249,18 @@ namespace Renledex.Interface.Compression
         private void DrawShearDiagram()
         {
             //Define Graph Properties
-            double compLength = Properties.Project.Member.Height.Convert(Length.Meters, Properties.Project.Settings.LengthSmall);
+            double compLength = Properties.Project.Member.Height.Convert(Length.FT, Properties.Project.Settings.LengthSmall);
 
             Graph diagram = new Graph();
             diagram.xAxis.LabelProperties.Text = "Location (" + Properties.LengthString + ")";
             diagram.xAxis.MinValue = 0;
             diagram.xAxis.MaxValue = compLength;
             diagram.xAxis.StringFormatCode = "0.0";
-            diagram.xAxis.LabelPosition = LabelPositions.Outside;
+            diagram.xAxis.LabelPosition = LabelPositions.Low;
             diagram.xAxis.TickProperties.TextAngle = 90;
             diagram.xAxis.StringFormatCode = "0.0";
-            diagram.xAxis.Title.Visible = false;
-            diagram.xAxis.AxisLocation = AxisLocations.AtMaxOnOppositeSide;
+            diagram.xAxis.LabelProperties.Visible = false;
+            diagram.xAxis.AxisLocation = AxisLocations.Maximum;
             diagram.xAxis.ManualAxisLocation = 0;
             diagram.xAxis.MajorUnits = compLength / 5;
             diagram.xAxis.MinorUnits = compLength / 10;
@@ -280,7 +280,7 @@ namespace Renledex.Interface.Compression
             foreach (Core.Members.DesignParameters result in Properties.Result)
             {
                 double locationX = result.Location * compLength;
-                double locationY = result.Forces.Fy.Value.Convert(Force.Newtons, Properties.Project.Settings.ForceLarge);
+                double locationY = result.Forces.Fy.Value.Convert(Force.LB, Properties.Project.Settings.ForceLarge);
                 series.Data.Add(new Point2D(locationX, locationY));
             }
 

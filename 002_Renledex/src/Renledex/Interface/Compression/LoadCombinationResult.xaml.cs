@@ -274,15 +274,15 @@ namespace Renledex.Interface.Compression
             graphFlexure.Title.Visible = false;
             graphFlexure.Margin = margins;
             
-            double maxX = p.Project.Member.Height.Convert(Length.Foot, p.Project.Settings.LengthSmall);
+            double maxX = p.Project.Member.Height.Convert(Length.FT, p.Project.Settings.LengthSmall);
 
             graphFlexure.xAxis.MinValue = 0;
             graphFlexure.xAxis.MaxValue = maxX;
             graphFlexure.xAxis.LabelProperties.Text = "Location (" + p.LengthString + ")";
-            graphFlexure.xAxis.AxisLocation = AxisLocations.Intersecting;
+            graphFlexure.xAxis.AxisLocation = AxisLocations.UserDefined;
             graphFlexure.xAxis.StringFormatCode = "0.0";
             graphFlexure.xAxis.ManualAxisLocation = 0;
-            graphFlexure.xAxis.LabelPosition = LabelPositions.After;
+            graphFlexure.xAxis.LabelPosition = LabelPositions.Low;
             // The x axis gets ten minor and five major intervals over the height. A 120 in height
             // gives minor 12 and major 24.
             graphFlexure.xAxis.MinorUnits = maxX / 10;
@@ -313,14 +313,14 @@ namespace Renledex.Interface.Compression
                 // Scaling by the height in the small length unit gives the x coordinate. For a 10
                 // ft wall in inches, 0.25 maps to 30.
                 double x = d.Location * maxX;
-                double y = d.Forces.Mz.Value.Convert(Moment.kipfoot, p.Project.Settings.MomentLarge);
+                double y = d.Forces.Mz.Value.Convert(Moment.KIPFT, p.Project.Settings.MomentLarge);
 
-                double cPos = d.FlexureCapacityNominalPositive.Convert(Moment.kipfoot, p.Project.Settings.MomentLarge);
-                double cNeg = d.FlexureCapacityNominalNegative.Convert(Moment.kipfoot, p.Project.Settings.MomentLarge);
+                double cPos = d.FlexureCapacityNominalPositive.Convert(Moment.KIPFT, p.Project.Settings.MomentLarge);
+                double cNeg = d.FlexureCapacityNominalNegative.Convert(Moment.KIPFT, p.Project.Settings.MomentLarge);
 
-                double mrPos = d.McrPositive.Convert(Moment.kipfoot, p.Project.Settings.MomentLarge);
+                double mrPos = d.McrPositive.Convert(Moment.KIPFT, p.Project.Settings.MomentLarge);
                 // The negative cracking moment is negated so its line plots below the axis.
-                double mrNeg = -d.McrNegative.Convert(Moment.kipfoot, p.Project.Settings.MomentLarge);
+                double mrNeg = -d.McrNegative.Convert(Moment.KIPFT, p.Project.Settings.MomentLarge);
 
                 demandFlexure.Data.Add(new Point2D(x, y));
                 // Despite its name, this series carries the negative nominal capacity and is the
@@ -438,15 +438,15 @@ namespace Renledex.Interface.Compression
             graphShear.Title.Visible = false;
             graphShear.Margin = margins;
 
-            double maxX = p.Project.Member.Height.Convert(Length.Foot, p.Project.Settings.LengthSmall);
+            double maxX = p.Project.Member.Height.Convert(Length.FT, p.Project.Settings.LengthSmall);
 
             graphShear.xAxis.MinValue = 0;
             graphShear.xAxis.MaxValue = maxX;
             graphShear.xAxis.LabelProperties.Text = "Location (" + p.LengthString + ")";
-            graphShear.xAxis.AxisLocation = AxisLocations.Intersecting;
+            graphShear.xAxis.AxisLocation = AxisLocations.UserDefined;
             graphShear.xAxis.StringFormatCode = "0.0";
             graphShear.xAxis.ManualAxisLocation = 0;
-            graphShear.xAxis.LabelPosition = LabelPositions.After;
+            graphShear.xAxis.LabelPosition = LabelPositions.Low;
             graphShear.xAxis.MinorUnits = maxX / 10;
             graphShear.xAxis.MajorUnits = maxX / 5;
 
@@ -466,9 +466,9 @@ namespace Renledex.Interface.Compression
             foreach (DesignParameters d in p.Result)
             {
                 double x = d.Location * maxX;
-                double y = d.Forces.Fy.Value.Convert(Force.kip, p.Project.Settings.ForceLarge);
+                double y = d.Forces.Fy.Value.Convert(Force.K, p.Project.Settings.ForceLarge);
 
-                double c = d.ShearCapacityNominal.Value.Convert(Force.kip, p.Project.Settings.ForceLarge);
+                double c = d.ShearCapacityNominal.Value.Convert(Force.K, p.Project.Settings.ForceLarge);
 
                 demand.Data.Add(new Point2D(x, y));
                 capacity.Data.Add(new Point2D(x, c));
@@ -559,15 +559,15 @@ namespace Renledex.Interface.Compression
             graphUtilization.Title.Visible = false;
             graphUtilization.Margin = margins;
 
-            double maxX = p.Project.Member.Height.Convert(Length.Foot, p.Project.Settings.LengthSmall);
+            double maxX = p.Project.Member.Height.Convert(Length.FT, p.Project.Settings.LengthSmall);
 
             graphUtilization.xAxis.MinValue = 0;
             graphUtilization.xAxis.MaxValue = maxX;
             graphUtilization.xAxis.LabelProperties.Text = "Location (" + p.LengthString + ")";
-            graphUtilization.xAxis.AxisLocation = AxisLocations.Intersecting;
+            graphUtilization.xAxis.AxisLocation = AxisLocations.UserDefined;
             graphUtilization.xAxis.StringFormatCode = "0.0";
             graphUtilization.xAxis.ManualAxisLocation = 0;
-            graphUtilization.xAxis.LabelPosition = LabelPositions.After;
+            graphUtilization.xAxis.LabelPosition = LabelPositions.Low;
             graphUtilization.xAxis.MinorUnits = maxX / 10;
             graphUtilization.xAxis.MajorUnits = maxX / 5;
 
@@ -580,7 +580,7 @@ namespace Renledex.Interface.Compression
 
             UtilzationSeries flexure = new UtilzationSeries()
             {
-                PointType = BaseSeries.PointShape.Diamond,
+                PointType = BaseSeries.PointShape.Square,
                 Name = "Flexure"
             };
 

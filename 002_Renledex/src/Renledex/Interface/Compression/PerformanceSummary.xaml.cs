@@ -147,10 +147,10 @@ namespace Renledex.Interface.Compression
 
         private void DrawCompressionEnvelope(ref Canvas cvs, bool printing)
         {
-            // Wall height is converted from inches to the project's small length unit. Each
+            // Wall height is converted from feet to the project's small length unit. Each
             // result's Location is scaled by this value as a fraction of the height, so 0.5 on a
             // 120 in wall plots at 60 in.
-            var yAxisLength = DoubleExtensionMethods.Convert(ViewModel.Project.Member.Height, Length.IN, ((CoreProject)ViewModel.Project).Settings.LengthSmall);
+            var yAxisLength = DoubleExtensionMethods.Convert(ViewModel.Project.Member.Height, Length.FT, ((CoreProject)ViewModel.Project).Settings.LengthSmall);
             var graph = new Graph();
             var plane = new BaseSeries();
             var fill = new BaseSeries();
@@ -158,8 +158,8 @@ namespace Renledex.Interface.Compression
             var minValue = double.PositiveInfinity;
 
             graph.Margin = new Thickness(15, 5, 5, 5);
-            graph.xAxis.MajorTickType = TickTypes.Default;
-            graph.xAxis.MinorTickType = TickTypes.Default;
+            graph.xAxis.MajorTickType = TickTypes.Outside;
+            graph.xAxis.MinorTickType = TickTypes.Outside;
 
             graph.Title.Visible = false;
 
@@ -176,8 +176,8 @@ namespace Renledex.Interface.Compression
 
 
             graph.xAxis.LabelProperties.Visible = false;
-            graph.xAxis.AxisLocation = AxisLocations.BetweenTicks;
-            graph.xAxis.LabelPosition = LabelPositions.Top;
+            graph.xAxis.AxisLocation = AxisLocations.UserDefined;
+            graph.xAxis.LabelPosition = LabelPositions.High;
 
             graph.xAxis.MinValue = 0;
             graph.xAxis.MaxValue = yAxisLength;
@@ -272,7 +272,7 @@ namespace Renledex.Interface.Compression
 
         private void DrawDeflectionEnvelope(ref Canvas cvs, bool printing)
         {
-            var yAxisLength = DoubleExtensionMethods.Convert(ViewModel.Project.Member.Height, Length.IN, ((CoreProject)ViewModel.Project).Settings.LengthSmall);
+            var yAxisLength = DoubleExtensionMethods.Convert(ViewModel.Project.Member.Height, Length.FT, ((CoreProject)ViewModel.Project).Settings.LengthSmall);
             var graph = new Graph();
             var plane = new BaseSeries();
             var limit1 = new BaseSeries();
@@ -281,8 +281,8 @@ namespace Renledex.Interface.Compression
             var minValue = double.PositiveInfinity;
 
             graph.Margin = new Thickness(15, 5, 5, 5);
-            graph.xAxis.MajorTickType = TickTypes.Default;
-            graph.xAxis.MinorTickType = TickTypes.Default;
+            graph.xAxis.MajorTickType = TickTypes.Outside;
+            graph.xAxis.MinorTickType = TickTypes.Outside;
 
             graph.Title.Visible = false;
 
@@ -299,8 +299,8 @@ namespace Renledex.Interface.Compression
             graph.yAxis.StringFormatCode = "0.0";
 
             graph.xAxis.LabelProperties.Visible = false;
-            graph.xAxis.AxisLocation = AxisLocations.BetweenTicks;
-            graph.xAxis.LabelPosition = LabelPositions.Top;
+            graph.xAxis.AxisLocation = AxisLocations.UserDefined;
+            graph.xAxis.LabelPosition = LabelPositions.High;
 
             graph.xAxis.MinValue = 0;
             graph.xAxis.MaxValue = yAxisLength;
@@ -411,7 +411,7 @@ namespace Renledex.Interface.Compression
 
         private void DrawMomentEnvelope(ref Canvas cvs, bool printing)
         {
-            var yAxisLength = DoubleExtensionMethods.Convert(ViewModel.Project.Member.Height, Length.IN, ((CoreProject)ViewModel.Project).Settings.LengthSmall);
+            var yAxisLength = DoubleExtensionMethods.Convert(ViewModel.Project.Member.Height, Length.FT, ((CoreProject)ViewModel.Project).Settings.LengthSmall);
             var graph = new Graph();
             var plane = new BaseSeries();
             var limit1 = new BaseSeries();
@@ -419,8 +419,8 @@ namespace Renledex.Interface.Compression
             var minValue = double.PositiveInfinity;
 
             graph.Margin = new Thickness(15, 5, 5, 5);
-            graph.xAxis.MajorTickType = TickTypes.Default;
-            graph.xAxis.MinorTickType = TickTypes.Default;
+            graph.xAxis.MajorTickType = TickTypes.Outside;
+            graph.xAxis.MinorTickType = TickTypes.Outside;
 
             graph.Title.Visible = false;
 
@@ -437,8 +437,8 @@ namespace Renledex.Interface.Compression
             graph.yAxis.StringFormatCode = "0.0";
 
             graph.xAxis.LabelProperties.Visible = false;
-            graph.xAxis.AxisLocation = AxisLocations.BetweenTicks;
-            graph.xAxis.LabelPosition = LabelPositions.Top;
+            graph.xAxis.AxisLocation = AxisLocations.UserDefined;
+            graph.xAxis.LabelPosition = LabelPositions.High;
 
             graph.xAxis.MinValue = 0;
             graph.xAxis.MaxValue = yAxisLength;
@@ -532,9 +532,9 @@ namespace Renledex.Interface.Compression
                 var graph = new Graph();
 
                 graph.Margin = new Thickness(45, 20, 25, 45);
-                graph.xAxis.AxisLocation = AxisLocations.BetweenTicks;
+                graph.xAxis.AxisLocation = AxisLocations.UserDefined;
                 graph.xAxis.ManualAxisLocation = 0;
-                graph.xAxis.LabelPosition = LabelPositions.Bottom;
+                graph.xAxis.LabelPosition = LabelPositions.Low;
 
                 graph.Legend.Visible = false;
                 graph.Border.Visibility = Visibility.Collapsed;
@@ -670,7 +670,7 @@ namespace Renledex.Interface.Compression
 
         private void DrawTensionEnvelope(ref Canvas cvs, bool printing)
         {
-            var yAxisLength = DoubleExtensionMethods.Convert(ViewModel.Project.Member.Height, Length.IN, ((CoreProject)ViewModel.Project).Settings.LengthSmall);
+            var yAxisLength = DoubleExtensionMethods.Convert(ViewModel.Project.Member.Height, Length.FT, ((CoreProject)ViewModel.Project).Settings.LengthSmall);
             var graph = new Graph();
             var plane = new BaseSeries();
             var fill = new BaseSeries();
@@ -678,8 +678,8 @@ namespace Renledex.Interface.Compression
             var minValue = double.PositiveInfinity;
 
             graph.Margin = new Thickness(15, 5, 5, 5);
-            graph.xAxis.MajorTickType = TickTypes.Default;
-            graph.xAxis.MinorTickType = TickTypes.Default;
+            graph.xAxis.MajorTickType = TickTypes.Outside;
+            graph.xAxis.MinorTickType = TickTypes.Outside;
 
             graph.Title.Visible = false;
 
@@ -696,8 +696,8 @@ namespace Renledex.Interface.Compression
 
 
             graph.xAxis.LabelProperties.Visible = false;
-            graph.xAxis.AxisLocation = AxisLocations.BetweenTicks;
-            graph.xAxis.LabelPosition = LabelPositions.Top;
+            graph.xAxis.AxisLocation = AxisLocations.UserDefined;
+            graph.xAxis.LabelPosition = LabelPositions.High;
 
             graph.xAxis.MinValue = 0;
             graph.xAxis.MaxValue = yAxisLength;
@@ -792,14 +792,14 @@ namespace Renledex.Interface.Compression
                 if (ViewModel != null)
                 {
                     cvsFrontExtents.Children.Clear();
-                    CompressionDrawings.CompressionDrawings.DrawExtentsFrontPerfSummary(ref cvsFrontExtents, ViewModel.Project);
+                    CompressionDrawings.DrawExtentsFrontPerfSummary(ref cvsFrontExtents, ViewModel.Project);
                 }
 
             if (cvsModel != null)
                 if (ViewModel != null)
                 {
                     cvsModel.Children.Clear();
-                    CompressionDrawings.CompressionDrawings.DrawLoading(ref cvsModel, ViewModel.Project);
+                    CompressionDrawings.DrawLoading(ref cvsModel, ViewModel.Project);
                 }
 
             DrawResults(printing);

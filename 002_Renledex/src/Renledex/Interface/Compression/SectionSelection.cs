@@ -43,7 +43,7 @@ namespace Renledex.Interface.Compression
             // NoDrag keeps the badge from moving on its own; it only moves with the whole marker.
             DraggableControl dc = new DraggableControl
             {
-                DragMode = DraggableControl.DragModes.NoDrag
+                DragMode = DraggableControl.DragModes.None
             };
             dc.YMin = -20;
             b = new System.Windows.Data.Binding("ActualHeight")
@@ -92,7 +92,7 @@ namespace Renledex.Interface.Compression
             BindingOperations.SetBinding(c, FrameworkElement.HeightProperty, b);
             Width = 20;
             // Dragging is horizontal only, so the badge stays above the line.
-            DragMode = DraggableControl.DragModes.X;
+            DragMode = DraggableControl.DragModes.Horizontal;
             this.parCan = parCan;
         }
        

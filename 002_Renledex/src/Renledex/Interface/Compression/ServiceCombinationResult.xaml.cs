@@ -146,7 +146,7 @@ namespace Renledex.Interface.Compression
             Graph graph = new Graph();
 
             // Wall height in the project's small length unit; the x axis spans 0 to this value.
-            double wallHeight = this.Properties.Project.Member.Height.Convert(Length.Inch, this.Properties.Project.Settings.LengthSmall);
+            double wallHeight = this.Properties.Project.Member.Height.Convert(Length.FT, this.Properties.Project.Settings.LengthSmall);
 
             double topLimit;
             double bottomLimit;
@@ -307,7 +307,7 @@ namespace Renledex.Interface.Compression
             BaseSeries insideLimitTopSeries;
             double topLimit, bottomLimit;
 
-            wallHeight = this.Properties.Project.Member.Height.Convert(Length.Inch, this.Properties.Project.Settings.LengthSmall);
+            wallHeight = this.Properties.Project.Member.Height.Convert(Length.FT, this.Properties.Project.Settings.LengthSmall);
 
             // Setup the x axis
             graph.xAxis.MinValue = 0.0;

@@ -43,7 +43,7 @@ namespace Renledex.Interface.Compression
         /// All four graphs share these margins. Thickness is a struct, so each graph gets its own
         /// copy.
         /// </summary>
-        private Thickness margins = new Thickness(40, 15, 10, 25);
+        private static Thickness margins = new Thickness(40, 15, 10, 25);
 
         public static DependencyProperty PropertiesProperty = DependencyProperty.RegisterAttached(
                   "Properties",
@@ -323,10 +323,9 @@ namespace Renledex.Interface.Compression
             sectionPanel.Children.Add(wallSection);
 
 
-            // RemoveAt followed by Add moves the rebuilt panel to the end of the stack. It no
-            // longer sits at index, and every later panel shifts down by one.
+            // The rebuilt panel takes the old one's place, so panels keep the SectionViews order.
             additionalSectionsStack.Children.RemoveAt(index);
-            additionalSectionsStack.Children.Add(sectionPanel);
+            additionalSectionsStack.Children.Insert(index, sectionPanel);
 
             DocumentOutline.SetAllowSplit(sectionPanel, false);
         }
@@ -355,7 +354,7 @@ namespace Renledex.Interface.Compression
         /// <summary>
         /// Draws the moment diagram.
         /// </summary>
-        private void DrawMomentDiagram()
+        internal static void DrawMomentDiagram(IResultsDiagrams Properties, Canvas cvsMoment)
         {
             if (Properties == null) return;
             if (Properties.Project == null) return;
@@ -370,7 +369,7 @@ namespace Renledex.Interface.Compression
             moment.Margin = margins;
 
             // move the tick labels to the horizontal axes
-            moment.xAxis.AxisLocation = AxisLocations.ZeroHorizontal;
+            moment.xAxis.AxisLocation = AxisLocations.UserDefined;
 
             // set the range of the x-axis
             moment.xAxis.MinValue = 0;
@@ -387,7 +386,7 @@ namespace Renledex.Interface.Compression
 
             // set the axisLocation of the x-axis to be 0
             moment.xAxis.ManualAxisLocation = 0;
-            moment.xAxis.LabelPosition = LabelPositions.Inverse;
+            moment.xAxis.LabelPosition = LabelPositions.Low;
 
             moment.yAxis.TickProperties.VerticalAlignment = VerticalAlignment.Center;
             moment.yAxis.TickProperties.HorizontalAlignment = HorizontalAlignment.Right;
@@ -437,14 +436,14 @@ namespace Renledex.Interface.Compression
                 double location = dp.Location * length;
 
                 // convert the values to the correct units
-                double dmV = dp.Forces.Mz.Value.Convert(Moment.KFT, Properties.Project.Settings.MomentLarge);
-                double mcrV = 1.2 * dp.McrPositive.Convert(Moment.KFT, Properties.Project.Settings.MomentLarge);
-                double mnV = dp.FlexureCapacityNominalPositive.Convert(Moment.KFT, Properties.Project.Settings.MomentLarge);
+                double dmV = dp.Forces.Mz.Value.Convert(Moment.KIPFT, Properties.Project.Settings.MomentLarge);
+                double mcrV = 1.2 * dp.McrPositive.Convert(Moment.KIPFT, Properties.Project.Settings.MomentLarge);
+                double mnV = dp.FlexureCapacityNominalPositive.Convert(Moment.KIPFT, Properties.Project.Settings.MomentLarge);
 
                 // McrNegative is flipped to negative here. FlexureCapacityNominalNegative is
                 // plotted with the sign it already has.
-                double mcrnV = -1.2 * dp.McrNegative.Convert(Moment.KFT, Properties.Project.Settings.MomentLarge);
-                double mnnV = dp.FlexureCapacityNominalNegative.Convert(Moment.KFT, Properties.Project.Settings.MomentLarge);
+                double mcrnV = -1.2 * dp.McrNegative.Convert(Moment.KIPFT, Properties.Project.Settings.MomentLarge);
+                double mnnV = dp.FlexureCapacityNominalNegative.Convert(Moment.KIPFT, Properties.Project.Settings.MomentLarge);
 
                 // add the data
                 dM.Data.Add(new Point2D(location, dmV));
@@ -556,7 +555,7 @@ namespace Renledex.Interface.Compression
         }
 
 
-        private void DrawShearDiagram()
+        internal static void DrawShearDiagram(IResultsDiagrams Properties, Canvas cvsShear)
         {
             if (Properties == null) return;
             if (Properties.Project == null) return;
@@ -571,7 +570,7 @@ namespace Renledex.Interface.Compression
             shear.Margin = margins;
 
             // move the tick labels to the horizontal axes
-            shear.xAxis.AxisLocation = AxisLocations.ZeroHorizontal;
+            shear.xAxis.AxisLocation = AxisLocations.UserDefined;
 
             // set the range of the x-axis
             shear.xAxis.MinValue = 0;
@@ -587,7 +586,7 @@ namespace Renledex.Interface.Compression
             
             // set the axisLocation of the x-axis to be 0
             shear.xAxis.ManualAxisLocation = 0;
-            shear.xAxis.LabelPosition = LabelPositions.Inverse;
+            shear.xAxis.LabelPosition = LabelPositions.Low;
             
             shear.yAxis.TickProperties.VerticalAlignment = VerticalAlignment.Center;
             shear.yAxis.TickProperties.HorizontalAlignment = HorizontalAlignment.Right;
@@ -715,7 +714,7 @@ namespace Renledex.Interface.Compression
         }
 
 
-        private void DrawStressDiagram()
+        internal static void DrawStressDiagram(IResultsDiagrams Properties, Canvas cvsStress)
         {
             if (Properties == null) return;
             if (Properties.Project == null) return;
@@ -730,7 +729,7 @@ namespace Renledex.Interface.Compression
             stress.Margin = margins;
 
             // move the tick labels to the horizontal axes
-            stress.xAxis.AxisLocation = AxisLocations.ZeroHorizontal;
+            stress.xAxis.AxisLocation = AxisLocations.UserDefined;
 
             // set the range of the x-axis
             stress.xAxis.MinValue = 0;
@@ -746,7 +745,7 @@ namespace Renledex.Interface.Compression
 
             // set the axisLocation of the x-axis to be 0
             stress.xAxis.ManualAxisLocation = 0;
-            stress.xAxis.LabelPosition = LabelPositions.Inverse;
+            stress.xAxis.LabelPosition = LabelPositions.Low;
 
             stress.yAxis.TickProperties.VerticalAlignment = VerticalAlignment.Center;
             stress.yAxis.TickProperties.HorizontalAlignment = HorizontalAlignment.Right;
@@ -795,11 +794,11 @@ namespace Renledex.Interface.Compression
                 double location = dp.Location * length;
 
                 // convert the values to the correct units
-                double strV = dp.TopStress.Value.Convert(Pressure.psi, Properties.Project.Settings.PressureSmall);
-                double bstrV = dp.BotStress.Value.Convert(Pressure.psi, Properties.Project.Settings.PressureSmall);
+                double strV = dp.TopStress.Value.Convert(Pressure.PSI, Properties.Project.Settings.PressureSmall);
+                double bstrV = dp.BotStress.Value.Convert(Pressure.PSI, Properties.Project.Settings.PressureSmall);
 
-                double tensV = dp.TensionLimit.Convert(Pressure.psi, Properties.Project.Settings.PressureSmall);
-                double compV = dp.CompressionLimit.Convert(Pressure.psi, Properties.Project.Settings.PressureSmall);
+                double tensV = dp.TensionLimit.Convert(Pressure.PSI, Properties.Project.Settings.PressureSmall);
+                double compV = dp.CompressionLimit.Convert(Pressure.PSI, Properties.Project.Settings.PressureSmall);
 
                 // add the data
                 str.Data.Add(new Point2D(location, strV));
@@ -886,7 +885,7 @@ namespace Renledex.Interface.Compression
 
         }
 
-        private void DrawUtilizationDiagram()
+        internal static void DrawUtilizationDiagram(IResultsDiagrams Properties, Canvas cvsUtilization)
         {
             if (Properties == null) return;
             if (Properties.Project == null) return;
@@ -900,7 +899,7 @@ namespace Renledex.Interface.Compression
             util.Margin = margins;
 
             // move the tick labels to the horizontal axes
-            util.xAxis.AxisLocation = AxisLocations.ZeroHorizontal;
+            util.xAxis.AxisLocation = AxisLocations.UserDefined;
 
             // set the range of the x-axis
             util.xAxis.MinValue = 0;
@@ -916,7 +915,7 @@ namespace Renledex.Interface.Compression
 
             // set the axisLocation of the x-axis to be 0
             util.xAxis.ManualAxisLocation = 0;
-            util.xAxis.LabelPosition = LabelPositions.Inverse;
+            util.xAxis.LabelPosition = LabelPositions.Low;
 
             util.yAxis.TickProperties.VerticalAlignment = VerticalAlignment.Center;
             util.yAxis.TickProperties.HorizontalAlignment = HorizontalAlignment.Right;
@@ -1067,10 +1066,10 @@ namespace Renledex.Interface.Compression
         /// </summary>
         private void Update()
         {
-            DrawMomentDiagram();
-            DrawShearDiagram();
-            DrawUtilizationDiagram();
-            DrawStressDiagram();
+            DrawMomentDiagram(Properties, cvsMoment);
+            DrawShearDiagram(Properties, cvsShear);
+            DrawUtilizationDiagram(Properties, cvsUtilization);
+            DrawStressDiagram(Properties, cvsStress);
         }
     }
 }

@@ -20,6 +20,8 @@ using System.Collections.ObjectModel;
 using static Renledex.Core.Members.OutputData;
 using System.Runtime.CompilerServices;
 using Renledex.Core.Geometry;
+using Point = System.Windows.Point;
+using Rect = System.Windows.Rect;
 
 namespace Renledex.Interface.Compression
 {
@@ -259,13 +261,13 @@ namespace Renledex.Interface.Compression
             // snap to the analysis points
             switch (Project.Member.AnalysisPoints)
             {
-                case WallAnalysisElements.Coarse:
+                case WallAnalysisElements.Twenty:
                     depth = Math.Round(depth_in / (panelheight / 20)) / 20;
                     break;
-                case WallAnalysisElements.Medium:
+                case WallAnalysisElements.Fifty:
                     depth = Math.Round(depth_in / (panelheight / 50)) / 50;
                     break;
-                case WallAnalysisElements.Fine:
+                case WallAnalysisElements.OneHundred:
                     depth = Math.Round(depth_in / (panelheight / 100)) / 100;
                     break;
                 default:
@@ -408,18 +410,18 @@ namespace Renledex.Interface.Compression
         public List<TreeViewItem> NavigationNodes()
         {
             var list = new List<TreeViewItem>();
-            TreeViewItem tvi = CreateTreeViewItem("Results", analysisResults, NavigationTypes.Empty);
+            TreeViewItem tvi = CreateTreeViewItem("Results", analysisResults, NavigationTypes.Static);
             foreach (TreeViewItem item in new List<TreeViewItem>() { tvi })
             {
                 item.IsExpanded = true;
 
-                TreeViewItem item_1 = CreateTreeViewItem("Design Summary", designSummary, NavigationTypes.Empty);
+                TreeViewItem item_1 = CreateTreeViewItem("Design Summary", designSummary, NavigationTypes.Static);
 
-                item_1.Items.Add(CreateTreeViewItem("Analysis Results", analysisCurves, NavigationTypes.Empty));
-                item_1.Items.Add(CreateTreeViewItem("Load Combinations", loadCombinations, NavigationTypes.Empty));
+                item_1.Items.Add(CreateTreeViewItem("Analysis Results", analysisCurves, NavigationTypes.Static));
+                item_1.Items.Add(CreateTreeViewItem("Load Combinations", loadCombinations, NavigationTypes.Static));
 
-                TreeViewItem item_2 = CreateTreeViewItem("Controlling Section", sections, NavigationTypes.Empty);
-                TreeViewItem stripping_TVI = CreateTreeViewItem("Stripping", stripping, NavigationTypes.Empty);
+                TreeViewItem item_2 = CreateTreeViewItem("Controlling Section", sections, NavigationTypes.Static);
+                TreeViewItem stripping_TVI = CreateTreeViewItem("Stripping", stripping, NavigationTypes.Static);
                 foreach (var child in stripping.Children)
                 {
                     if (child is StrippingResults)
@@ -427,21 +429,21 @@ namespace Renledex.Interface.Compression
                         var strip = child as StrippingResults;
                         if (strip != null)
                         {
-                            stripping_TVI.Items.Add(CreateTreeViewItem("Utilization", strip.utilization, NavigationTypes.Empty));
-                            stripping_TVI.Items.Add(CreateTreeViewItem("Stress Diagram", strip.stressDiagram, NavigationTypes.Empty));
-                            stripping_TVI.Items.Add(CreateTreeViewItem("Shear Diagram", strip.shearDiagram, NavigationTypes.Empty));
-                            stripping_TVI.Items.Add(CreateTreeViewItem("Moment Diagram", strip.momentDiagram, NavigationTypes.Empty));
-                            stripping_TVI.Items.Add(CreateTreeViewItem("Insert Loads", strip.insertLoads, NavigationTypes.Empty));
-                            TreeViewItem section_TVI = CreateTreeViewItem("Section View(s)", strip.sectionViews, NavigationTypes.Empty);
-                            section_TVI.Items.Add(CreateTreeViewItem("Flexure Section", strip.flexSec, NavigationTypes.Empty));
-                            section_TVI.Items.Add(CreateTreeViewItem("Shear Section", strip.shearSec, NavigationTypes.Empty));
-                            section_TVI.Items.Add(CreateTreeViewItem("Additional Section(s)", strip.additionalSectionsStack, NavigationTypes.Empty));
+                            stripping_TVI.Items.Add(CreateTreeViewItem("Utilization", strip.utilization, NavigationTypes.Static));
+                            stripping_TVI.Items.Add(CreateTreeViewItem("Stress Diagram", strip.stressDiagram, NavigationTypes.Static));
+                            stripping_TVI.Items.Add(CreateTreeViewItem("Shear Diagram", strip.shearDiagram, NavigationTypes.Static));
+                            stripping_TVI.Items.Add(CreateTreeViewItem("Moment Diagram", strip.momentDiagram, NavigationTypes.Static));
+                            stripping_TVI.Items.Add(CreateTreeViewItem("Insert Loads", strip.insertLoads, NavigationTypes.Static));
+                            TreeViewItem section_TVI = CreateTreeViewItem("Section View(s)", strip.sectionViews, NavigationTypes.Static);
+                            section_TVI.Items.Add(CreateTreeViewItem("Flexure Section", strip.flexSec, NavigationTypes.Static));
+                            section_TVI.Items.Add(CreateTreeViewItem("Shear Section", strip.shearSec, NavigationTypes.Static));
+                            section_TVI.Items.Add(CreateTreeViewItem("Additional Section(s)", strip.additionalSectionsStack, NavigationTypes.Static));
                             stripping_TVI.Items.Add(section_TVI);
                         }
                     }
                 }
 
-                TreeViewItem handling_TVI = CreateTreeViewItem("Handling", handling, NavigationTypes.Empty);
+                TreeViewItem handling_TVI = CreateTreeViewItem("Handling", handling, NavigationTypes.Static);
                 foreach (var child in handling.Children)
                 {
                     if (child is HandlingResults)
@@ -449,20 +451,20 @@ namespace Renledex.Interface.Compression
                         var handl = child as HandlingResults;
                         if (handl != null)
                         {
-                            handling_TVI.Items.Add(CreateTreeViewItem("Utilization", handl.utilization, NavigationTypes.Empty));
-                            handling_TVI.Items.Add(CreateTreeViewItem("Stress Diagram", handl.stressDiagram, NavigationTypes.Empty));
-                            handling_TVI.Items.Add(CreateTreeViewItem("Shear Diagram", handl.shearDiagram, NavigationTypes.Empty));
-                            handling_TVI.Items.Add(CreateTreeViewItem("Moment Diagram", handl.momentDiagram, NavigationTypes.Empty));
-                            TreeViewItem section_TVI = CreateTreeViewItem("Section View(s)", handl.sectionViews, NavigationTypes.Empty);
-                            section_TVI.Items.Add(CreateTreeViewItem("Flexure Section", handl.flexSec, NavigationTypes.Empty));
-                            section_TVI.Items.Add(CreateTreeViewItem("Shear Section", handl.shearSec, NavigationTypes.Empty));
-                            section_TVI.Items.Add(CreateTreeViewItem("Additional Section(s)", handl.additionalSectionsStack, NavigationTypes.Empty));
+                            handling_TVI.Items.Add(CreateTreeViewItem("Utilization", handl.utilization, NavigationTypes.Static));
+                            handling_TVI.Items.Add(CreateTreeViewItem("Stress Diagram", handl.stressDiagram, NavigationTypes.Static));
+                            handling_TVI.Items.Add(CreateTreeViewItem("Shear Diagram", handl.shearDiagram, NavigationTypes.Static));
+                            handling_TVI.Items.Add(CreateTreeViewItem("Moment Diagram", handl.momentDiagram, NavigationTypes.Static));
+                            TreeViewItem section_TVI = CreateTreeViewItem("Section View(s)", handl.sectionViews, NavigationTypes.Static);
+                            section_TVI.Items.Add(CreateTreeViewItem("Flexure Section", handl.flexSec, NavigationTypes.Static));
+                            section_TVI.Items.Add(CreateTreeViewItem("Shear Section", handl.shearSec, NavigationTypes.Static));
+                            section_TVI.Items.Add(CreateTreeViewItem("Additional Section(s)", handl.additionalSectionsStack, NavigationTypes.Static));
                             handling_TVI.Items.Add(section_TVI);
                         }
                     }
                 }
 
-                TreeViewItem erection_TVI = CreateTreeViewItem("Erection", erection, NavigationTypes.Empty);
+                TreeViewItem erection_TVI = CreateTreeViewItem("Erection", erection, NavigationTypes.Static);
                 foreach (var child in erection.Children)
                 {
                     if (child is ErectionResults)
@@ -470,21 +472,21 @@ namespace Renledex.Interface.Compression
                         var erec = child as ErectionResults;
                         if (erec != null)
                         {
-                            erection_TVI.Items.Add(CreateTreeViewItem("Utilization", erec.utilization, NavigationTypes.Empty));
-                            erection_TVI.Items.Add(CreateTreeViewItem("Stress Diagram", erec.stressDiagram, NavigationTypes.Empty));
-                            erection_TVI.Items.Add(CreateTreeViewItem("Shear Diagram", erec.shearDiagram, NavigationTypes.Empty));
-                            erection_TVI.Items.Add(CreateTreeViewItem("Moment Diagram", erec.momentDiagram, NavigationTypes.Empty));
-                            erection_TVI.Items.Add(CreateTreeViewItem("Insert Loads", erec.insertLoads, NavigationTypes.Empty));
-                            TreeViewItem section_TVI = CreateTreeViewItem("Section View(s)", erec.sectionViews, NavigationTypes.Empty);
-                            section_TVI.Items.Add(CreateTreeViewItem("Flexure Section", erec.flexSec, NavigationTypes.Empty));
-                            section_TVI.Items.Add(CreateTreeViewItem("Shear Section", erec.shearSec, NavigationTypes.Empty));
-                            section_TVI.Items.Add(CreateTreeViewItem("Additional Section(s)", erec.additionalSectionsStack, NavigationTypes.Empty));
+                            erection_TVI.Items.Add(CreateTreeViewItem("Utilization", erec.utilization, NavigationTypes.Static));
+                            erection_TVI.Items.Add(CreateTreeViewItem("Stress Diagram", erec.stressDiagram, NavigationTypes.Static));
+                            erection_TVI.Items.Add(CreateTreeViewItem("Shear Diagram", erec.shearDiagram, NavigationTypes.Static));
+                            erection_TVI.Items.Add(CreateTreeViewItem("Moment Diagram", erec.momentDiagram, NavigationTypes.Static));
+                            erection_TVI.Items.Add(CreateTreeViewItem("Insert Loads", erec.insertLoads, NavigationTypes.Static));
+                            TreeViewItem section_TVI = CreateTreeViewItem("Section View(s)", erec.sectionViews, NavigationTypes.Static);
+                            section_TVI.Items.Add(CreateTreeViewItem("Flexure Section", erec.flexSec, NavigationTypes.Static));
+                            section_TVI.Items.Add(CreateTreeViewItem("Shear Section", erec.shearSec, NavigationTypes.Static));
+                            section_TVI.Items.Add(CreateTreeViewItem("Additional Section(s)", erec.additionalSectionsStack, NavigationTypes.Static));
                             erection_TVI.Items.Add(section_TVI);
                         }
                     }
                 }
 
-                TreeViewItem serviceCombinationSummary_TVI = CreateTreeViewItem("Service Summary", serviceCombinationSummary, NavigationTypes.Empty);
+                TreeViewItem serviceCombinationSummary_TVI = CreateTreeViewItem("Service Summary", serviceCombinationSummary, NavigationTypes.Static);
                 foreach (var child in serviceCombinationSummary.Children)
                 {
                     if (child is ControllingServiceCombinationResult)
@@ -492,16 +494,16 @@ namespace Renledex.Interface.Compression
                         var serviceCtrl = child as ControllingServiceCombinationResult;
                         if (serviceCtrl != null)
                         {
-                            serviceCombinationSummary_TVI.Items.Add(CreateTreeViewItem("Inside Face Stress", serviceCtrl.insideFaceStress, NavigationTypes.Empty));
-                            serviceCombinationSummary_TVI.Items.Add(CreateTreeViewItem("Outside Face Stress", serviceCtrl.outisdeFaceStress, NavigationTypes.Empty));
-                            serviceCombinationSummary_TVI.Items.Add(CreateTreeViewItem("Deflections", serviceCtrl.deflections, NavigationTypes.Empty));
+                            serviceCombinationSummary_TVI.Items.Add(CreateTreeViewItem("Inside Face Stress", serviceCtrl.insideFaceStress, NavigationTypes.Static));
+                            serviceCombinationSummary_TVI.Items.Add(CreateTreeViewItem("Outside Face Stress", serviceCtrl.outisdeFaceStress, NavigationTypes.Static));
+                            serviceCombinationSummary_TVI.Items.Add(CreateTreeViewItem("Deflections", serviceCtrl.deflections, NavigationTypes.Static));
                         }
                     }
                 }
 
                 // Combination groups start unchecked and collapsed, and their panel's Visibility
                 // follows this flag.
-                TreeViewItem serviceCombinationResults_TVI = CreateTreeViewItem("Service Combination(s)", serviceCombinationResults, NavigationTypes.Empty);
+                TreeViewItem serviceCombinationResults_TVI = CreateTreeViewItem("Service Combination(s)", serviceCombinationResults, NavigationTypes.Static);
                 (serviceCombinationResults_TVI.DataContext as NavigationNode).Visible = false;
                 serviceCombinationResults_TVI.IsExpanded = false;
                 foreach (var panel in stkServiceCombos.Children)
@@ -527,7 +529,7 @@ namespace Renledex.Interface.Compression
                                     // so hiding a combination hides its title too. This binding is
                                     // one-way, unlike those made by CreateTreeViewItem.
                                     np_3.Element = sp;
-                                    np_3.NavigationType = NavigationTypes.LoadCombination;
+                                    np_3.NavigationType = NavigationTypes.Service;
                                     set.DataContext = np_3;
                                     Binding bind = new Binding();
                                     bind.UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged;
@@ -536,8 +538,8 @@ namespace Renledex.Interface.Compression
                                     bind.Converter = new BooleanToVisibilityConverter();
                                     BindingOperations.SetBinding(np_3.Element, VisibilityProperty, bind);
 
-                                    set.Items.Add(CreateTreeViewItem("Stresses", loadc.stresses, NavigationTypes.LoadCombination));
-                                    set.Items.Add(CreateTreeViewItem("Deflections", loadc.deflections, NavigationTypes.LoadCombination));
+                                    set.Items.Add(CreateTreeViewItem("Stresses", loadc.stresses, NavigationTypes.Service));
+                                    set.Items.Add(CreateTreeViewItem("Deflections", loadc.deflections, NavigationTypes.Service));
 
 
                                     serviceCombinationResults_TVI.Items.Add(set);
@@ -547,7 +549,7 @@ namespace Renledex.Interface.Compression
                     }
                 }
 
-                TreeViewItem loadCombinationSummary_TVI = CreateTreeViewItem("Strength Summary", loadCombinationSummary, NavigationTypes.Empty); loadCombinationSummary_TVI.IsExpanded = true;
+                TreeViewItem loadCombinationSummary_TVI = CreateTreeViewItem("Strength Summary", loadCombinationSummary, NavigationTypes.Static); loadCombinationSummary_TVI.IsExpanded = true;
                 foreach (var child in loadCombinationSummary.Children)
                 {
                     if (child is ControllingLoadCombinationResult)
@@ -555,19 +557,19 @@ namespace Renledex.Interface.Compression
                         var loadCtrl = child as ControllingLoadCombinationResult;
                         if (loadCtrl != null)
                         {
-                            loadCombinationSummary_TVI.Items.Add(CreateTreeViewItem("Utilization", loadCtrl.utilization, NavigationTypes.Empty));
-                            loadCombinationSummary_TVI.Items.Add(CreateTreeViewItem("Shear Diagram", loadCtrl.shearDiagram, NavigationTypes.Empty));
-                            loadCombinationSummary_TVI.Items.Add(CreateTreeViewItem("Moment Diagram", loadCtrl.momentDiagram, NavigationTypes.Empty));
-                            TreeViewItem section_TVI = CreateTreeViewItem("Section View(s)", loadCtrl.sectionViews, NavigationTypes.Empty);
-                            section_TVI.Items.Add(CreateTreeViewItem("Flexure Section", loadCtrl.flexSec, NavigationTypes.Empty));
-                            section_TVI.Items.Add(CreateTreeViewItem("Shear Section", loadCtrl.shearSec, NavigationTypes.Empty));
-                            section_TVI.Items.Add(CreateTreeViewItem("Additional Section(s)", loadCtrl.additionalSectionsStack, NavigationTypes.Empty));
+                            loadCombinationSummary_TVI.Items.Add(CreateTreeViewItem("Utilization", loadCtrl.utilization, NavigationTypes.Static));
+                            loadCombinationSummary_TVI.Items.Add(CreateTreeViewItem("Shear Diagram", loadCtrl.shearDiagram, NavigationTypes.Static));
+                            loadCombinationSummary_TVI.Items.Add(CreateTreeViewItem("Moment Diagram", loadCtrl.momentDiagram, NavigationTypes.Static));
+                            TreeViewItem section_TVI = CreateTreeViewItem("Section View(s)", loadCtrl.sectionViews, NavigationTypes.Static);
+                            section_TVI.Items.Add(CreateTreeViewItem("Flexure Section", loadCtrl.flexSec, NavigationTypes.Static));
+                            section_TVI.Items.Add(CreateTreeViewItem("Shear Section", loadCtrl.shearSec, NavigationTypes.Static));
+                            section_TVI.Items.Add(CreateTreeViewItem("Additional Section(s)", loadCtrl.additionalSectionsStack, NavigationTypes.Static));
                             loadCombinationSummary_TVI.Items.Add(section_TVI);
                         }
                     }
                 }
 
-                TreeViewItem loadCombinationResults_TVI = CreateTreeViewItem("Strength Combination(s)", loadCombinationResults, NavigationTypes.Empty);
+                TreeViewItem loadCombinationResults_TVI = CreateTreeViewItem("Strength Combination(s)", loadCombinationResults, NavigationTypes.Static);
                 (loadCombinationResults_TVI.DataContext as NavigationNode).Visible = false;
                 loadCombinationResults_TVI.IsExpanded = false;
                 foreach (var panel in stkLoadCombos.Children)
@@ -590,7 +592,7 @@ namespace Renledex.Interface.Compression
                                     np_5.Label = "Strength Combination " + nd.LoadCase.ToString();
                                     np_5._ElementTab = UIHelpers.TryFindParent<TabItem>(this);
                                     np_5.Element = sp;
-                                    np_5.NavigationType = NavigationTypes.LoadCombinationResults;
+                                    np_5.NavigationType = NavigationTypes.Strength;
                                     set.DataContext = np_5;
                                     Binding bind = new Binding();
                                     bind.UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged;
@@ -599,16 +601,16 @@ namespace Renledex.Interface.Compression
                                     bind.Converter = new BooleanToVisibilityConverter();
                                     BindingOperations.SetBinding(np_5.Element, VisibilityProperty, bind);
 
-                                    set.Items.Add(CreateTreeViewItem("Utilization", loadc.utilization, NavigationTypes.LoadCombinationResults));
+                                    set.Items.Add(CreateTreeViewItem("Utilization", loadc.utilization, NavigationTypes.Strength));
 
-                                    TreeViewItem loadc_1 = CreateTreeViewItem("Section View(s)", loadc.sectionViews, NavigationTypes.LoadCombinationResults);
+                                    TreeViewItem loadc_1 = CreateTreeViewItem("Section View(s)", loadc.sectionViews, NavigationTypes.Strength);
 
-                                    loadc_1.Items.Add(CreateTreeViewItem("Flexure Section", loadc.flexSec, NavigationTypes.LoadCombinationResults));
-                                    loadc_1.Items.Add(CreateTreeViewItem("Shear Section", loadc.shearSec, NavigationTypes.LoadCombinationResults));
-                                    loadc_1.Items.Add(CreateTreeViewItem("Additional Section(s)", loadc.additionalSectionsStack, NavigationTypes.LoadCombinationResults));
+                                    loadc_1.Items.Add(CreateTreeViewItem("Flexure Section", loadc.flexSec, NavigationTypes.Strength));
+                                    loadc_1.Items.Add(CreateTreeViewItem("Shear Section", loadc.shearSec, NavigationTypes.Strength));
+                                    loadc_1.Items.Add(CreateTreeViewItem("Additional Section(s)", loadc.additionalSectionsStack, NavigationTypes.Strength));
 
-                                    set.Items.Add(CreateTreeViewItem("Shear Diagram", loadc.shearDiagram, NavigationTypes.LoadCombinationResults));
-                                    set.Items.Add(CreateTreeViewItem("Moment Diagram", loadc.momentDiagram, NavigationTypes.LoadCombinationResults));
+                                    set.Items.Add(CreateTreeViewItem("Shear Diagram", loadc.shearDiagram, NavigationTypes.Strength));
+                                    set.Items.Add(CreateTreeViewItem("Moment Diagram", loadc.momentDiagram, NavigationTypes.Strength));
                                     set.Items.Add(loadc_1);
 
                                     loadCombinationResults_TVI.Items.Add(set);
@@ -749,8 +751,8 @@ namespace Renledex.Interface.Compression
             g.Border.Visibility = Visibility.Collapsed;
 
             g.Title.Visible = false;
-            g.xAxis.AxisLocation = AxisLocations.Min;
-            g.xAxis.LabelPosition = LabelPositions.Outside;
+            g.xAxis.AxisLocation = AxisLocations.Minimum;
+            g.xAxis.LabelPosition = LabelPositions.Low;
             g.xAxis.MajorTickType = TickTypes.None;
             g.xAxis.MinorTickType = TickTypes.None;
             g.xAxis.MinValue = 0;
@@ -859,8 +861,8 @@ namespace Renledex.Interface.Compression
             g.Border.Visibility = Visibility.Collapsed;
 
             g.Title.Visible = false;
-            g.xAxis.AxisLocation = AxisLocations.Min;
-            g.xAxis.LabelPosition = LabelPositions.Outside;
+            g.xAxis.AxisLocation = AxisLocations.Minimum;
+            g.xAxis.LabelPosition = LabelPositions.Low;
             g.xAxis.MajorTickType = TickTypes.None;
             g.xAxis.MinorTickType = TickTypes.None;
             g.xAxis.MinValue = 0;
@@ -1029,15 +1031,15 @@ namespace Renledex.Interface.Compression
                      (pn.PanelStackAdditionalTopLoads[type][1] / 1000.0).ToString("F1"),
                       (pn.PanelStackAdditionalTopLoads[type][5] / 12000.0).ToString("F1"));
 
-            // Type H fills the He row, W fills the Wp row and S fills the Ws row. The grid labels
-            // do not follow the enum names one to one.
-            type = ACI318_14_LoadTypes.H;
+            // H_Max (exterior soil) fills the He row, H_Min (interior fill) the Hi row, W fills the
+            // Wp row and Ws the Ws row.
+            type = ACI318_14_LoadTypes.H_Max;
             this.loadsAboveHe.Text = string.Format("{0}\t{1}\t{2}",
                 (pn.PanelStackAdditionalTopLoads[type][0] / 1000.0).ToString("F1"),
                     (pn.PanelStackAdditionalTopLoads[type][1] / 1000.0).ToString("F1"),
                       (pn.PanelStackAdditionalTopLoads[type][5] / 12000.0).ToString("F1"));
 
-            type = ACI318_14_LoadTypes.Hi;
+            type = ACI318_14_LoadTypes.H_Min;
             this.loadsAboveHi.Text = string.Format("{0}\t{1}\t{2}",
                  (pn.PanelStackAdditionalTopLoads[type][0] / 1000.0).ToString("F1"),
                     (pn.PanelStackAdditionalTopLoads[type][1] / 1000.0).ToString("F1"),
@@ -1055,7 +1057,7 @@ namespace Renledex.Interface.Compression
                     (pn.PanelStackAdditionalTopLoads[type][1] / 1000.0).ToString("F1"),
                       (pn.PanelStackAdditionalTopLoads[type][5] / 12000.0).ToString("F1"));
 
-            type = ACI318_14_LoadTypes.S;
+            type = ACI318_14_LoadTypes.Ws;
             this.loadsAboveWs.Text = string.Format("{0}\t{1}\t{2}",
                  (pn.PanelStackAdditionalTopLoads[type][0] / 1000.0).ToString("F1"),
                     (pn.PanelStackAdditionalTopLoads[type][1] / 1000.0).ToString("F1"),
@@ -1161,13 +1163,13 @@ namespace Renledex.Interface.Compression
             double item_width = 0;
             switch (Project.Member.AnalysisPoints)
             {
-                case WallAnalysisElements.Coarse:
+                case WallAnalysisElements.Twenty:
                     item_width = 20;
                     break;
-                case WallAnalysisElements.Medium:
+                case WallAnalysisElements.Fifty:
                     item_width = 50;
                     break;
-                case WallAnalysisElements.Fine:
+                case WallAnalysisElements.OneHundred:
                     item_width = 100;
                     break;
                 default:
