@@ -900,7 +900,22 @@ namespace CallaDor
             printSelection.ShowDialog();
 
             bool print = printSelection.Print;
-  
+            if (print == false)
+            {
+                return;
+            }
+
+            // The pages Print would print, on the default printer's page, in the report viewer.
+            PrintDialog printDialog = new PrintDialog();
+            ReportViewer reportViewer = new ReportViewer()
+            {
+                ReportName = ViewModel.Project.Information.Project,
+                PageMargin = new Thickness(48),
+                headerLeft = string.Format("CallaDor v{0}", Assembly.GetExecutingAssembly().GetName().Version),
+                headerRight = string.Format("Licensee: {0}", CallaDor.Properties.Settings.Default.CompanyName)
+            };
+            reportViewer.CreatePages(GetPrintContent(printSelection), new Size(printDialog.PrintableAreaWidth, printDialog.PrintableAreaHeight), new Thickness(48));
+            new Window() { Title = "Print Preview", Content = reportViewer }.Show();
         }
 
         private void btnLicensing_Click(object sender, ItemClickEventArgs e)

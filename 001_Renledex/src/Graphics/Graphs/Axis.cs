@@ -33,6 +33,22 @@ namespace Renledex.Graphics.Graphs
         public bool Visible;
 
         /// <summary>
+        /// A visible axis with a thin black line, outside major ticks and plain tick labels; the
+        /// callers set its range, units, positions and texts.
+        /// </summary>
+        public Axis()
+        {
+            LabelProperties = new TextEntity();
+            TickProperties = new TextEntity();
+            LineProperties = new Line { Stroke = Brushes.Black, StrokeThickness = 1 };
+            StringFormat = "{0}";
+            MajorTickType = TickTypes.Outside;
+            MajorTickSize = 5;
+            MinorTickSize = 3;
+            Visible = true;
+        }
+
+        /// <summary>
         /// The horizontal axis is added first, so the vertical axis's line, ticks and labels come
         /// later in Children and draw on top where they overlap.
         /// </summary>
