@@ -111,9 +111,9 @@ namespace Renledex.Utilities
             }
 
             Type type = typeof(BindableDouble);
-            // The id is written only when checkReferences is false, so reader and writer must be
+            // The id is written only when checkReferences is true, so reader and writer must be
             // called with matching flags.
-            if (!checkReferences)
+            if (checkReferences)
             {
                 var temp = references.Count;
                 references.Add(this, temp);

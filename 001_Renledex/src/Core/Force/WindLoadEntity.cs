@@ -120,8 +120,8 @@ namespace Renledex.Core.Force {
         }
 
         /// <summary>
-        /// Fields must be read in the same order WriteFile writes them. The setters run while
-        /// reading, so the start setters copy their values onto the end values.
+        /// Fields must be read in the same order WriteFile writes them. The start magnitudes go to
+        /// their fields, since their setters would copy them onto the end values just read.
         /// </summary>
         public WindLoadEntity ReadFile(ref BinaryReader reader, ref Dictionary<int, object> references, bool checkReferences = true) {
             int refId = -1;
@@ -142,8 +142,8 @@ namespace Renledex.Core.Force {
             base.ReadFile(ref reader, ref references, false);
             EndMagPressure = reader.ReadDouble();
             EndMagSuction = reader.ReadDouble();
-            StartMagPressure = reader.ReadDouble();
-            StartMagSuction = reader.ReadDouble();
+            _StartMagPressure = reader.ReadDouble();
+            _StartMagSuction = reader.ReadDouble();
             EndLocation = reader.ReadDouble();
             StartLocation = reader.ReadDouble();
 

@@ -186,11 +186,11 @@ namespace Renledex.Core.Geometry
             ref Dictionary<int, object> references,
             bool checkReferences = true)
         {
-            // A true flag means no more data follows. In that case the caller gets a default
+            // A false flag means no more data follows. In that case the caller gets a default
             // Point2D, not null.
-            bool isNull = reader.ReadBoolean();
+            bool exists = reader.ReadBoolean();
             Point2D obj = new Point2D();
-            if (!isNull) 
+            if (exists)
                 obj = obj.ReadFile(ref reader, ref references, checkReferences);
             return obj;
         }

@@ -74,11 +74,11 @@ namespace Renledex.Core.Geometry
           ref Dictionary<int, object> references,
           bool checkReferences = true)
         {
-            // A true flag means no more data follows. In that case the caller gets a default
+            // A false flag means no more data follows. In that case the caller gets a default
             // Point3D at the origin, not null.
-            bool isNull = reader.ReadBoolean();
+            bool exists = reader.ReadBoolean();
             Point3D obj = new Point3D();
-            if (!isNull)
+            if (exists)
                 obj = obj.ReadFile(ref reader, ref references, checkReferences);
             return obj;
 

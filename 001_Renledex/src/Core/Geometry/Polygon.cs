@@ -486,7 +486,7 @@ namespace Renledex.Core.Geometry
                 return ((Polygon)references[streamID]);
             }
 
-            if (!checkReferences)
+            if (checkReferences)
             {
                 references.Add(streamID, this);
             }
@@ -561,7 +561,7 @@ namespace Renledex.Core.Geometry
                 return;
             }
 
-            if (!checkReferences)
+            if (checkReferences)
             {
                 // Ids are handed out in write order, starting at the current dictionary count.
                 var id = references.Count;

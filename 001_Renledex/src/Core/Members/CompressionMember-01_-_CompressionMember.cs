@@ -205,14 +205,14 @@ namespace Renledex.Core.Members
             }
 
             /// <summary>
-            /// A leading boolean marks a null segment. Even then, a new empty segment is returned
-            /// instead of null.
+            /// A leading boolean tells whether a segment follows. For a null segment, a new empty
+            /// segment is returned instead of null.
             /// </summary>
             public static StructuralSegment Read(ref System.IO.BinaryReader reader, ref Dictionary<int, object> references, bool checkReferences = true)
             {
-                bool isNull = reader.ReadBoolean();
+                bool exists = reader.ReadBoolean();
                 StructuralSegment _segment = new StructuralSegment();
-                if (!isNull)
+                if (exists)
                 {
                     _segment = _segment.ReadFile(ref reader, ref references, checkReferences);
                 }

@@ -138,9 +138,6 @@ namespace Renledex.Core.Members
             AnalysisPoints = (WallAnalysisElements)reader.ReadInt32();
             IsPrestressed = reader.ReadBoolean();
             InitialBow = reader.ReadDouble();
-            // This Int32 is consumed without being stored. It still has to be read, or every
-            // material, collection and count after it would be taken from the wrong bytes.
-            reader.ReadInt32();
 
             // concrete and steel material
             ConcreteData = Concrete.Read(ref reader, ref references, checkReferences);

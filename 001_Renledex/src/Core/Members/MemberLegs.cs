@@ -102,9 +102,13 @@ namespace Renledex.Core.Members
             // shared by several owners loads as one object.
             if (references.ContainsKey(id) && checkReferences)
                 return (MemberLegs)references[id];
-            else if (!checkReferences)
+            else if (checkReferences)
                 references.Add(id, this);
 
+            // The type name, version and base part come before the tags, as WriteFile writes them.
+            reader.ReadString();
+            reader.ReadString();
+            base.ReadFile(ref reader, ref references, false);
             string typeName = reader.ReadString();
             // Fields are read as tag/value pairs until "End". Each case must consume its value and
             // then the next tag, or the stream falls out of step.
@@ -171,7 +175,7 @@ namespace Renledex.Core.Members
                 writer.Write(references[this]);
                 return;
             }
-            else if (!checkReferences)
+            else if (checkReferences)
             {
                 //Check if this object has already been written.
                 int id = references.Count;

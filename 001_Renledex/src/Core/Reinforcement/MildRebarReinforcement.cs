@@ -314,7 +314,7 @@ namespace Renledex.Core.Reinforcement
             SteelMaterial = new Steel();
             // The steel material is read last with the same reference table, so a Steel shared by
             // several objects is loaded once and shared again.
-            SteelMaterial = SteelMaterial.ReadFile(ref reader, ref references, checkReferences);
+            SteelMaterial = Steel.Read(ref reader, ref references, checkReferences);
 
             return this;
         }

@@ -1,0 +1,80 @@
+using System.Collections.Generic;
+using System.IO;
+using Renledex.Core.Geometry;
+using Renledex.Core.Project;
+using Renledex.Utilities;
+using Xunit;
+
+namespace CallaDor.Tests
+{
+    /// <summary>
+    /// SaveFile and OpenFile show message boxes (WPF, which Mono lacks) on failure, and the
+    /// BinaryFormatter format carries the result pages' WPF view models, so these tests take the
+    /// Renledex binary format one step below OpenFile.
+    /// </summary>
+    public class ProjectFileTests
+    {
+        private static CompressionProject EditedProject()
+        {
+            var project = new CompressionProject();
+            project.Member.Height = 24;
+            project.Member.ConcreteData.Fc = 6000;
+            return project;
+        }
+
+        [Fact]
+        public void RenledexBinaryFormatReadsBackWhatItWrites()
+        {
+            var project = EditedProject();
+            var stream = new MemoryStream();
+            var writer = new RenledexWriter(stream);
+            var written = new Dictionary<object, int>();
+            writer.Write(ref project, ref written);
+            stream.Position = 0;
+            var reader = new BinaryReader(stream);
+            var read = new Dictionary<int, object>();
+            var reopened = CompressionProject.Read(ref reader, ref read);
+
+            Assert.Equal(24, reopened.Member.Height);
+            Assert.Equal(6000, reopened.Member.ConcreteData.Fc);
+            Assert.Equal(stream.Length, stream.Position);
+        }
+
+        [Fact]
+        public void PolygonReadsBackWhatItWritesAndStaysShared()
+        {
+            var polygon = Polygon.CreateRectangle(2, 3);
+            var stream = new MemoryStream();
+            var writer = new RenledexWriter(stream);
+            var written = new Dictionary<object, int>();
+            writer.Write(ref polygon, ref written);
+            writer.Write(ref polygon, ref written);
+            stream.Position = 0;
+            var reader = new BinaryReader(stream);
+            var read = new Dictionary<int, object>();
+            var first = Polygon.Read(ref reader, ref read);
+            var second = Polygon.Read(ref reader, ref read);
+
+            Assert.Equal(6, first.Area());
+            Assert.Same(first, second);
+            Assert.Equal(stream.Length, stream.Position);
+        }
+
+        [Fact]
+        public void RecentFilesKeepTheLatestTenMostRecentFirstAndOnce()
+        {
+            CallaDor.MRUList.FilePath = Path.Combine(Path.GetTempPath(), "callador-mru-test.txt");
+            File.Delete(CallaDor.MRUList.FilePath);
+            var list = new CallaDor.MRUList();
+            list.ReadMRUListFromFile();
+            for (int i = 1; i <= 12; i++)
+                list.AddFileToMRUList("p" + i + ".ewf");
+            list.AddFileToMRUList("P5.EWF");
+
+            var reread = new CallaDor.MRUList();
+            reread.ReadMRUListFromFile();
+            // 12 files keep p3..p12; reopening p5 (any case) moves it to the top without a copy.
+            Assert.Equal(new[] { "P5.EWF", "p12.ewf", "p11.ewf", "p10.ewf", "p9.ewf", "p8.ewf", "p7.ewf", "p6.ewf", "p4.ewf", "p3.ewf" }, reread.Files);
+        }
+    }
+}
