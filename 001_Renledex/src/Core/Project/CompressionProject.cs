@@ -171,7 +171,10 @@ namespace Renledex.Core.Project
                 }
                 o_FileStream.Close();
 
-                if (contents.IndexOf("(Renledex.Core.Project.CompressionProject") < 20)
+                // The Renledex binary format names the project type within its first 20 characters;
+                // a file without the name at all goes to the BinaryFormatter path, which refuses it.
+                int typeAt = contents.IndexOf("(Renledex.Core.Project.CompressionProject");
+                if (typeAt >= 0 && typeAt < 20)
                 {
                     o_FileStream = new FileStream(FileName, FileMode.Open, FileAccess.Read);
                     BinaryReader reader = new BinaryReader(o_FileStream);
