@@ -7,6 +7,7 @@ using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Input;
 using Renledex.Core.Material;
+using Renledex.Core.Members;
 using Renledex.Core.Force;
 using Renledex.Core.Reinforcement;
 
@@ -24,6 +25,39 @@ namespace Renledex.Core.Project
         private Wall.RetainingWall retainingWall;
 
         #endregion Member Variables
+
+        public RetainingWallProject()
+        {
+            this.Member = new Wall.RetainingWall();
+            this.Member.ConcreteProperties = new Concrete();
+            this.Member.MildMaterialsProps = new ObservableCollection<Steel>();
+            this.Member.SlabReinforcement = new ObservableCollection<RetainingWallReinforcement>();
+            this.Member.StemReinforcement = new ObservableCollection<RetainingWallReinforcement>();
+            this.Member.ConcLoadEntities = new ObservableCollection<WallConcentratedLoadEntity>();
+            this.Member.SurchargeLoadEntities = new ObservableCollection<WallSurchargeLoadEntity>();
+            // Setting Spec creates Compliance, which fills LoadCombinations with the code's default
+            // combinations; LoadTypes reads Compliance.
+            this.Member.Spec = MemberSpecifications.ACI_318_14;
+            this.SelectedConcLoads = new List<WallConcentratedLoadEntity>();
+            this.SelectedLoadCombinations = new List<LoadCombination>();
+            this.SelectedMildMaterials = new List<Steel>();
+            this.SelectedSlabReinf = new List<RetainingWallReinforcement>();
+            this.SelectedStemReinf = new List<RetainingWallReinforcement>();
+            this.SelectedSurchargeLoads = new List<WallSurchargeLoadEntity>();
+            this.AddCombinationCommand = new RelayCommand(() => AddCombination());
+            this.AddConcLoadCommand = new RelayCommand(() => AddConcLoad());
+            this.AddSlabReinfCommand = new RelayCommand(() => AddSlabReinf());
+            this.AddSteelMaterialCommand = new RelayCommand(() => AddSteelMaterial());
+            this.AddStemReinfCommand = new RelayCommand(() => AddStemReinf());
+            this.AddSurchargeLoadCommand = new RelayCommand(() => AddSurchargeLoad());
+            this.RemoveCombinationCommand = new RelayCommand(() => RemoveCombination(), CanRemoveCombination, "Please select Load Combination(s) to remove");
+            this.RemoveConcLoadCommand = new RelayCommand(() => RemoveConcLoad(), CanRemoveConcLoad, "Please select Concentrated Load(s) to remove");
+            this.RemoveSlabReinfCommand = new RelayCommand(() => RemoveSlabReinf(), CanRemoveSlabReinf, "Please select Slab Reinforcement to remove");
+            this.RemoveSteelMaterialCommand = new RelayCommand(() => RemoveSteelMaterial(), CanRemoveSteelMaterial, "Please select Steel Material(s) to remove");
+            this.RemoveStemReinfCommand = new RelayCommand(() => RemoveStemReinf(), CanRemoveStemReinf, "Please select Stem Reinforcement to remove");
+            this.RemoveSurchargeLoadCommand = new RelayCommand(() => RemoveSurchargeLoad(), CanRemoveSurchargeLoad, "Please select Surcharge Load(s) to remove");
+        }
+
         public ICommand AddCombinationCommand { get; set; }
         public ICommand AddConcLoadCommand { get; set; }
         public ICommand AddSlabReinfCommand { get; set; }
@@ -92,7 +126,7 @@ namespace Renledex.Core.Project
             item.PropertyChanged += AddConcLoad_PropertyChanged;
             // This reads the first load type, so LoadTypes must hold at least one entry or the
             // index throws.
-            item.LoadCase = Member.LoadTypes[0].Value;
+            item.LoadCase = (Enum)Member.LoadTypes[0].Value;
             Member.ConcLoadEntities.Add(item);
         }
 
@@ -129,7 +163,7 @@ namespace Renledex.Core.Project
         {
             WallSurchargeLoadEntity item = new WallSurchargeLoadEntity();
             item.PropertyChanged += AddSurchargeLoad_PropertyChanged;
-            item.LoadCase = Member.LoadTypes[0].Value;
+            item.LoadCase = (Enum)Member.LoadTypes[0].Value;
             // The handler is attached before Selected is set, so the new load goes into
             // SelectedSurchargeLoads right away and the remove command applies at once.
             item.Selected = true;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
 using System.Runtime.Serialization.Formatters.Binary;
@@ -8,6 +9,7 @@ using System.Windows.Input;
 using Renledex.Core.Force;
 using Renledex.Core.Foundations;
 using Renledex.Core.Material;
+using Renledex.Core.Members;
 using Renledex.Core.Reinforcement;
 using AlreDor;
 
@@ -17,6 +19,48 @@ namespace Renledex.Core.Project
 	public class StripFootingProject : Project
 	{
 		private StripFooting stripFooting;
+
+		public StripFootingProject()
+		{
+			this.Member = new StripFooting();
+			this.Member.ConcreteProperties = new Concrete();
+			this.Member.MildMaterialsProps = new ObservableCollection<Steel>();
+			this.Member.MildGridLongReinforcement = new ObservableCollection<MildRebarReinforcement>();
+			this.Member.MildGridTransReinforcement = new ObservableCollection<MildRebarReinforcement>();
+			this.Member.MildReinforcement = new List<LinearLocatedReinforcement<BaseMildReinforcement>>();
+			this.Member.MeshSheetDesignations = new ObservableCollection<MeshSheetDesignation>();
+			this.Member.MeshSheetLocations = new ObservableCollection<MeshSheetLocation>();
+			this.Member.MeshReinforcement = new List<LinearLocatedReinforcement<BaseMildReinforcement>>();
+			this.Member.StripFootingLoadEntities = new ObservableCollection<StripFootingLoadEntity>();
+			// Setting Spec creates Compliance, which fills LoadCombinations with the code's default
+			// combinations; LoadTypes reads Compliance.
+			this.Member.Spec = MemberSpecifications.ACI_318_14;
+			this.SelectedLoadCombinations = new List<LoadCombination>();
+			this.SelectedLoads = new List<StripFootingLoadEntity>();
+			this.SelectedMeshSheetDesig = new List<MeshSheetDesignation>();
+			this.SelectedMeshSheetLoc = new List<MeshSheetLocation>();
+			this.SelectedMildLongReinf = new List<MildRebarReinforcement>();
+			this.SelectedMildMaterials = new List<Steel>();
+			this.SelectedMildTransReinf = new List<MildRebarReinforcement>();
+			this.AddCombinationCommand = new RelayCommand(() => AddCombination());
+			this.AddLoadCommand = new RelayCommand(() => AddLoad());
+			this.AddMeshSheetDesigCommand = new RelayCommand(() => AddMeshSheetDesig());
+			this.AddMeshSheetLocCommand = new RelayCommand(() => AddMeshSheetLoc());
+			this.AddMildLongReinfCommand = new RelayCommand(() => AddMildLongReinf());
+			this.AddMildTransReinfCommand = new RelayCommand(() => AddMildTransReinf());
+			this.AddSteelMaterialCommand = new RelayCommand(() => AddSteelMaterial());
+			this.RemoveCombinationCommand = new RelayCommand(() => RemoveCombination(), CanRemoveCombination, "Please select Load Combination(s) to remove");
+			this.RemoveLoadCommand = new RelayCommand(() => RemoveLoad(), CanRemoveLoad, "Please select Load(s) to remove");
+			this.RemoveMeshSheetDesigCommand = new RelayCommand(() => RemoveMeshSheetDesig(), CanRemoveMeshSheetDesig, "Please select Mesh Sheet Designation(s) to remove");
+			this.RemoveMeshSheetLocCommand = new RelayCommand(() => RemoveMeshSheetLoc(), CanRemoveMeshSheetLoc, "Please select Mesh Sheet Location(s) to remove");
+			this.RemoveMildLongReinfCommand = new RelayCommand(() => RemoveMildLongReinf(), CanRemoveMildLongReinf, "Please select Longitudinal Reinforcement to remove");
+			this.RemoveMildTransReinfCommand = new RelayCommand(() => RemoveMildTransReinf(), CanRemoveMildTransReinf, "Please select Transverse Reinforcement to remove");
+			this.RemoveSteelMaterialCommand = new RelayCommand(() => RemoveSteelMaterial(), CanRemoveSteelMaterial, "Please select Steel Material(s) to remove");
+			// The edits read the first selected entry, so they take the same check as the removes.
+			this.EditMeshSheetLocCommand = new RelayCommand(() => EditMeshSheetLoc(), CanRemoveMeshSheetLoc, "Please select Mesh Sheet Location(s) to edit");
+			this.EditMildLongReinfCommand = new RelayCommand(() => EditMildLongReinf(), CanRemoveMildLongReinf, "Please select Longitudinal Reinforcement to edit");
+			this.EditMildTransReinfCommand = new RelayCommand(() => EditMildTransReinf(), CanRemoveMildTransReinf, "Please select Transverse Reinforcement to edit");
+		}
 
 		public ICommand AddCombinationCommand { get; set; }
 

@@ -61,6 +61,8 @@ namespace Renledex.Interface.Foundation
                     // notify the world that the Project object property changed
                     if (this.PropertyChanged != null)
                         this.PropertyChanged(this, new PropertyChangedEventArgs("Project"));
+
+                    this.RedrawDrawings();
                 }
             }
         }
@@ -75,6 +77,30 @@ namespace Renledex.Interface.Foundation
             // to let observers know that something inside Project object changed
             if (PropertyChanged != null)
                 PropertyChanged(this, new PropertyChangedEventArgs(String.Format("Project.{0}", e.PropertyName)));
+        }
+
+        private void Canvas_SizeChanged(object sender, SizeChangedEventArgs e)
+        {
+            this.RedrawDrawings();
+        }
+
+        /// <summary>
+        /// Each canvas is cleared and drawn again from the project. The drawings scale the footing
+        /// to the canvas, so nothing is drawn before the canvases are laid out (they are null while
+        /// the constructor sets Project) or while the footing has no width or height.
+        /// </summary>
+        private void RedrawDrawings()
+        {
+            if (this.cvsFootingDrawing == null)
+                return;
+            this.cvsFootingDrawing.Children.Clear();
+            this.cvsMildDrawing.Children.Clear();
+            this.cvsMeshDrawing.Children.Clear();
+            if (this.Project == null || !(this.cvsFootingDrawing.ActualWidth > 0.0d) || !(this.Project.Member.SlabWidth > 0 && this.Project.Member.SlabThickness + this.Project.Member.PedHeight > 0))
+                return;
+            FoundationDrawings.DrawStripFootingDims(ref this.cvsFootingDrawing, this.Project);
+            FoundationDrawings.DrawMildRebar(ref this.cvsMildDrawing, this.Project);
+            FoundationDrawings.DrawMeshRebar(ref this.cvsMeshDrawing, this.Project);
         }
 
         /// <summary>

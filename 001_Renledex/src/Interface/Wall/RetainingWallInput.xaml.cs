@@ -65,6 +65,7 @@ namespace Renledex.Interface.Wall
 	                {
 		                PropertyChanged(this, new PropertyChangedEventArgs("Project"));
 	                }
+                    RedrawDrawings();
                 }
             }
         }
@@ -81,6 +82,35 @@ namespace Renledex.Interface.Wall
                 //Publishing event to subscribers
                 PropertyChanged(this, new PropertyChangedEventArgs(string.Format("Project.{0}",e.PropertyName)));
             }
+            RedrawDrawings();
+        }
+
+        private void Canvas_SizeChanged(object sender, SizeChangedEventArgs e)
+        {
+            RedrawDrawings();
+        }
+
+        /// <summary>
+        /// Each canvas is cleared and drawn again from the project. The drawings scale the wall to
+        /// the canvas, so nothing is drawn before the canvases are laid out (they are null while
+        /// the constructor sets Project) or while the wall has no stem, and the slab bars only
+        /// when there is a footing.
+        /// </summary>
+        private void RedrawDrawings()
+        {
+            if (cvsWallDrawing == null)
+                return;
+            cvsWallDrawing.Children.Clear();
+            cvsSlabReinf.Children.Clear();
+            cvsStemReinf.Children.Clear();
+            cvsWallLoads.Children.Clear();
+            if (Project == null || !(cvsWallDrawing.ActualWidth > 0.0d) || !(Project.Member.StemHeight > 0 && Project.Member.StemThickness > 0))
+                return;
+            WallDrawings.DrawRetainingWallFigure(ref cvsWallDrawing, Project);
+            if (Project.Member.HasSlab)
+                WallDrawings.DrawRetainingWallSlabReinf(ref cvsSlabReinf, Project);
+            WallDrawings.DrawRetainingWallStemReinf(ref cvsStemReinf, Project);
+            WallDrawings.DrawRetainingWallLoads(ref cvsWallLoads, Project);
         }
 
         public event PropertyChangedEventHandler PropertyChanged;

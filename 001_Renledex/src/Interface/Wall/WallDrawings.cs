@@ -14,6 +14,9 @@ using System.Windows.Shapes;
 using Renledex.Utilities;
 using Renledex.Utilities.Enums;
 using Renledex.Graphics.Dimension;
+using Line = System.Windows.Shapes.Line;
+using Point = System.Windows.Point;
+using Polygon = System.Windows.Shapes.Polygon;
 
 namespace Renledex.Interface.Wall
 {
@@ -1490,7 +1493,7 @@ namespace Renledex.Interface.Wall
                 }
 
                 //Create bottom slab reinform
-                if (r.Member.SlabReinforcement[i].SlabFaceSide == SlabFace.SlabBottom)
+                if (r.Member.SlabReinforcement[i].SlabFaceSide == SlabFace.Bottom)
                 {
                     System.Windows.Shapes.Rectangle sState = new System.Windows.Shapes.Rectangle();
                     sState.Stroke = Brushes.Black;
@@ -2053,7 +2056,7 @@ namespace Renledex.Interface.Wall
                 // * 50 = 10 pixels.
                 double arrowLength = maxArrowLength / maxMagnitude * load.Magnitude;
 
-                if (load.Side == WallSurchargeSide.Front)
+                if (load.Side == WallSurchargeSide.Left)
                 {
                     // Arrows stand on the fill surface: its depth plus the key and footing below
                     // it.
