@@ -1,6 +1,9 @@
 using System.Windows;
 using System.Windows.Input;
 using Microsoft.Win32;
+using Renledex.Core.Project;
+using Renledex.Interface.Foundation;
+using Renledex.Interface.Wall;
 
 namespace CallaDor
 {
@@ -30,6 +33,18 @@ namespace CallaDor
             var dialog = new OpenFileDialog { Filter = "CallaDor File (.ewf)|*.ewf" };
             if (dialog.ShowDialog() == true)
                 OpenProject(dialog.FileName);
+        }
+
+        private void btnRetainingWall_Click(object sender, RoutedEventArgs e)
+        {
+            var project = new RetainingWallProject();
+            new winMemberHost("Retaining Wall", new RetainingWallInput(project), project).Show();
+        }
+
+        private void btnStripFooting_Click(object sender, RoutedEventArgs e)
+        {
+            var project = new StripFootingProject();
+            new winMemberHost("Strip Footing", new StripFootingInput(project), project).Show();
         }
 
         private void lstRecent_MouseDoubleClick(object sender, MouseButtonEventArgs e)
