@@ -26,6 +26,7 @@ namespace CallaDor.Tests
         public void RenledexBinaryFormatReadsBackWhatItWrites()
         {
             var project = EditedProject();
+            project.AddSteelMaterialCommand.Execute(null);
             var stream = new MemoryStream();
             var writer = new RenledexWriter(stream);
             var written = new Dictionary<object, int>();
@@ -38,6 +39,9 @@ namespace CallaDor.Tests
             Assert.Equal(24, reopened.Member.Height);
             Assert.Equal(6000, reopened.Member.ConcreteData.Fc);
             Assert.Equal(stream.Length, stream.Position);
+            // A material that came with the file can be selected for removal like a new one.
+            reopened.Member.MildMaterialsProps[0].Selected = true;
+            Assert.True(reopened.RemoveSteelMaterialCommand.CanExecute(null));
         }
 
         [Fact]

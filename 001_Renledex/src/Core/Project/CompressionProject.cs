@@ -68,6 +68,25 @@ namespace Renledex.Core.Project
             set
             {
                 SetField(ref compressionMember, value, new Action<object, PropertyChangedEventArgs>(compressionmember_PropertyChanged));
+                TrackMaterialSelection();
+            }
+        }
+
+        /// <summary>
+        /// A member's materials report their selection to this project, as those added here do, so
+        /// the ones a member comes with can be removed and edited too.
+        /// </summary>
+        private void TrackMaterialSelection()
+        {
+            foreach (Steel steel in compressionMember.MildMaterialsProps)
+            {
+                steel.PropertyChanged -= this.MildMat_PropertyChanged;
+                steel.PropertyChanged += this.MildMat_PropertyChanged;
+            }
+            foreach (Prestress prestress in compressionMember.PrestressMaterialsProps)
+            {
+                prestress.PropertyChanged -= this.PrestressMat_PropertyChanged;
+                prestress.PropertyChanged += this.PrestressMat_PropertyChanged;
             }
         }
 
@@ -218,6 +237,7 @@ namespace Renledex.Core.Project
             if (project != null)
             {
                 project.Label = FileName;
+                project.TrackMaterialSelection();
             }
 
             return project;
