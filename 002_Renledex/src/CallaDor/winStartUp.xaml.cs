@@ -1,6 +1,9 @@
 using System.Windows;
 using System.Windows.Input;
+using System.Windows.Controls;
 using Microsoft.Win32;
+using Renledex.Core.Connection;
+using Renledex.Interface.Connection;
 using Renledex.Core.Project;
 using Renledex.Interface.Foundation;
 using Renledex.Interface.Wall;
@@ -45,6 +48,16 @@ namespace CallaDor
         {
             var project = new StripFootingProject();
             new winMemberHost("Strip Footing", new StripFootingInput(project), project).Show();
+        }
+
+        private void btnCorbel_Click(object sender, RoutedEventArgs e)
+        {
+            var project = new CorbelProject();
+            project.Analysis.RunAnalysis(project);
+            var panels = new StackPanel();
+            panels.Children.Add(new CorbelInput(project));
+            panels.Children.Add(new Renledex.Interface.Connection.CorbelAnalysis(project));
+            new winMemberHost("Corbel", panels, project).Show();
         }
 
         private void lstRecent_MouseDoubleClick(object sender, MouseButtonEventArgs e)

@@ -17,7 +17,7 @@ namespace Renledex.Analysis.StrutAndTie
     public class StrutAndTieModel : StaticEntity
     {
         // List of Nodes
-        private List<Point2D> vertices;
+        private List<Point2D> vertices = new List<Point2D>();
         public List<Point2D> Verticies
         {
             get { return vertices; }
@@ -25,7 +25,7 @@ namespace Renledex.Analysis.StrutAndTie
         }
 
         // List of Members
-        private List<TrussElement2D> members;
+        private List<TrussElement2D> members = new List<TrussElement2D>();
         public List<TrussElement2D> Members
         {
             get { return members; }
@@ -87,8 +87,8 @@ namespace Renledex.Analysis.StrutAndTie
 
         private int[] dofMap;
         //Boundary Conditions
-        private List<BoundaryCondition> restraints;
-        private List<BoundaryCondition> loads;
+        private List<BoundaryCondition> restraints = new List<BoundaryCondition>();
+        private List<BoundaryCondition> loads = new List<BoundaryCondition>();
 
         public Vector results;
         public Matrix stiffness;
@@ -124,7 +124,7 @@ namespace Renledex.Analysis.StrutAndTie
         /// <summary>
         /// dof is 0 or 1. A repeated vertex and dof pair is counted twice in restraintCount.
         /// </summary>
-        public void AddRestraint(int vertex, int dof, double value)
+        public void AddRestraint(int vertex, int dof, double value = 0)
         {
             restraints.Add(new BoundaryCondition
             {

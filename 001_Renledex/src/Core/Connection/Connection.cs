@@ -8,6 +8,9 @@ using System.Windows.Shapes;
 using System.Windows;
 using System.Windows.Documents;
 using System.Windows.Media;
+using Line = System.Windows.Shapes.Line;
+using Point = System.Windows.Point;
+using Polygon = System.Windows.Shapes.Polygon;
 
 namespace Renledex.Core.Connection
 {
@@ -366,7 +369,7 @@ namespace Renledex.Core.Connection
             // arrows.
             double slabThickness = 6;
 
-            CanvasMapper mapper = new CanvasMapper(beamLength + JointWidth + slabThickness, pierWidth, printCanvas, HorizontalAlignment.Center, VerticalAlignment.Center);
+            CanvasMapper mapper = new CanvasMapper(beamLength + JointWidth + slabThickness, pierWidth, 0, 0, printCanvas, HorizontalAlignment.Center, VerticalAlignment.Center);
 
             #region Draw Plates
 

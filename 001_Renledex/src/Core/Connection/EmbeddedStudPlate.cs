@@ -11,6 +11,7 @@ using System.Windows.Controls;
 using System.Windows.Shapes;
 using System.Windows.Media;
 using System.Runtime.Serialization.Formatters.Binary;
+using Line = System.Windows.Shapes.Line;
 
 namespace Renledex.Core.Connection
 {

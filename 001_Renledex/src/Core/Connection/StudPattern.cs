@@ -30,6 +30,13 @@ namespace Renledex.Core.Connection
 		private ObservableCollection<GridSpace> colSpacing;
 		private ObservableCollection<GridSpace> colQuantity;
 
+		public StudPattern()
+		{
+			RowSpacing = new ObservableCollection<GridSpace>();
+			ColSpacing = new ObservableCollection<GridSpace>();
+			ColQuantity = new ObservableCollection<GridSpace>();
+		}
+
 		#region Public Properties
 
 		[DependsOn("ColQuantity")]

@@ -40,9 +40,9 @@ namespace Renledex.Core.Connection
 		}
 
 		/// <summary>
-		/// Returns the nominal capacity of the weld considering the angle for shear and tensile, 90 is tension, 0 is shear
+		/// Returns the nominal capacity of the weld considering the angle for shear and tensile, in radians: pi/2 is tension, 0 is shear
 		/// </summary>
-		/// <param name="theta">The angle used to determine strength, 90 corresponds to tension, 0 corresponds to shear</param>
+		/// <param name="theta">The angle in radians used to determine strength, pi/2 corresponds to tension, 0 corresponds to shear</param>
 		/// <returns></returns>
 		public double NominalCapacity(double theta)
 		{
@@ -56,7 +56,7 @@ namespace Renledex.Core.Connection
 		/// <summary>
 		/// Returns the nominal capacity of the weld
 		/// </summary>
-		/// <param name="theta">The angle for strength (90 corresponds to tension, 0 to shear)</param>
+		/// <param name="theta">The angle for strength in radians (pi/2 corresponds to tension, 0 to shear)</param>
 		/// <param name="electrode">The strength of the weld electrode in ksi</param>
 		/// <param name="filletSize">The size of the fillet weld in inches</param>
 		/// <param name="length"></param>
@@ -78,7 +78,7 @@ namespace Renledex.Core.Connection
 
 		public double TensionCapacity(double LoadFactor, double numWelds)
 		{
-			double thetaNinetyNominalCapacity = NominalCapacity(90);
+			double thetaNinetyNominalCapacity = NominalCapacity(Math.PI / 2);
 
 			return LoadFactor * thetaNinetyNominalCapacity * length * numWelds;
 		}

@@ -12,6 +12,9 @@ using Renledex.Analysis.Connection;
 using Renledex.Core.Geometry;
 using Renledex.Utilities;
 using Renledex.Utilities.Enums;
+using Line = System.Windows.Shapes.Line;
+using Point = System.Windows.Point;
+using Polygon = System.Windows.Shapes.Polygon;
 
 namespace Renledex.Interface.Connection
 {
@@ -802,7 +805,7 @@ namespace Renledex.Interface.Connection
 
             // The analysis is cast through object to StrutAndTie. If it holds another type, this
             // throws InvalidCastException.
-            var nodalZones = (CorbelAnalysis.StrutAndTie)(object)c.Analysis;
+            var nodalZones = (Analysis.Connection.CorbelAnalysis.StrutAndTie)(object)c.Analysis;
             var rightEdgeOfDrawing = c.Corbel.ColumnWidth + c.Corbel.Length;
             var topEdgeOfDrawing = c.Corbel.ColumnWidth + c.Corbel.Height + 1;
             var canvasMultiplier = 15.0;
@@ -1102,7 +1105,7 @@ namespace Renledex.Interface.Connection
         /// </summary>
         public static void DrawNodalZones(ref Canvas printCanvas, CorbelProject c)
         {
-            var nodalZones = (CorbelAnalysis.StrutAndTie)(object)c.Analysis;
+            var nodalZones = (Analysis.Connection.CorbelAnalysis.StrutAndTie)(object)c.Analysis;
             var rightEdgeOfDrawing = c.Corbel.ColumnWidth + c.Corbel.Length;
             var topEdgeOfDrawing = c.Corbel.ColumnWidth + c.Corbel.Height + 1;
             var canvasMultiplier = 15.0;

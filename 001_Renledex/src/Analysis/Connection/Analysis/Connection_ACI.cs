@@ -212,7 +212,7 @@ namespace Renledex.Analysis.Connection.Analysis
             this.JumperPlate.MzDemand = y * this.Con.JumperPlate.Length;
             // For an X joint the left stud plate sees the right plate's tension with its sign
             // reversed; otherwise x becomes tension and z becomes perpendicular shear.
-            if (this.con.JointOrientation == JointOrientation.X)
+            if (this.con.JointOrientation == JointOrientations.NoJoint)
             {
                 this.LeftEmbeddedStudPlate.TensionDemand = -z;
                 this.LeftEmbeddedStudPlate.ParallelShearDemand = y;

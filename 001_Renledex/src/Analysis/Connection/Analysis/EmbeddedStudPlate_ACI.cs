@@ -14,6 +14,7 @@ using Renledex.Core.Geometry;
 using System.Windows.Media;
 using System.Windows.Media.TextFormatting;
 using Renledex.Utilities.Enums;
+using Line = System.Windows.Shapes.Line;
 
 namespace Renledex.Analysis.Connection.Analysis { 
     [Serializable]

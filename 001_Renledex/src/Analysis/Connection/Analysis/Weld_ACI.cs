@@ -16,6 +16,9 @@ using Renledex.Core.Voids;
 using Renledex.Utilities;
 using Renledex.Utilities.Enums;
 using GridSpace = Renledex.Core.Connection.StudPattern.GridSpace;
+using Line = System.Windows.Shapes.Line;
+using Point = System.Windows.Point;
+using Polygon = System.Windows.Shapes.Polygon;
 
 
 

@@ -306,9 +306,9 @@ namespace Renledex.Analysis.Connection.CorbelAnalysis
 
         public bool? ReinforcementPass()
         {
-            // A check fails when a provided quantity exceeds its computed counterpart.
-            if (Asc > AscMinimum) { return false; }
-            if (Ah > Avf) { return false; }
+            // A check fails when a provided quantity falls short of its computed counterpart.
+            if (Asc < AscMinimum) { return false; }
+            if (Ah < Avf) { return false; }
             return true;
         }
 

@@ -52,7 +52,6 @@ namespace Renledex.Analysis.Connection.CorbelAnalysis
         }
 
         public StrutAndTie()
-            : base(new List<Core.Geometry.Point2D>())
         {
 
         }

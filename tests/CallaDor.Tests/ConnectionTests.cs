@@ -1,0 +1,97 @@
+using System;
+using Renledex.Analysis.Connection.Analysis;
+using Renledex.Analysis.Connection.CorbelAnalysis;
+using Renledex.Analysis.StrutAndTie;
+using Renledex.Core.Connection;
+using Renledex.Core.Geometry;
+using Renledex.Core.Reinforcement;
+using Xunit;
+
+namespace CallaDor.Tests
+{
+    public class ConnectionTests
+    {
+        /// <summary>
+        /// A bracket: node 0 at (0, 0) carries 30 down; a horizontal bar runs to the wall at
+        /// (4, 0) and an inclined bar to the wall at (4, -3), 5 long. At node 0, vertically
+        /// 0.6 C = 30, so C = 50 (compression); horizontally T = 0.8 C = 40 (tension).
+        /// </summary>
+        [Fact]
+        public void TwoBarTrussForcesMatchStatics()
+        {
+            var model = new StrutAndTieModel();
+            model.Verticies.Add(new Point2D(0, 0));
+            model.Verticies.Add(new Point2D(4, 0));
+            model.Verticies.Add(new Point2D(4, -3));
+            model.AddTie(0, 1);
+            model.AddStrut(0, 2);
+            model.AddRestraint(1, 0);
+            model.AddRestraint(1, 1);
+            model.AddRestraint(2, 0);
+            model.AddRestraint(2, 1);
+            model.AddLoad(0, 1, -30);
+
+            model.RunAnalysis();
+            model.SetMemberForces();
+
+            Assert.Equal(40, model.Members[0].BarForce, 6);
+            Assert.Equal(-50, model.Members[1].BarForce, 6);
+        }
+
+        /// <summary>
+        /// The default connection (kip, in, ksi) with its default factors (φ tension 0.9, shear
+        /// 0.75, flexure 0.9, weld 0.75); the right stud plate is given 2 x 2 studs.
+        ///   jumper plate 10 x 4 x 0.25, A36 (Fy 36), section 4 x 0.25 = 1.0 in²:
+        ///     tension 0.9 × 36 × 1.0 = 32.4; shear 0.75 × 0.6 × 36 × 1.0 = 16.2;
+        ///     in-plane bending 0.9 × 36 × (0.25 × 4² / 6) = 21.6
+        ///   rear-edge weld, 3/16 in E70, 2 in long along x: 0.6 × 70 × 0.1875/√2 × 2 = 11.1369;
+        ///     along the weld (θ = 0) 0.75 × 11.1369 = 8.3527; across it (θ = 90°) × 1.5 = 12.5290
+        ///   studs 3/4 in (As 0.44179), Fu 65, Fy 51: fut = min(65, 1.9 × 51, 125) = 65;
+        ///     steel tension 0.9 × 65 × 0.44179 × 4 = 103.378; steel shear 0.75 × 114.864 = 86.148;
+        ///     pullout, head 1.25 in (Abrg = π/4), f'c 5: 0.9 × 4 × 8 × 5 × 0.78540 = 113.097
+        /// </summary>
+        [Fact]
+        public void DefaultConnectionCapacities()
+        {
+            var con = new Connection();
+            var pattern = con.RightStudPlate.Pattern;
+            pattern.AutoRowSpacing = 3;
+            pattern.AutoColSpacing = 3;
+            pattern.NumRows = 2;
+            pattern.NumCols = 2;
+            var options = new AnalysisOptions();
+            var analysis = new Connection_ACI(con, options);
+            analysis.SetAllDemands();
+
+            analysis.JumperPlate.RunCapacityAnalysis(con.JumperPlate, options.FlexureResistanceFactor,
+                options.ShearResistanceFactor, options.TensionResistanceFactor);
+            analysis.RightWeld.RunCapacityAnalysis(con.RightWeld, options.WeldResistanceFactor);
+            analysis.RightEmbeddedStudPlate.TensionAnalysis(con.RightStudPlate, options.TensionResistanceFactor);
+            analysis.RightEmbeddedStudPlate.ShearAnalysis(con.RightStudPlate, options.ShearResistanceFactor);
+
+            Assert.Equal(32.4, analysis.JumperPlate.XCapacity, 6);
+            Assert.Equal(16.2, analysis.JumperPlate.YCapacity, 6);
+            Assert.Equal(21.6, analysis.JumperPlate.MzCapacity, 6);
+            Assert.Equal(8.3527, analysis.RightWeld.XCapacity, 4);
+            Assert.Equal(12.5290, analysis.RightWeld.YCapacity, 4);
+            Assert.Equal(4, pattern.NumberOfStuds);
+            Assert.Equal(103.378, analysis.RightEmbeddedStudPlate.Phi_Nsa, 3);
+            Assert.Equal(86.148, analysis.RightEmbeddedStudPlate.Phi_Vsa, 3);
+            Assert.Equal(113.097, analysis.RightEmbeddedStudPlate.Phi_Npng, 3);
+        }
+
+        /// <summary>
+        /// A bar is laid between two existing nodes only: one to node 5 of a two-node model is
+        /// refused.
+        /// </summary>
+        [Fact]
+        public void BarToMissingNodeIsRefused()
+        {
+            var model = new StrutAndTieModel();
+            model.Verticies.Add(new Point2D(0, 0));
+            model.Verticies.Add(new Point2D(4, 0));
+
+            Assert.Throws<ArgumentOutOfRangeException>(() => model.AddStrut(0, 5));
+        }
+    }
+}
