@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Renledex.Core.Geometry;
 using Renledex.Core.Project;
 using Renledex.Utilities;
@@ -39,6 +40,12 @@ namespace CallaDor.Tests
             Assert.Equal(24, reopened.Member.Height);
             Assert.Equal(6000, reopened.Member.ConcreteData.Fc);
             Assert.Equal(stream.Length, stream.Position);
+            // The reopened project analyses to the same results as the one saved.
+            var saved = WallAnalysisTests.Analyse(EditedProject()).Member.StructuralMember.factoredLoadResults.Values.First();
+            var again = WallAnalysisTests.Analyse(reopened).Member.StructuralMember.factoredLoadResults.Values.First();
+            Assert.Equal(saved.Count, again.Count);
+            for (int i = 0; i < saved.Count; i++)
+                Assert.Equal(saved[i].Forces.Mz.Value, again[i].Forces.Mz.Value, 6);
             // A material that came with the file can be selected for removal like a new one.
             reopened.Member.MildMaterialsProps[0].Selected = true;
             Assert.True(reopened.RemoveSteelMaterialCommand.CanExecute(null));

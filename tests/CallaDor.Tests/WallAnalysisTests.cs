@@ -25,7 +25,11 @@ namespace CallaDor.Tests
         /// </summary>
         internal static CompressionProject AnalyseDefaultProject()
         {
-            var project = new CompressionProject();
+            return Analyse(new CompressionProject());
+        }
+
+        internal static CompressionProject Analyse(CompressionProject project)
+        {
             project.Member.CreateReinforcement();
             bool built, inPlace, handling;
             project.BuildModel(out built);
