@@ -46,6 +46,7 @@ namespace Renledex.Core.Members
             output.CreateErectionResults(project);
             output.CreateServiceResults(project);
             output.CreateServiceCombinationResults(project);
+            output.CreateLoadCaseResults(project);
             output.CreateLoadCombinationResults(project);
 
             // Critical sections and reactions come last, after all combination results exist.

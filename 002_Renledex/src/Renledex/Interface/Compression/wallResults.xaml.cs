@@ -699,6 +699,7 @@ namespace Renledex.Interface.Compression
             erectionResults.Update(project);
             serviceSummary.Update(project);
             UpdateServieCombinations(project);
+            UpdateLoadCases(project);
             strengthSummary.Update(project);
             UpdateLoadCombinations(project);
             itemsRestraintLoads.ItemsSource = project.Member.Output.RestraintLoads;
@@ -965,6 +966,21 @@ namespace Renledex.Interface.Compression
                 stkServiceCombos.Children.Add(sp);
             }
         }
+        /// <summary>
+        /// One unfactored load case page a case, headed with its number and name.
+        /// </summary>
+        private void UpdateLoadCases(Renledex.Core.Project.CompressionProject project)
+        {
+            stkLoadCases.Children.Clear();
+            foreach (var prop in project.Member.Output.UnfactoredResults)
+            {
+                StackPanel sp = new StackPanel { Margin = new Thickness(12, 0, 0, 0) };
+                sp.Children.Add(new TextBlock { Text = string.Format("{0} Load Case {1}", prop.ID, prop.LoadCase), FontWeight = FontWeights.SemiBold });
+                sp.Children.Add(new LoadCaseResult { Properties = prop });
+                stkLoadCases.Children.Add(sp);
+            }
+        }
+
         /// <summary>
         /// Each combination becomes a StackPanel whose child 0 is the header and child 1 the result
         /// control. UpdateAdditionalSections and UpdateAdditionalSectionParameters cast Children[1]
