@@ -24,13 +24,15 @@ namespace CallaDor
         {
             PresentationTraceSources.DataBindingSource.Listeners.Add(new DebugTraceListener());
 
-            string licenseInfoPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "Renledex Software", "CallaDor", "LicenseInfo.txt");
-            if (!File.Exists(licenseInfoPath))
-                new winDRMType().ShowDialog();
-
+            // The help window comes first: as the one window left open, it keeps the program
+            // running when the first-run dialog closes.
             string manualPath = Path.Combine(Path.GetTempPath(), "CallaDor User Manual.pdf");
             File.WriteAllBytes(manualPath, CallaDor.Properties.Resources.CallaDor_User_Manual);
             helpWin = new winHelpDocumentation(manualPath);
+
+            string licenseInfoPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "Renledex Software", "CallaDor", "LicenseInfo.txt");
+            if (!File.Exists(licenseInfoPath))
+                new winDRMType().ShowDialog();
 
             new winStartUp().Show();
         }

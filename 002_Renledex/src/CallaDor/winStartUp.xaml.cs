@@ -83,7 +83,20 @@ namespace CallaDor
         {
             Application.Current.MainWindow = window;
             window.Show();
+            openedMainWindow = true;
             Close();
+        }
+
+        private bool openedMainWindow;
+
+        /// <summary>
+        /// Closed without a main window, the hidden help window must not keep the program running.
+        /// </summary>
+        protected override void OnClosed(System.EventArgs e)
+        {
+            base.OnClosed(e);
+            if (!openedMainWindow)
+                App.helpWin.CloseWindow();
         }
     }
 }
