@@ -99,5 +99,16 @@ namespace CallaDor.Tests
             vm.Email = "jane.doe@example.com";
             Assert.True(vm.TransmitReport.CanExecute(null));
         }
+
+        /// <summary>
+        /// The help window is opened on the manual the program ships in its resources.
+        /// </summary>
+        [Fact]
+        public void TheShippedManualIsAPdf()
+        {
+            var resources = new System.Resources.ResourceManager("CallaDor.Properties.Resources", typeof(CallaDor.MRUList).Assembly);
+            var manual = (byte[])resources.GetObject("CallaDor_User_Manual");
+            Assert.Equal("%PDF", System.Text.Encoding.ASCII.GetString(manual, 0, 4));
+        }
     }
 }
