@@ -973,8 +973,8 @@ namespace CallaDor
 
         private void CheckForUpdate(bool InformNoNew, bool InformNoAccess, bool AutoCheck)
         {
-            // path to xml version file on server
-            string xmlFile = "http://updates.example/SoftwareVersion.xml";
+            // path to xml version file on server, from the settings (the stand-in beside CallaDor.exe by default)
+            string xmlFile = Properties.Settings.Default.UpdateCheckAddress;
 
             // link to download most recent version
             string linkURL = "";
@@ -990,8 +990,8 @@ namespace CallaDor
 
             try
             {
-                // Create an instance of the text reader
-                textReader = new XmlTextReader(xmlFile);
+                // Create an instance of the text reader; a relative path is taken beside CallaDor.exe
+                textReader = new XmlTextReader(new Uri(new Uri(AppDomain.CurrentDomain.BaseDirectory), xmlFile).AbsoluteUri);
                 textReader.DtdProcessing = DtdProcessing.Ignore;
 
                 string curNode = "";

@@ -62,5 +62,14 @@ namespace CallaDor.Properties
             get { return (double)this["UpdateCheckDays"]; }
             set { this["UpdateCheckDays"] = value; }
         }
+
+        // The version file that Check for Updates reads; by default the stand-in beside CallaDor.exe.
+        [UserScopedSetting]
+        [DefaultSettingValue("SoftwareVersion.xml")]
+        public string UpdateCheckAddress
+        {
+            get { return (string)this["UpdateCheckAddress"]; }
+            set { this["UpdateCheckAddress"] = value; }
+        }
     }
 }
