@@ -66,6 +66,10 @@ namespace CallaDor
         private void InitializeCommands()
         {
             FitWidthCommand = new RelayCommand(FitWidth);
+
+            // The bar's Command binding has read the property during InitializeComponent.
+            if (PropertyChanged != null)
+                PropertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs("FitWidthCommand"));
         }
 
         #endregion // Commands
