@@ -618,7 +618,8 @@ namespace CallaDor
                 }
             }
 
-            if (clickedNew == false)
+            // A main window closed unshown (a failed open) leaves the help window to the start window.
+            if (clickedNew == false && IsLoaded)
             {                
                 App.helpWin.CloseWindow();
             }
