@@ -611,6 +611,7 @@ namespace CallaDor
                 {
                     case MessageBoxResult.Cancel:
                         e.Cancel = true;
+                        clickedNew = false;
                         return;
                     case MessageBoxResult.Yes:
                         this.btnSave_ItemClick(null,null);                        
@@ -631,10 +632,14 @@ namespace CallaDor
 
         private void btnNew_ItemClick(object sender, ItemClickEventArgs e)
         {
-            winStartUp winStartUp1 = new winStartUp();
-            winStartUp1.Show();
             clickedNew = true;
             this.Close();
+            // Cancel at the save prompt keeps this window, and no start window is opened.
+            if (clickedNew == true)
+            {
+                winStartUp winStartUp1 = new winStartUp();
+                winStartUp1.Show();
+            }
         }
 
         private void btnOpen_ItemClick(object sender, ItemClickEventArgs e)
