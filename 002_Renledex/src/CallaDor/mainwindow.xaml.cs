@@ -729,6 +729,9 @@ namespace CallaDor
                     ViewModel.AnalysisStatus = "Out Of Date:";
 
                     ViewModel.Project.NavigationVisibilityState = new Dictionary<int,bool>();
+
+                    // the tree's Results nodes point at the new results page
+                    UpdateDocumentOutline();
                 }
 
             }
