@@ -645,12 +645,12 @@ namespace CallaDor
         private void btnOpen_ItemClick(object sender, ItemClickEventArgs e)
         {
             OpenFileDialog openFileDialog1 = new OpenFileDialog();
-            openFileDialog1.Filter = "CallaDor File (.ewf)|*.ewf";
+            openFileDialog1.Filter = OpenFilter;
             bool? bResult = openFileDialog1.ShowDialog();
             if (bResult == true)
             {
                 bool failed = true;
-                if (openFileDialog1.FileName.EndsWith(".ewf") == true)
+                if (openFileDialog1.FileName.EndsWith(".ewf") == true || openFileDialog1.FileName.EndsWith(".eer") == true)
                 {
                     if (ViewModel.OpenProject(openFileDialog1.FileName) == true)
                     {
@@ -660,20 +660,7 @@ namespace CallaDor
 
                 if (openFileDialog1.FileName.EndsWith(".ecf") == true)
                 {
-                    try
-                    {
-                        FileStream fStream = new FileStream(openFileDialog1.FileName, FileMode.Open, FileAccess.Read);
-                        BinaryFormatter bFormatter = new BinaryFormatter();
-                        ExceptionData exceptionData = (ExceptionData)bFormatter.Deserialize(fStream);
-
-                        (exceptionData.data as CompressionProject).EstablishNotifyParents();
-                        ViewModel.Project = (exceptionData.data as CompressionProject);
-                        failed = false;
-                    }
-                    catch
-                    {
-                        failed = true;
-                    }
+                    failed = !OpenCrashFile(openFileDialog1.FileName);
                 }
 
                 if (failed == false)
@@ -736,6 +723,32 @@ namespace CallaDor
 
             }
 
+        }
+
+        /// <summary>
+        /// The files the open dialogs list: projects, crash files and saved error reports.
+        /// </summary>
+        public const string OpenFilter = "CallaDor File (.ewf)|*.ewf|CallaDor Crash File (.ecf)|*.ecf|Renledex Error Report (.eer)|*.eer";
+
+        /// <summary>
+        /// Takes the project kept in a crash file (.ecf).
+        /// </summary>
+        public bool OpenCrashFile(string fileName)
+        {
+            try
+            {
+                FileStream fStream = new FileStream(fileName, FileMode.Open, FileAccess.Read);
+                BinaryFormatter bFormatter = new BinaryFormatter();
+                ExceptionData exceptionData = (ExceptionData)bFormatter.Deserialize(fStream);
+
+                (exceptionData.data as CompressionProject).EstablishNotifyParents();
+                ViewModel.Project = (exceptionData.data as CompressionProject);
+                return true;
+            }
+            catch
+            {
+                return false;
+            }
         }
 
         private void btnSaveAs_ItemClick(object sender, ItemClickEventArgs e)

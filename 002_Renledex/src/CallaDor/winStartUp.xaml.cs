@@ -33,7 +33,7 @@ namespace CallaDor
 
         private void btnOpen_Click(object sender, RoutedEventArgs e)
         {
-            var dialog = new OpenFileDialog { Filter = "CallaDor File (.ewf)|*.ewf" };
+            var dialog = new OpenFileDialog { Filter = MainWindow.OpenFilter };
             if (dialog.ShowDialog() == true)
                 OpenProject(dialog.FileName);
         }
@@ -69,7 +69,8 @@ namespace CallaDor
         private void OpenProject(string fileName)
         {
             var window = new MainWindow();
-            if (!window.ViewModel.OpenProject(fileName))
+            bool opened = fileName.EndsWith(".ecf") ? window.OpenCrashFile(fileName) : window.ViewModel.OpenProject(fileName);
+            if (!opened)
             {
                 MessageBox.Show("The file could not be opened: " + fileName);
                 window.Close();
