@@ -66,6 +66,10 @@ namespace CallaDor
         private void InitializeCommands()
         {
             FitWidthCommand = new RelayCommand(FitWidth);
+
+            // The bar's Command binding has read the property during InitializeComponent.
+            if (PropertyChanged != null)
+                PropertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs("FitWidthCommand"));
         }
 
         #endregion // Commands
@@ -607,6 +611,7 @@ namespace CallaDor
                 {
                     case MessageBoxResult.Cancel:
                         e.Cancel = true;
+                        clickedNew = false;
                         return;
                     case MessageBoxResult.Yes:
                         this.btnSave_ItemClick(null,null);                        
@@ -614,7 +619,8 @@ namespace CallaDor
                 }
             }
 
-            if (clickedNew == false)
+            // A main window closed unshown (a failed open) leaves the help window to the start window.
+            if (clickedNew == false && IsLoaded)
             {                
                 App.helpWin.CloseWindow();
             }
@@ -626,21 +632,25 @@ namespace CallaDor
 
         private void btnNew_ItemClick(object sender, ItemClickEventArgs e)
         {
-            winStartUp winStartUp1 = new winStartUp();
-            winStartUp1.Show();
             clickedNew = true;
             this.Close();
+            // Cancel at the save prompt keeps this window, and no start window is opened.
+            if (clickedNew == true)
+            {
+                winStartUp winStartUp1 = new winStartUp();
+                winStartUp1.Show();
+            }
         }
 
         private void btnOpen_ItemClick(object sender, ItemClickEventArgs e)
         {
             OpenFileDialog openFileDialog1 = new OpenFileDialog();
-            openFileDialog1.Filter = "CallaDor File (.ewf)|*.ewf";
+            openFileDialog1.Filter = OpenFilter;
             bool? bResult = openFileDialog1.ShowDialog();
             if (bResult == true)
             {
                 bool failed = true;
-                if (openFileDialog1.FileName.EndsWith(".ewf") == true)
+                if (openFileDialog1.FileName.EndsWith(".ewf") == true || openFileDialog1.FileName.EndsWith(".eer") == true)
                 {
                     if (ViewModel.OpenProject(openFileDialog1.FileName) == true)
                     {
@@ -650,20 +660,7 @@ namespace CallaDor
 
                 if (openFileDialog1.FileName.EndsWith(".ecf") == true)
                 {
-                    try
-                    {
-                        FileStream fStream = new FileStream(openFileDialog1.FileName, FileMode.Open, FileAccess.Read);
-                        BinaryFormatter bFormatter = new BinaryFormatter();
-                        ExceptionData exceptionData = (ExceptionData)bFormatter.Deserialize(fStream);
-
-                        (exceptionData.data as CompressionProject).EstablishNotifyParents();
-                        ViewModel.Project = (exceptionData.data as CompressionProject);
-                        failed = false;
-                    }
-                    catch
-                    {
-                        failed = true;
-                    }
+                    failed = !OpenCrashFile(openFileDialog1.FileName);
                 }
 
                 if (failed == false)
@@ -719,10 +716,39 @@ namespace CallaDor
                     ViewModel.AnalysisStatus = "Out Of Date:";
 
                     ViewModel.Project.NavigationVisibilityState = new Dictionary<int,bool>();
+
+                    // the tree's Results nodes point at the new results page
+                    UpdateDocumentOutline();
                 }
 
             }
 
+        }
+
+        /// <summary>
+        /// The files the open dialogs list: projects, crash files and saved error reports.
+        /// </summary>
+        public const string OpenFilter = "CallaDor File (.ewf)|*.ewf|CallaDor Crash File (.ecf)|*.ecf|Renledex Error Report (.eer)|*.eer";
+
+        /// <summary>
+        /// Takes the project kept in a crash file (.ecf).
+        /// </summary>
+        public bool OpenCrashFile(string fileName)
+        {
+            try
+            {
+                FileStream fStream = new FileStream(fileName, FileMode.Open, FileAccess.Read);
+                BinaryFormatter bFormatter = new BinaryFormatter();
+                ExceptionData exceptionData = (ExceptionData)bFormatter.Deserialize(fStream);
+
+                (exceptionData.data as CompressionProject).EstablishNotifyParents();
+                ViewModel.Project = (exceptionData.data as CompressionProject);
+                return true;
+            }
+            catch
+            {
+                return false;
+            }
         }
 
         private void btnSaveAs_ItemClick(object sender, ItemClickEventArgs e)
