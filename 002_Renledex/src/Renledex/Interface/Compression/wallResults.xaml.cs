@@ -521,7 +521,7 @@ namespace Renledex.Interface.Compression
                                     TreeViewItem set = new TreeViewItem();
 
                                     NavigationNode np_3 = new NavigationNode();
-                                    var nd = loadc.DataContext as ServiceCombinationResultProperties;
+                                    var nd = loadc.Properties;
 
                                     np_3.Label = "Service Combination " + nd.LoadCase.ToString();
                                     np_3._ElementTab = UIHelpers.TryFindParent<TabItem>(this);
@@ -587,7 +587,7 @@ namespace Renledex.Interface.Compression
                                     TreeViewItem set = new TreeViewItem();
 
                                     NavigationNode np_5 = new NavigationNode();
-                                    var nd = loadc.DataContext as LoadCombinationResultProperties;
+                                    var nd = loadc.Properties;
 
                                     np_5.Label = "Strength Combination " + nd.LoadCase.ToString();
                                     np_5._ElementTab = UIHelpers.TryFindParent<TabItem>(this);
