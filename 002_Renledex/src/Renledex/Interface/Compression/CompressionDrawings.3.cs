@@ -20,9 +20,8 @@ namespace Renledex.Interface.Compression
             {
                 // Draw the true demensions of the wall
                 double scaling = memberCanvas.MaxHeight / memberCanvas.Width * c.Member.Height / c.Member.PanelWidth;
-                // A ratio of 1 or more leaves the stored scale as it was.
-                if (scaling < 1)
-                    c.Member.Output.HorizontalPanelDrawingScale = scaling;
+                // A ratio of 1 or more fits in true proportion and draws at scale 1.
+                c.Member.Output.HorizontalPanelDrawingScale = System.Math.Min(scaling, 1);
                 // With a scale of 0.5, a height of 8 is drawn as 16. That stretches the panel so
                 // the canvas height below comes out at MaxHeight: 400 * 4 / 16 = 100.
                 double panelLength = c.Member.Height / c.Member.Output.HorizontalPanelDrawingScale;

@@ -25,6 +25,29 @@ using Rect = System.Windows.Rect;
 
 namespace Renledex.Interface.Compression
 {
+    #region Converter
+
+    /// <summary>
+    /// Shows a check section's location, a fraction of the panel height (values[0]), in inches
+    /// for a height in feet (values[1]): 0.25 of 20 ft is 60 in. The Enter and LostFocus handlers
+    /// of the row write the typed location themselves, so nothing is written back here.
+    /// </summary>
+    public class SectionLocationConverter : IMultiValueConverter
+    {
+        public object Convert(object[] values, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            if (!(values[0] is double) || !(values[1] is double)) return string.Empty;
+            return ((double)values[0] * (double)values[1] * 12).ToString("0.##");
+        }
+
+        public object[] ConvertBack(object value, Type[] targetTypes, object parameter, System.Globalization.CultureInfo culture)
+        {
+            return new object[] { Binding.DoNothing, Binding.DoNothing };
+        }
+    }
+
+    #endregion
+
     /// <summary>
     /// Interaction logic for wallResults.xaml
     /// </summary>
@@ -205,6 +228,8 @@ namespace Renledex.Interface.Compression
             cvsPlanViewOnSide.MaxHeight = cvsPlanViewOnSideMaxHeight;
             List<DraggableControl> clickableObjects;
             CompressionDrawings.DrawExtentsFrontOnSide(ref cvsPlanViewOnSide, Project, out clickableObjects);
+            // The holder grows with the drawn plan: 10 above it, as Canvas.Top, and 25 below.
+            cvsSidePlanHolder.Height = cvsPlanViewOnSide.Height + 35;
             foreach (UIElement item in clickableObjects)
             {
                 // Cleared before attaching, so repeated redraws never stack move or release
