@@ -574,6 +574,8 @@ namespace Renledex.Interface.Compression
                     }
                 }
 
+                TreeViewItem loadCaseResults_TVI = CreateTreeViewItem("Load Case(s)", loadCaseResults, NavigationTypes.Static);
+
                 TreeViewItem loadCombinationSummary_TVI = CreateTreeViewItem("Strength Summary", loadCombinationSummary, NavigationTypes.Static); loadCombinationSummary_TVI.IsExpanded = true;
                 foreach (var child in loadCombinationSummary.Children)
                 {
@@ -652,6 +654,7 @@ namespace Renledex.Interface.Compression
                 item.Items.Add(erection_TVI);
                 item.Items.Add(serviceCombinationSummary_TVI);
                 item.Items.Add(serviceCombinationResults_TVI);
+                item.Items.Add(loadCaseResults_TVI);
                 item.Items.Add(loadCombinationSummary_TVI);
                 item.Items.Add(loadCombinationResults_TVI);
 
@@ -728,6 +731,8 @@ namespace Renledex.Interface.Compression
             strengthSummary.Update(project);
             UpdateLoadCombinations(project);
             itemsRestraintLoads.ItemsSource = project.Member.Output.RestraintLoads;
+            itemsLoadCombinations.ItemsSource = project.Member.Output.LoadCombinations;
+            itemsServiceCombinations.ItemsSource = project.Member.Output.ServiceCombinations;
         }
         private void UpdateAnalysisResults()
         {
