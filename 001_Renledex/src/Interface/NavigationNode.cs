@@ -13,11 +13,15 @@ namespace Renledex.Interface
         /// </summary>
         public System.Windows.Controls.TabItem _ElementTab; 
 
+        /// <summary>
+        /// The section the node stands for. It takes the node's Label, set first, as its
+        /// DocumentOutline bookmark, so the report viewer's outline lists the printed sections.
+        /// </summary>
         private FrameworkElement _Element;
         public FrameworkElement Element
         {
             get { return _Element; }
-            set { SetField(ref _Element, value); }
+            set { SetField(ref _Element, value); if (value != null) DocumentOutline.SetBookmark(value, Label); }
         }
         
         private NavigationTypes _NavigationType;
