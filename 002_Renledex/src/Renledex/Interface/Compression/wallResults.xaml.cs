@@ -1221,10 +1221,12 @@ namespace Renledex.Interface.Compression
                 default:
                     break;
             }
-            // Snaps to a 1/n grid of the plan directly, not via FindNearestResult. Example: Medium
-            // with a click at x 300 on a 775-wide plan gives 0.387 * 50 = 19.35, rounded to 19, so
-            // 0.38.
-            depth_in = (Math.Round((depth_in * item_width))) / item_width;
+            // Snaps to a 1/n grid of the plan, then to the analysis point there, as the drag and
+            // typed paths do: the result views find a section's results by exact location, and
+            // the points are stored as i * (1 / n), which is not always i / n (3 * 0.05 is not
+            // 0.15). Example: Medium with a click at x 300 on a 775-wide plan gives 0.387 * 50 =
+            // 19.35, rounded to 19, so 0.38.
+            depth_in = FindNearestResult((Math.Round((depth_in * item_width))) / item_width);
 
             // The current count is passed as the new section's index, so it equals the section's
             // position after Add.
