@@ -25,6 +25,29 @@ using Rect = System.Windows.Rect;
 
 namespace Renledex.Interface.Compression
 {
+    #region Converter
+
+    /// <summary>
+    /// Shows a check section's location, a fraction of the panel height (values[0]), in inches
+    /// for a height in feet (values[1]): 0.25 of 20 ft is 60 in. The Enter and LostFocus handlers
+    /// of the row write the typed location themselves, so nothing is written back here.
+    /// </summary>
+    public class SectionLocationConverter : IMultiValueConverter
+    {
+        public object Convert(object[] values, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            if (!(values[0] is double) || !(values[1] is double)) return string.Empty;
+            return ((double)values[0] * (double)values[1] * 12).ToString("0.##");
+        }
+
+        public object[] ConvertBack(object value, Type[] targetTypes, object parameter, System.Globalization.CultureInfo culture)
+        {
+            return new object[] { Binding.DoNothing, Binding.DoNothing };
+        }
+    }
+
+    #endregion
+
     /// <summary>
     /// Interaction logic for wallResults.xaml
     /// </summary>
@@ -205,6 +228,8 @@ namespace Renledex.Interface.Compression
             cvsPlanViewOnSide.MaxHeight = cvsPlanViewOnSideMaxHeight;
             List<DraggableControl> clickableObjects;
             CompressionDrawings.DrawExtentsFrontOnSide(ref cvsPlanViewOnSide, Project, out clickableObjects);
+            // The holder grows with the drawn plan: 10 above it, as Canvas.Top, and 25 below.
+            cvsSidePlanHolder.Height = cvsPlanViewOnSide.Height + 35;
             foreach (UIElement item in clickableObjects)
             {
                 // Cleared before attaching, so repeated redraws never stack move or release
@@ -521,7 +546,7 @@ namespace Renledex.Interface.Compression
                                     TreeViewItem set = new TreeViewItem();
 
                                     NavigationNode np_3 = new NavigationNode();
-                                    var nd = loadc.DataContext as ServiceCombinationResultProperties;
+                                    var nd = loadc.Properties;
 
                                     np_3.Label = "Service Combination " + nd.LoadCase.ToString();
                                     np_3._ElementTab = UIHelpers.TryFindParent<TabItem>(this);
@@ -548,6 +573,8 @@ namespace Renledex.Interface.Compression
                         }
                     }
                 }
+
+                TreeViewItem loadCaseResults_TVI = CreateTreeViewItem("Load Case(s)", loadCaseResults, NavigationTypes.Static);
 
                 TreeViewItem loadCombinationSummary_TVI = CreateTreeViewItem("Strength Summary", loadCombinationSummary, NavigationTypes.Static); loadCombinationSummary_TVI.IsExpanded = true;
                 foreach (var child in loadCombinationSummary.Children)
@@ -587,7 +614,7 @@ namespace Renledex.Interface.Compression
                                     TreeViewItem set = new TreeViewItem();
 
                                     NavigationNode np_5 = new NavigationNode();
-                                    var nd = loadc.DataContext as LoadCombinationResultProperties;
+                                    var nd = loadc.Properties;
 
                                     np_5.Label = "Strength Combination " + nd.LoadCase.ToString();
                                     np_5._ElementTab = UIHelpers.TryFindParent<TabItem>(this);
@@ -627,6 +654,7 @@ namespace Renledex.Interface.Compression
                 item.Items.Add(erection_TVI);
                 item.Items.Add(serviceCombinationSummary_TVI);
                 item.Items.Add(serviceCombinationResults_TVI);
+                item.Items.Add(loadCaseResults_TVI);
                 item.Items.Add(loadCombinationSummary_TVI);
                 item.Items.Add(loadCombinationResults_TVI);
 
@@ -703,6 +731,8 @@ namespace Renledex.Interface.Compression
             strengthSummary.Update(project);
             UpdateLoadCombinations(project);
             itemsRestraintLoads.ItemsSource = project.Member.Output.RestraintLoads;
+            itemsLoadCombinations.ItemsSource = project.Member.Output.LoadCombinations;
+            itemsServiceCombinations.ItemsSource = project.Member.Output.ServiceCombinations;
         }
         private void UpdateAnalysisResults()
         {
@@ -1191,10 +1221,12 @@ namespace Renledex.Interface.Compression
                 default:
                     break;
             }
-            // Snaps to a 1/n grid of the plan directly, not via FindNearestResult. Example: Medium
-            // with a click at x 300 on a 775-wide plan gives 0.387 * 50 = 19.35, rounded to 19, so
-            // 0.38.
-            depth_in = (Math.Round((depth_in * item_width))) / item_width;
+            // Snaps to a 1/n grid of the plan, then to the analysis point there, as the drag and
+            // typed paths do: the result views find a section's results by exact location, and
+            // the points are stored as i * (1 / n), which is not always i / n (3 * 0.05 is not
+            // 0.15). Example: Medium with a click at x 300 on a 775-wide plan gives 0.387 * 50 =
+            // 19.35, rounded to 19, so 0.38.
+            depth_in = FindNearestResult((Math.Round((depth_in * item_width))) / item_width);
 
             // The current count is passed as the new section's index, so it equals the section's
             // position after Add.
