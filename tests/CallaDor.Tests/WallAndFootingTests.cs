@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Renledex.Core.Members;
 using Renledex.Core.Project;
@@ -63,6 +64,24 @@ namespace CallaDor.Tests
             Assert.True(p.RemoveCombinationCommand.CanExecute(null));
             p.RemoveCombinationCommand.Execute(null);
             Assert.Same(first, p.Member.LoadCombinations.Collection.Single());
+        }
+
+        [Fact]
+        public void RetainingWallCommandsRaiseAChangeForTheSketches()
+        {
+            // The panel redraws on each change the project raises; adding or removing a slab bar,
+            // a stem bar or a surcharge load must raise one.
+            var p = new RetainingWallProject();
+            var changes = new List<string>();
+            p.PropertyChanged += (s, e) => changes.Add(e.PropertyName);
+            p.AddSlabReinfCommand.Execute(null);
+            p.AddStemReinfCommand.Execute(null);
+            p.AddSurchargeLoadCommand.Execute(null);
+            Assert.Equal(new[] { "RetainingWall.SlabReinforcement", "RetainingWall.StemReinforcement",
+                "RetainingWall.SurchargeLoadEntities" }, changes);
+            changes.Clear();
+            p.RemoveSurchargeLoadCommand.Execute(null);
+            Assert.Contains("RetainingWall.SurchargeLoadEntities", changes);
         }
 
         [Fact]

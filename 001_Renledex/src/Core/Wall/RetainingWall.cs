@@ -127,7 +127,7 @@ namespace Renledex.Core.Wall
 
         /// <summary>
         /// Same subscribe and unsubscribe pattern as the steel collection, without labelling; only
-        /// Add and Remove are handled.
+        /// Add and Remove are handled. Every change of the list is raised as a change on the wall.
         /// </summary>
         void slabReinforcement_CollectionChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
         {
@@ -143,6 +143,7 @@ namespace Renledex.Core.Wall
                     foreach (RetainingWallReinforcement item in e.OldItems)
                         item.PropertyChanged -= slabReinforcement_PropertyChanged;
             }
+            base.NotifyPropertyChanged("SlabReinforcement");
         }
         void slabReinforcement_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
@@ -172,6 +173,7 @@ namespace Renledex.Core.Wall
                     foreach (RetainingWallReinforcement item in e.OldItems)
                         item.PropertyChanged -= stemReinforcement_PropertyChanged;
             }
+            base.NotifyPropertyChanged("StemReinforcement");
         }
         void stemReinforcement_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
@@ -332,6 +334,7 @@ namespace Renledex.Core.Wall
                         item.PropertyChanged -= surchargeLoadEntities_PropertyChanged;
 
             }
+            base.NotifyPropertyChanged("SurchargeLoadEntities");
         }
         void surchargeLoadEntities_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         { base.NotifyPropertyChanged("SurchargeLoadEntities"); }

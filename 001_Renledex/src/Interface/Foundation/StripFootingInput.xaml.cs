@@ -77,6 +77,7 @@ namespace Renledex.Interface.Foundation
             // to let observers know that something inside Project object changed
             if (PropertyChanged != null)
                 PropertyChanged(this, new PropertyChangedEventArgs(String.Format("Project.{0}", e.PropertyName)));
+            this.RedrawDrawings();
         }
 
         private void Canvas_SizeChanged(object sender, SizeChangedEventArgs e)
