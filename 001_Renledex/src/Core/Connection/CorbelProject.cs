@@ -6,8 +6,8 @@ using StrutAndTie = Renledex.Analysis.Connection.CorbelAnalysis.StrutAndTie;
 namespace Renledex.Core.Connection
 {
     /// <summary>
-    /// A corbel with its strut-and-tie analysis. Changes inside the corbel are raised as
-    /// "Corbel.{name}".
+    /// A corbel with its strut-and-tie analysis. A change inside the corbel runs a new analysis,
+    /// then is raised as "Corbel.{name}".
     /// </summary>
     [Serializable]
     public class CorbelProject : StaticEntity
@@ -35,6 +35,9 @@ namespace Renledex.Core.Connection
 
         private void corbel_PropertyChanged(Object sender, PropertyChangedEventArgs e)
         {
+            var analysis = new StrutAndTie();
+            analysis.RunAnalysis(this);
+            Analysis = analysis;
             NotifyPropertyChanged(String.Format("Corbel.{0}", e.PropertyName));
         }
 

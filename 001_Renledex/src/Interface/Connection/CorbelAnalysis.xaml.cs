@@ -36,6 +36,18 @@ namespace Renledex.Interface.Connection
         {
             if (PropertyChanged != null)
                 PropertyChanged(this, new PropertyChangedEventArgs(string.Format("Project.{0}", e.PropertyName)));
+            RedrawDrawings();
+        }
+
+        /// <summary>
+        /// The strut-and-tie model is drawn again from the project's analysis. The canvas has a set
+        /// size, so it can be drawn before layout; it is null while the constructor sets Project.
+        /// </summary>
+        private void RedrawDrawings()
+        {
+            if (cvsModelDrawing == null || Project == null)
+                return;
+            CorbelDrawings.DrawMembers(ref cvsModelDrawing, Project);
         }
 
         public Canvas ModelCanvas { get { return cvsModelDrawing; } }
@@ -81,6 +93,7 @@ namespace Renledex.Interface.Connection
             // Project is set before InitializeComponent, so its change hook is in place before the
             // named controls exist.
             Project = p; InitializeComponent();
+            RedrawDrawings();
         }
 
         public event PropertyChangedEventHandler PropertyChanged;

@@ -58,6 +58,20 @@ namespace Renledex.Interface.Connection
             // "Project.Width", so bindings on nested paths refresh.
             if (PropertyChanged != null)
                 PropertyChanged(this, new PropertyChangedEventArgs(String.Format("Project.{0}", e.PropertyName)));
+            RedrawDrawings();
+        }
+
+        /// <summary>
+        /// The schematic and the model are drawn again from the project. The canvases have a set
+        /// size, so they can be drawn before layout; they are null while the constructor sets
+        /// Project.
+        /// </summary>
+        private void RedrawDrawings()
+        {
+            if (cvsSchematicDrawing == null || Project == null)
+                return;
+            CorbelDrawings.DrawSchematic(ref cvsSchematicDrawing, Project);
+            CorbelDrawings.DrawNodalZones(ref cvsModelDrawing, Project);
         }
 
         /// <summary>
@@ -79,6 +93,7 @@ namespace Renledex.Interface.Connection
             this.Project = p;
 
             this.InitializeComponent();
+            RedrawDrawings();
         }
         #endregion
 
