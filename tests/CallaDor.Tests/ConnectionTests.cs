@@ -39,6 +39,34 @@ namespace CallaDor.Tests
         }
 
         /// <summary>
+        /// The default corbel (Length 12, Height 24, b 12, ColumnDepth 13.5, cover 2, load 6 from
+        /// the outer face, f'c 5000, 3 #8 of 0.79 and 3 stirrups of 0.2, fy 60000) under a new Vu
+        /// of 50000 with Nu = 0.2 Vu = 10000, run anew by the change:
+        ///   load node x = 6 − 2 × 10000 / 50000 = 5.6; lever l = 25.5 − 5.6 = 19.9, d = 22;
+        ///   30600 (13.5 ws − ws²/2) = 10000 × 22 + 50000 × 19.9 gives ws = 3.35908, bearing
+        ///   node x = 12 + ws/2 = 13.67954; top tie T = 10000 + 50000 (13.67954 − 5.6)/22 = 28362.6
+        ///   ties: top 3 × 0.79 × 0.75 × 60000 = 106650, bottom 2 × 0.6 × 0.75 × 60000 = 54000
+        ///   (force 10000); struts 82125 and 87514, each over the bottom tie's 10000;
+        ///   the top tie governs: Pc = 50000 × 106650 / 28362.6 = 188012
+        /// </summary>
+        [Fact]
+        public void CorbelChangeRunsTheStrutAndTieAnalysis()
+        {
+            var project = new CorbelProject();
+            project.Corbel.Vu = 50000;
+            var analysis = project.Analysis;
+
+            Assert.Equal(50000, analysis.Vu, 6);
+            Assert.Equal(10000, analysis.Nu, 6);
+            Assert.Contains(analysis.TopTie, analysis.Members);
+            Assert.Contains(analysis.BottomTie, analysis.Members);
+            Assert.Equal(106650, analysis.TopTie.Capacity, 6);
+            Assert.Equal(54000, analysis.BottomTie.Capacity, 6);
+            Assert.Equal(28362.6, analysis.TopTie.BarForce, 1);
+            Assert.Equal(188012, analysis.Pc, 0);
+        }
+
+        /// <summary>
         /// The default connection (kip, in, ksi) with its default factors (φ tension 0.9, shear
         /// 0.75, flexure 0.9, weld 0.75); the right stud plate is given 2 x 2 studs.
         ///   jumper plate 10 x 4 x 0.25, A36 (Fy 36), section 4 x 0.25 = 1.0 in²:

@@ -199,7 +199,8 @@ namespace Renledex.Analysis.Connection.CorbelAnalysis
                 var tempMember = Members[loop];
                 // A member becomes a Strut when its force is negative (compression) and a Tie
                 // otherwise. A zero force counts as a tie. Members that are already a Tie under
-                // compression, or already a Strut under tension, keep their type.
+                // compression, or already a Strut under tension, keep their type, and a Tie under
+                // tension stays the same object, so TopTie and BottomTie remain in Members.
                 if (tempMember.BarForce < 0)
                 {
                     if (!(tempMember is Tie))
@@ -215,7 +216,7 @@ namespace Renledex.Analysis.Connection.CorbelAnalysis
                 }
                 else
                 {
-                    if (!(tempMember is Strut))
+                    if (!(tempMember is Strut) && !(tempMember is Tie))
                     {
                         var tie = new Tie();
                         tie.jEnd = tempMember.jEnd;
@@ -243,10 +244,13 @@ namespace Renledex.Analysis.Connection.CorbelAnalysis
 
             // The vertical load is forced negative, so it always acts downward whatever sign Vu
             // has. The horizontal load is a NuPercent fraction of it, so it shares that sign. For
-            // example, Vu = 50 and NuPercent = 0.2 give fy = −50 and fX = −10.
+            // example, Vu = 50 and NuPercent = 0.2 give fy = −50 and fX = −10; the analysis keeps
+            // their sizes, Vu 50 and Nu 10, and Pc scales Vu.
             var fy = -obj.Corbel.Vu.Abs();
 
             var fX = fy * obj.Corbel.NuPercent;
+            Vu = -fy;
+            Nu = -fX;
             // The top node must be placed before the strut solve, because
             // SetCompressionStrutLocation reads Verticies[0].X as its load location.
             SetTopNodeLocations(fX, fy, obj.Corbel.TopCover, obj.Corbel.Length - obj.Corbel.LoadLocation);
