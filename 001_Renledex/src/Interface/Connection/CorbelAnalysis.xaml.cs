@@ -40,14 +40,18 @@ namespace Renledex.Interface.Connection
         }
 
         /// <summary>
-        /// The strut-and-tie model is drawn again from the project's analysis. The canvas has a set
-        /// size, so it can be drawn before layout; it is null while the constructor sets Project.
+        /// The strut-and-tie model is drawn again from the project's analysis, and the ACI 11.8
+        /// check is run anew for the same corbel. The canvas has a set size, so it can be drawn
+        /// before layout; it is null while the constructor sets Project.
         /// </summary>
         private void RedrawDrawings()
         {
             if (cvsModelDrawing == null || Project == null)
                 return;
             CorbelDrawings.DrawMembers(ref cvsModelDrawing, Project);
+            var check = new Analysis.Connection.CorbelAnalysis.ACI_Section11_8();
+            check.RunAnalysis(Project);
+            aciResults.DataContext = check;
         }
 
         public Canvas ModelCanvas { get { return cvsModelDrawing; } }
