@@ -46,8 +46,9 @@ namespace CallaDor.Tests
         ///   30600 (13.5 ws − ws²/2) = 10000 × 22 + 50000 × 19.9 gives ws = 3.35908, bearing
         ///   node x = 12 + ws/2 = 13.67954; top tie T = 10000 + 50000 (13.67954 − 5.6)/22 = 28362.6
         ///   ties: top 3 × 0.79 × 0.75 × 60000 = 106650, bottom 2 × 0.6 × 0.75 × 60000 = 54000
-        ///   (force 10000); struts 82125 and 87514, each over the bottom tie's 10000;
-        ///   the top tie governs: Pc = 50000 × 106650 / 28362.6 = 188012
+        ///   (force 10000); struts 82125 and 87514 over their own forces, 50000 × 23.4367 / 22
+        ///   = 53265.2 and 28362.6 × 24.9745 / 11.82046 = 59924.9 (ratios 1.5418 and 1.4604);
+        ///   the second strut governs: Pc = 50000 × 1.46039 = 73019.5
         /// </summary>
         [Fact]
         public void CorbelChangeRunsTheStrutAndTieAnalysis()
@@ -63,7 +64,7 @@ namespace CallaDor.Tests
             Assert.Equal(106650, analysis.TopTie.Capacity, 6);
             Assert.Equal(54000, analysis.BottomTie.Capacity, 6);
             Assert.Equal(28362.6, analysis.TopTie.BarForce, 1);
-            Assert.Equal(188012, analysis.Pc, 0);
+            Assert.Equal(73019.5, analysis.Pc, 0);
         }
 
         /// <summary>

@@ -294,7 +294,8 @@ namespace Renledex.Analysis.Connection.CorbelAnalysis
         {
             var minRatio = Double.PositiveInfinity;
             // The governing capacity is the smallest capacity-to-force ratio, and Pc scales Vu by
-            // it. A zero bar force gives an infinite or NaN ratio.
+            // it; a strut's force is a compression, so its size is taken. A zero bar force gives
+            // an infinite or NaN ratio.
             var ratio = TopTie.Capacity / TopTie.BarForce;
             minRatio = minRatio.Min(ratio);
 
@@ -303,7 +304,7 @@ namespace Renledex.Analysis.Connection.CorbelAnalysis
 
             foreach (var line in Struts)
             {
-                ratio = line.Capacity / BottomTie.BarForce;
+                ratio = line.Capacity / line.BarForce.Abs();
                 minRatio = minRatio.Min(ratio);
             }
 
