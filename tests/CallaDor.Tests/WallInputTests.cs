@@ -1,0 +1,64 @@
+using System;
+using System.Linq;
+using Renledex.Core.Geometry;
+using Renledex.Core.Members;
+using Renledex.Core.Project;
+using Xunit;
+
+namespace CallaDor.Tests
+{
+    /// <summary>
+    /// Inputs of the wall pages (design criteria, extents, structural model): each value the
+    /// page's editor writes reaches the analysis. The pages and their view models hold WPF types,
+    /// so the tests set the member as the editors' bindings do.
+    /// </summary>
+    public class WallInputTests
+    {
+        /// <summary>
+        /// A 20 ft panel pinned at its base and held laterally at its top: simply supported over
+        /// 240 in, so the moments of lateral loads do not depend on the section's stiffness.
+        /// </summary>
+        private static CompressionProject SimplySupportedPanel()
+        {
+            var project = new CompressionProject();
+            project.Member.FoundationConnection = CompressionMember.RestraintTypes.Pinned;
+            project.Member.Restraints[0].Location = new Point3D(20, 0, 0);
+            return project;
+        }
+
+        /// <summary>Mid-height moment of the H_Max load case (exterior soil and its surcharge).</summary>
+        private static double MidHeightSoilMoment(CompressionProject project)
+        {
+            WallAnalysisTests.Analyse(project);
+            return project.Member.StructuralMember.loadCaseResults[ACI318_14_LoadTypes.H_Max].GetParametersAt(0.5).Forces.Mz.Value;
+        }
+
+        [Fact]
+        public void ConcreteStrengthEnteredOnTheCriteriaPageReachesTheDesign()
+        {
+            // f'c = 6000 psi: beta1 = 0.85 - 0.05 (6000 - 4000) / 1000 = 0.75 (the default 5000 gives 0.80);
+            // Ec = 33 * 150^1.5 * sqrt(6000) = 4,695,994, rounded to 4,696,000 psi.
+            var project = new CompressionProject();
+            project.Member.ConcreteData.Fc = 6000;
+            Assert.Equal(4696000, project.Member.ConcreteData.ElasticModulus);
+            WallAnalysisTests.Analyse(project);
+            var results = project.Member.StructuralMember.factoredLoadResults.Values.SelectMany(r => r).ToList();
+            Assert.NotEmpty(results);
+            Assert.All(results, p => Assert.Equal(0.75, p.Beta1, 9));
+        }
+
+        [Fact]
+        public void SoilValuesEnteredOnTheCriteriaPageLoadTheWall()
+        {
+            // Exterior grade 10 ft, soil 100 pcf, K = 0.5, panel 6 ft wide: the pressure at the base is
+            // 10 * 100 * 0.5 = 500 psf, w0 = 500 * 6 / 12 = 250 lb/in, falling to 0 at 120 in.
+            // W = 250 * 120 / 2 = 15000 lb at 40 in above the base; the top reaction is
+            // 15000 * 40 / 240 = 2500 lb, and above the soil M = 2500 * 120 = 300000 lb-in at mid-height.
+            var project = SimplySupportedPanel();
+            project.Member.ExternalGrade = 10;
+            project.Member.SoilWeight = 100;
+            project.Member.CoeffLateralEarthPressure = 0.5;
+            Assert.Equal(300000, Math.Abs(MidHeightSoilMoment(project)), 1);
+        }
+    }
+}
