@@ -1,8 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Renledex.Core.Geometry;
 using Renledex.Core.Members;
 using Renledex.Core.Project;
+using Renledex.Core.Voids;
 using Xunit;
 
 namespace CallaDor.Tests
@@ -33,6 +35,18 @@ namespace CallaDor.Tests
             return project.Member.StructuralMember.loadCaseResults[ACI318_14_LoadTypes.H_Max].GetParametersAt(0.5).Forces.Mz.Value;
         }
 
+        /// <summary>
+        /// The names the project raises while the action runs: the pages redraw a sketch when the
+        /// name's part after "Member." is one they draw from.
+        /// </summary>
+        private static List<string> Raised(CompressionProject project, Action action)
+        {
+            var names = new List<string>();
+            project.PropertyChanged += (s, e) => names.Add(e.PropertyName);
+            action();
+            return names;
+        }
+
         [Fact]
         public void ConcreteStrengthEnteredOnTheCriteriaPageReachesTheDesign()
         {
@@ -59,6 +73,25 @@ namespace CallaDor.Tests
             project.Member.SoilWeight = 100;
             project.Member.CoeffLateralEarthPressure = 0.5;
             Assert.Equal(300000, Math.Abs(MidHeightSoilMoment(project)), 1);
+        }
+
+        [Fact]
+        public void VoidSizedInTheVoidsGridIsTakenOutOfTheSection()
+        {
+            // The void as Add Void makes it (one ellipse, 0 x 0), then sized in the grid's Width and
+            // Height columns: 4 in x 2 in, 3 in below the face. The solid 72 x 8 in section of
+            // 576 in^2 loses pi * 4 * 2 / 4 = 6.2832 in^2 (the 20-sided polygon is scaled up to
+            // the ellipse's area within 0.001 in^2), leaving 569.717 in^2.
+            var project = new CompressionProject();
+            var voidLocation = new VoidLocation { Designation = new VoidDesignation(), NoOfVoids = 1 };
+            project.Member.VoidLocations.Add(voidLocation);
+            Func<double> area = () => CompressionMember.CompressionMemberMethods.BuildSections(project.Member, SideLocation.Exterior)[0].iEnd.Area;
+            Assert.Equal(576, area(), 6);
+            // The voids sketch redraws on "VoidLocations".
+            Assert.Contains("Member.VoidLocations", Raised(project, () => voidLocation.Designation.Width = 4));
+            voidLocation.Designation.Height = 2;
+            voidLocation.Depth = 3;
+            Assert.Equal(576 - Math.PI * 2, area(), 2);
         }
     }
 }
