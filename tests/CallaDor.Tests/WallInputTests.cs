@@ -93,5 +93,22 @@ namespace CallaDor.Tests
             voidLocation.Depth = 3;
             Assert.Equal(576 - Math.PI * 2, area(), 2);
         }
+
+        [Fact]
+        public void RestraintMovedInTheRestraintsGridIsAnnouncedAndAnalysed()
+        {
+            // The grid's Location column moves the default restraint from 18 ft to 12 ft. With no
+            // foundation the 144 in below it is pinned-free, k = 2 in the program's table:
+            // kl/r = 2 * 144 / sqrt(3072 / 576) = 124.71 (the 96 in above: 83.1).
+            var project = new CompressionProject();
+            var restraint = project.Member.Restraints[0];
+            // The model and loading sketches redraw on "Restraints".
+            Assert.Contains("Member.Restraints", Raised(project, () => restraint.LocationX = 12));
+            Assert.Equal(12, restraint.Location.X);
+            project.Member.CreateReinforcement();
+            project.BuildModel(out bool built);
+            Assert.True(built);
+            Assert.Equal(124.71, project.KLR_Ratio(), 0.01);
+        }
     }
 }

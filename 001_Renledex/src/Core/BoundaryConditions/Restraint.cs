@@ -31,6 +31,17 @@ namespace Renledex.Core.BoundaryConditions
             set { this.SetField(ref location, value, location_PropertyChanged); }
         }
 
+        /// <summary>
+        /// The position along the panel (Location.X, ft from the base) that the restraints grid
+        /// edits. Setting it replaces Location, so the move is announced as a Location change.
+        /// </summary>
+        [DependsOn("Location")]
+        public double LocationX
+        {
+            get { return location.X; }
+            set { Location = new Point3D(value, location.Y, location.Z); }
+        }
+
         bool spring;
         public bool Spring
         {
