@@ -110,5 +110,34 @@ namespace CallaDor.Tests
             Assert.True(built);
             Assert.Equal(124.71, project.KLR_Ratio(), 0.01);
         }
+
+        [Fact]
+        public void SurchargeEnteredOnTheLoadsPageActsOverTheSoilDepth()
+        {
+            // The soil of the test above plus a 100 psf exterior surcharge: uniform
+            // 100 * 0.5 * 6 / 12 = 25 lb/in over the 120 in of soil, W = 3000 lb at 60 in, top
+            // reaction 3000 * 60 / 240 = 750 lb, M = 750 * 120 = 90000 lb-in more at mid-height.
+            var project = SimplySupportedPanel();
+            project.Member.ExternalGrade = 10;
+            project.Member.SoilWeight = 100;
+            project.Member.CoeffLateralEarthPressure = 0.5;
+            project.Member.ExternalSurcharge = 100;
+            Assert.Equal(390000, Math.Abs(MidHeightSoilMoment(project)), 1);
+        }
+
+        [Fact]
+        public void TemperaturesEnteredOnTheLoadsPageGiveTheThermalBow()
+        {
+            // Exterior 100 F, interior 60 F: gradient 40 F. Bow of the solid 8 in panel over 240 in:
+            // alpha dT L^2 / (8 h) = 6e-6 * 40 * 240^2 / (8 * 8) = 0.216 in.
+            var project = new CompressionProject();
+            project.Member.TempExterior = 100;
+            project.Member.TempInterior = 60;
+            project.Member.CreateReinforcement();
+            project.BuildModel(out bool built);
+            Assert.True(built);
+            Assert.Equal(40, project.Member.StructuralMember.TemperatureGradient);
+            Assert.Equal(0.216, project.Member.StructuralMember.ThermalBow(1), 6);
+        }
     }
 }
