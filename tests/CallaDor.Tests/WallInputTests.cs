@@ -139,5 +139,20 @@ namespace CallaDor.Tests
             Assert.Equal(40, project.Member.StructuralMember.TemperatureGradient);
             Assert.Equal(0.216, project.Member.StructuralMember.ThermalBow(1), 6);
         }
+
+        [Fact]
+        public void TwoLiftLoopsEnteredOnTheStrippingPanelGiveTheTwoPointPick()
+        {
+            // Two loops at the default 0.207 of 240 in: round(49.68) = 50 in and 190 in. Self weight
+            // x 1.4 = 70 lb/in, S = 768 in^3 (as in the four-point test). Over a loop
+            // M = -70 * 50^2 / 2 = -87500 lb-in; at mid-height M = 8400 * 70 - 70 * 120^2 / 2 = 84000.
+            var project = new CompressionProject();
+            project.Member.NoOfLiftLoops = 2;
+            Assert.Equal(new[] { 50.0, 190.0 }, project.Member.LiftPoints.Select(p => p.Value));
+            var results = WallAnalysisTests.Analyse(project).Member.StrippingResults;
+            Func<double, DesignParameters> at = x => results.First(r => Math.Abs(r.Location * 240 - x) < 1e-6);
+            Assert.Equal(-87500 / 768.0, at(50).TopStress.Value, 3);
+            Assert.Equal(84000 / 768.0, at(120).TopStress.Value, 3);
+        }
     }
 }
