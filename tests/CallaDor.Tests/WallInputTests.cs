@@ -4,6 +4,7 @@ using System.Linq;
 using Renledex.Core.Geometry;
 using Renledex.Core.Members;
 using Renledex.Core.Project;
+using Renledex.Core.Reinforcement;
 using Renledex.Core.Voids;
 using Xunit;
 
@@ -153,6 +154,22 @@ namespace CallaDor.Tests
             Func<double, DesignParameters> at = x => results.First(r => Math.Abs(r.Location * 240 - x) < 1e-6);
             Assert.Equal(-87500 / 768.0, at(50).TopStress.Value, 3);
             Assert.Equal(84000 / 768.0, at(120).TopStress.Value, 3);
+        }
+
+        [Fact]
+        public void ClearEmptiesTheStrandsAndMeshTheAnalysisReads()
+        {
+            // The Clear commands clear the grids' lists; the member rebuilds the located strands and
+            // wires it hands to the analysis on that Reset as on any other change.
+            var member = new CompressionProject().Member;
+            member.StrandGridReinforcement.Add(new StrandReinforcement(member));
+            member.MeshGridReinforcement.Add(new MeshSheetReinforcement { CrossWireSize = 4, CrossWireSpacing = 4, LineWireSize = 4, LineWireSpacing = 4 });
+            Assert.NotEmpty(member.StrandReinforcement);
+            Assert.NotEmpty(member.MeshReinforcement);
+            member.StrandGridReinforcement.Clear();
+            member.MeshGridReinforcement.Clear();
+            Assert.Empty(member.StrandReinforcement);
+            Assert.Empty(member.MeshReinforcement);
         }
     }
 }

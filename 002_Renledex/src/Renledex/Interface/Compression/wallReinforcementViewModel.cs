@@ -26,6 +26,8 @@ namespace Renledex.Interface.Compression {
         public ICommand AddMinimumMesh { get; set; }
         public ICommand AddMinimumPrestress { get; set; }
         public ICommand AddStrandReinf { get; set; }
+        public ICommand ClearMeshReinf { get; set; }
+        public ICommand ClearStrandReinf { get; set; }
 
         public ICommand RemoveMeshReinf { get; set; }
         public ICommand RemoveMildReinf { get; set; }
@@ -37,6 +39,8 @@ namespace Renledex.Interface.Compression {
             AddStrandReinf = new RelayCommand(AddStrandReinfExecute, StrandCanBeAdded);
             AddMinimumMesh = new RelayCommand<DataGrid>(AddMinimumMeshExecute, g => Project != null);
             AddMinimumPrestress = new RelayCommand<DataGrid>(AddMinimumPretressExecute, g => Project != null);
+            ClearMeshReinf = new RelayCommand(ClearMeshReinfExecute, () => Project != null);
+            ClearStrandReinf = new RelayCommand(ClearStrandReinfExecute, () => Project != null);
             RemoveMeshReinf = new RelayCommand<DataGrid>(RemoveMeshReinfExecute, MeshReinfSelected);
             RemoveMildReinf = new RelayCommand<DataGrid>(RemoveMildReinfExecute, MildReinfSelected);
             RemoveStrandReinf = new RelayCommand<DataGrid>(RemoveStrandReinfExecute, StrandReinfSelected);
@@ -345,6 +349,12 @@ namespace Renledex.Interface.Compression {
 
             mbr.StrandGridReinforcement.Add(new StrandReinforcement(Project.Member) { Area = pMat[MinW, 0], Diameter = pMat[MinW, 1], LengthDebondingBot = 0, LengthDebondingTop = 0, PullPercent = 0.75, Depth = EndsH, NoOfStrands = NumStrands });
             mbr.StrandGridReinforcement.Add(new StrandReinforcement(Project.Member) { Area = pMat[MinW, 0], Diameter = pMat[MinW, 1], LengthDebondingBot = 0, LengthDebondingTop = 0, PullPercent = 0.75, Depth = EndsV, NoOfStrands = NumStrands });
+        }
+        public void ClearMeshReinfExecute() {
+            Project.Member.MeshGridReinforcement.Clear();
+        }
+        public void ClearStrandReinfExecute() {
+            Project.Member.StrandGridReinforcement.Clear();
         }
         public void AddStrandReinfExecute() {
             StrandReinforcement newStrandReinf = new StrandReinforcement(Project.Member);
