@@ -323,8 +323,8 @@ namespace Renledex.Interface.Compression
         }
 
         /// <summary>
-        /// Returns true whenever a file was chosen, even if it could not be opened; then proj and
-        /// sec are both null. Callers must check sec and not only the return value.
+        /// Returns true only when a file was chosen and opened; a file that could not be opened is
+        /// refused like a cancelled dialog, with proj and sec null.
         /// </summary>
         public static bool PanelFromDisk(out CompressionProject proj, out StructuralSegment sec)
         {
@@ -346,7 +346,7 @@ namespace Renledex.Interface.Compression
                     sec.Label = proj.Label;
                 }
 
-                return true;
+                return proj != null;
             }
             else
             {
