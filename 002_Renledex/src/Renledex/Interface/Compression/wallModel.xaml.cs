@@ -366,6 +366,7 @@ namespace Renledex.Interface.Compression
                 first == "ExternalGrade" ||
                 first == "InternalFF" ||
                 first == "CoeffLateralEarthPressure" ||
+                first == "SoilWeight" ||
                 first == "")
             {
                 return true;
