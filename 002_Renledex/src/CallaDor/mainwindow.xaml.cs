@@ -1445,6 +1445,9 @@ namespace CallaDor
 
         public void FitWidth()
         {
+            // The 3D view's tab holds no page to fit.
+            if (!(tabControl1.SelectedContent is ScrollViewer)) { return; }
+
             double availableWidth = (tabControl1.SelectedContent as ScrollViewer).ActualWidth - 20;
             double contentWidth = ((tabControl1.SelectedContent as ScrollViewer).Content as FrameworkElement).ActualWidth;
             contentWidth = Math.Max(contentWidth, 816);
