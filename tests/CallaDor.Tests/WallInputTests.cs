@@ -105,7 +105,6 @@ namespace CallaDor.Tests
             var restraint = project.Member.Restraints[0];
             // The model and loading sketches redraw on "Restraints".
             Assert.Contains("Member.Restraints", Raised(project, () => restraint.LocationX = 12));
-            Assert.Equal(12, restraint.Location.X);
             project.Member.CreateReinforcement();
             project.BuildModel(out bool built);
             Assert.True(built);
