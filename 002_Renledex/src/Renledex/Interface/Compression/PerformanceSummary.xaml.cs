@@ -62,6 +62,8 @@ namespace Renledex.Interface.Compression
         {
             cvsPMDiagram.Children.Clear();
             DrawPMDiagram();
+            cvsAnalysisResults.Children.Clear();
+            DrawDeflectionEnvelope(ref cvsAnalysisResults, printing);
             cvsAnalysisResults_Moment.Children.Clear();
             DrawMomentEnvelope(ref cvsAnalysisResults_Moment, printing);
             cvsAnalysisResults_Compression.Children.Clear();
