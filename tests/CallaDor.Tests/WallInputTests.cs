@@ -63,7 +63,7 @@ namespace CallaDor.Tests
         }
 
         [Fact]
-        public void SoilValuesEnteredOnTheCriteriaPageLoadTheWall()
+        public void SoilAndSurchargeEnteredOnTheCriteriaAndLoadsPagesLoadTheWall()
         {
             // Exterior grade 10 ft, soil 100 pcf, K = 0.5, panel 6 ft wide: the pressure at the base is
             // 10 * 100 * 0.5 = 500 psf, w0 = 500 * 6 / 12 = 250 lb/in, falling to 0 at 120 in.
@@ -74,6 +74,12 @@ namespace CallaDor.Tests
             project.Member.SoilWeight = 100;
             project.Member.CoeffLateralEarthPressure = 0.5;
             Assert.Equal(300000, Math.Abs(MidHeightSoilMoment(project)), 1);
+
+            // A 100 psf exterior surcharge acts over the soil depth: uniform 100 * 0.5 * 6 / 12 =
+            // 25 lb/in over 120 in, W = 3000 lb at 60 in, top reaction 3000 * 60 / 240 = 750 lb,
+            // M = 750 * 120 = 90000 lb-in more at mid-height.
+            project.Member.ExternalSurcharge = 100;
+            Assert.Equal(390000, Math.Abs(MidHeightSoilMoment(project)), 1);
         }
 
         [Fact]
@@ -109,20 +115,6 @@ namespace CallaDor.Tests
             project.BuildModel(out bool built);
             Assert.True(built);
             Assert.Equal(124.71, project.KLR_Ratio(), 0.01);
-        }
-
-        [Fact]
-        public void SurchargeEnteredOnTheLoadsPageActsOverTheSoilDepth()
-        {
-            // The soil of the test above plus a 100 psf exterior surcharge: uniform
-            // 100 * 0.5 * 6 / 12 = 25 lb/in over the 120 in of soil, W = 3000 lb at 60 in, top
-            // reaction 3000 * 60 / 240 = 750 lb, M = 750 * 120 = 90000 lb-in more at mid-height.
-            var project = SimplySupportedPanel();
-            project.Member.ExternalGrade = 10;
-            project.Member.SoilWeight = 100;
-            project.Member.CoeffLateralEarthPressure = 0.5;
-            project.Member.ExternalSurcharge = 100;
-            Assert.Equal(390000, Math.Abs(MidHeightSoilMoment(project)), 1);
         }
 
         [Fact]
