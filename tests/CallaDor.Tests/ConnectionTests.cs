@@ -68,6 +68,24 @@ namespace CallaDor.Tests
         }
 
         /// <summary>
+        /// The default corbel (Vu 60000, Nu 12000) on a column 8 deep: load node x = 5.6, lever
+        /// l = 20 − 5.6 = 14.4, so the block must give 12000 × 22 + 60000 × 14.4 = 1128000, but
+        /// 30600 (8 ws − ws²/2) is at most 30600 × 32 = 979200 (ws = 8): no root. The analysis
+        /// ends without placing the bearing node (still at x = Length 12) and with Pc 0.
+        /// </summary>
+        [Fact]
+        public void CorbelLoadTheBlockCannotBalanceEndsWithNoCapacity()
+        {
+            var project = new CorbelProject();
+            project.Corbel.ColumnDepth = 8;
+            var analysis = project.Analysis;
+
+            Assert.Equal(60000, analysis.Vu, 6);
+            Assert.Equal(0, analysis.Pc);
+            Assert.Equal(12, analysis.Verticies[2].X, 6);
+        }
+
+        /// <summary>
         /// The default connection (kip, in, ksi) with its default factors (φ tension 0.9, shear
         /// 0.75, flexure 0.9, weld 0.75); the right stud plate is given 2 x 2 studs.
         ///   jumper plate 10 x 4 x 0.25, A36 (Fy 36), section 4 x 0.25 = 1.0 in²:

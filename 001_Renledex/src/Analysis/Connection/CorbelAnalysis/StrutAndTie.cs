@@ -254,7 +254,13 @@ namespace Renledex.Analysis.Connection.CorbelAnalysis
             // The top node must be placed before the strut solve, because
             // SetCompressionStrutLocation reads Verticies[0].X as its load location.
             SetTopNodeLocations(fX, fy, obj.Corbel.TopCover, obj.Corbel.Length - obj.Corbel.LoadLocation);
-            SetCompressionStrutLocation(fX, fy, obj, Verticies[0].X);
+            // A load the compression zone can't balance leaves the strut unplaced and no
+            // strut-and-tie capacity (Pc 0).
+            if (!SetCompressionStrutLocation(fX, fy, obj, Verticies[0].X))
+            {
+                Pc = 0;
+                return;
+            }
 
             this.AddLoad(0, 0, fX);
             this.AddLoad(0, 1, fy);
@@ -354,16 +360,20 @@ namespace Renledex.Analysis.Connection.CorbelAnalysis
         }
 
 
-        private void SetCompressionStrutLocation(double fx, double fy, Core.Connection.CorbelProject obj, double loadLocation)
+        private bool SetCompressionStrutLocation(double fx, double fy, Core.Connection.CorbelProject obj, double loadLocation)
         {
             var test = 4.9;
 
             // Newton-Raphson on the compression zone width ws, starting from 4.9 and stopping once
-            // the moment residual is within 0.001. The loop has no iteration cap, so it never ends
-            // if the residual does not converge. A zero derivative (ws equal to ColumnDepth) sends
-            // test to infinity or NaN.
-            while (CompressionStrutResidual(fx, fy, obj, test, loadLocation).Abs() > .001)
+            // the moment residual is within 0.001. When the residual has no root (the block can't
+            // balance the load) the steps never settle, so after 100 steps, or once a zero
+            // derivative (ws equal to ColumnDepth) has sent test to infinity or NaN, it returns
+            // false and places no node.
+            for (var iteration = 0; !(CompressionStrutResidual(fx, fy, obj, test, loadLocation).Abs() <= .001); iteration++)
             {
+                if (iteration == 100)
+                    return false;
+
                 var residual = CompressionStrutResidual(fx, fy, obj, test, loadLocation);
 
                 var derivative = CompressionStrutResidualDerivative(fx, fy, obj, test);
@@ -374,7 +384,7 @@ namespace Renledex.Analysis.Connection.CorbelAnalysis
             // corbel length. For example, Length 10 and ws 4 put the node at x = 12.
             Verticies[2].X = obj.Corbel.Length + (test /2);
 
-            return;
+            return true;
         }
 
 
