@@ -97,6 +97,7 @@ namespace CallaDor.Tests
             Assert.False(p.EditMildLongReinfCommand.CanExecute(null));
             Assert.False(p.EditMildTransReinfCommand.CanExecute(null));
             Assert.False(p.EditMeshSheetLocCommand.CanExecute(null));
+            Assert.False(p.EditMeshSheetDesigCommand.CanExecute(null));
 
             p.AddSteelMaterialCommand.Execute(null);
             p.AddMildLongReinfCommand.Execute(null);
@@ -111,6 +112,8 @@ namespace CallaDor.Tests
 
             // A mesh sheet location takes the first designation.
             p.AddMeshSheetDesigCommand.Execute(null);
+            p.Member.MeshSheetDesignations[0].Selected = true;
+            Assert.True(p.EditMeshSheetDesigCommand.CanExecute(null));
             p.AddMeshSheetLocCommand.Execute(null);
             Assert.Same(p.Member.MeshSheetDesignations[0], p.Member.MeshSheetLocations.Single().Designation);
             p.Member.MeshSheetLocations[0].Selected = true;

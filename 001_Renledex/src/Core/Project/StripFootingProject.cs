@@ -12,6 +12,7 @@ using Renledex.Core.Material;
 using Renledex.Core.Members;
 using Renledex.Core.Reinforcement;
 using AlreDor;
+using CallaDor;
 
 namespace Renledex.Core.Project
 {
@@ -57,6 +58,7 @@ namespace Renledex.Core.Project
 			this.RemoveMildTransReinfCommand = new RelayCommand(() => RemoveMildTransReinf(), CanRemoveMildTransReinf, "Please select Transverse Reinforcement to remove");
 			this.RemoveSteelMaterialCommand = new RelayCommand(() => RemoveSteelMaterial(), CanRemoveSteelMaterial, "Please select Steel Material(s) to remove");
 			// The edits read the first selected entry, so they take the same check as the removes.
+			this.EditMeshSheetDesigCommand = new RelayCommand(() => EditMeshSheetDesig(), CanRemoveMeshSheetDesig, "Please select Mesh Sheet Designation(s) to edit");
 			this.EditMeshSheetLocCommand = new RelayCommand(() => EditMeshSheetLoc(), CanRemoveMeshSheetLoc, "Please select Mesh Sheet Location(s) to edit");
 			this.EditMildLongReinfCommand = new RelayCommand(() => EditMildLongReinf(), CanRemoveMildLongReinf, "Please select Longitudinal Reinforcement to edit");
 			this.EditMildTransReinfCommand = new RelayCommand(() => EditMildTransReinf(), CanRemoveMildTransReinf, "Please select Transverse Reinforcement to edit");
@@ -252,6 +254,84 @@ namespace Renledex.Core.Project
 		public bool CanRemoveSteelMaterial()
 		{
 			return SelectedMildMaterials.Count() > 0;
+		}
+
+		public void EditMeshSheetDesig()
+		{
+			bool? nullable;
+			bool flag = true;
+			winMeshSheetDesigEdit _winMeshSheetDesigEdit = new winMeshSheetDesigEdit(SelectedMeshSheetDesig);
+			nullable = _winMeshSheetDesigEdit.ShowDialog();
+			bool? nullable1 = nullable;
+			if (!(nullable1.GetValueOrDefault() == flag & nullable1.HasValue))
+			{
+				return;
+			}
+			// The type goes first: its setter renames the sizes, and the dialog's sizes, already
+			// renamed there, then stand.
+			if (SelectedMeshSheetDesig.Count <= 1)
+			{
+				SelectedMeshSheetDesig[0].Label = _winMeshSheetDesigEdit.txtLabel.Text;
+				SelectedMeshSheetDesig[0].MeshType = (BarTypes)_winMeshSheetDesigEdit.cmbType.EditValue;
+				SelectedMeshSheetDesig[0].LineWireSize = (MildSizes)_winMeshSheetDesigEdit.cmbLineWireSize.EditValue;
+				SelectedMeshSheetDesig[0].LineWireCustomSize = ModifyStringsDoubles.ToString(SelectedMeshSheetDesig[0].LineWireCustomSize, _winMeshSheetDesigEdit.txtLineWireCustomSize.Text);
+				SelectedMeshSheetDesig[0].LineWireSpacing = ModifyStringsDoubles.ToString(SelectedMeshSheetDesig[0].LineWireSpacing, _winMeshSheetDesigEdit.txtLineWireSpacing.Text);
+				SelectedMeshSheetDesig[0].CrossWireSize = (MildSizes)_winMeshSheetDesigEdit.cmbCrossWireSize.EditValue;
+				SelectedMeshSheetDesig[0].CrossWireCustomSize = ModifyStringsDoubles.ToString(SelectedMeshSheetDesig[0].CrossWireCustomSize, _winMeshSheetDesigEdit.txtCrossWireCustomSize.Text);
+				SelectedMeshSheetDesig[0].CrossWireSpacing = ModifyStringsDoubles.ToString(SelectedMeshSheetDesig[0].CrossWireSpacing, _winMeshSheetDesigEdit.txtCrossWireSpacing.Text);
+				return;
+			}
+			// Several designations keep their own labels; each other field that was filled in is
+			// written to all of them.
+			if (_winMeshSheetDesigEdit.cmbType.Text != string.Empty)
+			{
+				foreach (MeshSheetDesignation meshSheetDesignation in SelectedMeshSheetDesig)
+				{
+					meshSheetDesignation.MeshType = (BarTypes)_winMeshSheetDesigEdit.cmbType.EditValue;
+				}
+			}
+			if (_winMeshSheetDesigEdit.cmbLineWireSize.Text != string.Empty)
+			{
+				foreach (MeshSheetDesignation meshSheetDesignation in SelectedMeshSheetDesig)
+				{
+					meshSheetDesignation.LineWireSize = (MildSizes)_winMeshSheetDesigEdit.cmbLineWireSize.EditValue;
+				}
+			}
+			if (_winMeshSheetDesigEdit.txtLineWireCustomSize.Text != string.Empty)
+			{
+				foreach (MeshSheetDesignation meshSheetDesignation in SelectedMeshSheetDesig)
+				{
+					meshSheetDesignation.LineWireCustomSize = ModifyStringsDoubles.ToString(meshSheetDesignation.LineWireCustomSize, _winMeshSheetDesigEdit.txtLineWireCustomSize.Text);
+				}
+			}
+			if (_winMeshSheetDesigEdit.txtLineWireSpacing.Text != string.Empty)
+			{
+				foreach (MeshSheetDesignation meshSheetDesignation in SelectedMeshSheetDesig)
+				{
+					meshSheetDesignation.LineWireSpacing = ModifyStringsDoubles.ToString(meshSheetDesignation.LineWireSpacing, _winMeshSheetDesigEdit.txtLineWireSpacing.Text);
+				}
+			}
+			if (_winMeshSheetDesigEdit.cmbCrossWireSize.Text != string.Empty)
+			{
+				foreach (MeshSheetDesignation meshSheetDesignation in SelectedMeshSheetDesig)
+				{
+					meshSheetDesignation.CrossWireSize = (MildSizes)_winMeshSheetDesigEdit.cmbCrossWireSize.EditValue;
+				}
+			}
+			if (_winMeshSheetDesigEdit.txtCrossWireCustomSize.Text != string.Empty)
+			{
+				foreach (MeshSheetDesignation meshSheetDesignation in SelectedMeshSheetDesig)
+				{
+					meshSheetDesignation.CrossWireCustomSize = ModifyStringsDoubles.ToString(meshSheetDesignation.CrossWireCustomSize, _winMeshSheetDesigEdit.txtCrossWireCustomSize.Text);
+				}
+			}
+			if (_winMeshSheetDesigEdit.txtCrossWireSpacing.Text != string.Empty)
+			{
+				foreach (MeshSheetDesignation meshSheetDesignation in SelectedMeshSheetDesig)
+				{
+					meshSheetDesignation.CrossWireSpacing = ModifyStringsDoubles.ToString(meshSheetDesignation.CrossWireSpacing, _winMeshSheetDesigEdit.txtCrossWireSpacing.Text);
+				}
+			}
 		}
 
 		public void EditMeshSheetLoc()

@@ -138,7 +138,8 @@ namespace Renledex.Interface.Foundation
                 DrawDimension(dimPoints, dimLine, dims, ref memberCanvas, dimExt);
             }
 
-            // Wall Location
+            // Wall Location, when there is a length to dimension
+            if (s.Member.WallLocation > 0)
             {
                 dimPoints.Clear();
                 dimPoints.Add(new Point2D(mapper.MapX(0), mapper.MapY(maxY) + 3));
