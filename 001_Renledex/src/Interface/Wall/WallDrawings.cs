@@ -2272,8 +2272,8 @@ namespace Renledex.Interface.Wall
                     else if (load.Type == WallSurchargeType.Uniform)
                     {
                         // A uniform back load spans from the fill intercept to the canvas's right
-                        // edge, taken from memberCanvas.Width rather than from the mapper.
-                        double spacing = memberCanvas.Width - canvasMapper.MapX(rightFillInterceptDist);
+                        // edge, taken from the canvas's laid-out width (its Width is not set).
+                        double spacing = memberCanvas.ActualWidth - canvasMapper.MapX(rightFillInterceptDist);
                         int count = (int)(spacing / 25);
                         if (count < 2)
                         {
@@ -2311,7 +2311,7 @@ namespace Renledex.Interface.Wall
                         topLine.StrokeThickness = 1;
                         // The bar runs from the fill intercept to the canvas's right edge,
                         // covering the same stretch as the arrows.
-                        topLine.X1 = memberCanvas.Width - canvasMapper.MapX(rightFillInterceptDist);
+                        topLine.X1 = memberCanvas.ActualWidth - canvasMapper.MapX(rightFillInterceptDist);
                         Canvas.SetLeft(topLine, canvasMapper.MapX(rightFillInterceptDist));
                         Canvas.SetBottom(topLine, baseY + arrowHeight + arrowLength);
                         memberCanvas.Children.Add(topLine);
