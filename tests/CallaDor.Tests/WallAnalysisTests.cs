@@ -230,21 +230,6 @@ namespace CallaDor.Tests
         }
 
         [Fact]
-        public void KlrOfAFixedBasePanelBracedAtTheTopUsesKOf07()
-        {
-            // Fixed foundation (Y translation + Z rotation) and a lateral restraint at 20 ft:
-            // fixed-pinned, k = 0.70 in the program's table (codes 3 + 1), l = 240 in, r = 2.3094 in:
-            // kl/r = 0.7*240/2.3094 = 72.75.
-            var project = new CompressionProject();
-            project.Member.FoundationConnection = CompressionMember.RestraintTypes.Fixed;
-            project.Member.Restraints[0].Location = new Point3D(20, 0, 0);
-            project.Member.CreateReinforcement();
-            project.BuildModel(out bool built);
-            Assert.True(built);
-            Assert.Equal(72.75, project.KLR_Ratio(), 0.05);
-        }
-
-        [Fact]
         public void StrippingStressesOfTheDefaultPanelMatchTheFourPointPick()
         {
             // Self weight x 1.4: w = 1.4 * 150 pcf * (72 * 8 in^2)/1728 = 70 lb/in, flat in the form,

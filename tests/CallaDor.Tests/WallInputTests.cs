@@ -118,6 +118,22 @@ namespace CallaDor.Tests
         }
 
         [Fact]
+        public void FoundationChosenOnTheStructuralModelPageIsAnnouncedAndAnalysed()
+        {
+            // The Foundation editor sets Fixed (Y translation + Z rotation); with the restraint at
+            // 20 ft the panel is fixed-pinned, k = 0.70 in the program's table (codes 3 + 1),
+            // l = 240 in, r = 2.3094 in: kl/r = 0.7 * 240 / 2.3094 = 72.75.
+            var project = new CompressionProject();
+            project.Member.Restraints[0].Location = new Point3D(20, 0, 0);
+            // The model sketch redraws on "FoundationConnection".
+            Assert.Contains("Member.FoundationConnection", Raised(project, () => project.Member.FoundationConnection = CompressionMember.RestraintTypes.Fixed));
+            project.Member.CreateReinforcement();
+            project.BuildModel(out bool built);
+            Assert.True(built);
+            Assert.Equal(72.75, project.KLR_Ratio(), 0.05);
+        }
+
+        [Fact]
         public void TemperaturesEnteredOnTheLoadsPageGiveTheThermalBow()
         {
             // Exterior 100 F, interior 60 F: gradient 40 F. Bow of the solid 8 in panel over 240 in:
