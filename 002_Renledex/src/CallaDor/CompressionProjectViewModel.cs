@@ -149,8 +149,9 @@ namespace CallaDor
             }
 
             // Saving in place needs a label that names an existing file. A new project has no such
-            // file, so it must go through SaveAs first.
-            return File.Exists(this.Project.Label);
+            // file, and a project read from an error report (.eer) must not be written over the
+            // report, so both must go through SaveAs first.
+            return File.Exists(this.Project.Label) && !this.Project.Label.EndsWith(".eer");
         }
 
         public void CloseProject()

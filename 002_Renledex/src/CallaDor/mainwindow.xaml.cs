@@ -765,7 +765,7 @@ namespace CallaDor
 
         private void btnSave_ItemClick(object sender, ItemClickEventArgs e)
         {
-            if(File.Exists(ViewModel.Project.Label) == true)
+            if(ViewModel.CanSaveProject() == true)
             {
                 ViewModel.Save();
             }
