@@ -661,6 +661,8 @@ namespace CallaDor
                 if (openFileDialog1.FileName.EndsWith(".ecf") == true)
                 {
                     failed = !OpenCrashFile(openFileDialog1.FileName);
+                    if (failed == true)
+                        MessageBox.Show("Failed to open file: " + openFileDialog1.FileName);
                 }
 
                 if (failed == false)
