@@ -1482,6 +1482,10 @@ namespace Renledex.Interface.Wall
             // Bars are drawn in list order. An empty list leaves just the outline.
             for (int i = 0; i < r.Member.SlabReinforcement.Count; i++)
             {
+                // A bar whose end is short of its start (its End not typed yet) has no length to
+                // draw, and a negative Width would throw.
+                if (r.Member.SlabReinforcement[i].EndLoc < r.Member.SlabReinforcement[i].StartLoc)
+                    continue;
                 //2-dimensional plot with specified diameter
                 BaseMildReinforcement reo = new BaseMildReinforcement();
                 reo.Size = r.Member.SlabReinforcement[i].BarSize;
@@ -1595,6 +1599,10 @@ namespace Renledex.Interface.Wall
                 // runs straight or tilts with the taper.
                 for (int i = 0; i < r.Member.StemReinforcement.Count; i++)
                 {
+                    // A bar whose end is short of its start (its End not typed yet) has no length to
+                    // draw, and a negative Width would throw.
+                    if (r.Member.StemReinforcement[i].EndLoc < r.Member.StemReinforcement[i].StartLoc)
+                        continue;
                     BaseMildReinforcement reo = new BaseMildReinforcement();
                     reo.Size = r.Member.StemReinforcement[i].BarSize;
                     if (r.Member.StemReinforcement[i].BarSize == MildSizes.Custom)
@@ -1745,6 +1753,8 @@ namespace Renledex.Interface.Wall
                 // On a pedestal stem, bars other than Left go to the right face.
                 for (int i = 0; i < r.Member.StemReinforcement.Count; i++)
                 {
+                    if (r.Member.StemReinforcement[i].EndLoc < r.Member.StemReinforcement[i].StartLoc)
+                        continue;
                     BaseMildReinforcement reo = new BaseMildReinforcement();
                     reo.Size = r.Member.StemReinforcement[i].BarSize;
                     if (r.Member.StemReinforcement[i].BarSize == MildSizes.Custom)
@@ -1820,6 +1830,8 @@ namespace Renledex.Interface.Wall
                 // plus one diameter in from the far side.
                 for (int i = 0; i < r.Member.StemReinforcement.Count; i++)
                 {
+                    if (r.Member.StemReinforcement[i].EndLoc < r.Member.StemReinforcement[i].StartLoc)
+                        continue;
                     BaseMildReinforcement reo = new BaseMildReinforcement();
                     reo.Size = r.Member.StemReinforcement[i].BarSize;
                     if (r.Member.StemReinforcement[i].BarSize == MildSizes.Custom)
