@@ -116,6 +116,12 @@ namespace CallaDor.Tests
             Assert.True(p.EditMeshSheetDesigCommand.CanExecute(null));
             p.AddMeshSheetLocCommand.Execute(null);
             Assert.Same(p.Member.MeshSheetDesignations[0], p.Member.MeshSheetLocations.Single().Designation);
+            // A blank designation (spacings 0) places no mesh; once the edit writes its spacings
+            // back, the location's one cross wire is placed for the sketch.
+            Assert.Empty(p.Member.MeshReinforcement);
+            p.Member.MeshSheetDesignations[0].LineWireSpacing = 6;
+            p.Member.MeshSheetDesignations[0].CrossWireSpacing = 6;
+            Assert.Single(p.Member.MeshReinforcement);
             p.Member.MeshSheetLocations[0].Selected = true;
             p.RemoveMeshSheetLocCommand.Execute(null);
             Assert.Empty(p.Member.MeshSheetLocations);
