@@ -1503,8 +1503,7 @@ namespace Renledex.Interface.Wall
                     sState.Stroke = Brushes.Black;
                     sState.StrokeThickness = 1;
                     sState.Fill = Brushes.Black;
-                    // The bar length spans StartLoc to EndLoc. If EndLoc is below StartLoc, the
-                    // width is negative, and WPF refuses to set that on a Rectangle.
+                    // The bar length spans StartLoc to EndLoc.
                     sState.Width = (r.Member.SlabReinforcement[i].EndLoc - r.Member.SlabReinforcement[i].StartLoc) * canvasMapper.Scale;
                     sState.Height = reo.Diameter * canvasMapper.Scale;
                     Canvas.SetLeft(sState, canvasMapper.MapX(r.Member.SlabReinforcement[i].StartLoc));
