@@ -283,54 +283,22 @@ namespace Renledex.Core.Project
 			}
 			// Several designations keep their own labels; each other field that was filled in is
 			// written to all of them.
-			if (_winMeshSheetDesigEdit.cmbType.Text != string.Empty)
+			foreach (MeshSheetDesignation meshSheetDesignation in SelectedMeshSheetDesig)
 			{
-				foreach (MeshSheetDesignation meshSheetDesignation in SelectedMeshSheetDesig)
-				{
+				if (_winMeshSheetDesigEdit.cmbType.Text != string.Empty)
 					meshSheetDesignation.MeshType = (BarTypes)_winMeshSheetDesigEdit.cmbType.EditValue;
-				}
-			}
-			if (_winMeshSheetDesigEdit.cmbLineWireSize.Text != string.Empty)
-			{
-				foreach (MeshSheetDesignation meshSheetDesignation in SelectedMeshSheetDesig)
-				{
+				if (_winMeshSheetDesigEdit.cmbLineWireSize.Text != string.Empty)
 					meshSheetDesignation.LineWireSize = (MildSizes)_winMeshSheetDesigEdit.cmbLineWireSize.EditValue;
-				}
-			}
-			if (_winMeshSheetDesigEdit.txtLineWireCustomSize.Text != string.Empty)
-			{
-				foreach (MeshSheetDesignation meshSheetDesignation in SelectedMeshSheetDesig)
-				{
+				if (_winMeshSheetDesigEdit.txtLineWireCustomSize.Text != string.Empty)
 					meshSheetDesignation.LineWireCustomSize = ModifyStringsDoubles.ToString(meshSheetDesignation.LineWireCustomSize, _winMeshSheetDesigEdit.txtLineWireCustomSize.Text);
-				}
-			}
-			if (_winMeshSheetDesigEdit.txtLineWireSpacing.Text != string.Empty)
-			{
-				foreach (MeshSheetDesignation meshSheetDesignation in SelectedMeshSheetDesig)
-				{
+				if (_winMeshSheetDesigEdit.txtLineWireSpacing.Text != string.Empty)
 					meshSheetDesignation.LineWireSpacing = ModifyStringsDoubles.ToString(meshSheetDesignation.LineWireSpacing, _winMeshSheetDesigEdit.txtLineWireSpacing.Text);
-				}
-			}
-			if (_winMeshSheetDesigEdit.cmbCrossWireSize.Text != string.Empty)
-			{
-				foreach (MeshSheetDesignation meshSheetDesignation in SelectedMeshSheetDesig)
-				{
+				if (_winMeshSheetDesigEdit.cmbCrossWireSize.Text != string.Empty)
 					meshSheetDesignation.CrossWireSize = (MildSizes)_winMeshSheetDesigEdit.cmbCrossWireSize.EditValue;
-				}
-			}
-			if (_winMeshSheetDesigEdit.txtCrossWireCustomSize.Text != string.Empty)
-			{
-				foreach (MeshSheetDesignation meshSheetDesignation in SelectedMeshSheetDesig)
-				{
+				if (_winMeshSheetDesigEdit.txtCrossWireCustomSize.Text != string.Empty)
 					meshSheetDesignation.CrossWireCustomSize = ModifyStringsDoubles.ToString(meshSheetDesignation.CrossWireCustomSize, _winMeshSheetDesigEdit.txtCrossWireCustomSize.Text);
-				}
-			}
-			if (_winMeshSheetDesigEdit.txtCrossWireSpacing.Text != string.Empty)
-			{
-				foreach (MeshSheetDesignation meshSheetDesignation in SelectedMeshSheetDesig)
-				{
+				if (_winMeshSheetDesigEdit.txtCrossWireSpacing.Text != string.Empty)
 					meshSheetDesignation.CrossWireSpacing = ModifyStringsDoubles.ToString(meshSheetDesignation.CrossWireSpacing, _winMeshSheetDesigEdit.txtCrossWireSpacing.Text);
-				}
 			}
 		}
 
