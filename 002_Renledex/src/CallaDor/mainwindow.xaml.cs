@@ -794,6 +794,16 @@ namespace CallaDor
             System.Windows.Input.Cursor stored = System.Windows.Input.Cursors.Wait;
             System.Windows.Input.Mouse.OverrideCursor = stored;
 
+            RunAnalysisIfAsked();
+
+            PrintDocument(printOptions);
+        }
+
+        /// <summary>
+        /// Print and Print Preview both offer to run an out-of-date analysis first.
+        /// </summary>
+        private void RunAnalysisIfAsked()
+        {
             bool analysisUpToDate = ViewModel.AnalysisUpToDate;
             if (analysisUpToDate == false)
             {
@@ -804,8 +814,6 @@ namespace CallaDor
                     ViewModel.RunAnalysis();
                 }
             }
-
-            PrintDocument(printOptions);
         }
 
         private void PrintDocument(Dictionary<string, bool> printOptions)
@@ -932,6 +940,7 @@ namespace CallaDor
             {
                 return;
             }
+            RunAnalysisIfAsked();
 
             // The pages Print would print, on the default printer's page, in the report viewer.
             PrintDialog printDialog = new PrintDialog();
@@ -1160,11 +1169,17 @@ namespace CallaDor
             results.Update(ViewModel.Project);
             printContainer.Add(results);
 
-            var psViewModel = new PerformanceSummaryViewModel();
-            psViewModel.SetProject(ViewModel.Project);
-            psViewModel.PrintInBW = true;
+            // Before an analysis there are no results to summarise, so the blank summary the tab shows stands in its slot.
+            if (ViewModel.PerformanceViewModel == null)
+                printContainer.Add(new PerformanceSummary() { Margin = new Thickness(0) });
+            else
+            {
+                var psViewModel = new PerformanceSummaryViewModel();
+                psViewModel.SetProject(ViewModel.Project);
+                psViewModel.PrintInBW = true;
 
-            printContainer.Add(new PerformanceSummary() { ViewModel = psViewModel, Margin = new Thickness(0) });
+                printContainer.Add(new PerformanceSummary() { ViewModel = psViewModel, Margin = new Thickness(0) });
+            }
 
             printContainer.Add(new wallDesignSummary() { ViewModel = designSummary.ViewModel, Margin = new Thickness(0) });
 

@@ -1002,6 +1002,8 @@ namespace Renledex.Interface.Compression
         private void UpdateLoadCases(Renledex.Core.Project.CompressionProject project)
         {
             stkLoadCases.Children.Clear();
+            if (project.Member.Output.UnfactoredResults == null)
+                return;
             foreach (var prop in project.Member.Output.UnfactoredResults)
             {
                 StackPanel sp = new StackPanel { Margin = new Thickness(12, 0, 0, 0) };
