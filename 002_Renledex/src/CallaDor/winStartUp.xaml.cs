@@ -3,6 +3,7 @@ using System.Windows.Input;
 using System.Windows.Controls;
 using Microsoft.Win32;
 using Renledex.Core.Connection;
+using Renledex.Interface.Compression;
 using Renledex.Interface.Connection;
 using Renledex.Core.Project;
 using Renledex.Interface.Foundation;
@@ -76,6 +77,13 @@ namespace CallaDor
                 window.Close();
                 return;
             }
+            // The summary tabs get their view models as the main window's Open gives them.
+            var performanceViewModel = new PerformanceSummaryViewModel();
+            performanceViewModel.SetProject(window.ViewModel.Project);
+            window.ViewModel.PerformanceViewModel = performanceViewModel;
+            var designViewModel = new DesignSummaryViewModel();
+            designViewModel.SetProject(window.ViewModel.Project);
+            window.ViewModel.DesignViewModel = designViewModel;
             window.Title = "CallaDor - " + System.IO.Path.GetFileNameWithoutExtension(fileName);
             ShowMainWindow(window);
         }
