@@ -1169,7 +1169,8 @@ namespace CallaDor
             results.Update(ViewModel.Project);
             printContainer.Add(results);
 
-            // Before an analysis there are no results to summarise, so the blank summary the tab shows stands in its slot.
+            // Before an analysis there are no results to summarise, so the blank summary the tab
+            // shows stands in its slot.
             if (ViewModel.PerformanceViewModel == null)
                 printContainer.Add(new PerformanceSummary() { Margin = new Thickness(0) });
             else
