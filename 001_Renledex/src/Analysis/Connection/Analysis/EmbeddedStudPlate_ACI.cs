@@ -214,7 +214,7 @@ namespace Renledex.Analysis.Connection.Analysis {
         /// Each directional capacity is the least of steel, pryout and the breakout for that
         /// direction.
         /// </summary>
-        public double ParallelShearCapacity { get { return Phi_Vsa.Min(Phi_Vcpg).Min(Phi_Vcbg_Side); } }
+        public double ParallelShearCapacity { get { return Phi_Vsa.Min(Phi_Vcpg).Min(Phi_VcbgSidePerp); } }
         public double PerpendicularShearCapacity { get { return Phi_Vsa.Min(Phi_Vcpg).Min(Phi_VcbgFrontPerp); } }
 
         public double Phi_Nsa { get { return phi_Nsa; } set { SetField(ref phi_Nsa, value, "Phi_Nsa"); } }
@@ -317,8 +317,8 @@ namespace Renledex.Analysis.Connection.Analysis {
         }
 
         /// <summary>
-        /// Returns the single-stud blowout strength in the same units that the √psi terms produce.
-        /// No unit conversion is applied here, unlike the breakout methods.
+        /// Returns the single-stud blowout strength, converted from pounds to kips like the
+        /// breakout methods.
         /// </summary>
         private double SingleStudSideFaceBlowout(double ca1, double ca2, EmbeddedStudPlate plate) {
             double d = 0;
@@ -340,7 +340,7 @@ namespace Renledex.Analysis.Connection.Analysis {
                 double fc = plate.Concrete.Fc;
                 if (fc < 1000)
                     fc = fc * 1000;
-                double nsb = (160 * ca1 * Math.Sqrt(Abrg) * 1 * Math.Sqrt(fc));
+                double nsb = (160 * ca1 * Math.Sqrt(Abrg) * 1 * Math.Sqrt(fc)).LB_KIP();
                 // The corner factor applies only when the perpendicular edge is closer than 3·ca1.
                 // The ratio is clamped to the range [1, 3], so the multiplier (1 + d) / 4 stays
                 // between 0.5 and 1. For example, ca2 = 6 and ca1 = 4 give d = 1.5 and a factor of
@@ -385,9 +385,8 @@ namespace Renledex.Analysis.Connection.Analysis {
             Hef = EffectiveEmbedmentDepth(plate.Studs);
             EffectiveStudYield = Math.Min(plate.Studs.SteelProps.Ultimate, Math.Min(1.9 * plate.Studs.SteelProps.Yield, 125));
             // The lateral covers are measured from the outer stud column. That is the plate cover
-            // minus the stud inset, so a negative value can come out when the stud inset is larger
-            // than the plate cover.
-            AvcFront = ProjectedConcreteFailureAreaGroup_Shear(plate, Ca1_Front, plate.LeftCover - plate.WidthStudCover, plate.RightCover - plate.WidthStudCover, plate.Pattern.TotalWidth());
+            // plus the stud inset.
+            AvcFront = ProjectedConcreteFailureAreaGroup_Shear(plate, Ca1_Front, plate.LeftCover + plate.WidthStudCover, plate.RightCover + plate.WidthStudCover, plate.Pattern.TotalWidth());
             AvcoFront = ProjectedConcreteFailureAreaStud_Shear(plate, Ca1_Front);
             Psi_edvFront = ModificationFactor_EdgeEffects_Shear(plate, Ca1_Front, Ca2_Front);
             // The cracking factor is reset to 1.4 on every run. Any value set through the property
@@ -412,9 +411,9 @@ namespace Renledex.Analysis.Connection.Analysis {
             Ca1_Side = SideBreakoutCa1(plate);
             Hef = EffectiveEmbedmentDepth(plate.Studs);
             EffectiveStudYield = Math.Min(plate.Studs.SteelProps.Ultimate, Math.Min(1.9 * plate.Studs.SteelProps.Yield, 125));
-            // Here the top and bottom covers are used, less the stud inset along the length, with
+            // Here the top and bottom covers are used, plus the stud inset along the length, with
             // the total height of the stud pattern as the central width.
-            AvcSide = ProjectedConcreteFailureAreaGroup_Shear(plate, Ca1_Side, plate.TopCover - plate.LengthStudCover, plate.BottomCover - plate.LengthStudCover, plate.Pattern.TotalHeight());
+            AvcSide = ProjectedConcreteFailureAreaGroup_Shear(plate, Ca1_Side, plate.TopCover + plate.LengthStudCover, plate.BottomCover + plate.LengthStudCover, plate.Pattern.TotalHeight());
             AvcoSide = ProjectedConcreteFailureAreaStud_Shear(plate, Ca1_Side);
             Psi_edvSide = ModificationFactor_EdgeEffects_Shear(plate, Ca1_Side, Ca2_Side);
             Psi_cvSide = 1.4;
@@ -464,13 +463,12 @@ namespace Renledex.Analysis.Connection.Analysis {
             // example, fc = 4000 psi and hef = 4 give 24 × 63.25 × 8 ≈ 12 144 lb.
             double N_b = 24 * (1) * Math.Sqrt(fc) * Hef.Power(1.5);
             // For embedments from 11 to 25 inclusive, the value is additionally capped by
-            // 16·√fc·hef to the power 1 (the code writes a power of 1). Outside that range only
+            // 16·√fc·hef to the power 5/3. Outside that range only
             // the first form applies.
             if (11 <= Hef && Hef <= 25) {
-                N_b = N_b.Min(16 * Math.Sqrt(fc) * Math.Pow(hef, 1));
+                N_b = N_b.Min(16 * Math.Sqrt(fc) * Math.Pow(hef, 5.0 / 3.0));
             }
-            // The result is converted from pounds to kips, so Nb is stored in kips, while the
-            // blowout path is not converted.
+            // The result is converted from pounds to kips, so Nb is stored in kips.
             return N_b.LB_KIP();
         }
         /// <summary>
