@@ -618,12 +618,12 @@ namespace Renledex.Analysis.Connection.Analysis
                 printCanvas.Children.Add(border);
                 //Draw Dim line X
                 keyLocations = new List<double>();
-                conversion = width / plate.Length;
-                testDemand = plate.LengthStudCover;
+                conversion = width / plate.Width;
+                testDemand = plate.WidthStudCover;
                 keyLocations.Add(0);
-                keyLocations.Add(plate.Length);
+                keyLocations.Add(plate.Width);
                 if(!keyLocations.Contains(testDemand)) { keyLocations.Add(testDemand); }
-                foreach (GridSpace space in plate.Pattern.RowSpacing)
+                foreach (GridSpace space in plate.Pattern.ColSpacing)
                 {
                     testDemand += space.Space;
                     if (! keyLocations.Contains(testDemand))
@@ -638,9 +638,9 @@ namespace Renledex.Analysis.Connection.Analysis
                 keyLocations.Sort();
                 for (int i = 0; i < keyLocations.Count - 1; i++)
                 {
-                    List<UIElement> elements = CanvasDrawing.DimensionX(new Point2D(10 + width / plate.Length * keyLocations[i], printCanvas.ActualHeight / 2 + length),
-                        new Point2D(10 + width / plate.Length * keyLocations[i + 1], printCanvas.ActualHeight / 2 + length),
-                        new Point2D(10 + width / plate.Length * (keyLocations[i] + keyLocations[i + 1]) / 2, printCanvas.ActualHeight / 2 + 1.5 * length), fontSize, Units.USCustomary, conversion);
+                    List<UIElement> elements = CanvasDrawing.DimensionX(new Point2D(10 + width / plate.Width * keyLocations[i], printCanvas.ActualHeight / 2 + length),
+                        new Point2D(10 + width / plate.Width * keyLocations[i + 1], printCanvas.ActualHeight / 2 + length),
+                        new Point2D(10 + width / plate.Width * (keyLocations[i] + keyLocations[i + 1]) / 2, printCanvas.ActualHeight / 2 + 1.5 * length), fontSize, Units.USCustomary, conversion);
                     foreach (UIElement elem in elements)
                     {
                         printCanvas.Children.Add(elem);
@@ -681,7 +681,7 @@ namespace Renledex.Analysis.Connection.Analysis
                 line.Stroke = Brushes.Black;
                 
                 Canvas.SetLeft(line, 10 + width * (dist.StartLoad.Location.X.Min(dist.EndLoad.Location.X)) / plate.Width);
-                line.X2 = width * (dist.StartLoad.Location.X - dist.EndLoad.Location.X).Abs() / plate.Length;
+                line.X2 = width * (dist.StartLoad.Location.X - dist.EndLoad.Location.X).Abs() / plate.Width;
                 line.StrokeThickness = 1;
                 
                 Canvas.SetTop(line, printCanvas.ActualHeight / 2 - length * (dist.StartLoad.Fz / maxLoad).Abs());
@@ -704,12 +704,12 @@ namespace Renledex.Analysis.Connection.Analysis
                 printCanvas.Children.Add(border);
                 //Draw Dim line x
                 keyLocations = new List<double>();
-                conversion = width / plate.Length;
-                testDemand = plate.LengthStudCover;
+                conversion = width / plate.Width;
+                testDemand = plate.WidthStudCover;
                 keyLocations.Add(0);
-                keyLocations.Add(plate.Length);
+                keyLocations.Add(plate.Width);
                 if (!keyLocations.Contains(testDemand)) { keyLocations.Add(testDemand); }
-                foreach (GridSpace space in plate.Pattern.RowSpacing)
+                foreach (GridSpace space in plate.Pattern.ColSpacing)
                 {
                     testDemand += space.Space;
                     if (!keyLocations.Contains(testDemand))
@@ -725,9 +725,9 @@ namespace Renledex.Analysis.Connection.Analysis
                 keyLocations.Sort();
                 for (int i = 0; i < keyLocations.Count - 1; i++)
                 {
-                    List<UIElement> elements = CanvasDrawing.DimensionX(new Point2D(10 + width / plate.Length * keyLocations[i], printCanvas.ActualHeight / 2 + length),
-                        new Point2D(10 + width / plate.Length * keyLocations[i + 1], printCanvas.ActualHeight / 2 + length),
-                        new Point2D(10 + width / plate.Length * (keyLocations[i] + keyLocations[i + 1]) / 2, printCanvas.ActualHeight / 2 + 1.5 * length), fontSize, Units.USCustomary, conversion);
+                    List<UIElement> elements = CanvasDrawing.DimensionX(new Point2D(10 + width / plate.Width * keyLocations[i], printCanvas.ActualHeight / 2 + length),
+                        new Point2D(10 + width / plate.Width * keyLocations[i + 1], printCanvas.ActualHeight / 2 + length),
+                        new Point2D(10 + width / plate.Width * (keyLocations[i] + keyLocations[i + 1]) / 2, printCanvas.ActualHeight / 2 + 1.5 * length), fontSize, Units.USCustomary, conversion);
                     foreach (UIElement elem in elements)
                     {
                         printCanvas.Children.Add(elem);
