@@ -1254,8 +1254,8 @@ namespace Renledex.Analysis.SAC2.Methods
                 {
                     naDepth = newtonSolver.NextIteration();
                     if (naDepth < 0d) naDepth = 0d;
-                    else if (double.IsNaN(naDepth)) break;
-                    else if (double.IsInfinity(naDepth)) break;
+                    else if (double.IsNaN(naDepth)) { naDepth = newtonSolver.lastSolution[0]; break; }
+                    else if (double.IsInfinity(naDepth)) { naDepth = newtonSolver.lastSolution[0]; break; }
                     ConcreteForce(rSection, naDepth, beta1, out fConc);
                     StrandForce(rSection, naDepth, strand, losses, out fStrand);
                     MildForce(rSection, naDepth, mild, out fMild);
@@ -2092,7 +2092,7 @@ namespace Renledex.Analysis.SAC2.Methods
             if (totalReinforcementArea != 0)
             {
                 _designParameters.AsCompression = totalReinforcementArea;
-                _designParameters.dsCompression = d - ds;
+                _designParameters.dsCompression = boxMax.Y - ds;
             }
             {
                 totalReinforcementArea = 0.0;
@@ -2111,7 +2111,7 @@ namespace Renledex.Analysis.SAC2.Methods
 
                     minimumStrainRequired = Min(0.005, (mild.Reinforcement.Steel.Yield / mild.Reinforcement.Steel.ElasticModulus));
 
-                    timesTensedCG = p2d.Y;
+                    timesTensedCG = boxMax.Y - p2d.Y;
                     neutralStrain = 0.003 / cIteration * (timesTensedCG - cIteration);
 
                     if ((es - et) < (neutralStrain - minimumStrainRequired))
@@ -2125,7 +2125,7 @@ namespace Renledex.Analysis.SAC2.Methods
                 if (totalReinforcementArea != 0)
                 {
                     _designParameters.AsTension = totalReinforcementArea;
-                    _designParameters.dsTension = d - ds;
+                    _designParameters.dsTension = boxMax.Y - ds;
                 }
             }
         }
