@@ -109,7 +109,7 @@ namespace Renledex.Analysis.SAC2.Methods
                 var topData = AnalysisInputs.secProps.Data[AnalysisInputs.secProps.Pointer[(int)AnalysisInputs.MemSections[AnalysisInputs.CON[i, 4], 2], 0], 1];
                 // An element stays uncracked only while the moment is strictly below the cracking
                 // moment in magnitude. Equal magnitudes count as cracked.
-                bool moved = Math.Abs(Ms) < Math.Abs(Mcr3);
+                bool moved = Section == null || Math.Abs(Ms) < Math.Abs(Mcr3);
                 switch (moved)
                 {
                     case false:
@@ -124,17 +124,17 @@ namespace Renledex.Analysis.SAC2.Methods
                         break;
                 }
                 // Bottom
-                x = Axial[AnalysisInputs.CON[i, 0]];
-                Ms = Moment[AnalysisInputs.CON[i, 0]];
-                Prestressing = Member.GetReinforcementAt<BasePrestressedReinforcement>(TopMoment, Member.PrestressedReinforcement, Section);
-                Mild = Member.GetReinforcementAt<BaseMildReinforcement>(TopMoment, Member.MildReinforcement, Section);
-                Losses = Member.GetLosses(TopMoment);
-                Forces = Member.GetReinforcementAt<BasePrestressedReinforcement>(TopMoment, Member.PrestressedReinforcement, Section);
-                ((ACI318_14)Member.Compliance).CrackingMoment(Section, x, Forces, Member.GetLosses(TopMoment), out Mcr1, out Mcr2);
+                x = Axial[AnalysisInputs.CON[i, 1]];
+                Ms = Moment[AnalysisInputs.CON[i, 1]];
+                Prestressing = Member.GetReinforcementAt<BasePrestressedReinforcement>(BottomMoment, Member.PrestressedReinforcement, Section);
+                Mild = Member.GetReinforcementAt<BaseMildReinforcement>(BottomMoment, Member.MildReinforcement, Section);
+                Losses = Member.GetLosses(BottomMoment);
+                Forces = Member.GetReinforcementAt<BasePrestressedReinforcement>(BottomMoment, Member.PrestressedReinforcement, Section);
+                ((ACI318_14)Member.Compliance).CrackingMoment(Section, x, Forces, Member.GetLosses(BottomMoment), out Mcr1, out Mcr2);
                 Mcr3 = Mcr2;
                 if (Ms > 0) { Mcr3 = Mcr1; }
                 var bottomData = AnalysisInputs.secProps.Data[AnalysisInputs.secProps.Pointer[(int)AnalysisInputs.MemSections[AnalysisInputs.CON[i, 4], 2], 1], 1];
-                moved = Math.Abs(Ms) < Math.Abs(Mcr3);
+                moved = Section == null || Math.Abs(Ms) < Math.Abs(Mcr3);
                 switch (moved)
                 {
                     case false:
