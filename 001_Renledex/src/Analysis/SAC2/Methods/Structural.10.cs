@@ -75,10 +75,9 @@ namespace Renledex.Analysis.SAC2.Methods
             var r1 = Math.Min(Math.Abs(q[0]), Math.Abs(q[1]));
             Func<double, double> uniformMoment = load.UniformMoment;
 
-            // The uniform part takes the sign of q[1], so when q[0] and q[1] differ in sign the
-            // split is not symmetric; changes here affect both the triangular and the uniform
-            // contributions.
-            if (q[1] < 0)
+            // The uniform part takes the sign of q[0], matching the split above; changes here
+            // affect both the triangular and the uniform contributions.
+            if (q[0] < 0)
             {
                 r1 = r1 * (-1.0);
             }
@@ -149,14 +148,14 @@ namespace Renledex.Analysis.SAC2.Methods
                     double sCheckL = 0.0;
                     double sCheckU = 0.0;
                     // The four cases clip [C, len - a] to the section range [udldd, udlcc]. A
-                    // section whose start equals C while the load extends past its end falls
-                    // through every case.
+                    // section whose start equals C while the load extends past its end takes
+                    // the last case.
                     if (load.C >= udldd && len - a <= udlcc)
                     {
                         wCheckL = load.C;
                         wCheckU = len - a;
                     }
-                    else if (load.C < udldd && len - a <= udlcc)
+                    else if (load.C < udldd && len - a <= udlcc && len - a > udldd)
                     {
                         wCheckL = udldd;
                         wCheckU = len - a;
@@ -166,7 +165,7 @@ namespace Renledex.Analysis.SAC2.Methods
                         wCheckL = udldd;
                         wCheckU = udlcc;
                     }
-                    else if (load.C > udldd && len - a > udlcc)
+                    else if (load.C >= udldd && len - a > udlcc && load.C < udlcc)
                     {
                         wCheckL = load.C;
                         wCheckU = udlcc;
@@ -272,7 +271,7 @@ namespace Renledex.Analysis.SAC2.Methods
                         wCheckL = load.C;
                         wCheckU = len - a;
                     }
-                    else if (load.C < udldd && len - a <= udlcc)
+                    else if (load.C < udldd && len - a <= udlcc && len - a > udldd)
                     {
                         wCheckL = udldd;
                         wCheckU = len - a;
@@ -282,7 +281,7 @@ namespace Renledex.Analysis.SAC2.Methods
                         wCheckL = udldd;
                         wCheckU = udlcc;
                     }
-                    else if (load.C > udldd && len - a > udlcc)
+                    else if (load.C >= udldd && len - a > udlcc && load.C < udlcc)
                     {
                         wCheckL = load.C;
                         wCheckU = udlcc;
