@@ -1062,17 +1062,17 @@ namespace Renledex.Analysis.SAC2.Methods
                                 for (int j1 = 0; j1 < 3; ++j1)
                                     DS_colm[j1] = T[j1, i] * zlds_y[i];
 
-                                if (T_colm[0] != 0.0D || zlds_y[0] != 0.0D)
+                                if (T_colm[0] != 0.0D || DS_colm[0] != 0.0D)
                                 {
                                     nelsTx = 1;
                                 }
 
-                                if (T_colm[1] != 0.0D || zlds_y[1] != 0.0D)
+                                if (T_colm[1] != 0.0D || DS_colm[1] != 0.0D)
                                 {
                                     nelsTy = 1;
                                 }
 
-                                if (T_colm[2] != 0.0D || zlds_y[2] != 0.0D)
+                                if (T_colm[2] != 0.0D || DS_colm[2] != 0.0D)
                                 {
                                     nelsTz = 1;
                                 }
