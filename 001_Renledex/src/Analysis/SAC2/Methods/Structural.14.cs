@@ -277,6 +277,7 @@ namespace Renledex.Analysis.SAC2.Methods
                     MaxTrapLoad = Loads.Trapezoidal[iLIndex[0], 1];
                     for (i = 1; i < Nr; i++)
                     {
+                        MaxTrapLoad = Loads.Trapezoidal[iLIndex[i - 1], 1];
                         if (Loads.Trapezoidal[iLIndex[i], 1] < MaxTrapLoad)
                         {              // Reorder list.
                             i4 = iLIndex[i - 1];
@@ -365,7 +366,7 @@ namespace Renledex.Analysis.SAC2.Methods
 
             for (np = 0; np < nc; np++)
             {
-                iStart = 0;
+                iStart = nPts + 1;
                 for (i = 0; i < nPts + 1; i++)
                 {
                     // Strict greater-than means a point load exactly at a station is added only
