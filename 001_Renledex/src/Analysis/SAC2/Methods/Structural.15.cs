@@ -75,8 +75,8 @@ namespace Renledex.Analysis.SAC2.Methods
                         mt[1, 0] = (-E * t * Math.Sin(dE) - F * Math.Cos(dE)) / P;
                         mt[2, 0] = (-E * t * Math.Cos(dE) + F * Math.Sin(dE)) / P;
                         mt[0, 1] = F;
-                        mt[1, 1] = (-wZ * t * Math.Sin(dE) + E * Math.Cos(dE)) / P;
-                        mt[2, 1] = (-p * t * Math.Cos(dE) - E * Math.Sin(dE)) / P;
+                        mt[1, 1] = (-F * t * Math.Sin(dE) + E * Math.Cos(dE)) / P;
+                        mt[2, 1] = (-F * t * Math.Cos(dE) - E * Math.Sin(dE)) / P;
                         mt[0, 2] = t;
                         mt[1, 2] = Math.Sin(dE) * P;
                         mt[2, 2] = Math.Cos(dE) * P;
