@@ -395,8 +395,12 @@ namespace Renledex.Analysis.SAC2.Methods
                 }
             }
 
-            // A zero final pivot gives infinity or NaN here and is not reported through success.
+            // A zero final pivot gives infinity or NaN here and is reported through success.
             x[n - 1] = aATemp[n - 1, n] / aATemp[n - 1, n - 1];
+            if (0 == aATemp[n - 1, n - 1])
+            {
+                success = false;
+            }
             for (int m = n - 2; m > -1; m--)
             {
                 double sum = 0;
