@@ -16,6 +16,7 @@ namespace Renledex.Analysis.SAC2.Methods
             {
                 Int32 nElem = Convert.ToInt16(inputData.MemSections[i, 0]);
                 Double torsion = 0.0;
+                Double elemLen = 0.0;
 
                 for (Int32 j = 0; j < nElem; j++)
                 {
@@ -27,6 +28,7 @@ namespace Renledex.Analysis.SAC2.Methods
                     Int32 indS = Convert.ToInt16(inputData.MemSections[i + 1 + j, 2]);
                     Double ew = inputData.MemSections[i + 1 + j, 1];
                     Double len = ew - bw;
+                    elemLen = elemLen + len;
                     Double J = inputData.secProps.Data[inputData.secProps.Pointer[indS, 0], 2];
                     Double cj = inputData.secProps.Data[inputData.secProps.Pointer[indS, 1], 2];
                     torsion = torsion + Integral_1(bw, ew, q, 0.0, 0.0, 0.0, 1.0, shMod, Torsion, J, cj, len);
@@ -35,8 +37,8 @@ namespace Renledex.Analysis.SAC2.Methods
                 // Only one unknown is involved, so a scalar division replaces the 2x2 solve; a
                 // zero flexibility[3, 3] gives infinity or NaN.
                 FEF[9] = -torsion / flexibility[3, 3];
-                // Torsional equilibrium: the two end torques together balance q.
-                FEF[3] = -1.0 * (q + FEF[9]);
+                // Torsional equilibrium: the two end torques together balance q times the element length.
+                FEF[3] = -1.0 * (q * elemLen + FEF[9]);
             }
 
             return FEF;
