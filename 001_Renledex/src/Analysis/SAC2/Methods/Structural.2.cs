@@ -24,8 +24,11 @@ namespace Renledex.Analysis.SAC2.Methods
             {
                 overlapCount = 0;
                 List<double[]> Nodes = new List<double[]>();
+                int rows = Loads.Trapezoidal.GetLength(0);
+                bool lastMerged = false;
                 for (int idx = 0; idx < Loads.Trapezoidal.GetLength(0) - 1; idx++)
                 {
+                    int mergedBefore = overlapCount;
                     double start1 = Loads.Trapezoidal[idx, 1];
                     double end1 = Loads.Trapezoidal[idx, 3];
                     double start2 = Loads.Trapezoidal[idx + 1, 1];
@@ -104,6 +107,15 @@ namespace Renledex.Analysis.SAC2.Methods
                             Nodes.Add(Segment_2);
                             overlapCount++;
                         }
+                        else if (start1 != start2 && end1 == end2 && Math.Max(start1, start2) < end1)
+                        {
+                            double lead = start1 < start2 ? Loads.Trapezoidal[idx, 2] : Loads.Trapezoidal[idx + 1, 2];
+                            Segment_1 = new double[4]; Segment_1[0] = Math.Min(start1, start2); Segment_1[1] = lead; Segment_1[2] = Math.Max(start1, start2); Segment_1[3] = lead;
+                            Nodes.Add(Segment_1);
+                            Segment_2 = new double[4]; Segment_2[0] = Math.Max(start1, start2); Segment_2[1] = Loads.Trapezoidal[idx + 1, 2] + Loads.Trapezoidal[idx, 2]; Segment_2[2] = end1; Segment_2[3] = Loads.Trapezoidal[idx + 1, 2] + Loads.Trapezoidal[idx, 2];
+                            Nodes.Add(Segment_2);
+                            overlapCount++;
+                        }
                         else
                         {
                             // No overlap with the next row, so this row is kept as a uniform load
@@ -117,6 +129,15 @@ namespace Renledex.Analysis.SAC2.Methods
                         var Segment_5 = new double[4]; Segment_5[0] = start1; Segment_5[1] = Loads.Trapezoidal[idx, 0]; Segment_5[2] = end1; Segment_5[3] = Loads.Trapezoidal[idx, 2];
                         Nodes.Add(Segment_5);
                     }
+                    if (overlapCount > mergedBefore)
+                    {
+                        if (idx + 1 == rows - 1) lastMerged = true;
+                        idx++;
+                    }
+                }
+                if (rows > 0 && !lastMerged)
+                {
+                    Nodes.Add(new double[] { Loads.Trapezoidal[rows - 1, 1], Loads.Trapezoidal[rows - 1, 0], Loads.Trapezoidal[rows - 1, 3], Loads.Trapezoidal[rows - 1, 2] });
                 }
                 // The table is replaced only when something merged. Otherwise it is left
                 // untouched, and that ends the loop.
@@ -298,7 +319,7 @@ namespace Renledex.Analysis.SAC2.Methods
             double[] LYZ_ = new double[3];
             double x = XYZ[j, 0] - XYZ[i, 0];
             double y = XYZ[j, 1] - XYZ[i, 1];
-            double z = XYZ[j, 2] - XYZ[j, 2];
+            double z = XYZ[j, 2] - XYZ[i, 2];
             
             /* DIRECTION COSINES */
             double LG_ = Math.Sqrt(x * x + y * y);
