@@ -35,8 +35,8 @@ namespace Renledex.Analysis.SAC2.Methods
                     Double Iyy = inputData.secProps.Data[inputData.secProps.Pointer[indS, 0], 0];
                     Double Izz = inputData.secProps.Data[inputData.secProps.Pointer[indS, 1], 0];
 
-                    // The length passed to the integrals is doubled here, e.g. 2.5 becomes 5.0.
-                    len = len + len;
+                    // Accumulate the segment lengths to give the lever arm of the end shear.
+                    moment = moment + len;
                     deltaPhi = deltaPhi + Integral_1(mbw, mew, q, 0.0, 0.0, 1.0, 1.0, elastMod, InertiaY, Iyy, Izz, len, ifixGsav);
                     deltaTheta = deltaTheta + Integral_1(mbw, mew, q, 0.0, 0.0, 0.0, 1.0, elastMod, InertiaY, Iyy, Izz, len, ifixGsav);
                 }
@@ -60,8 +60,7 @@ namespace Renledex.Analysis.SAC2.Methods
                 local = mvMultiply(ifex, local);
                 var cForce = -local[0];
                 var cMomentbw = -local[1];
-                // moment is never accumulated in this method, so it stays at 0 and the cForce term
-                // drops out.
+                // moment holds the summed element length, the lever arm of the cForce term.
                 var cMomentew = -1.0*(q + cMomentbw - cForce*moment);
 
                 // The shear terms (2 and 8) are equal and opposite; the moments go to terms 4 and
