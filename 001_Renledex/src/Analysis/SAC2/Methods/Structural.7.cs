@@ -53,7 +53,7 @@ namespace Renledex.Analysis.SAC2.Methods
                     if (moz <= mbw)
                     {
                         deltaX = deltaX + Integral_1(mbw, segLength, mom, 0.0, 0.0, 1.0, 1.0, elastMod, InertiaZ, Izz, Iyy, segLen, ifixGsav);
-                        deltaTheta = deltaTheta + Integral_1(mbw, segLength, mom, 0.0, 0.0, 0.0, 1.0, elastMod, InertiaZ, Izz, Iyy, len, ifixGsav);
+                        deltaTheta = deltaTheta + Integral_1(mbw, segLength, mom, 0.0, 0.0, 0.0, 1.0, elastMod, InertiaZ, Izz, Iyy, segLen, ifixGsav);
                     }
                     else if (moz > mbw && moz < segLength)
                     {
