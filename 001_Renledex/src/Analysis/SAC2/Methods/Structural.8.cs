@@ -172,8 +172,8 @@ namespace Renledex.Analysis.SAC2.Methods
                 // can split into up to three local components.
                 LDir = mvMultiply(S, LDir);
 
-                // fStart_S is never assigned, so every trapezoidal call gets a start of 0 and the
-                // section length bL as its length.
+                // fStart_S and fLen_S hold the section's start and end positions, so each
+                // trapezoidal call loads exactly that section.
                 double[] fStart_S = new double[3];
                 double[] fLen_S = new double[3];
                 double[] S2 = new double[3];
@@ -201,21 +201,24 @@ namespace Renledex.Analysis.SAC2.Methods
                     // Each local component is scaled by the two section values from column 5 and
                     // passed as the two load values.
                     S2[0] = LDir[0] * zI;
-                    fLen_S[0] = bL;
+                    fStart_S[0] = sectionStart;
+                    fLen_S[0] = sectionStart + bL;
                     S3[0] = LDir[0] * yI;
                 }
 
                 if (Ptr_yDir != -1)
                 {
                     S2[1] = LDir[1] * zI;
-                    fLen_S[1] = bL;
+                    fStart_S[1] = sectionStart;
+                    fLen_S[1] = sectionStart + bL;
                     S3[1] = LDir[1] * yI;
                 }
 
                 if (Ptr_zDir != -1)
                 {
                     S2[2] = LDir[2] * zI;
-                    fLen_S[2] = bL;
+                    fStart_S[2] = sectionStart;
+                    fLen_S[2] = sectionStart + bL;
                     S3[2] = LDir[2] * yI;
                 }
 
