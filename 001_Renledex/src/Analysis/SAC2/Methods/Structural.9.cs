@@ -67,7 +67,7 @@ namespace Renledex.Analysis.SAC2.Methods
                         Length_along_local_X = C;
                         Length_along_local_X0 = len - a;
                     }
-                    else if (C < Refmember_Length && len - a < Refmember_Deterioration)
+                    else if (C < Refmember_Length && len - a <= Refmember_Deterioration && len - a > Refmember_Length)
                     {
                         Length_along_local_X = Refmember_Length;
                         Length_along_local_X0 = len - a;
@@ -77,10 +77,10 @@ namespace Renledex.Analysis.SAC2.Methods
                         Length_along_local_X = Refmember_Length;
                         Length_along_local_X0 = Refmember_Deterioration;
                     }
-                    else if (C > Refmember_Length && len - a > Refmember_Deterioration)
+                    else if (C >= Refmember_Length && len - a > Refmember_Deterioration && C < Refmember_Deterioration)
                     {
                         Length_along_local_X = C;
-                        Length_along_local_X0 = delta;
+                        Length_along_local_X0 = Refmember_Deterioration;
                     }
 
                     // This picks the part of the section lying beyond the loaded span, over which
@@ -133,7 +133,7 @@ namespace Renledex.Analysis.SAC2.Methods
                         Length_along_local_X = C;
                         Length_along_local_X0 = len - a;
                     }
-                    else if (C < Refmember_Length && len - a < Refmember_Deterioration)
+                    else if (C < Refmember_Length && len - a <= Refmember_Deterioration && len - a > Refmember_Length)
                     {
                         Length_along_local_X = Refmember_Length;
                         Length_along_local_X0 = len - a;
@@ -143,10 +143,10 @@ namespace Renledex.Analysis.SAC2.Methods
                         Length_along_local_X = Refmember_Length;
                         Length_along_local_X0 = Refmember_Deterioration;
                     }
-                    else if (C > Refmember_Length && len - a > Refmember_Deterioration)
+                    else if (C >= Refmember_Length && len - a > Refmember_Deterioration && C < Refmember_Deterioration)
                     {
                         Length_along_local_X = C;
-                        Length_along_local_X0 = delta;
+                        Length_along_local_X0 = Refmember_Deterioration;
                     }
 
                     if (len - a <= Refmember_Length)
@@ -224,9 +224,9 @@ namespace Renledex.Analysis.SAC2.Methods
 
                 double delta = Math.Min(Math.Abs(q[0]), Math.Abs(q[1]));
 
-                // delta takes the sign of q[1], so a downward uniform part keeps its sign in the
-                // integrals below.
-                if (q[1] < 0)
+                // delta takes the sign of q[0], matching the offset of the linear remainder, so a
+                // downward uniform part keeps its sign in the integrals below.
+                if (q[0] < 0)
                     delta *= -1;
 
                 Func<double, double> ShearDist = shape.UniformShear;
@@ -317,7 +317,7 @@ namespace Renledex.Analysis.SAC2.Methods
                             Length_along_local_X = C;
                             Length_along_local_X0 = len - a;
                         }
-                        else if (C < Refmember_Length && len - a < Refmember_Deterioration && len - a > Refmember_Length)
+                        else if (C < Refmember_Length && len - a <= Refmember_Deterioration && len - a > Refmember_Length)
                         {
                             Length_along_local_X = Refmember_Length;
                             Length_along_local_X0 = len - a;
@@ -327,7 +327,7 @@ namespace Renledex.Analysis.SAC2.Methods
                             Length_along_local_X = Refmember_Length;
                             Length_along_local_X0 = Refmember_Deterioration;
                         }
-                        else if (C > Refmember_Length && len - a > Refmember_Deterioration && C < Refmember_Deterioration)
+                        else if (C >= Refmember_Length && len - a > Refmember_Deterioration && C < Refmember_Deterioration)
                         {
                             Length_along_local_X = C;
                             Length_along_local_X0 = Refmember_Deterioration;
@@ -358,7 +358,7 @@ namespace Renledex.Analysis.SAC2.Methods
                         if (Av != 0 && Ay != 0)
                         {
                             Sx += Integral_1(Load_Deterioration_along_local_Y, Load_Deterioration_along_local_Y0, endShear, 0, 0, 0, 1, G, new Func<double, double, double, double, double>(ShearAreaY), Av, Ay, SectionLength);
-                            temp1 += Integral_1(Load_Deterioration_along_local_Y, Load_Deterioration_along_local_Y0, delta * (b - a), 0, 0, 0, 1, G, new Func<double, double, double, double, double>(ShearAreaY), Av, Ay, len);
+                            temp1 += Integral_1(Load_Deterioration_along_local_Y, Load_Deterioration_along_local_Y0, delta * (b - a), 0, 0, 0, 1, G, new Func<double, double, double, double, double>(ShearAreaY), Av, Ay, SectionLength);
                         }
                     }
 
