@@ -249,7 +249,7 @@ namespace Renledex.Analysis.SAC2.Methods
 
                     for (int k = 0; k < N; k++)
                     {
-                        v[k] = -y[k] - e * p[k];
+                        v[k] = -y[k] + e * p[k];
                         p[k] = v[k];
                     }
                 }
