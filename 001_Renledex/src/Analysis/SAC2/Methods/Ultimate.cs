@@ -23,7 +23,8 @@ namespace Renledex.Analysis.SAC2.Methods
             foreach (var tendon in pre)
             {
                 Point3D tendPoint;
-                tendon.GetCentroid(loc, out tendPoint);
+                if (!tendon.GetCentroid(loc, out tendPoint))
+                    continue;
                 sum += tendon.Reinforcement.StrandArea;
                 eccsum += tendPoint.X * tendon.Reinforcement.StrandArea;
             }
@@ -59,7 +60,7 @@ namespace Renledex.Analysis.SAC2.Methods
                 double db = tendon.Reinforcement.NominalStrandDiameter;
                 // Inside a transfer zone the stress grows linearly at 36/db per unit distance from
                 // the nearer end. For example, db = 0.5 at 10 from the end gives 720.
-                fbt = Math.Min((x*member.Length-tendon.Centroids[0].X*member.Length)*36.0/db, (tendon.Centroids[tendon.Centroids.Count - 1].X * member.Length-x * member.Length) * 36.0 / db);
+                fbt = Math.Max(0.0, Math.Min((x*member.Length-tendon.Centroids[0].X*member.Length)*36.0/db, (tendon.Centroids[tendon.Centroids.Count - 1].X * member.Length-x * member.Length) * 36.0 / db));
             }
 
             // Effective area scales the full strand area by the fraction of transfer strength
