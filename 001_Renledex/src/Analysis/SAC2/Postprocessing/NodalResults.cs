@@ -21,7 +21,7 @@ namespace Renledex.Analysis.SAC2.Postprocessing
 			}
 			for (var i = 0; i < result1.FElement.GetLength(0); i++)
 			{
-				for (var j = 0; j < 12; j++)
+				for (var j = 0; j < result1.FElement.GetLength(2); j++)
 					result1.FElement[i, 0, j] += results2.FElement[i, 0, j];
 			}
 			return result1;
