@@ -162,7 +162,7 @@ OffsetY(Member.InitialBow, iStrain, (Member.Compliance as ACI318_14).ThermalAnal
                 }
             }
             //Search the sections of the starting element for the one containing the location
-            for (int j = inputData.CON[startElement, 4] + 1; j <= inputData.MemSections[inputData.CON[startElement, 4], 3] + j; j++)
+            for (int j = inputData.CON[startElement, 4] + 1; j <= inputData.CON[startElement, 4] + (int)inputData.MemSections[inputData.CON[startElement, 4], 0]; j++)
                 if (inputData.MemSections[j, 0] <= GlobalLoc && GlobalLoc <= inputData.MemSections[j, 1])  //Is Global loc between the start location node and end location node
                 {
                     secPointer = (int)inputData.MemSections[j, 2];  //Use Section Index Property to find Moment of Inertia
@@ -490,8 +490,8 @@ OffsetY(Member.InitialBow, iStrain, (Member.Compliance as ACI318_14).ThermalAnal
                 // The element's local span is expressed as fractions of the member length.
                 // SectionsContained returns breakpoints that include both ends, so COUNT is the
                 // number of sub-spans.
-                StartLoc = (Nodes[Elements[i, 0], 0]) / Member.Length;  //The start location of member/x location in nodes/total member length
-                StopLoc = (Nodes[Elements[i, 1], 0]) / Member.Length;
+                StartLoc = (Nodes[Elements[i, 0], 0] - Nodes[0, 0]) / Member.Length;  //The start location of member/x location in nodes/total member length
+                StopLoc = (Nodes[Elements[i, 1], 0] - Nodes[0, 0]) / Member.Length;
                 secLocs = SectionsContained(StartLoc, StopLoc, SectionList);  //Sections Located Between This Member
                 COUNT = secLocs.Count - 1;
 
