@@ -24,8 +24,8 @@ namespace Renledex.Analysis.SAC2.Preprocessing
 
             // Append the new block
             newNodeIndices = AddNodeLocations(ref newInputData.XYZ, inputs2.XYZ);
-            // XYZ_Datum is filled here only for the second model's nodes; CopyInputData leaves the
-            // first model's datum rows at zero.
+            // XYZ_Datum is filled here for the second model's nodes; CopyInputData copies the
+            // first model's datum rows.
             AddNodeLocations(ref newInputData.XYZ_Datum, inputs2.XYZ_Datum);
             AddElements(ref newInputData.CON, inputs2.CON, newNodeIndices);
             newMatIndices = AddMaterialProperties(ref newInputData.MatProp, inputs2.MatProp);
@@ -88,6 +88,10 @@ namespace Renledex.Analysis.SAC2.Preprocessing
             for (int j = 0; j < inputs1.XYZ.GetLength(0); j++)
                 for (int i = 0; i < 3; i++)
                     newInputData.XYZ[j, i] = inputs1.XYZ[j, i];
+
+            for (int j = 0; j < inputs1.XYZ_Datum.GetLength(0); j++)
+                for (int i = 0; i < 3; i++)
+                    newInputData.XYZ_Datum[j, i] = inputs1.XYZ_Datum[j, i];
 
             for (int j = 0; j < inputs1.CON.GetLength(0); j++)
                 for (int i = 0; i < 5; i++)
