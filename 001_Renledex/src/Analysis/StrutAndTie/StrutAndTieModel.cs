@@ -182,6 +182,12 @@ namespace Renledex.Analysis.StrutAndTie
             var Kff = stiffness.ExtractSubMatrix(0, 0, vertices.Count * 2 - restraintCount, vertices.Count * 2 - restraintCount);
             //Extract Free Load Vector
             var Qf = loadVector.ExtractVector(0, vertices.Count * 2 - restraintCount);
+            foreach (var restraint in restraints)
+            {
+                var r = dofMap[restraint.vertex * dofPerVertex + restraint.dof];
+                for (var i = 0; i < Qf.Length(); i++)
+                    Qf[i] = Qf[i] - stiffness[i, r] * restraint.value;
+            }
             //Solve
             var ud = Kff.LinearSolve(Qf);
             // Entries from the free count onward are restraint slots, filled with the prescribed
@@ -310,7 +316,7 @@ namespace Renledex.Analysis.StrutAndTie
         }
 
         /// <summary>
-        /// Here results is indexed by raw vertex DOF (iV*2) without dofMap, unlike in LocalForces.
+        /// Reads results through dofMap, as LocalForces does.
         /// </summary>
         public void SetMemberForces()
         {
@@ -322,10 +328,10 @@ namespace Renledex.Analysis.StrutAndTie
                 var delta = new Vector(4);
                 // These are global-frame displacements of the i and j ends, in the order that
                 // GetElementStiffness expects.
-                delta[0] = results[iV * 2];
-                delta[1] = results[iV * 2 + 1];
-                delta[2] = results[jV * 2];
-                delta[3] = results[jV * 2 + 1];
+                delta[0] = results[dofMap[iV * 2]];
+                delta[1] = results[dofMap[iV * 2 + 1]];
+                delta[2] = results[dofMap[jV * 2]];
+                delta[3] = results[dofMap[jV * 2 + 1]];
                 member.SetBarForces(delta);
             }
         }
@@ -371,7 +377,7 @@ namespace Renledex.Analysis.StrutAndTie
 
         /// <summary>
         /// The force magnitude is the norm of the i-end force. Its sign is positive only when that
-        /// force points exactly opposite the i-to-j direction, which means the force pulls the node
+        /// force points opposite the i-to-j direction, which means the force pulls the node
         /// toward j.
         /// </summary>
         public void SetBarForces(Vector displacements)
@@ -384,9 +390,9 @@ namespace Renledex.Analysis.StrutAndTie
             var length = sLocal.L2Norm() * direction.L2Norm();
             var fraction = dotProduct / length;
             BarForce = -sLocal.L2Norm();
-            // This is an exact floating-point comparison, so a cosine close to but not exactly -1
-            // keeps the negative sign.
-            if (fraction != -1.0)
+            // The force lies along the member, so the cosine is near +1 or -1 and only its sign
+            // is tested.
+            if (fraction >= 0.0)
                 return;
             BarForce = -BarForce;
         }
