@@ -187,11 +187,11 @@ namespace Renledex.Core
 
 
             Border border = new Border();
-            // The box width is the absolute horizontal span. Its left edge is placed at ext1.X, so
-            // the box covers the span only when ext1 is the left point.
+            // The box width is the absolute horizontal span. Its left edge is placed at the
+            // leftmost extension point, so the box covers the span.
             border.Width = (ext1.X - ext2.X).Abs();
             border.Height = 30;
-            Canvas.SetLeft(border, ext1.X);
+            Canvas.SetLeft(border, ext1.X.Min(ext2.X));
             // The box is 30 high and shifted up by 15, which centres it vertically on the
             // dimension line.
             Canvas.SetTop(border, dimPos.Y - 15);
@@ -255,7 +255,7 @@ namespace Renledex.Core
             Border border = new Border();
             border.Width = (ext1.X - ext2.X).Abs();
             border.Height = 30;
-            Canvas.SetLeft(border, ext1.X);
+            Canvas.SetLeft(border, ext1.X.Min(ext2.X));
             Canvas.SetTop(border, dimPos.Y - 15);
             TextBlock block = new TextBlock();
             // The label comes from dimLength, so the text is independent of how far apart the
@@ -339,7 +339,7 @@ namespace Renledex.Core
             // This offset of arrowSize/3 accounts for the half-height of the arrowhead below the
             // axis line.
             Canvas.SetBottom(xAxis, printCanvas.ActualHeight - yLoc - arrowSize / 3);
-            Canvas.SetLeft(xAxis, xLoc + arrowSize * 1.0 / 3.0);
+            Canvas.SetLeft(xAxis, 0);
             printCanvas.Children.Add(xAxis);
 
             TextBlock xLabelBlock;
