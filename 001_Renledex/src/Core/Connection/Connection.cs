@@ -386,7 +386,7 @@ namespace Renledex.Core.Connection
             height = mapper.Scale * JumperPlate.Width;
             // The jumper spans from the left edge of the joint to the right plate's far end, less
             // the weld's top cover, matching GetJumperPlateLocation.
-            width = mapper.Scale * (JointWidth + RightStudPlate.BottomCover + RightStudPlate.Length - RightWeld.TopCover);            
+            width = mapper.Scale * (JointWidth + (RightStudPlate.BottomCover == double.PositiveInfinity ? 6 : RightStudPlate.BottomCover) + RightStudPlate.Length - RightWeld.TopCover);            
 
             rec.Stroke = Brushes.Black;
             rec.Width = width;
@@ -421,7 +421,7 @@ namespace Renledex.Core.Connection
             rec.Fill = Brushes.White;
             rec.StrokeThickness = 1;
 
-            Canvas.SetLeft(rec, mapper.MapX(slabThickness + RightStudPlate.BottomCover));
+            Canvas.SetLeft(rec, mapper.MapX(slabThickness + (RightStudPlate.BottomCover == double.PositiveInfinity ? 6 : RightStudPlate.BottomCover)));
             Canvas.SetBottom(rec, mapper.MapY(pierWidth / 2 - RightStudPlate.Width / 2));
             Panel.SetZIndex(rec, 1);
 
