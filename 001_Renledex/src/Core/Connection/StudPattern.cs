@@ -394,7 +394,7 @@ namespace Renledex.Core.Connection
 
 				// With an even column count the centre falls between two studs, so the start moves
 				// left by half the spacing just left of centre.
-				if (NumCols % 2 == 0)
+				if (NumCols > 0 && NumCols % 2 == 0)
 				{
 					runningWidth -= ColSpacing[(NumCols / 2) - 1].Space / 2;
 				}
