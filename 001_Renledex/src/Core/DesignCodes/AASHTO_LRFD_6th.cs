@@ -383,6 +383,7 @@ namespace Renledex.Core.DesignCodes
                 case 1: return new double[1] { 1.35 };
                 case 2: return new double[1] { 1.00 };
                 case 3: return new double[2] { 0.40, 0.00 };
+                case 4: return new double[1] { 1.00 };
                 case 5: return new double[1] { 1.00 };
                 case 6: return new double[2] { 1.2, 0.50 };
                 case 7: throw new NotImplementedException();
@@ -670,7 +671,7 @@ namespace Renledex.Core.DesignCodes
 
             // Between D_f and D_f + 1.5 * B, rows 1 and 2 are blended. For example, B = 2, D_f =
             // 1, D_w = 2.5 gives c = 1 - 1.5 / 3 = 0.5.
-            if (D_w > D_f && D_w < (1.5 * B + D_f))
+            if (D_w >= D_f && D_w < (1.5 * B + D_f))
             {
                 a = 1;
                 b = 2;
@@ -709,11 +710,11 @@ namespace Renledex.Core.DesignCodes
                 if (col == 0)
                     return 1 + B / L * N_q / N_c;
 
-                else if (col == 1)
-                    return 1 - 0.4 * B / L;
-
                 // phi_f is in degrees and is converted to radians for Tan.
-                return 1 + B / L * System.Math.Tan(phi_f * System.Math.PI / 180);
+                else if (col == 1)
+                    return 1 + B / L * System.Math.Tan(phi_f * System.Math.PI / 180);
+
+                return 1 - 0.4 * B / L;
             }
         }
 
@@ -735,27 +736,27 @@ namespace Renledex.Core.DesignCodes
             double c; int d;
             double e; double f;
 
-            // phi_f above 37 blends groups 4 and 8 with c = (42 - phi_f) / 5. Otherwise groups 0
-            // and 4 are blended with c = (37 - phi_f) / 5. So c lies in 0 to 1 for phi_f from 32
+            // phi_f above 37 blends groups 4 and 8 with c = (phi_f - 37) / 5. Otherwise groups 0
+            // and 4 are blended with c = (phi_f - 32) / 5. So c lies in 0 to 1 for phi_f from 32
             // to 42.
             if (phi_f > 37)
             {
                 a = 4;
                 b = 8;
-                c = (42 - phi_f) / 5.0;
+                c = (phi_f - 37) / 5.0;
             }
             else
             {
-                c = (37 - phi_f) / 5.0;
+                c = (phi_f - 32) / 5.0;
             }
 
             double rt = D_f / B;
-            // For D_f / B above 4, e = (8 - rt) / 4 spans 4 to 8. For example, rt = 6 gives e =
+            // For D_f / B above 4, e = (rt - 4) / 4 spans 4 to 8. For example, rt = 6 gives e =
             // 0.5 between entries 2 and 3.
             if (rt > 4)
             {
                 d = 2;
-                e = (8 - rt) / 4;
+                e = (rt - 4) / 4;
                 double j = Renledex.Core.Math.Interpolation<double>.Linear(tab[a + d], tab[a + d + 1], e);
                 f = Renledex.Core.Math.Interpolation<double>.Linear(tab[b + d], tab[b + d + 1], e);
                 return Renledex.Core.Math.Interpolation<double>.Linear(j, f, c);
@@ -763,16 +764,16 @@ namespace Renledex.Core.DesignCodes
             else if (rt > 2)
             {
                 d = 1;
-                e = (4 - rt) / 2;
+                e = (rt - 2) / 2;
                 double i = Renledex.Core.Math.Interpolation<double>.Linear(tab[a + d], tab[a + d + 1], e);
                 f = Renledex.Core.Math.Interpolation<double>.Linear(tab[b + d], tab[b + d + 1], e);
                 return Renledex.Core.Math.Interpolation<double>.Linear(i, f, c);
             }
 
-            // For D_f / B of 2 or less, entries 0 and 1 are blended with e = 2 - rt. e stays
+            // For D_f / B of 2 or less, entries 0 and 1 are blended with e = rt - 1. e stays
             // within 0 to 1 only for rt from 1 to 2.
             d = 0;
-            e = 2 - rt;
+            e = rt - 1;
             double h = Renledex.Core.Math.Interpolation<double>.Linear(tab[a + d], tab[a + d + 1], e);
             f = Renledex.Core.Math.Interpolation<double>.Linear(tab[b + d], tab[b + d + 1], e);
             return Renledex.Core.Math.Interpolation<double>.Linear(h, f, c);
