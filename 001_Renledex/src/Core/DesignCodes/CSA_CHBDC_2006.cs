@@ -372,13 +372,13 @@ namespace Renledex.Core.DesignCodes
             // when the first result is negative.
             if (fpo < 0)
             {
-                fpo = (Math.Abs(Mu) / (dv / 1000) + 0.5 * Nu + Math.Abs(Vu)) / (2 * (Ec * 6.8948 * Ac * 0.0006452 + Es * 6894.8 * As * 0.0006452));
+                fpo = (Math.Abs(Mu) / (dv / 1000) + 0.5 * Nu + Math.Abs(Vu)) / (2 * (Ec * 6894.8 * Ac * 0.0006452 + Es * 6894.8 * As * 0.0006452));
             }
             // Crack-spacing term in mm; ag is the aggregate size in inches.
             double sZe = dv * 35.0 / (ag * 25.4 + 15.0);
             double b = 0.75;
             double ex = 520.0 / ((1.0 + 1500.0 * fpo) * (1000.0 + sZe));
-            double fc_N = eq_8_4_1_8_1(ConcreteType.Normal, fc * 6.8948);
+            double fc_N = eq_8_4_1_8_1(ConcreteType.Normal, fc * 0.0068948);
             // The cracking strength is capped at 3.2 MPa.
             fc_N = Math.Min(3.2, fc_N);
 
