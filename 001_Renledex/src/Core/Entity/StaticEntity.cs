@@ -415,8 +415,9 @@ namespace Renledex.Core.Entity
 
         private void SetupDependentAttributes()
         {
-            // The queue is replaced here, so any names still pending in the old queue are dropped.
-            this.properties = new Queue<String>();
+            // The queue is created here only if missing, so any names still pending are kept.
+            if (this.properties == null)
+                this.properties = new Queue<String>();
             m_DependentAttributes = new Dictionary<String, IEnumerable<String>>();
             PropertyInfo[] props = GetType().GetProperties();
             for (Int32 k = 0; k < props.Length; k++) //initial iteration is over all properties of the current notifying object
