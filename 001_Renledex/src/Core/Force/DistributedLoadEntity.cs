@@ -57,10 +57,10 @@ namespace Renledex.Core.Force
             set { SetField(ref _StartMag, value, "StartMag"); }
         }
 
-        public static WindLoadEntity Read(ref BinaryReader reader, ref Dictionary<Int32, object> references, Boolean checkReferences = true)
+        public static DistributedLoadEntity Read(ref BinaryReader reader, ref Dictionary<Int32, object> references, Boolean checkReferences = true)
         {
             Boolean isNotNull = reader.ReadBoolean();
-            var newObj = new WindLoadEntity();
+            var newObj = new DistributedLoadEntity();
             if (isNotNull)
                 newObj = newObj.ReadFile(ref reader, ref references, checkReferences);
             return newObj;
@@ -236,7 +236,7 @@ namespace Renledex.Core.Force
                 double dStart = Math.Max(StartLocation, d);
                 double dEnd = Math.Min(endLocation, d2);
 
-                if ((dEnd <= d2 && dEnd > d) || (dStart > d2 && dStart >= d))
+                if (dEnd > dStart)
                 {
                     double axiStart = (dStart - d) / structuralMember.Length;
                     double axiEnd = (dEnd - d) / structuralMember.Length;
