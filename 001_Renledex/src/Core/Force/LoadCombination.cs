@@ -263,6 +263,9 @@ namespace Renledex.Core.Force
             if (Math.Abs(this.GetFactor(ACI318_14_LoadTypes.T)) >= 1e-6)
                 example += string.Format("{0}{1} T", (example == string.Empty ? "" : "+"), this.GetFactor(ACI318_14_LoadTypes.T).ToString("0.0#"));
 
+            if (Math.Abs(this.GetFactor(ACI318_14_LoadTypes.W)) >= 1e-6)
+                example += string.Format("{0}{1} W", (example == string.Empty ? "" : "+"), this.GetFactor(ACI318_14_LoadTypes.W).ToString("0.0#"));
+
             if (Math.Abs(this.Ws) >= 1e-6)
                 example += string.Format("{0}{1} Ws", (example == string.Empty ? "" : "+"), this.GetFactor(ACI318_14_LoadTypes.Ws).ToString("0.0#"));
 
