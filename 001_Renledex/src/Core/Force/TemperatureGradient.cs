@@ -19,7 +19,7 @@ namespace Renledex.Core.Force
 
         /// <summary>
         /// Walks the members in order and accumulates their lengths. Each member that holds the
-        /// start or end location is returned with its start and end fractions.
+        /// start or end location, or lies wholly between them, is returned with its start and end fractions.
         /// </summary>
         internal void MapLoads(List<StructuralMember> members, Double totalHeight,
             out List<StructuralMember> mem, out List<Double> locStart, out List<Double> locEnd)
@@ -43,13 +43,14 @@ namespace Renledex.Core.Force
                 // to only one member.
                 bool containsStart = sum <= StartLocation && StartLocation < sumEnd;
                 bool containsEnd = sum < EndLocation && EndLocation <= sumEnd;
+                bool coveredFully = StartLocation <= sum && sumEnd <= EndLocation;
 
-                if (containsStart || containsEnd)
+                if (containsStart || containsEnd || coveredFully)
                 {
                     startLocationProrated = (StartLocation - sum) / item.Length;
-                    // The end is measured from the far side of the total height. For example, a
-                    // total height of 10, EndLocation 2, sum 4 and length 4 give (10-2-4)/4 = 1.
-                    endLocationProrated = (totalHeight - EndLocation - sum) / item.Length;
+                    // The end is measured from the start of the member. For example, EndLocation 6,
+                    // sum 4 and length 4 give (6-4)/4 = 0.5.
+                    endLocationProrated = (EndLocation - sum) / item.Length;
 
                     // The fractions are clamped so the start is never below 0 and the end is never
                     // above 1.
