@@ -553,15 +553,18 @@ namespace Renledex.Core.Foundations
 		}
 
 		/// <summary>
-		/// The steps run in order. Compliance is restored from spec first, which also resets the
-		/// load combinations to the code defaults. Then the two derived reinforcement lists are
+		/// The steps run in order. Compliance is restored from spec first, and the serialized load
+		/// combinations are kept when present. Then the two derived reinforcement lists are
 		/// rebuilt from the serialized collections, so those collections must not be null at this
 		/// point.
 		/// </summary>
 		[OnDeserialized]
 		internal void OnDeserializedMethod(StreamingContext context)
 		{
+			LoadCombinationCollection savedCombinations = loadCombinations;
 			Compliance = CodeCompliance.CreateSpecification(spec);
+			if (savedCombinations != null)
+				LoadCombinations = savedCombinations;
 			CreateMildReinforcement();
 			CreateMeshReinforcement();
 		}
