@@ -114,7 +114,9 @@ namespace Renledex.Core.Geometry
 
             // Setting the y-projections equal gives a_1 + m_1*x = b_1 + m_2*x, so x = (b_1 -
             // a_1)/(m_1 - m_2). For example, m_1=1, a_1=0, m_2=-1, b_1=2 gives x=1 and y=1.
-            intersect.coor.data[0] = (b_1[0] - a_1[0]) / (m_1[0] - m_2[0]);
+            // When the y-slopes match, the z-projections are set equal instead.
+            int k = m_1[0] != m_2[0] ? 0 : 1;
+            intersect.coor.data[0] = (b_1[k] - a_1[k]) / (m_1[k] - m_2[k]);
             intersect.coor.data[1] = m_1[0] * intersect.coor.data[0] + a_1[0];
             // z is taken from this line's z-projection only. The other line's z values are not
             // checked against it.
@@ -243,8 +245,8 @@ namespace Renledex.Core.Geometry
 
         public override int GetHashCode()
         {
-            // The sum gives the same hash whichever order the two points are stored in.
-            return pts[0].GetHashCode() + pts[1].GetHashCode();
+            // Built from the same slopes and intercepts that Equals compares.
+            return SlopeY().GetHashCode() ^ InterceptY().GetHashCode() ^ SlopeZ().GetHashCode() ^ InterceptZ().GetHashCode();
         }
 
         /// <summary>
@@ -280,24 +282,34 @@ namespace Renledex.Core.Geometry
         /// <returns>Whether the two are colinear</returns>
         public virtual bool Colinear(Line line)
         {
-            // Coplanarity is checked first. The direction test below then only looks at the other
-            // line's first point.
+            // Coplanarity is checked first. The test below then checks both of the other
+            // line's points.
             if (!Coplanar(line))
                 return false;
 
             Vector ab = pts[1].coor - pts[0].coor;
             Vector hu = pts[0].coor - line.pts[0].coor;
-            // Sharing a first point counts as colinear once coplanarity has passed.
+            // Sharing a first point leaves only the other line's second point to check.
             if (pts[0].coor == line.pts[0].coor)
-                return true;
+                return OnExtendedLine(line.pts[1]);
 
             double pausenaphigh = ab.Dot(hu) / (ab.L2Norm() * hu.L2Norm());
             if (pausenaphigh == -1)
-                return true;
+                return OnExtendedLine(line.pts[1]);
             else if (pausenaphigh != 1)
                 return false;
 
-            return true;
+            return OnExtendedLine(line.pts[1]);
+        }
+
+        private bool OnExtendedLine(Point point)
+        {
+            Vector ab = pts[1].coor - pts[0].coor;
+            Vector hu = pts[0].coor - point.coor;
+            if (pts[0].coor == point.coor)
+                return true;
+            double cos = ab.Dot(hu) / (ab.L2Norm() * hu.L2Norm());
+            return cos == 1 || cos == -1;
         }
 
         /// <summary>
