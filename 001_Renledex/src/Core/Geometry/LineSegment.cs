@@ -33,13 +33,8 @@ namespace Renledex.Core.Geometry
 			}
 			else
 			{
-				double num = this.Length();
-				double num2 = intersect.Distance(this.pts[0]);
-				double num3 = intersect.Distance(this.pts[1]);
-				// A point between the endpoints gives distances that sum to exactly the length;
-				// any point beyond either end gives more. So this keeps only hits within the
-				// segment's span, with no tolerance.
-				if (num2 + num3 > num)
+				// Only hits within the segment's span are kept.
+				if (!this.WithinSpan(intersect))
 				{
 					result = false;
 				}
@@ -59,10 +54,7 @@ namespace Renledex.Core.Geometry
 			}
 			else
 			{
-				double num = this.Length();
-				double num2 = intersect.Distance(this.pts[0]);
-				double num3 = intersect.Distance(this.pts[1]);
-				if (num2 + num3 > num)
+				if (!this.WithinSpan(intersect))
 				{
 					result = false;
 				}
@@ -70,10 +62,7 @@ namespace Renledex.Core.Geometry
 				{
 					// Both spans must hold the point: it is checked against this segment, then
 					// against line_2.
-					num = line_2.Length();
-					double num4 = intersect.Distance(line_2.pts[0]);
-					num3 = intersect.Distance(line_2.pts[1]);
-					if (num4 + num3 > num)
+					if (!line_2.WithinSpan(intersect))
 					{
 						result = false;
 					}
@@ -85,6 +74,16 @@ namespace Renledex.Core.Geometry
 			}
 			return result;
 		}
+		/// <summary>
+		/// A point between the endpoints projects onto pts[0]→pts[1] at a value from zero to the
+		/// squared length; any point beyond either end falls outside. There is no tolerance.
+		/// </summary>
+		private bool WithinSpan(Point point)
+		{
+			double t = (point.X - this.pts[0].X) * this.DeltaX() + (point.Y - this.pts[0].Y) * this.DeltaY() + (point.Z - this.pts[0].Z) * this.DeltaZ();
+			return t >= 0.0 && t <= this.DeltaX() * this.DeltaX() + this.DeltaY() * this.DeltaY() + this.DeltaZ() * this.DeltaZ();
+		}
+
 		public bool Equals(LineSegment other)
 		{
 			bool result;
