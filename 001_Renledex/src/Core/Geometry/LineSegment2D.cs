@@ -487,14 +487,17 @@ namespace Renledex.Core.Geometry
 		{
 			var minX = MinX;
 			var maxX = MaxX;
-			// A vertical segment is treated as hitting anything whose X range overlaps it, and the
-			// point is taken on the other segment at that X; any vertical overlap is not checked.
+			// A vertical segment hits another whose X range overlaps it when the point taken on the
+			// other segment at that X lies within the vertical segment's Y range.
 			if (minX == maxX)
 			{
 				if (IsOverlappingInX(cut))
 				{
 					intersect = cut.EvaluateAtX(MinX);
-					return true;
+					if (!ReferenceEquals(intersect, null) && intersect.Y >= MinY && intersect.Y <= MaxY)
+					{
+						return true;
+					}
 				}
 				intersect = null;
 				return false;
@@ -504,7 +507,10 @@ namespace Renledex.Core.Geometry
 				if (IsOverlappingInX(cut))
 				{
 					intersect = EvaluateAtX(cut.MinX);
-					return true;
+					if (!ReferenceEquals(intersect, null) && intersect.Y >= cut.MinY && intersect.Y <= cut.MaxY)
+					{
+						return true;
+					}
 				}
 				intersect = null;
 				return false;
@@ -522,9 +528,10 @@ namespace Renledex.Core.Geometry
 			// The two lines meet where their y-intercept equations are equal: x = (b2 - b1) / (m1
 			// - m2).
 			intersect = EvaluateAtX((cutYIntercept - yIntercept)/(slope - cutSlope));
-			// Hits exactly at an endpoint X of either segment are rejected; the point is not
-			// checked to lie inside either segment's span.
-			if (intersect.X == Start.X || intersect.X == End.X || intersect.X == cut.Start.X || intersect.X == cut.End.X)
+			// Hits exactly at an endpoint X of either segment are rejected, as are points outside
+			// either segment's X span.
+			if (intersect.X == Start.X || intersect.X == End.X || intersect.X == cut.Start.X || intersect.X == cut.End.X ||
+			    intersect.X < minX || intersect.X > maxX || intersect.X < cut.MinX || intersect.X > cut.MaxX)
 			{
 				intersect = null;
 				return false;
