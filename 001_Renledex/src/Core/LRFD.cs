@@ -45,7 +45,7 @@ namespace Renledex.Core
                 if (epsT < epsYield)
                 {
                     #region Compression-Controlled
-                    double q = Es * As * et * (Es * As * et) - 4 * (0.85 * fc * b * b1) * (Es * As * et * dist);
+                    double q = Es * As * et * (Es * As * et) + 4 * (0.85 * fc * b * b1) * (Es * As * et * dist);
                     if (q > 0)
                         q = System.Math.Sqrt(q);
                     else
@@ -99,7 +99,7 @@ namespace Renledex.Core
                 if (epsT < epsYield)
                 {
                     #region Compression-Controlled
-                    double q = Es * As * et * (Es * As * et) - 4 * (0.85 * fc * b * b1) * (Es * As * et * dist);
+                    double q = Es * As * et * (Es * As * et) + 4 * (0.85 * fc * b * b1) * (Es * As * et * dist);
                     if (q > 0)
                         q = System.Math.Sqrt(q);
                     else
@@ -161,10 +161,9 @@ namespace Renledex.Core
                 // Interpolate the table rows for the crack spacing
                 double[] betaRow = new double[11];
                 double[] thetaRow = new double[11];
-                // frac is measured within a fixed 5-unit step, but several row bands are 10 or 20
-                // wide. For example, sxe = 25 gives frac = 0, although it lies halfway through the
-                // 20 to 30 band.
-                double frac = (sxe - (int)(sxe / 5) * 5) / 5;
+                // frac is measured within the band between the previous row and the selected row.
+                // For example, sxe = 25 gives frac = 0.5, halfway through the 20 to 30 band.
+                double[] rowSxe = new double[] { 5, 10, 15, 20, 30, 40, 60, 80 };
                 int row;
                 if (sxe <= 5)
                     row = 0;
@@ -182,11 +181,12 @@ namespace Renledex.Core
                     row = 6;
                 else
                     row = 7;
+                double frac = row == 0 ? 0 : (sxe - rowSxe[row - 1]) / (rowSxe[row] - rowSxe[row - 1]);
 
                 for (int col = 0; col < 11; col++)
                 {
-                    // The first and last rows are used without blending.
-                    if (row == 0 || row == 7)
+                    // The first row is used without blending.
+                    if (row == 0)
                     {
                         betaRow[col] = table2[row, col];
                         thetaRow[col] = table[row, col];
