@@ -325,7 +325,22 @@ namespace Renledex.Core.LinAlg
         /// <returns></returns>
         public override int GetHashCode()
         {
-            return length.GetHashCode() + data.GetHashCode();
+            var hash = length.GetHashCode();
+            if (data == null)
+            {
+                return hash;
+            }
+
+            unchecked
+            {
+                for (var i = 0; i < length; i++)
+                {
+                    // Zero and negative zero compare equal, so both hash the same.
+                    hash = hash * 31 + (data[i] == 0.0 ? 0.0 : data[i]).GetHashCode();
+                }
+            }
+
+            return hash;
         }
 
         /// <summary>
