@@ -49,8 +49,9 @@ namespace Renledex.Core.Math
 
             a = f_x;
 
-            // The second starting point is taken ten percent beyond the first guess.
-            b = 1.1 * x;
+            // The second starting point is taken ten percent beyond the first guess, or 0.1 when
+            // the first guess is zero.
+            b = x == 0.0 ? 0.1 : 1.1 * x;
 
             c = x;
 
