@@ -17,7 +17,7 @@ namespace Renledex.Core.Math
 
         public static T Linear(T pt1, T pt2, double percent)
         {
-            return (T) (object) ((double) (object) pt1 + ((double) (object) pt2 - (double) (object) pt1) * percent);
+            return (T) Convert.ChangeType(Convert.ToDouble(pt1) + (Convert.ToDouble(pt2) - Convert.ToDouble(pt1)) * percent, typeof(T));
         }
 
         public static T Interpolate(double loc1, T val1, double loc2, T val2, double loc,
@@ -65,19 +65,19 @@ namespace Renledex.Core.Math
                     // Here l/d is the fraction from loc1 to loc2; for loc1=0, loc2=10, loc=2,
                     // val1=5, val2=15 the result is 5*0.8+15*0.2=7. It is not clamped, so loc
                     // outside the range extrapolates.
-                    retVal = ((double) (object) val1) * (1 - l/d) + ((double) (object) val2)*(l/d);
+                    retVal = Convert.ToDouble(val1) * (1 - l/d) + Convert.ToDouble(val2)*(l/d);
                     break;
                 default:
                     // Blends the power-th roots linearly and raises back; with power 2, val1=4,
                     // val2=16 at the midpoint gives ((2+4)/2)^2=9. Negative values give NaN from
                     // the fractional root.
                     retVal = System.Math.Pow(
-                        System.Math.Pow(((double) (object) val1), 1.0/power) * (1 - l/d)
-                        + System.Math.Pow(((double) (object) val2), 1.0/power)*(l/d), power);
+                        System.Math.Pow(Convert.ToDouble(val1), 1.0/power) * (1 - l/d)
+                        + System.Math.Pow(Convert.ToDouble(val2), 1.0/power)*(l/d), power);
                     break;
             }
-            // The cast back only succeeds when T is double, since retVal is a boxed double.
-            return (T) (object) retVal;
+            // The result is converted back to T; for an int T it is rounded.
+            return (T) Convert.ChangeType(retVal, typeof(T));
         }
     }
 }
