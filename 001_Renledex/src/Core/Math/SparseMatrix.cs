@@ -104,7 +104,10 @@ namespace Renledex.Core.Math
                     r[k] = r[k] - alpha*As[k];
                 rr_new = Dot(ref r, ref r, n);
                 if (System.Math.Sqrt(rr_new) < 1e-10)
+                {
+                    rr = rr_new;
                     break;
+                }
 
                 beta = rr_new/rr;
                 for (k = 0; k < n; k++)
@@ -259,7 +262,7 @@ namespace Renledex.Core.Math
                     // A row without a diagonal entry leaves aux2 at 0, making x_new infinite or
                     // NaN.
                     var
-                        x_new = ((1/aux2)*(b[i] - aux1));
+                        x_new = x[i] + ((1/aux2)*(b[i] - aux1));
                     // dif is the squared change summed over the sweep, so tolerance compares
                     // against a squared norm.
                     dif += System.Math.Pow(x_new - x[i], 2);
