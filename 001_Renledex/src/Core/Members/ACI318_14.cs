@@ -152,7 +152,7 @@ namespace Renledex.Core.Members
             // strain at the smallest curvature. It stays at zeros when there are no mild bars.
             double[] SectionProps = new double[2];
             double ecMin = double.MaxValue;
-            foreach (var mild in par.mild)
+            foreach (var mild in locatedMild)
             {
                 double ld = originalSection.BoundingBox.Top - mild.Y;
                 double ey = mild.Object.Steel.Yield / mild.Object.Steel.ElasticModulus;
@@ -169,7 +169,7 @@ namespace Renledex.Core.Members
 
             var SectionProps2 = new double[2];
             double epsilonMin = double.MaxValue;
-            foreach (var strand in par.strand)
+            foreach (var strand in locatedStrands)
             {
                 // This is the effective prestrain, the force after losses divided by the total
                 // strand area and then by the strand modulus.
@@ -214,8 +214,8 @@ namespace Renledex.Core.Members
                 double[] Fp = new double[3];
                 double[] Fm = new double[3];
                 Biaxial.ConcreteForce(originalSection, na, par.beta1, out FC);
-                Biaxial.StrandForce(originalSection, na, par.strand, par.losses, out Fp);
-                Biaxial.MildForce(originalSection, na, par.mild, out Fm);
+                Biaxial.StrandForce(originalSection, na, locatedStrands, par.losses, out Fp);
+                Biaxial.MildForce(originalSection, na, locatedMild, out Fm);
                 eigenForces[i] = FC[2] + Fp[2] + Fm[2];
             }
 
@@ -240,7 +240,7 @@ namespace Renledex.Core.Members
             {
                 // This interpolates linearly in the nominal axial load between the two boundary
                 // forces.
-                resistanceFactor = (((TCPhi - CTPhi) / (resistance1 - resistance0)) * EccentricityFromPure) + CTPhi;
+                resistanceFactor = (((TCPhi - CTPhi) / (resistance1 - resistance0)) * (EccentricityFromPure - resistance0)) + CTPhi;
             }
 
             return resistanceFactor;
@@ -261,7 +261,7 @@ namespace Renledex.Core.Members
             foreach (var reinforcement in locatedMild)
             {
                 double distanceFromInnerFaceToReinforcement;
-                distanceFromInnerFaceToReinforcement = par.section.BoundingBox.Top - reinforcement.Y;
+                distanceFromInnerFaceToReinforcement = originalSection.BoundingBox.Top - reinforcement.Y;
                 if (reinforcement.Object.Area <= 0)
                 {
                     continue;
@@ -284,7 +284,7 @@ namespace Renledex.Core.Members
                 double epsilonpu = (strand.Object.GetForceAfterLosses(par.losses) /
                                     (strand.Object.NumberStrands * strand.Object.StrandArea)) /
                                    strand.Object.Material.ElasticModulus;
-                double reinforcementEffectiveDepth = par.section.BoundingBox.Top - strand.Y;
+                double reinforcementEffectiveDepth = originalSection.BoundingBox.Top - strand.Y;
                 double NAdepth = naDepth;
                 double distanceFromInnerFaceToReinforcement = reinforcementEffectiveDepth;
 
@@ -762,9 +762,8 @@ namespace Renledex.Core.Members
             }
             else
             {
-                // Unlike the Z axis, this uses the raw M1/M2 ratio rather than the inverted
-                // ratiot.
-                CmResult.Y = 0.6 - 0.4 * M1bt / M2bt;
+                // As for the Z axis, this uses the inverted ratio ratiot.
+                CmResult.Y = 0.6 - 0.4 * ratiot;
             }
 
             foreach (var load in member.Loads)
@@ -1512,8 +1511,8 @@ namespace Renledex.Core.Members
             switch (intertiaReductionType)
             {
                 case InertiaReductionTypes.Column: return .7;
-                case InertiaReductionTypes.Wall_Cracked: return .7;
-                case InertiaReductionTypes.Wall_Uncracked: return 0.35;
+                case InertiaReductionTypes.Wall_Cracked: return .35;
+                case InertiaReductionTypes.Wall_Uncracked: return 0.7;
                 case InertiaReductionTypes.Beams: return .35;
                 case InertiaReductionTypes.PlateSlab: return .25;
                 default: throw new InvalidOperationException();
