@@ -16,12 +16,18 @@ namespace Renledex.Core.Members
 		}
 		public static double DevelopmentLength_Mesh_Deformed_Tension(double fc, double fy, double diam, double cover, double spacing, bool epoxy, double barArea)
 		{
-			return ACI318_14_DevelopmentLength.DevelopmentLength_Rebar_Tension(fc, fy, diam, cover, spacing, epoxy, barArea);
+			double sqrt_fc = ACI318_14_DevelopmentLength.Sec_25_4_1_4(fc);
+			double lambda = ACI318_14_DevelopmentLength.Table_25_4_2_4_lambda();
+			double Psi_e = ACI318_14_DevelopmentLength.Table_25_4_2_4_Psi_e(diam, cover, spacing, epoxy);
+			double Psi_s = ACI318_14_DevelopmentLength.Table_25_4_2_4_Psi_s(barArea);
+			double Psi_t = ACI318_14_DevelopmentLength.Table_25_4_2_4_Psi_t();
+			double Cb = Math.Min(cover, 0.5 * spacing);
+			return Math.Max(ACI318_14_DevelopmentLength.Sec_25_4_6_2(lambda, Psi_e, Psi_s, Psi_t, sqrt_fc, fy, diam, Cb, spacing), 8.0);
 		}
 		public static double DevelopmentLength_Mesh_Plain(double CWspacing, double fy, double fc, double area)
 		{
 			double sqrt_fc = ACI318_14_DevelopmentLength.Sec_25_4_1_4(fc);
-			return ACI318_14_DevelopmentLength.Sec_25_4_7_2(CWspacing, fy, sqrt_fc, area);
+			return ACI318_14_DevelopmentLength.Sec_25_4_7_1(CWspacing, fy, sqrt_fc, area);
 		}
 		public static double DevelopmentLength_Rebar_Compression(double fc, double fy, double diam)
 		{
@@ -62,10 +68,10 @@ namespace Renledex.Core.Members
 		{
 			double constant = 0.075;
 			double left = fy / (lambda * sqrt_fc);
-			// Cb / diam is used as the confinement term without the usual cap on it, so large
-			// cover keeps shortening the length.
-			double right = Psi_e * Psi_s * Psi_t / (Cb / diam);
-			return constant * left * right;
+			// Cb / diam is used as the confinement term, capped at 2.5, so cover beyond that
+			// no longer shortens the length.
+			double right = Psi_e * Psi_s * Psi_t / Math.Min(Cb / diam, 2.5);
+			return constant * left * right * diam;
 		}
 		private static double Eq_25_4_8_1(double Fse, double Fps, double diam)
 		{
