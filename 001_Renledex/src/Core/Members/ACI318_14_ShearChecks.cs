@@ -66,9 +66,9 @@ namespace Renledex.Core.Members
             // This picks the section modulus ratio for the fibre put in tension by the sign of Mr.
             // Positive moment uses the bottom fibre.
             y = f.Forces.Mr.Value > 0 ? rotatedSection.Sb / rotatedSection.Izz : rotatedSection.St / rotatedSection.Izz;
-            // Fx is negated, so Nu is negative under compression and positive under tension. The
-            // branching in NonprestressedConcreteShearStrength relies on this sign.
-            Nu = -f.Forces.Fx.Value;
+            // Fx is negative under compression and positive under tension, and Nu keeps that sign.
+            // The branching in NonprestressedConcreteShearStrength relies on this sign.
+            Nu = f.Forces.Fx.Value;
 
             var prestressRLocal = member.GetReinforcementAt(location, mem.PrestressedReinforcement, baseSection);
             var mildRLocal = member.GetReinforcementAt(location, mem.MildReinforcement, baseSection);
@@ -91,7 +91,7 @@ namespace Renledex.Core.Members
                 var unit = rotatedSection.BoundingBox.Top;
                 // This is the distance from the top of the rotated section to the strand centroid.
                 // It weights each strand's Y by StrandArea times NumberStrands.
-                dp = unit - prestressRLocal.Sum(w => w.Y * w.Object.StrandArea * w.Object.NumberStrands) / prestressRLocal.Sum(w => w.Object.StrandArea);
+                dp = unit - prestressRLocal.Sum(w => w.Y * w.Object.StrandArea * w.Object.NumberStrands) / prestressRLocal.Sum(w => w.Object.StrandArea * w.Object.NumberStrands);
             }
             // A NaN result from the centroid calculation, or no prestress at all, leaves dp at
             // zero. The next line then raises it to 0.8h. For example, h = 24 gives dp = 19.2
@@ -145,9 +145,9 @@ namespace Renledex.Core.Members
 
         private double NonprestressedCompressionConcreteShearStrength()
         {
-            var check = Math.Abs(parameters.Forces.Mr.Value) - Nu * (4 * h - d) / 8;
+            var check = Math.Abs(parameters.Forces.Mr.Value) + Nu * (4 * h - d) / 8;
 
-            var A = 3.5 * lambda * Math.Sqrt(fc) * A_m * Math.Sqrt(1 + Nu / (500 * Ag));
+            var A = 3.5 * lambda * Math.Sqrt(fc) * A_m * Math.Sqrt(1 - Nu / (500 * Ag));
             double B = 0;
             // A modified moment of zero or less means the detailed formula does not apply. The cap
             // on the line above is used directly instead.
@@ -156,7 +156,7 @@ namespace Renledex.Core.Members
             var rho_w = As / A_m;
             // This is only reached when the modified moment (check) is positive, so the
             // denominator here is never zero or negative.
-            B = A_m * (1.9 * lambda * Math.Sqrt(fc) + 2500 * rho_w * Math.Abs(parameters.Forces.Fr.Value) * d / (Math.Abs(parameters.Forces.Mr.Value) - Nu * (4 * h - d) / 8));
+            B = A_m * (1.9 * lambda * Math.Sqrt(fc) + 2500 * rho_w * Math.Abs(parameters.Forces.Fr.Value) * d / (Math.Abs(parameters.Forces.Mr.Value) + Nu * (4 * h - d) / 8));
             return Math.Min(A, B);
         }
 
@@ -181,8 +181,8 @@ namespace Renledex.Core.Members
 
         private double NonprestressedTensionConcreteShearStrength()
         {
-            var concrete = 2 * (1 + Nu / (500 * Ag)) * lambda * Math.Sqrt(fc) * A_m;
-            // A large axial tension can make the factor (1 + Nu/(500Ag)) negative. Clamping to
+            var concrete = 2 * (1 - Nu / (500 * Ag)) * lambda * Math.Sqrt(fc) * A_m;
+            // A large axial tension can make the factor (1 - Nu/(500Ag)) negative. Clamping to
             // zero stops tension from giving a negative concrete strength.
             return Math.Max(concrete, 0);
         }
