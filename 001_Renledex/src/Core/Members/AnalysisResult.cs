@@ -398,9 +398,8 @@ bool checkReferences = true)
 			for (int i = 0; i < nodeCount; i++)
 			{
 				PointLoad load = new PointLoad();
-				// Dividing by the member length turns the node coordinate into a fraction of the
-				// length; for example, x = 3 on a 6-long member gives 0.5.
-				load.Location.X = inputData.XYZ[i, 0] / structuralMember.Length;
+				// The node coordinate is kept as is, like the translational reactions above.
+				load.Location.X = inputData.XYZ[i, 0];
 				load.Fx = outputs.Reaction[i, 3];
 				load.Fy = outputs.Reaction[i, 4];
 				load.Fz = outputs.Reaction[i, 5];
