@@ -136,8 +136,11 @@ namespace Renledex.Core.Members
             }
             // Es, Fpu and the pull ratio become area-weighted averages over the strands whose
             // centroid lies inside the section polygon. If none fall inside, Ap stays zero and
-            // these divisions give NaN rather than throwing, so the Fpu check below does not catch
-            // that case.
+            // no losses are returned.
+            if (Ap == 0.0)
+            {
+                return 0.0;
+            }
             Es /= Ap;
             Fpu /= Ap;
             prestressLevel /= Ap;
@@ -242,7 +245,7 @@ namespace Renledex.Core.Members
                 // selects the first relaxation constants.
                 if (Fpu == 250.00)
                 {
-                    Kre = 185000.00; J = 0.14;
+                    Kre = 18500.00; J = 0.14;
                 }
                 else
                 {
