@@ -97,12 +97,12 @@ namespace Renledex.Core.Members
                 // thickness less the other wythe.
                 double tempWidth = member.PanelThickness - member.ExteriorWytheThickness;
                 var enumInterior = reveals.GetEnumerator();
-                SideLocation tempSide = SideLocation.Interior;
+                SideLocation tempSide = SideLocation.Exterior;
                 double tempDepth = 0d;
 
                 if (member.TopInForm == SideLocation.Interior)
                 {
-                    tempSide = SideLocation.Exterior;
+                    tempSide = SideLocation.Interior;
                     tempWidth = member.PanelThickness - member.InteriorWytheThickness;
                 }
 
@@ -114,9 +114,9 @@ namespace Renledex.Core.Members
                     }
                 }
 
-                // A reveal deeper than the remaining thickness lowers the insulation top by the
-                // excess, mirroring the bottom calculation.
-                return tempWidth - Math.Max(0, tempDepth - tempWidth);
+                // A reveal deeper than the top wythe lowers the insulation top by the excess,
+                // mirroring the bottom calculation.
+                return tempWidth - Math.Max(0, tempDepth - (member.PanelThickness - tempWidth));
             }
 
             /// <summary>
