@@ -124,19 +124,19 @@ namespace Renledex.Core.Members {
                                     void_.Designation.Height / 2), 0.00001, Mesh.natureType.RichSmooth);
                             break;
                         case VoidShapes.Rectangle:
-                            var thisQuad = new Quad(Plane.XY, new Point2D(thisStart, void_.Depth),
-                                    new Point2D(thisStart + void_.Designation.Width, void_.Depth),
-                                    new Point2D(thisStart + void_.Designation.Width,
+                            var thisQuad = new Quad(Plane.XY, new Point2D(thisStart + thisOffset, void_.Depth),
+                                    new Point2D(thisStart + thisOffset + void_.Designation.Width, void_.Depth),
+                                    new Point2D(thisStart + thisOffset + void_.Designation.Width,
                                         void_.Depth + void_.Designation.Height),
-                                    new Point2D(thisStart, void_.Depth + void_.Designation.Height))
+                                    new Point2D(thisStart + thisOffset, void_.Depth + void_.Designation.Height))
                                 .GetPolygonMeshes();
                             thisMesh = thisQuad[0];
                             for (var i = 1; i < thisQuad.Count(); i++) thisMesh.MergeWith(thisQuad[i], true, true);
                             break;
                         case VoidShapes.Triangle:
-                            var thisTriangle = new Triangle(new Point3D(thisStart, void_.Depth, 0),
-                                    new Point3D(thisStart + void_.Designation.Width, void_.Depth, 0),
-                                    new Point3D(thisStart + void_.Designation.Width,
+                            var thisTriangle = new Triangle(new Point3D(thisStart + thisOffset, void_.Depth, 0),
+                                    new Point3D(thisStart + thisOffset + void_.Designation.Width, void_.Depth, 0),
+                                    new Point3D(thisStart + thisOffset + void_.Designation.Width,
                                         void_.Depth + void_.Designation.Height, 0))
                                 .GetPolygonMeshes();
                             thisMesh = thisTriangle[0];
@@ -294,8 +294,8 @@ namespace Renledex.Core.Members {
             end /= Height * 12.0;
             end = DoubleExtensionMethods.Min(end, 1);
             // These negated checks also reject NaN.
-            if (!(start >= 0)) return null;
-            if (!(end <= 1)) return null;
+            if (!(start <= 1)) return null;
+            if (!(end >= 0)) return null;
             var returnLoad = new DistributedLoad();
             returnLoad.StartLoad.Location = new Geometry.Point3D(start, 0, 0);
             returnLoad.EndLoad.Location = new Geometry.Point3D(end, 0, 0);
