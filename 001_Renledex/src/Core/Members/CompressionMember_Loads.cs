@@ -178,10 +178,9 @@ namespace Renledex.Core.Members
                 if (item.Spring)
                 {
                     PartialRestraint bcp = new PartialRestraint();
-                    // Unlike the rigid restraint below, this divides by the full panel height in
-                    // inches, not by the member length. On a panel of several segments the two
-                    // give different fractions.
-                    bcp.Location = new Point3D { X = (item.Location.X * 12.0 - length) / (Height * 12.0) };
+                    // Like the rigid restraint below, this divides by the length of the member
+                    // that contains the location.
+                    bcp.Location = new Point3D { X = (item.Location.X * 12.0 - length) / mem.Length };
                     bcp.DoF = DegreesOfFreedom.YTranslation;
                     // The entered stiffness is multiplied by 1000 before use.
                     bcp.Stiffness = item.Stiffness * 1000.0;
