@@ -465,6 +465,11 @@ namespace Renledex.Core.Members
         {
             ControllingLoadCombinationResultProperties controllingResults = new ControllingLoadCombinationResultProperties();
 
+            foreach (OutputSection section in AdditionalSections)
+            {
+                controllingResults.Sections.Add(section);
+            }
+
             AnalysisResult positiveMoment = new AnalysisResult();
             AnalysisResult negativeMoment = new AnalysisResult();
             AnalysisResult positiveShear = new AnalysisResult();
