@@ -193,10 +193,9 @@ namespace Renledex.Core.Members
                 for (int i2 = 0; i2 < input.XYZ.GetLength(0); i2++)
                 {
                     ACI318_14 compliance = (ACI318_14)Compliance;
-                    double location = input.XYZ[i2, 0] / Length;
-                    // Magnification reads moments from toReturn, which is ordered by location, yet
-                    // toReturn[i2] below is indexed by node order; the two line up only when XYZ
-                    // rows are already sorted by x.
+                    double location = toReturn[i2].Location;
+                    // Magnification reads moments from toReturn, which is ordered by location, and
+                    // location is taken from toReturn[i2], so both refer to the same node.
                     Renledex.Core.Math.Vector2D Cm = compliance.GetCm(toReturn, location, this);
                     Renledex.Core.Math.Vector2D EI = compliance.GetEI_Buckling(GetSection(location), mildReinforcement.GetReinforcement(location), PrestressedReinforcement.GetReinforcement(location), location, betaD);
                     Renledex.Core.Math.Vector2D Pc = compliance.GetP_Critical(EI, this, location);
