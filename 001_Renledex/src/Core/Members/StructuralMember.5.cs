@@ -168,8 +168,10 @@ namespace Renledex.Core.Members
 
                 double endX = prestressedReinforcement[i].Centroids[prestressedReinforcement[i].Centroids.Count - 1].X;
                 PrestressedReinforcement.GetReinforcement(endX);
+                double lossesEnd = GetLosses(endX);
+                double forceEnd = prestressedReinforcement[i].Reinforcement.GetForceAfterLosses(lossesEnd) / prestressedReinforcement[i].Reinforcement.StrandArea;
 
-                prestressedReinforcement[i].Reinforcement.DevelopmentLengthEnd = ACI318_14_DevelopmentLength.DevelopmentLength_Strand_Tension(diameter, forceStart, ultimateStress, debond);
+                prestressedReinforcement[i].Reinforcement.DevelopmentLengthEnd = ACI318_14_DevelopmentLength.DevelopmentLength_Strand_Tension(diameter, forceEnd, ultimateStress, debond);
 
                 if (debond)
                     prestressedReinforcement[i].Reinforcement.DevelopmentLengthEnd *= Compliance.DebondingLengthMultiplier;
@@ -190,8 +192,8 @@ namespace Renledex.Core.Members
                 // Centroid X and loc are fractions of the member, so both are multiplied by
                 // beamLength to give lengths. For example, loc 0.5, a start at 0.1 and beamLength
                 // 40 give 16.
-                startDistance = loc * beamLength - mildReinforcement[i].Centroids[0].X * beamLength;
-                endDistance = mildReinforcement[i].Centroids[mildReinforcement[i].Centroids.Count() - 1].X * beamLength - loc * beamLength;
+                startDistance = Math.Max(0, loc * beamLength - mildReinforcement[i].Centroids[0].X * beamLength);
+                endDistance = Math.Max(0, mildReinforcement[i].Centroids[mildReinforcement[i].Centroids.Count() - 1].X * beamLength - loc * beamLength);
 
                 // A ratio of 1 means fully developed. A zero length would make the division give
                 // infinity or NaN, so the next line sets it to 1.
