@@ -509,9 +509,9 @@ namespace Renledex.Core.Members
                 // share the same X, dist is zero and the slopes divide by zero.
                 dist = load.EndLoad.Location.X - load.StartLoad.Location.X;
 
-                diffx = (load.EndLoad.Fx - load.StartLoad.Fx) / dist;
-                diffy = (load.EndLoad.Fy - load.StartLoad.Fy) / dist;
-                diffz = (load.EndLoad.Fz - load.StartLoad.Fz) / dist;
+                diffx = (load.EndLoad.Fx - load.StartLoad.Fx) / (dist * Length);
+                diffy = (load.EndLoad.Fy - load.StartLoad.Fy) / (dist * Length);
+                diffz = (load.EndLoad.Fz - load.StartLoad.Fz) / (dist * Length);
 
                 lt = Math.Min(loc - load.StartLoad.Location.X, dist) * Length;
 
@@ -525,13 +525,13 @@ namespace Renledex.Core.Members
                 cont.Fy = fy;
                 cont.Fz = fz;
 
-                // fv is built from the intensity change over the whole load, not over lt alone. It
-                // is the resultant used to place the centroid below.
+                // fv is built from the intensity change over lt alone. It is the resultant used to
+                // place the centroid below.
                 fv = load.StartLoad.Fy * lt;
-                fv += 0.5 * (load.EndLoad.Fy - load.StartLoad.Fy) * lt;
+                fv += 0.5 * diffy * lt * lt;
 
                 mtx = load.StartLoad.Fy * lt * lt / 2;
-                mtx += 0.5 * (load.EndLoad.Fy - load.StartLoad.Fy) * lt * 2.0 / 3.0 * lt; //Units: N*mm
+                mtx += 0.5 * diffy * lt * lt * 2.0 / 3.0 * lt; //Units: N*mm
 
                 // xb is the centroid of the loaded part, measured from the member end. Mz is fv
                 // times the lever arm from that centroid to loc. If fv is zero, the centroid
