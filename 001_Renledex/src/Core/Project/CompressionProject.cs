@@ -1163,7 +1163,7 @@ namespace Renledex.Core.Project
             {
                 if (furthestRight < selfweight) // must supply unity dunnage point
                 {
-                    pick.Add(new BindableDouble(1));
+                    pick.Add(new BindableDouble(this.Member.Height * 12));
                 }
             }
 
@@ -1217,7 +1217,7 @@ namespace Renledex.Core.Project
                 {
                     kFactor = 2d;
                 }
-                else if (i == positions.Count - 1 & topAdded)
+                else if (i == positions.Count - 2 & topAdded)
                 {
                     kFactor = 2d;
                 }
