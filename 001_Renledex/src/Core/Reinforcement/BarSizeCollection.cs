@@ -84,7 +84,7 @@ namespace Renledex.Core.Reinforcement
 
                 foreach (var bs in this)
                 {
-                    if (bs.Included == false && bs.Size < result)
+                    if (bs.Included == true && bs.Size < result)
                         result = bs.Size;
                 }
 
@@ -105,7 +105,7 @@ namespace Renledex.Core.Reinforcement
 
                 foreach (var bs in this)
                 {
-                    if (bs.Included == false && bs.Size > result)
+                    if (bs.Included == true && bs.Size > result)
                         result = bs.Size;
                 }
 
