@@ -909,13 +909,16 @@ namespace Renledex.Core.Reinforcement
                 BarType = this.BarType,
                 effectiveCompressionArea = this.effectiveCompressionArea,
                 effectiveTensionArea = this.effectiveTensionArea,
-                EndDevelopmentLengthCompression = this.EndDevelopmentLengthCompression,
-                EndDevelopmentLengthTension = this.EndDevelopmentLengthTension,
+                EndDevelopmentLengthCompression = this._EndDevelopmentLengthC,
+                EndDevelopmentLengthTension = this._EndDevelopmentLengthT,
                 epoxy = this.epoxy,
                 ReinfType = this.ReinfType,
                 size = this.size,
-                StartDevelopmentLengthCompression = this.StartDevelopmentLengthCompression,
-                StartDevelopmentLengthTension = this.StartDevelopmentLengthTension
+                Label = this.Label,
+                StartCondition = this.StartCondition,
+                EndCondition = this.EndCondition,
+                StartDevelopmentLengthCompression = this._StartDevelopmentLengthC,
+                StartDevelopmentLengthTension = this._StartDevelopmentLengthT
             };
         }
 
