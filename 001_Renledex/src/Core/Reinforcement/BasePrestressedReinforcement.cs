@@ -205,6 +205,9 @@ namespace Renledex.Core.Reinforcement
                 nominalStrandDiameter = nominalStrandDiameter,
                 numberStrands = numberStrands,
                 strandArea = strandArea,
+                size = size,
+                _StartCondition = _StartCondition,
+                _EndCondition = _EndCondition,
                 TransferLength = TransferLength,
                 TransferStrength = TransferStrength
             };
