@@ -198,9 +198,9 @@ namespace Renledex.Core.Reinforcement
             }
 
             /// <summary>
-            /// The minimum is the value 4 passed through a unit conversion helper.
+            /// The minimum is the US customary minimum wire area expressed in mm^2.
             /// </summary>
-            public static double MinimumSize() { return Utilities.DoubleExtensionMethods.IN2_FT2(4); }
+            public static double MinimumSize() { return Mesh.UScustomary.Area(Mesh.UScustomary.MinimumSize()) / Utilities.DoubleExtensionMethods.MM2_IN2(1.0); }
         }
         #endregion Metric
     }
