@@ -207,9 +207,9 @@ namespace Renledex.Core.Reinforcement
                 // Create linear located barup reinforcement
                 LinearLocatedReinforcement<BaseMildReinforcement> lReinf = new LinearLocatedReinforcement<BaseMildReinforcement>();
                 lReinf.Reinforcement = new BaseMildReinforcement();
-                // Each bar gets its own reinforcement and a new Steel, so results do not share
+                // Each bar gets its own reinforcement and a copy of SteelMaterial, so results do not share
                 // state with each other or with SteelMaterial.
-                lReinf.Reinforcement.Steel = new Steel();
+                lReinf.Reinforcement.Steel = SteelMaterial != null ? SteelMaterial.DeepClone() : new Steel();
                 lReinf.Reinforcement.Size = BarSize;
 
                 // Only the Custom size copies the stored area and diameter; other sizes leave them
