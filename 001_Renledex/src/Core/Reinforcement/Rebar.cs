@@ -721,10 +721,9 @@ namespace Renledex.Core.Reinforcement
 
             public static double WeightPerM(int BarSize)
             {
-                // Metric weight is taken from the US bar it maps to, in pounds per inch, and then
-                // passed through M_FT(). A size missing from ConvertToUs maps to US size 0 and
-                // yields 0.
-                return (Rebar.UScustomary.WeightPerIn(((int)Metric.ConvertToUs(BarSize)))).M_FT();
+                // Metric weight is taken from the US bar it maps to, in pounds per foot. A size
+                // missing from ConvertToUs maps to US size 0 and yields 0.
+                return Rebar.UScustomary.WeightPerFt((int)Metric.ConvertToUs(BarSize));
             }
 
             public static double WeightPerIn(int barSize)
@@ -766,9 +765,9 @@ namespace Renledex.Core.Reinforcement
 
             public override double UnitWeight()
             {
-                // This returns the US per-inch weight of the matched bar. Its scale is not that of
-                // UScustomary.UnitWeight, which is per foot.
-                return UScustomary.WeightPerIn((int)Metric.ConvertToUs(barSize));
+                // This returns the US per-foot weight of the matched bar, on the same scale as
+                // UScustomary.UnitWeight.
+                return UScustomary.WeightPerFt((int)Metric.ConvertToUs(barSize));
             }
 
             public override double Area()
@@ -849,9 +848,9 @@ namespace Renledex.Core.Reinforcement
                                         else
                                             if (this.barSize == 55)
                                                 wt = 19.925;
-                // The table value is multiplied by 2.20462262, the pounds-per-kilogram factor. A
-                // size not in the table gives 0.
-                return wt * 2.20462262;
+                // The table value is multiplied by 2.20462262, the pounds-per-kilogram factor, and
+                // by 0.3048, the metres per foot. A size not in the table gives 0.
+                return wt * 2.20462262 * 0.3048;
             }
 
             /// <summary>
@@ -885,9 +884,9 @@ namespace Renledex.Core.Reinforcement
                                             if (barSize == 55)
                                                 wt = 19.925;
 
-                // This uses the same table and factor as the instance UnitWeight, so the two stay
+                // This uses the same table and factors as the instance UnitWeight, so the two stay
                 // equal for the same size.
-                return wt * 2.20462262;
+                return wt * 2.20462262 * 0.3048;
             }
 
             /// <summary>
