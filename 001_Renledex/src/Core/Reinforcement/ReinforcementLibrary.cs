@@ -33,6 +33,9 @@ namespace Renledex.Core.Reinforcement
             get { return _reinSpec; }
             set
             {
+                if (value == Specification.Canadian && ReinType == Types.Mesh)
+                    ReinType = Types.Rebar;
+
                 if (value != _reinSpec)
                 {
                     _reinSpec = value;
@@ -132,10 +135,9 @@ namespace Renledex.Core.Reinforcement
                         cr._Layers = size.Layers;
                         cr._Diameter = AbstractReinforcement.Diameter(size.reinType, size.reinSpec, size.Size);
 
-                        tmp.Add(cr);
-
                         if (cr._Layers == 1)
                         {
+                            tmp.Add(cr);
                             continue;
                         }
 
