@@ -216,9 +216,9 @@ namespace Renledex.Core.Reinforcement
             public List<LinearLocatedReinforcement<BasePrestressedReinforcement>> CalculateStrands(double xLength, double yLength, double zLength, double fci)
             {
 
-                // Offsets are created here only when they are null. With no Member they stay
+                // Offsets are created here when they are null or empty. With no Member they stay
                 // empty, and every strand then lands at x = 0.
-                if (Offsets == null)
+                if (Offsets == null || Offsets.Count == 0)
                 {
                     this.SetDefaultOffsets();
                 }
@@ -274,7 +274,7 @@ namespace Renledex.Core.Reinforcement
             public StrandReinforcement Clone()
             {
                 // Offsets are cleared and refilled from this instance. The clone ends up holding
-                // the same BindableDouble objects, not copies of them.
+                // copies of the BindableDouble objects, not the same objects.
                 var clone = this.DeepClone();
 
                 clone.Area = this.Area;
@@ -295,7 +295,7 @@ namespace Renledex.Core.Reinforcement
 
                 foreach (var offset in this.Offsets)
                 {
-                    clone.Offsets.Add(offset);
+                    clone.Offsets.Add(new BindableDouble(offset.Value));
                 }
 
                 clone.PullPercent = this.PullPercent;
