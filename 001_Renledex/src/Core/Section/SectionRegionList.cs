@@ -43,8 +43,13 @@ namespace Renledex.Core.Section
             var intersectedRegion = IntersectsRegion(newRegion);
             if (intersectedRegion.Count == 0)
             {
-                Add(newRegion);
-                return;
+                var container = this.FirstOrDefault(r => r.Start.X < newRegion.End.X && r.End.X > newRegion.Start.X);
+                if (container == null)
+                {
+                    Add(newRegion);
+                    return;
+                }
+                intersectedRegion.Add(IndexOf(container));
             }
             // The first overlapped region is truncated at newRegion.Start. Its old End and jEnd
             // are saved first because the next two lines overwrite them.
@@ -58,25 +63,29 @@ namespace Renledex.Core.Section
             switch (intersectedRegion.Count)
             {
                 // newRegion sits inside a single region. The part of that region after newRegion
-                // is rebuilt as a new region running from newRegion.End to the old end.
+                // is rebuilt as a new region running from newRegion.End to the old end, if any remains.
                 case 1:
+                    if (startX <= newRegion.End.X) break;
                     cutter = new Region<BaseSection>();
                     cutter.iEnd = newRegion.jEnd;
                     cutter.jEnd = jEnd;
                     cutter.Start = newRegion.End;
                     cutter.End.X = startX;
                     cutter.InterpolationMethod = this[ix0].InterpolationMethod;
-                    Add(cutter);
+                    Insert(ix0 + 1, cutter);
                     break;
-                // Only the first and last overlapped regions are trimmed. Regions in between stay
-                // in the list and still overlap newRegion.
+                // Only the first and last overlapped regions are trimmed. Regions in between are
+                // removed from the list.
                 default:
                     var ix1 = intersectedRegion[intersectedRegion.Count - 1];
                     this[ix1].iEnd = newRegion.jEnd;
                     this[ix1].Start = newRegion.End;
+                    for (int k = intersectedRegion.Count - 2; k > 0; k--)
+                        RemoveAt(intersectedRegion[k]);
                     break;
             }
-            Add(newRegion);
+            // Kept in beam order, right after the region it trims.
+            Insert(ix0 + 1, newRegion);
         }
 
         /// <summary>
@@ -97,7 +106,7 @@ namespace Renledex.Core.Section
             var cutjEnd = oldSection.jEnd;
             oldSection.jEnd = Section;
             newRegion.jEnd = cutjEnd;
-            Add(newRegion);
+            Insert(IndexOf(oldSection) + 1, newRegion);
         }
 
 
