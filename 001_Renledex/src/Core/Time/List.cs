@@ -51,9 +51,17 @@ namespace Renledex.Core.Time
             if (base.TryGetValue(OldTime, out t))
             {
                 // Removed before adding, so NewTime may equal OldTime; a NewTime held by another
-                // entry throws after OldTime is already gone.
+                // entry throws, with OldTime put back first.
                 this.Remove(OldTime);
-                this.Add(NewTime, t);
+                try
+                {
+                    this.Add(NewTime, t);
+                }
+                catch
+                {
+                    this.Add(OldTime, t);
+                    throw;
+                }
             }
         }
 
