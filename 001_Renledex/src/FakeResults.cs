@@ -31,11 +31,11 @@ namespace Renledex
             dFy = (load.EndLoad.Fy - load.StartLoad.Fy) / deltaF;
             dFz = (load.EndLoad.Fz - load.StartLoad.Fz) / deltaF;
             x = loc - load.StartLoad.Location.X;
-            // Intensity at loc times length from the start, e.g. start 2, slope 1, x 3,
-            // panelLength 1 gives (2 + 3) * 3 = 15.
-            cont.Fx = (load.StartLoad.Fx + dFx * x) * x * panelLength;
-            cont.Fy = (load.StartLoad.Fy + dFy * x) * x * panelLength;
-            cont.Fz = (load.StartLoad.Fz + dFz * x) * x * panelLength;
+            // Average intensity between start and loc times length from the start, e.g. start 2,
+            // slope 1, x 3, panelLength 1 gives (2 + 1.5) * 3 = 10.5.
+            cont.Fx = (load.StartLoad.Fx + dFx * x / 2) * x * panelLength;
+            cont.Fy = (load.StartLoad.Fy + dFy * x / 2) * x * panelLength;
+            cont.Fz = (load.StartLoad.Fz + dFz * x / 2) * x * panelLength;
             return true;
 
         }
