@@ -119,7 +119,9 @@ namespace Renledex.Graphics.Dimension
             bool adjust = true;
 
             // This sorts the caller's list in place. Extents and labels are built from the sorted
-            // order. Each extHeights entry is matched to a position by index after the sort.
+            // order. The heights are put in the same order, so each stays with its position.
+            List<int> order = Enumerable.Range(0, dimPositions.Count).OrderBy(k => dimPositions[k]).ToList();
+            extHeights = order.Select(k => extHeights[k]).ToList();
             dimPositions.Sort();
 
             dimensionExtents = DefaultExtents(extHeights, dimPositions);
@@ -310,12 +312,11 @@ namespace Renledex.Graphics.Dimension
 
                 // The text is measured with unlimited space, so DesiredSize is its natural size.
                 // Because LayoutTransform is applied, that size is the bounding box of the rotated
-                // text. In this method, measuring happens before FontSize is assigned.
+                // text. In this method, measuring happens after FontSize is assigned.
+                text.FontSize = fontSize;
                 text.Measure(new Size(double.MaxValue, double.MaxValue));
                 text.VerticalAlignment = VerticalAlignment.Center;
                 text.HorizontalAlignment = HorizontalAlignment.Center;
-
-                text.FontSize = fontSize;
 
                 double alignOffsetX = 0;
                 double alignOffsetY = 0;
