@@ -304,13 +304,16 @@ namespace Renledex.Graphics.Dimension
             //arrow
             {
                 // Slope of the shaft from the tip toward the pivot; a vertical shaft (equal X)
-                // divides by zero and gives an infinite or NaN slope, which the later square roots
-                // and Tan carry into the points.
+                // divides by zero and gives an infinite slope, so the base points below are laid
+                // off along the shaft's unit direction instead.
                 double slope = (PivotPoint.Y - ArrowHead.Y) / (PivotPoint.X - ArrowHead.X);
                 double intercept = ArrowHead.Y - slope * ArrowHead.X;
                 double angle = Math.Atan(slope);
                 double arrowBaseLength = 10;
                 double arrowWidth = 5;
+                double shaftX = PivotPoint.X - ArrowHead.X;
+                double shaftY = PivotPoint.Y - ArrowHead.Y;
+                double shaftLength = Math.Sqrt(shaftX * shaftX + shaftY * shaftY);
 
                 double xT;
                 // The base goes toward the pivot so the head sits on the drawn line and points
@@ -324,9 +327,9 @@ namespace Renledex.Graphics.Dimension
                 else
                     xT = ArrowHead.X - Math.Sqrt(arrowBaseLength * arrowBaseLength / (1 + slope * slope));
 
-                var yT3 = (slope * xT + intercept);
-                // Perpendicular slope at the base point; for a horizontal shaft (angle 0) Tan(π/2)
-                // is huge rather than infinite, so the base comes out nearly vertical.
+                var yT3 = ArrowHead.Y + arrowBaseLength * shaftY / shaftLength;
+                // Perpendicular slope at the base point; the base points themselves are laid off
+                // along the shaft's unit normal, which stays exact for horizontal shafts.
                 double slopePerpendicular = Math.Tan(angle + Math.PI / 2);
 
                 double b3 = yT3 - slopePerpendicular * xT;
@@ -338,12 +341,12 @@ namespace Renledex.Graphics.Dimension
                 System.Windows.Point pnt1 = new System.Windows.Point();
                 // Half the arrow width is laid off each way along the perpendicular through the
                 // base point, giving a base 5 units wide.
-                pnt1.X = xT + Math.Sqrt(arrowWidth / 2 * arrowWidth / 2 / (1 + slopePerpendicular * slopePerpendicular));
-                pnt1.Y = slopePerpendicular * pnt1.X + b3;
+                pnt1.X = xT - arrowWidth / 2 * shaftY / shaftLength;
+                pnt1.Y = yT3 + arrowWidth / 2 * shaftX / shaftLength;
 
                 System.Windows.Point pnt2 = new System.Windows.Point();
-                pnt2.X = xT - Math.Sqrt(arrowWidth / 2 * arrowWidth / 2 / (1 + slopePerpendicular * slopePerpendicular));
-                pnt2.Y = slopePerpendicular * pnt2.X + b3;
+                pnt2.X = xT + arrowWidth / 2 * shaftY / shaftLength;
+                pnt2.Y = yT3 - arrowWidth / 2 * shaftX / shaftLength;
 
                 var polyArrow = new Polygon();
                 polyArrow.Stroke = System.Windows.Media.Brushes.Black;
