@@ -371,12 +371,13 @@ namespace Renledex.Graphics
             geometryDemo.Children.Add(new RectangleGeometry(new Rect(0, 0, 50, 50)));
             geometryDemo.Children.Add(new RectangleGeometry(new Rect(50, 50, 50, 50)));
             GeometryDrawing whiteSquare = new GeometryDrawing { Brush = dashBrush, Geometry = geometryDemo };
-            geometryDemo.Children.Add(new RectangleGeometry(new Rect(0, 50, 50, 50)));
-            geometryDemo.Children.Add(new RectangleGeometry(new Rect(50, 0, 50, 50)));
-            GeometryDrawing greySquare = new GeometryDrawing { Brush = Brushes.Gray };
-            whiteSquare.Geometry = geometryDemo;
+            GeometryGroup greyGeometry = new GeometryGroup();
+            greyGeometry.Children.Add(new RectangleGeometry(new Rect(0, 50, 50, 50)));
+            greyGeometry.Children.Add(new RectangleGeometry(new Rect(50, 0, 50, 50)));
+            GeometryDrawing greySquare = new GeometryDrawing { Brush = Brushes.Gray, Geometry = greyGeometry };
             DrawingGroup checkerBoardDrawingGroup = new DrawingGroup();
             checkerBoardDrawingGroup.Children.Add(greySquare);
+            checkerBoardDrawingGroup.Children.Add(whiteSquare);
             dashBrushDemo.Drawing = checkerBoardDrawingGroup;
             return dashBrushDemo;
 
