@@ -192,7 +192,7 @@ namespace Renledex.Graphics.Graphs
 
 
             shape.Fill = PointProperties.Fill;
-            shape.Stroke = PointProperties.Stroke;
+            shape.Stroke = PointProperties.Stroke ?? shape.Stroke;
 
             // A rotation of zero still gives the alignment converter a transform to read.
             shape.LayoutTransform = new RotateTransform(0);
