@@ -279,8 +279,8 @@ namespace Renledex.Graphics.Graphs
             xRight = xLabelSizes.Last().Width / 2;
             // Index 0 is the intercept label. Index 1 of axisLabels is the y title and index 0 is
             // the x title, matching the order passed in by Graph.
-            yBot = Math.Max(xLabelSizes[0].Width / 2, yLabelSizes[0].Height + axisLabels[1].Height);
-            yTop = Math.Max(yLabelSizes[0].Width / 2, xLabelSizes[0].Height + axisLabels[0].Height);
+            yBot = Math.Max(yLabelSizes[0].Width / 2, xLabelSizes[0].Height + axisLabels[0].Height);
+            yTop = Math.Max(xLabelSizes[0].Width / 2, yLabelSizes[0].Height + axisLabels[1].Height);
             // The order is left, top, right, bottom. CalculateScales relies on this order.
             textCover = new List<double> { xLeft, yTop, xRight, yBot };
         }
