@@ -78,6 +78,12 @@ namespace Renledex.Graphics.Graphs
             Canvas.SetTop(pt, ptLocation.Y - pt.Height / 2);
             Canvas.SetLeft(pt, ptLocation.X - pt.Width / 2);
 
+            if (graph == null)
+            {
+                cvs.Children.Add(pt);
+                return;
+            }
+
             ptText = CreatePointText(ptLocation, graph, cvs);
             Canvas.SetLeft(ptText, mousePosition.X + 3);
             // A label not yet in the tree has no size, so it is measured first to place it above
@@ -109,7 +115,7 @@ namespace Renledex.Graphics.Graphs
             textblock.Background = new System.Windows.Media.SolidColorBrush(
                     System.Windows.Media.Color.FromArgb(175, 255, 255, 255));
 
-            // A null graph, as when the canvas Tag is not a Graph, throws here.
+            // The caller passes a graph only when the canvas Tag holds one.
             double xRange = graph.xAxis.MaxValue - graph.xAxis.MinValue;
             // Canvas pixels map linearly to axis values; with width 400 and X axis 0..10, pixel
             // 100 gives 2.5.
