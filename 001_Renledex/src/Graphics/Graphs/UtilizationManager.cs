@@ -37,10 +37,10 @@ namespace Renledex.Graphics.Graphs
             Point vertex = new Point();
 
             metaData = new object[3];
-            string units = "k";
-            // Series whose name contains "Shear" are labelled in k-ft, and all others in k.
+            string units = "k-ft";
+            // Series whose name contains "Shear" are labelled in k, and all others in k-ft.
             if (ln.Name.Contains("Shear"))
-                units = "k-ft";
+                units = "k";
 
             foreach (Point pt in pLine.Points)
             {
@@ -201,7 +201,7 @@ namespace Renledex.Graphics.Graphs
                 p.StrokeThickness = thickness;
             
             var line = NearestCurve(curves, mPoint, tolerance);
-            if (line != null)
+            if (line != null && mData != null)
             {
                 // The curve's position among the polylines is used as the series index, so the
                 // order of polylines in the plot canvas must match the order of series in Data.
