@@ -374,7 +374,7 @@ namespace Renledex.Graphics.Section
             foreach (var item in section.Sections)
             {
                 // Only the bounding box is tested, and only at y = 0.
-                if (item.BoundingBox.Contains(x, 0))
+                if (item.BoundingBox.Contains(x - section.Orgin.X, 0))
                 {
                     blnOut = true;
                     break;
