@@ -126,6 +126,10 @@ namespace Renledex.Interface
             {
                 Oversized = true;
             }
+            else
+            {
+                Oversized = false;
+            }
         }
 
         public void RemoveMargins()
@@ -169,16 +173,18 @@ namespace Renledex.Interface
                 UIElement lastElement = ContentHolder.Children[ContentHolder.Children.Count - 1];
                 stack.Push(lastElement);
                 ContentHolder.Children.Remove(lastElement);
+                ContentHolder.UpdateLayout();
                 UpdateOversize();
             }
-            // The last element popped is the one whose removal made the page fit, and it is
-            // handled separately from the rest.
+            // The last element popped is the one whose removal made the page fit. It goes first
+            // on the new page, and the rest follow in their original order.
             UIElement e = stack.Pop();
             BlankPage p = new BlankPage();
+            p.ContentHolder.Children.Add(e);
             while (stack.Count > 0)
             {
                 UIElement last = stack.Pop();
-                p.ContentHolder.Children.Insert(0, last);
+                p.ContentHolder.Children.Add(last);
             }
             // The new page repeats the same process, so the content keeps running onto further
             // pages until each one fits.
