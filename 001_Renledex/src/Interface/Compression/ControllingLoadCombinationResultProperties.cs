@@ -512,11 +512,11 @@ namespace Renledex.Interface.Compression
 
             var length = Project.Member.Height.Convert(Length.FT, Project.Settings.LengthSmall);
 
-            // The pairs checked are (i-1, i) for i from 1 to Count-2, so the pair that ends at the
-            // last result is not tested.
+            // The pairs checked are (i-1, i) for i from 1 to Count-1, so every adjacent pair is
+            // tested.
             for (var i = 0; i < MinMomentResults.Count; i++)
             {
-                if (i == 0 || i >= MinMomentResults.Count - 1)
+                if (i == 0)
                     continue;
 
                 double zeroPoint = 0;
@@ -565,7 +565,7 @@ namespace Renledex.Interface.Compression
 
             for (var i = 0; i < MinShearResults.Count; i++)
             {
-                if (i == 0 || i >= MinShearResults.Count - 1)
+                if (i == 0)
                     continue;
 
                 double zeroPoint = 0;
