@@ -429,7 +429,7 @@ namespace Renledex.Interface.Compression
             var tmp = new List<double>();
             double ht = Project.Member.Height.Convert(Length.FT, Project.Settings.LengthSmall);
             // Index 0 has no predecessor, so crossings are only sought from index 1 on.
-            for (int i = 0; i < Result.Count - 1; i++)
+            for (int i = 0; i < Result.Count; i++)
             {
                 // Rounding to 10 places makes residual noise near zero count as exactly zero in
                 // the sign test.
@@ -475,7 +475,7 @@ namespace Renledex.Interface.Compression
         {
             var tmp = new List<double>();
             double ht = Project.Member.Height.Convert(Length.FT, Project.Settings.LengthSmall);
-            for (int i = 0; i < Result.Count - 1; i++)
+            for (int i = 0; i < Result.Count; i++)
             {
                 double current = Math.Round(Result[i].Forces.Fy.Value, 10);
                 double num = 0;
