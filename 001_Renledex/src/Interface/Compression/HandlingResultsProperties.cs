@@ -52,6 +52,7 @@ namespace Renledex.Interface.Compression
         private CompressionProject _Project;
         private AnalysisResult _Result;
         private ObservableCollection<OutputSection> _Sections;
+        private ObservableCollection<SectionViewProperties> _SectionViews;
         private SectionViewProperties _ShearSection;
         private bool _ShowZeroMomentLocations;
         private bool _ShowZeroShearLocations;
@@ -241,7 +242,11 @@ namespace Renledex.Interface.Compression
             }
         }
 
-        public ObservableCollection<SectionViewProperties> SectionViews { get; private set; }
+        public ObservableCollection<SectionViewProperties> SectionViews
+        {
+            get { return _SectionViews; }
+            private set { SetField(ref _SectionViews, value, nameof(SectionViews)); }
+        }
 
         public SectionViewProperties ShearSection2
         {
@@ -460,7 +465,7 @@ namespace Renledex.Interface.Compression
             // sits at 0.5 - 0.1/3 = 0.4667, which is then scaled by the height. When both values
             // are zero, absSum is 0 and cf becomes NaN, but exists stays false, so it is never
             // added.
-            for (var i = 0; i < Result.Count - 1; i++)
+            for (var i = 0; i < Result.Count; i++)
             {
                 // Rounding to 10 decimals makes floating-point noise near zero count as an exact
                 // zero in the sign test below.
@@ -508,7 +513,7 @@ namespace Renledex.Interface.Compression
 
             // This uses the same interpolation and sign rules as SetContraflexurePoints, applied
             // to shear Fy instead of moment Mz.
-            for (var i = 0; i < Result.Count - 1; i++)
+            for (var i = 0; i < Result.Count; i++)
             {
                 var temp = System.Math.Round(Result[i].Forces.Fy.Value, 10);
                 double cf = 0;
