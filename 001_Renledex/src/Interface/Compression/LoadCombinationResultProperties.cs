@@ -361,14 +361,14 @@ namespace Renledex.Interface.Compression
 
         /// <summary>
         /// Finds where moment changes sign between neighbouring points by linear interpolation. The
-        /// loop stops at Count - 1, so the last pair is never checked, and i = 0 only seeds the
+        /// loop runs to the last point, so every neighbouring pair is checked, and i = 0 only seeds the
         /// scan. Rounding to 10 decimals turns tiny noise into zero.
         /// </summary>
         private void SetContraflexurePoints()
         {
             Double inc = Project.Member.Height.Convert(Length.FT, Project.Settings.LengthSmall);
             List<Double> contraflexureLocations = new List<Double>();
-            for (int i = 0; i < Result.Count - 1; i++)
+            for (int i = 0; i < Result.Count; i++)
             {
                 Boolean test = false;
                 Double loc = 0;
@@ -415,7 +415,7 @@ namespace Renledex.Interface.Compression
         {
             Double inc = Project.Member.Height.Convert(Length.FT, Project.Settings.LengthSmall);
             List<Double> zeroShearLocations = new List<Double>();
-            for (int i = 0; i < Result.Count - 1; i++)
+            for (int i = 0; i < Result.Count; i++)
             {
                 Boolean test = false;
                 Double loc = 0;
