@@ -483,7 +483,7 @@ namespace Renledex.Interface.Compression
 
             var height = Project.Member.Height.Convert(Length.FT, Project.Settings.LengthSmall);
 
-            for (int index = 0; index < Result.Count - 1; index++)
+            for (int index = 0; index < Result.Count; index++)
             {
                 // Rounding to 10 decimals turns residues like 1e-12 into exact zeros, so they are
                 // treated as zero rather than as tiny signed values.
@@ -535,7 +535,7 @@ namespace Renledex.Interface.Compression
 
             var height = Project.Member.Height.Convert(Length.FT, Project.Settings.LengthSmall);
 
-            for (int index = 0; index < Result.Count - 1; index++)
+            for (int index = 0; index < Result.Count; index++)
             {
                 var a = Math.Round(Result[index].Forces.Fy.Value, 10);
 
