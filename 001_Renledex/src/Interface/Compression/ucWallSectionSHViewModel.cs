@@ -25,10 +25,10 @@ namespace Renledex.Interface.Compression
         {
             get
             {
-                if (Parameters == null) { return 0; }
+                if (Parameters == null || Member == null) { return 0; }
                 // Parameters.Location is scaled by the member height and by 12, so a Location of
-                // 0.5 on a 10 height gives 0.5 * 10 * 12 = 60 inches. Member is not checked for
-                // null here, only Parameters.
+                // 0.5 on a 10 height gives 0.5 * 10 * 12 = 60 inches. Both Member and Parameters
+                // are checked for null above.
                 return Parameters.Location * Member.Height * 12.0;
             }
         }
@@ -50,6 +50,7 @@ namespace Renledex.Interface.Compression
         private static void MemberChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             (d as ucWallSectionSHViewModel).NotifyPropertyChanged("Member");
+            (d as ucWallSectionSHViewModel).NotifyPropertyChanged("Location");
         }
         private static void ParametersChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {

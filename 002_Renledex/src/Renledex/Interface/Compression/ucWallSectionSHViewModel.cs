@@ -28,11 +28,11 @@ namespace Renledex.Interface.Compression
 
         /// <summary>
         /// Parameters.Location scaled by the member height and by 12, e.g. 0.5 × 10 × 12 = 60.
-        /// Returns 0 while Parameters is null.
+        /// Returns 0 while Parameters or Member is null.
         /// </summary>
         public double Location
         {
-            get { if (Parameters == null) return 0; return Parameters.Location * Member.Height * 12; }
+            get { if (Parameters == null || Member == null) return 0; return Parameters.Location * Member.Height * 12; }
         }
 
         public CompressionMember Member
@@ -56,6 +56,7 @@ namespace Renledex.Interface.Compression
         private static void MemberChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             (d as ucWallSectionSHViewModel).NotifyPropertyChanged("Member");
+            (d as ucWallSectionSHViewModel).NotifyPropertyChanged("Location");
         }
 
         /// <summary>
