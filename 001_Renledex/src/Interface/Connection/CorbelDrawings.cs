@@ -625,8 +625,8 @@ namespace Renledex.Interface.Connection
                 stirrupHeights.Add(stirrupStart + stirrupDepth / 2 + i * stirrupSpacing);
 
             // Heights grow with the index, so reversing puts the deepest stirrup at index 0. This
-            // is skipped when the spacing is zero or negative. With stirrupCount of zero, index 0
-            // does not exist, and the lines below throw.
+            // is skipped when the spacing is zero or negative. With stirrupCount of zero, the list
+            // is empty, and the leader below falls back to the first stirrup depth.
             if (stirrupSpacing > 0)
             {
                 var reversedHeights = new List<double>();
@@ -640,9 +640,9 @@ namespace Renledex.Interface.Connection
             var stirrupLeaderX = c.Corbel.Length + c.Corbel.ColumnDepth - 2;
             // The leader starts six units below the deepest stirrup and runs up to the shallowest
             // one.
-            var stirrupLeaderTop = stirrupHeights[0] + 6;
+            var stirrupLeaderTop = (stirrupHeights.Count > 0 ? stirrupHeights[0] : stirrupStart + stirrupDepth / 2) + 6;
             lineTemp = new Line();
-            lineTemp.Y2 = (stirrupLeaderTop - stirrupHeights[stirrupHeights.Count() - 1]) * map.Scale;
+            lineTemp.Y2 = (stirrupLeaderTop - (stirrupHeights.Count > 0 ? stirrupHeights[stirrupHeights.Count() - 1] : stirrupLeaderTop)) * map.Scale;
             lineTemp.Stroke = Brushes.Black;
             lineTemp.StrokeThickness = 1;
             Canvas.SetLeft(lineTemp, map.MapX(stirrupLeaderX));
