@@ -47,7 +47,7 @@ namespace Renledex.Interface
         public bool CanExecuteCommand(DataGrid grid)
         {
             // The button is enabled only when at least one row is selected.
-            if (grid.SelectedItems != null)
+            if (grid != null && grid.SelectedItems != null)
             {
                 if (grid.SelectedItems.Count > 0)
                 {
