@@ -85,8 +85,8 @@ namespace Renledex.Interface {
             // Starts from the current offset so the axis that DragMode leaves alone keeps its
             // value.
             var translateTransform = new TranslateTransform();
-            translateTransform.X = (RenderTransform as TranslateTransform).X;
-            translateTransform.Y = (RenderTransform as TranslateTransform).Y;
+            translateTransform.X = RenderTransform.Value.OffsetX;
+            translateTransform.Y = RenderTransform.Value.OffsetY;
             switch (DragMode) {
                 case DragModes.Both:
                     // New offset = position at the end of the last drag + scaled mouse movement.
@@ -124,16 +124,16 @@ namespace Renledex.Interface {
             isDragging = false;
             switch (DragMode) {
                 case DragModes.Both:
-                    _elementStartPosition2.X = (RenderTransform as TranslateTransform).X;
-                    _elementStartPosition2.Y = (RenderTransform as TranslateTransform).Y;
+                    _elementStartPosition2.X = RenderTransform.Value.OffsetX;
+                    _elementStartPosition2.Y = RenderTransform.Value.OffsetY;
                     break;
 
                 case DragModes.Vertical:
-                    _elementStartPosition2.Y = (RenderTransform as TranslateTransform).Y;
+                    _elementStartPosition2.Y = RenderTransform.Value.OffsetY;
                     break;
 
                 case DragModes.Horizontal:
-                    _elementStartPosition2.X = (RenderTransform as TranslateTransform).X;
+                    _elementStartPosition2.X = RenderTransform.Value.OffsetX;
                     break;
 
                 case DragModes.None:
@@ -206,6 +206,10 @@ namespace Renledex.Interface {
             List,
 
             None
+        }
+
+        public DraggableControl() {
+            MouseLeftButtonUp += ElementOnMouseLeftButtonUp;
         }
 
         /// <summary>
