@@ -18,7 +18,7 @@ namespace Renledex.Interface.Foundation
     public partial class StripFootingInput : StackPanel, INotifyPropertyChanged
     {
         /// <summary>
-        /// Each anchor below belongs to one list and is null until that list's first click. Until
+        /// Each anchor below belongs to one list and is null until that list's first click in the current project. Until
         /// then a shift-click behaves as a plain click.
         /// </summary>
         private StripFootingProject project;
@@ -57,6 +57,14 @@ namespace Renledex.Interface.Foundation
                         value.PropertyChanged += project_PropertyChanged;
 
                     this.project = value;
+
+                    lastMildSteelSelected = null;
+                    lastMildLongReinfSelected = null;
+                    lastMildTransReinfSelected = null;
+                    lastMeshSheetDesigSelected = null;
+                    lastMeshSheetLocSelected = null;
+                    lastLoadCombinationSelected = null;
+                    lastLoadSelected = null;
 
                     // notify the world that the Project object property changed
                     if (this.PropertyChanged != null)
@@ -124,7 +132,7 @@ namespace Renledex.Interface.Foundation
                 int endingIndex = this.Project.Member.MildMaterialsProps.IndexOf(clickedSteel);
                 // When both indices are equal, neither branch runs and the click toggles the box
                 // as usual.
-                if (startingIndex < endingIndex)
+                if (startingIndex >= 0 && startingIndex < endingIndex)
                 {
                     // The range includes both ends. For example, last = 2 and clicked = 5 selects
                     // items 2, 3, 4 and 5. Items are only ever set to selected here, never
@@ -166,7 +174,7 @@ namespace Renledex.Interface.Foundation
             {
                 int startingIndex = this.Project.Member.MildGridLongReinforcement.IndexOf(this.lastMildLongReinfSelected);
                 int endingIndex = this.Project.Member.MildGridLongReinforcement.IndexOf(clickedBars);
-                if (startingIndex < endingIndex)
+                if (startingIndex >= 0 && startingIndex < endingIndex)
                 {
                     for (int i = startingIndex; i < endingIndex + 1; i++)
                     {
@@ -197,7 +205,7 @@ namespace Renledex.Interface.Foundation
             {
                 int startingIndex = this.Project.Member.MildGridTransReinforcement.IndexOf(this.lastMildTransReinfSelected);
                 int endingIndex = this.Project.Member.MildGridTransReinforcement.IndexOf(clickedBars);
-                if (startingIndex < endingIndex)
+                if (startingIndex >= 0 && startingIndex < endingIndex)
                 {
                     for (int i = startingIndex; i < endingIndex + 1; i++)
                     {
@@ -227,7 +235,7 @@ namespace Renledex.Interface.Foundation
             {
                 int startingIndex = this.Project.Member.MeshSheetDesignations.IndexOf(this.lastMeshSheetDesigSelected);
                 int endingIndex = this.Project.Member.MeshSheetDesignations.IndexOf(clickedMeshSD);
-                if (startingIndex < endingIndex)
+                if (startingIndex >= 0 && startingIndex < endingIndex)
                 {
                     for (int i = startingIndex; i < endingIndex + 1; i++)
                     {
@@ -257,7 +265,7 @@ namespace Renledex.Interface.Foundation
             {
                 int startingIndex = this.Project.Member.MeshSheetLocations.IndexOf(this.lastMeshSheetLocSelected);
                 int endingIndex = this.Project.Member.MeshSheetLocations.IndexOf(clickedMeshSL);
-                if (startingIndex < endingIndex)
+                if (startingIndex >= 0 && startingIndex < endingIndex)
                 {
                     for (int i = startingIndex; i < endingIndex + 1; i++)
                     {
@@ -289,7 +297,7 @@ namespace Renledex.Interface.Foundation
             {
                 int startingIndex = this.Project.Member.LoadCombinations.Collection.IndexOf(this.lastLoadCombinationSelected);
                 int endingIndex = this.Project.Member.LoadCombinations.Collection.IndexOf(clickedCombo);
-                if (startingIndex < endingIndex)
+                if (startingIndex >= 0 && startingIndex < endingIndex)
                 {
                     for (int i = startingIndex; i < endingIndex + 1; i++)
                     {
@@ -319,7 +327,7 @@ namespace Renledex.Interface.Foundation
             {
                 int startingIndex = this.Project.Member.StripFootingLoadEntities.IndexOf(this.lastLoadSelected);
                 int endingIndex = this.Project.Member.StripFootingLoadEntities.IndexOf(clickedLoad);
-                if (startingIndex < endingIndex)
+                if (startingIndex >= 0 && startingIndex < endingIndex)
                 {
                     for (int i = startingIndex; i < endingIndex + 1; i++)
                     {
