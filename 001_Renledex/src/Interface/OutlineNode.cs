@@ -41,6 +41,14 @@ namespace Renledex.Interface
 					NotifyPropertyChanged("Pass");
 
 					NotifyPropertyChanged("PassColor");
+
+					var node = this.Parent as OutlineNode;
+					while (node != null)
+					{
+						node.NotifyPropertyChanged("Pass");
+						node.NotifyPropertyChanged("PassColor");
+						node = node.Parent as OutlineNode;
+					}
 				}
 			}
 		}
