@@ -360,8 +360,9 @@ namespace Renledex.Interface
             {
                 // A vertical panel is broken into its children, which go to the front of the queue
                 // in their own order, ahead of the remaining elements. The panel's left margin is
-                // added to each child so the indent is kept. The DataContext is copied because a
-                // child removed from the panel no longer inherits it.
+                // added to each child so the indent is kept. The panel's DataContext, when it has
+                // one, is copied because a child removed from the panel no longer inherits it;
+                // otherwise the child inherits the page's.
                 var q = new Queue<UIElement>();
                 eles.Dequeue();
                 Thickness panelMargin = panel.Margin;
@@ -373,7 +374,10 @@ namespace Renledex.Interface
                     margin.Left += panelMargin.Left;
                     child.Margin = margin;
                     panel.Children.RemoveAt(0);
-                    child.DataContext = panel.DataContext;
+                    if (panel.DataContext != null)
+                    {
+                        child.DataContext = panel.DataContext;
+                    }
                     q.Enqueue(child);
                 }
 
@@ -385,9 +389,16 @@ namespace Renledex.Interface
                 return true;
             }
 
-            // DataGrid is an ItemsControl but is never split. It waits for the next page instead.
+            // DataGrid is an ItemsControl but is never split. It waits for the next page instead,
+            // unless the page is still empty, where it takes the page on its own.
             if (!(ele is ItemsControl) || ele is DataGrid)
             {
+                if (content.DesiredSize.Height == 0)
+                {
+                    var added = eles.Dequeue();
+                    content.Children.Add(added);
+                    sourceItems.Add(added);
+                }
                 return false;
             }
 
