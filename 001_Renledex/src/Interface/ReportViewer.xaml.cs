@@ -86,6 +86,8 @@ namespace Renledex.Interface
 			if (source is ReportViewer reportViewer) {
 				StackPanel document = (StackPanel)e.NewValue;
 				reportViewer.viewer1.DocumentContent = document;
+				if (reportViewer.viewer == reportViewer.viewer1)
+					reportViewer.stack = document;
 				reportViewer.GenerateOutline(reportViewer.viewer1, reportViewer.docOutline1);
 			}
 		}
@@ -110,6 +112,8 @@ namespace Renledex.Interface
 			if (source is ReportViewer reportViewer) {
 				StackPanel document = (StackPanel)e.NewValue;
 				reportViewer.viewer2.DocumentContent = document;
+				if (reportViewer.viewer == reportViewer.viewer2)
+					reportViewer.stack = document;
 				reportViewer.GenerateOutline(reportViewer.viewer2, reportViewer.docOutline2);
 				reportViewer.splitViewingOptions.IsVisible = document != null;
 			}
@@ -268,6 +272,10 @@ namespace Renledex.Interface
 		/// </summary>
 		private void GenerateOutline(DocumentScroller viewer, TreeView docOutline)
 		{
+			if (!(viewer.DocumentContent is StackPanel)) {
+				docOutline.Items.Clear();
+				return;
+			}
 			Random random = new Random();
 			// Only direct children and their descendants are tagged, which is the same set that
 			// FindCorrespondingSection searches.
