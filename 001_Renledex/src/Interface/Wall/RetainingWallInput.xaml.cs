@@ -138,7 +138,7 @@ namespace Renledex.Interface.Wall
                     int end;
                     // When the anchor and the clicked item are the same, neither branch runs. The
                     // click then falls through to the normal toggle.
-                    if (selectedIndex < currentIndex)
+                    if (selectedIndex >= 0 && selectedIndex < currentIndex)
                     {
                         begin = selectedIndex;
                         end = currentIndex;
@@ -188,7 +188,7 @@ namespace Renledex.Interface.Wall
                     int currentIndex = Project.Member.SlabReinforcement.IndexOf(selectedRetAppr);
                     int begin;
                     int end;
-                    if (selectedIndex < currentIndex)
+                    if (selectedIndex >= 0 && selectedIndex < currentIndex)
                     {
                         begin = selectedIndex;
                         end = currentIndex;
@@ -237,7 +237,7 @@ namespace Renledex.Interface.Wall
                     int currentIndex = Project.Member.StemReinforcement.IndexOf(selectedRetAppr);
                     int begin;
                     int end;
-                    if (selectedIndex < currentIndex)
+                    if (selectedIndex >= 0 && selectedIndex < currentIndex)
                     {
                         begin = selectedIndex;
                         end = currentIndex;
@@ -285,7 +285,7 @@ namespace Renledex.Interface.Wall
                     int currentIndex = Project.Member.LoadCombinations.Collection.IndexOf(selectedCombination);
                     int begin;
                     int end;
-                    if (selectedIndex < currentIndex)
+                    if (selectedIndex >= 0 && selectedIndex < currentIndex)
                     {
                         begin = selectedIndex;
                         end = currentIndex;
@@ -332,7 +332,7 @@ namespace Renledex.Interface.Wall
                     int currentIndex = Project.Member.ConcLoadEntities.IndexOf(selectedLoad);
                     int begin;
                     int end;
-                    if (selectedIndex < currentIndex)
+                    if (selectedIndex >= 0 && selectedIndex < currentIndex)
                     {
                         begin = selectedIndex;
                         end = currentIndex;
@@ -379,7 +379,7 @@ namespace Renledex.Interface.Wall
                     int currentIndex = Project.Member.SurchargeLoadEntities.IndexOf(selectedLoad);
                     int begin;
                     int end;
-                    if (selectedIndex < currentIndex)
+                    if (selectedIndex >= 0 && selectedIndex < currentIndex)
                     {
                         begin = selectedIndex;
                         end = currentIndex;
