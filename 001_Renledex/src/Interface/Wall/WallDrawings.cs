@@ -40,8 +40,8 @@ namespace Renledex.Interface.Wall
             double rightFillyHeight = 0;
 
             // The extent rules are checked in order: a footing sets the width, otherwise the stem
-            // plus its tapers, otherwise the stem plus its pedestals. Without a footing the stem
-            // starts at 0, so StemStart is dropped.
+            // plus its tapers, otherwise the stem plus its pedestals. Without a footing StemStart
+            // is dropped, and the stem starts at 0, or just past the left pedestal.
             if (r.Member.FootingThickness > 0 && r.Member.FootingWidth > 0)
             {
                 width = r.Member.FootingWidth;
@@ -55,7 +55,7 @@ namespace Renledex.Interface.Wall
             else if (r.Member.PedestalHeight > 0)
             {
                 width = r.Member.LeftPedestalWidth + r.Member.StemThickness + r.Member.RightPedestalWidth;
-                taperLocation = 0;
+                taperLocation = r.Member.LeftPedestalWidth;
             }
             else
             {
@@ -486,7 +486,7 @@ namespace Renledex.Interface.Wall
             else if (r.Member.PedestalHeight > 0)
             {
                 width = r.Member.LeftPedestalWidth + r.Member.StemThickness + r.Member.RightPedestalWidth;
-                taperLocation = 0;
+                taperLocation = r.Member.LeftPedestalWidth;
             }
             else
             {
@@ -1001,11 +1001,11 @@ namespace Renledex.Interface.Wall
                             // level and infinite cases compare against the pedestal height alone.
                             if (r.Member.BackFillDepth <= thickness + r.Member.PedestalHeight)
                             {
-                                leftFillInterceptDist = taperLocation + r.Member.RightPedestalWidth + r.Member.StemThickness + r.Member.LeftPedestalWidth;
+                                leftFillInterceptDist = taperLocation + r.Member.RightPedestalWidth + r.Member.StemThickness;
                             }
                             else
                             {
-                                leftFillInterceptDist = taperLocation + r.Member.LeftPedestalWidth + r.Member.StemThickness;
+                                leftFillInterceptDist = taperLocation + r.Member.StemThickness;
                             }
                         }
                         else
@@ -1507,7 +1507,7 @@ namespace Renledex.Interface.Wall
                     sState.Width = (r.Member.SlabReinforcement[i].EndLoc - r.Member.SlabReinforcement[i].StartLoc) * canvasMapper.Scale;
                     sState.Height = reo.Diameter * canvasMapper.Scale;
                     Canvas.SetLeft(sState, canvasMapper.MapX(r.Member.SlabReinforcement[i].StartLoc));
-                    Canvas.SetTop(sState, canvasMapper.MapY(r.Member.SlabReinforcement[i].Cover + r.Member.LeftTaperWidth));
+                    Canvas.SetTop(sState, canvasMapper.MapY(height - keyWidth - r.Member.SlabReinforcement[i].Cover - reo.Diameter));
                     memberCanvas.Children.Add(sState);
                 }
                 else
@@ -1519,9 +1519,9 @@ namespace Renledex.Interface.Wall
                     sState.Width = (r.Member.SlabReinforcement[i].EndLoc - r.Member.SlabReinforcement[i].StartLoc) * canvasMapper.Scale;
                     sState.Height = reo.Diameter * canvasMapper.Scale;
                     Canvas.SetLeft(sState, canvasMapper.MapX(r.Member.SlabReinforcement[i].StartLoc));
-                    // Top bars sit Cover plus one diameter below the footing top, so the bar's
-                    // outer edge lies at the cover line.
-                    Canvas.SetTop(sState, canvasMapper.MapY(height - keyWidth - r.Member.SlabReinforcement[i].Cover - reo.Diameter));
+                    // Top bars sit Cover below the footing top, so the bar's outer edge lies at
+                    // the cover line.
+                    Canvas.SetTop(sState, canvasMapper.MapY(r.Member.SlabReinforcement[i].Cover));
                     memberCanvas.Children.Add(sState);
                 }
             }
@@ -1899,7 +1899,7 @@ namespace Renledex.Interface.Wall
             else if (r.Member.PedestalHeight > 0)
             {
                 width = r.Member.LeftPedestalWidth + r.Member.StemThickness + r.Member.RightPedestalWidth;
-                taperLocation = 0;
+                taperLocation = r.Member.LeftPedestalWidth;
             }
             else
             {
@@ -2007,11 +2007,11 @@ namespace Renledex.Interface.Wall
                 {
                     if (r.Member.BackFillDepth <= thickness + r.Member.PedestalHeight)
                     {
-                        rightFillInterceptDist = taperLocation + r.Member.RightPedestalWidth + r.Member.StemThickness + r.Member.LeftPedestalWidth;
+                        rightFillInterceptDist = taperLocation + r.Member.RightPedestalWidth + r.Member.StemThickness;
                     }
                     else
                     {
-                        rightFillInterceptDist = taperLocation + r.Member.LeftPedestalWidth + r.Member.StemThickness;
+                        rightFillInterceptDist = taperLocation + r.Member.StemThickness;
                     }
                 }
                 else
