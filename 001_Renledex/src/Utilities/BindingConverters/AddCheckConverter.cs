@@ -28,7 +28,7 @@ namespace Renledex.Utilities.BindingConverters
 
             // Subsequent values are factors for the reset threshold.
             for (var i = 2; i < values.Count(); i++)
-                resetThreshold *= (double) values[2];
+                resetThreshold *= (double) values[i];
 
             // ✓ when the threshold reaches or exceeds the target, equality included; otherwise ✗.
             // The parameter text follows the mark.
