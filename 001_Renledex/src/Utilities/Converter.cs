@@ -101,6 +101,7 @@ namespace Renledex.Utilities
                 // is 0.1 or more. Example: 2.2 + 0.9 = 3.1, which gives 3, so 62.2 in shows as "
                 // 5- 3". A remainder of 2.05 gives 2.95, which gives 2.
                 inAsInt = (int)(barlng - dft * 12.0 + 0.9);
+                if (inAsInt >= 12) { ft++; inAsInt -= 12; }
                 // Feet and inches are each right-aligned in two characters, so values up to 99 ft
                 // line up in columns.
                 fmtdStr = String.Format("{0,2}-{1,2}", ft, inAsInt);
