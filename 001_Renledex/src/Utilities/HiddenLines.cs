@@ -16,7 +16,7 @@ namespace Renledex.Utilities
         private List<devDept.Eyeshot.ScreenLine> _hiddenLines3;
 
         /// <summary>
-        /// Only this constructor stores the settings that GetLines reads.
+        /// Stores the settings that GetLines reads.
         /// </summary>
         public HiddenLines(devDept.Eyeshot.HiddenLinesViewSettings view) : base(view)
         {
@@ -25,6 +25,7 @@ namespace Renledex.Utilities
 
         public HiddenLines(devDept.Eyeshot.HiddenLinesViewSettings view, double scale, System.Drawing.RectangleF rect) : base(view, scale, rect)
         {
+            settings = view;
         }
 
         /// <summary>
