@@ -419,6 +419,16 @@ namespace Renledex.Utilities
                         else if(child is Grid)
                         {
                             var grid = new Grid();
+                            foreach(var rd in (child as Grid).RowDefinitions)
+                            {
+                                grid.RowDefinitions.Add(new RowDefinition { Height = rd.Height, MinHeight = rd.MinHeight, MaxHeight = rd.MaxHeight, SharedSizeGroup = rd.SharedSizeGroup });
+                            }
+
+                            foreach(var cd in (child as Grid).ColumnDefinitions)
+                            {
+                                grid.ColumnDefinitions.Add(new ColumnDefinition { Width = cd.Width, MinWidth = cd.MinWidth, MaxWidth = cd.MaxWidth, SharedSizeGroup = cd.SharedSizeGroup });
+                            }
+
                             grid.Resources = MergeResourceDictionaries(grid.Resources, ic.Resources);
                             grid.DataContext = cp.DataContext;
                             // The grid's children are copied to a list first, because the
