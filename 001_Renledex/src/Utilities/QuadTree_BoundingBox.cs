@@ -67,8 +67,8 @@ namespace Renledex.Utilities
 			foreach (var point in this.Data)
 			{
 				Rect box = point.BoundingBox();
-				// An item goes to the top children whenever top is true, and reaches the bottom
-				// children only when it is not. An item that is neither above nor below (or
+				// An item goes to the top children whenever top is true, and to the bottom
+				// children whenever down is true. An item that is neither above nor below (or
 				// neither left nor right) reaches no child, and is lost once the parent's data is
 				// cleared.
 				bool top = box.IsAbove(this.Center.Y);
@@ -93,7 +93,7 @@ namespace Renledex.Utilities
 				}
 
 				//Bottom
-				else if (down == true)
+				if (down == true)
 				{
 					//Bottom & Left
 					if (left == true)
