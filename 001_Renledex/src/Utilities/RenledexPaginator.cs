@@ -148,10 +148,12 @@ namespace Renledex.Utilities
 
             newPage.Children.Add(headerFooterDrawingVisual);
             // Added after the header and footer visual, so the content draws on top of it.
-            newPage.Children.Add(rawPage.Visual);
-            // The translate shifts both the frame and the content by the margin, so frame
-            // positions are relative to the margin corner.
-            newPage.Transform = new TranslateTransform(m_Margin.Width, m_Margin.Height);
+            var content = new ContainerVisual();
+            content.Children.Add(rawPage.Visual);
+            newPage.Children.Add(content);
+            // The translate shifts only the content by the margin; frame positions are in
+            // full-page coordinates.
+            content.Transform = new TranslateTransform(m_Margin.Width, m_Margin.Height);
 
             // Boxes are shifted by the same margin as the visual so they match where the content
             // ends up.
