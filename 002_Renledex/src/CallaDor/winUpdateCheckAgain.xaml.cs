@@ -17,8 +17,10 @@ namespace CallaDor
 
         private void Button_Click(object sender, RoutedEventArgs e)
         {
-            // Non-numeric text throws here, before anything is changed or saved.
-            Properties.Settings.Default.UpdateCheckDays = Convert.ToDouble(txtDays.Text);
+            // Non-numeric text stops here, before anything is changed or saved.
+            double days;
+            if (!double.TryParse(txtDays.Text, out days)) return;
+            Properties.Settings.Default.UpdateCheckDays = days;
             // Must follow the line above so the new interval is used; counts from today's
             // midnight, so 7 gives today plus seven days.
             Properties.Settings.Default.NextUpdateCheck = CallaDor.Properties.Settings.Default.NextUpdateCheck = (DateTime.Today).AddDays(CallaDor.Properties.Settings.Default.UpdateCheckDays);
