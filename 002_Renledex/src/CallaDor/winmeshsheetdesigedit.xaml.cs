@@ -10,6 +10,7 @@ namespace CallaDor
     public partial class winMeshSheetDesigEdit : System.Windows.Window
     {
         private List<MeshSheetDesignation> MeshSheets;
+        private bool FieldsFilled;
         public winMeshSheetDesigEdit(List<MeshSheetDesignation> meshSheets)
         {
             this.InitializeComponent();
@@ -65,13 +66,14 @@ namespace CallaDor
         }
 
         /// <summary>
-        /// Raised on every activation, so the fields are refilled each time. With zero or several
+        /// Raised on every activation, but the fields are filled on the first one only. With zero or several
         /// sheets they keep their current contents.
         /// </summary>
         private void Window_Activated(object sender, EventArgs e)
         {
-            if (MeshSheets.Count == 1)
+            if (MeshSheets.Count == 1 && !FieldsFilled)
             {
+                FieldsFilled = true;
                 txtLabel.Text = MeshSheets[0].Label;
                 // Any renaming this type change triggers runs before the stored sizes below
                 // overwrite it.
