@@ -388,14 +388,14 @@ namespace Renledex.Interface.Compression
                         if (summarySheet)
                             mCircle.Stroke = System.Windows.Media.Brushes.Black;
                     }
-                    else if (rebar.FirstPoint.Y * c.Member.PanelThickness <= c.Member.InteriorWytheThickness)
+                    else if (rebar.FirstPoint.Y <= c.Member.InteriorWytheThickness)
                     {
                         mCircle.Stroke = System.Windows.Media.Brushes.Blue;
                         if (summarySheet)
                             mCircle.Stroke = System.Windows.Media.Brushes.Black;
 
                     }
-                    else if (rebar.FirstPoint.Y * c.Member.PanelThickness <= (c.Member.InteriorWytheThickness + c.Member.InsulationThickness))
+                    else if (rebar.FirstPoint.Y <= (c.Member.InteriorWytheThickness + c.Member.InsulationThickness))
                     {
                         mCircle.Stroke = System.Windows.Media.Brushes.Black;
                     }
@@ -441,7 +441,7 @@ namespace Renledex.Interface.Compression
                             mCircle.Fill = System.Windows.Media.Brushes.Black;
                         }
                     }
-                    else if (rebar.FirstPoint.Y * c.Member.PanelThickness <= c.Member.InteriorWytheThickness)
+                    else if (rebar.FirstPoint.Y <= c.Member.InteriorWytheThickness)
                     {
                         mCircle.Stroke = System.Windows.Media.Brushes.Blue;
                         mCircle.Fill = System.Windows.Media.Brushes.Blue;
@@ -451,7 +451,7 @@ namespace Renledex.Interface.Compression
                             mCircle.Fill = System.Windows.Media.Brushes.Black;
                         }
                     }
-                    else if (rebar.FirstPoint.Y * c.Member.PanelThickness <= (c.Member.InteriorWytheThickness + c.Member.InsulationThickness))
+                    else if (rebar.FirstPoint.Y <= (c.Member.InteriorWytheThickness + c.Member.InsulationThickness))
                     {
                         mCircle.Stroke = System.Windows.Media.Brushes.Black;
                         mCircle.Fill = System.Windows.Media.Brushes.Black;
