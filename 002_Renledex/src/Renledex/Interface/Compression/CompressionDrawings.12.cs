@@ -786,11 +786,11 @@ namespace Renledex.Interface.Compression
 
                                 if (c.Member.TopInForm == SideLocation.Interior)
                                 {
-                                    p1.Y = m.MapY(height - panelOffset - c.Member.VoidLocations[i].Depth / 12);
+                                    p1.Y = m.MapY(height + offsetY + insDepth - panelOffset - c.Member.VoidLocations[i].Depth / 12);
                                 }
                                 else
                                 {
-                                    p1.Y = m.MapY(height - panelOffset - c.Member.PanelThickness / 12 + c.Member.VoidLocations[i].Depth / 12);
+                                    p1.Y = m.MapY(height + offsetY + insDepth - panelOffset - c.Member.PanelThickness / 12 + c.Member.VoidLocations[i].Depth / 12);
                                 }
 
                                 p2.X = p1.X + c.Member.VoidLocations[i].Designation.Width / 12 * m.Scale;
