@@ -173,15 +173,15 @@ namespace Renledex.Interface.Compression
                             reinforcementInterface.Stroke = Brushes.Blue;
                             reinforcementInterface.Fill = Brushes.Blue;
                         }
-                        else if (reinforcement.FirstPoint.Y * c.Member.PanelThickness <= c.Member.InteriorWytheThickness)
+                        else if (reinforcement.FirstPoint.Y <= c.Member.InteriorWytheThickness)
                         {
-                            // FirstPoint.Y scaled by PanelThickness is compared against the
-                            // running layer thicknesses. A value exactly on a boundary takes the
-                            // inner layer's colour.
+                            // FirstPoint.Y, in inches, is compared against the running layer
+                            // thicknesses. A value exactly on a boundary takes the inner layer's
+                            // colour.
                             reinforcementInterface.Stroke = Brushes.Blue;
                             reinforcementInterface.Fill = Brushes.Blue;
                         }
-                        else if (reinforcement.FirstPoint.Y * c.Member.PanelThickness <= c.Member.InteriorWytheThickness + c.Member.InsulationThickness)
+                        else if (reinforcement.FirstPoint.Y <= c.Member.InteriorWytheThickness + c.Member.InsulationThickness)
                         {
                             // Past the interior wythe but within the insulation it is black.
                             // Anything beyond that is treated as the exterior wythe and drawn
@@ -227,7 +227,7 @@ namespace Renledex.Interface.Compression
                         memberCanvas.Children.Add(reinforcementInterface);
 
                         // record where the column lines are.
-                        columnLocations[i] = reinforcement.FirstPoint.Z / 12d * panelLength;
+                        columnLocations[i] = reinforcement.FirstPoint.Z / 12d;
                     }
 
                     // Sort the column locations.
@@ -310,6 +310,10 @@ namespace Renledex.Interface.Compression
                         stringMeasure = Dimension.MeasureString(texts[i], textSize, fontFamily, fontStyle, fontWeight, fontStretch);
                         textLengths.Add(stringMeasure.Width);
                     }
+
+                    FilterDimensions(ref points, ref textLengths, ref texts);
+                    Dimension.CreateDimensions(out dimensionLines, out endCaps, points, measurementLine, textLengths, -1d, unitSize * (1 / 3d), unitSize * (2 / 3d), unitSize, 4d);
+                    Dimension.DrawDimensionOnCanvas(ref memberCanvas, dimensionLines, endCaps, textLengths, Brushes.Black, 0.5, textSize, fontFamily, fontStyle, fontWeight, fontStretch, 0d, texts);
                     #endregion
                     #endregion
                 }
@@ -348,12 +352,12 @@ namespace Renledex.Interface.Compression
                     reinforcementInterface.Stroke = Brushes.Blue;
                     reinforcementInterface.Fill = Brushes.Blue;
                 }
-                else if (reinforcement.FirstPoint.Y * c.Member.PanelThickness <= c.Member.InteriorWytheThickness)
+                else if (reinforcement.FirstPoint.Y <= c.Member.InteriorWytheThickness)
                 {
                     reinforcementInterface.Stroke = Brushes.Blue;
                     reinforcementInterface.Fill = Brushes.Blue;
                 }
-                else if (reinforcement.FirstPoint.Y * c.Member.PanelThickness <= c.Member.InteriorWytheThickness + c.Member.InsulationThickness)
+                else if (reinforcement.FirstPoint.Y <= c.Member.InteriorWytheThickness + c.Member.InsulationThickness)
                 {
                     reinforcementInterface.Stroke = Brushes.Black;
                     reinforcementInterface.Fill = Brushes.Black;
