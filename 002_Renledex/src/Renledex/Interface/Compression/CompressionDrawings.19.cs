@@ -226,7 +226,7 @@ namespace Renledex.Interface.Compression
                         // of 6 give 7.5 + 7.5 / 8 * 4 = 11.25 px. When all magnitudes are equal,
                         // conRange is 0 and the division yields NaN or infinity, which the next
                         // line replaces with full length.
-                        double arrowEnd = conMinLength + (conMaxLength - conMinLength) / conRange * (tempLoad - conMinValue);
+                        double arrowEnd = conMinLength + (conMaxLength - conMinLength) / conRange * (tempLoad.Abs() - conMinValue);
                         if (conRange == 0) arrowEnd = conMaxLength;
                         arrowStart.X = arrowTarget.X;
 
@@ -542,7 +542,7 @@ namespace Renledex.Interface.Compression
                     WindLoadEntity wTemp = new WindLoadEntity();
                     // Earth pressure is recast as a pressure entity. Its start takes the full
                     // value including the soil term, its end the surcharge-only value, and it
-                    // spans 0 to (end2 - depth) * 12. It is always drawn as pressure.
+                    // spans 0 to depth * 12. It is always drawn as pressure.
                     wTemp.StartMagPressure = d.EndLoad.Fy;
                     wTemp.EndMagPressure = d.StartLoad.Fy;
                     wTemp.StartLocation = 0;
