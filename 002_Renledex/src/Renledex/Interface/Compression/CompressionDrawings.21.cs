@@ -34,12 +34,13 @@ namespace Renledex.Interface.Compression
                 res.Add(labels.Keys.First(), labels.Values.First());
                 
                 List<TextBlock> lbls = labels.Values.ToList();
+                Rect previousLocation = GetPlacement(labels, 0, zeroEcc);
 
                 for (int i = 0; i < labels.Count - 1; i++)
                 {
-                    // Both rectangles come from the input labels, so each pair is checked against
-                    // the unshifted previous label.
-                    Rect iLocation = GetPlacement(labels, i, zeroEcc);
+                    // Each label is checked against the previous label's final, possibly shifted,
+                    // placement.
+                    Rect iLocation = previousLocation;
                     Rect jLocation = GetPlacement(labels, i + 1, zeroEcc);
 
                     if (Overlap(iLocation, jLocation))
@@ -48,6 +49,7 @@ namespace Renledex.Interface.Compression
                     // Rect is a value key, so two labels ending up with identical rectangles make
                     // Add throw ArgumentException.
                     res.Add(jLocation, lbls[i + 1]);
+                    previousLocation = jLocation;
                 }
             }
 
