@@ -69,7 +69,7 @@ namespace Renledex.Interface.Compression
             // placement gives sx 4, sy 2 and scale 2, so the drawing is 200 wide with a 100 inset
             // on each side.
             double scale = DoubleExtensionMethods.Min(sx, sy);
-            double left = placement.Left + (placement.Width - (xMax - xMin) * scale) / 2, right = placement.Right - (placement.Width - (xMax - xMin) * scale) / 2, top = placement.Top - (placement.Height - (yMax - yMin) * scale) / 2, bottom = placement.Bottom + (placement.Height - (yMax - yMin) * scale) / 2;
+            double left = placement.Left + (placement.Width - (xMax - xMin) * scale) / 2, right = placement.Right - (placement.Width - (xMax - xMin) * scale) / 2, top = placement.Top + (placement.Height - (yMax - yMin) * scale) / 2, bottom = placement.Bottom - (placement.Height - (yMax - yMin) * scale) / 2;
             foreach (ScreenLine w in e)
             {
                 w.X1 = MapCoordinate(xMin, xMax, w.X1, left, right);
