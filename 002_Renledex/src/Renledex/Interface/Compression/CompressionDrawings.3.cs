@@ -110,7 +110,7 @@ namespace Renledex.Interface.Compression
                         Rectangle rect = new Rectangle();
                         Canvas.SetLeft(rect, mapper.MapX(c.Member.Reveals[i].YLoc / (double)12));
                         Canvas.SetTop(rect, mapper.MapY(c.Member.Reveals[i].XLoc / (double)12));
-                        rect.Width = c.Member.Reveals[i].Height / 12 * mapper.Scale / c.Member.Output.HorizontalPanelDrawingScale;
+                        rect.Width = c.Member.Reveals[i].Height / 12 * mapper.Scale;
                         rect.Height = c.Member.Reveals[i].Width / 12 * mapper.Scale;
                         rect.Stroke = Brushes.Black;
                         rect.StrokeThickness = 1.0;
