@@ -452,13 +452,13 @@ namespace Renledex.Interface.Compression
                         if (c.Member.Reveals[i].Face == SideLocation.Exterior)
                         {
                             // Exterior reveals are measured inward from the exterior face at
-                            // depth1. Interior ones are measured inward from the interior face at
-                            // width - depth2.
-                            xArray3[noOfReviels] = depth1 + c.Member.Reveals[i].Depth / 12;
+                            // 0. Interior ones are measured inward from the interior face at
+                            // the panel thickness.
+                            xArray3[noOfReviels] = c.Member.Reveals[i].Depth / 12;
                         }
                         else
                         {
-                            xArray3[noOfReviels] = width - depth2 - c.Member.Reveals[i].Depth / 12;
+                            xArray3[noOfReviels] = c.Member.PanelThickness / 12 - c.Member.Reveals[i].Depth / 12;
                         }
                         noOfReviels++;
                     }
