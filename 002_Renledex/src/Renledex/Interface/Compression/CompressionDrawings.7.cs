@@ -176,12 +176,12 @@ namespace Renledex.Interface.Compression
                         circle.Stroke = Brushes.Blue;
                         circle.Fill = Brushes.Blue;
                     }
-                    else if (loc.FirstPoint.Y * c.Member.PanelThickness <= c.Member.InteriorWytheThickness)
+                    else if (loc.FirstPoint.Y <= c.Member.InteriorWytheThickness)
                     {
                         circle.Stroke = Brushes.Blue;
                         circle.Fill = Brushes.Blue;
                     }
-                    else if (loc.FirstPoint.Y * c.Member.PanelThickness <= c.Member.InteriorWytheThickness + c.Member.InsulationThickness)
+                    else if (loc.FirstPoint.Y <= c.Member.InteriorWytheThickness + c.Member.InsulationThickness)
                     {
                         circle.Stroke = Brushes.Black;
                         circle.Fill = Brushes.Black;
@@ -212,7 +212,7 @@ namespace Renledex.Interface.Compression
                         Canvas.SetBottom(circle, cdraw.MapY(yLocation + c.Member.PanelThickness / 12 - loc.FirstPoint.Y / 12 - loc.Reinforcement.Diameter / 24));
 
                     memberCanvas.Children.Add(circle);
-                    offsets[i] = loc.FirstPoint.Z * width;
+                    offsets[i] = loc.FirstPoint.Z / 12;
                 }
 
                 // Sorting comes before the width is appended, so the right edge ends up as the
