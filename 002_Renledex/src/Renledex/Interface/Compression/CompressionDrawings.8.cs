@@ -50,20 +50,20 @@ namespace Renledex.Interface.Compression
                 var r = c.Member.MildReinforcement[ii];
                 var e = new Rectangle();
 
-                // Y scaled by PanelThickness is a depth, tested against cumulative layer limits in
-                // this order. For example, with thickness 8, interior wythe 3 and insulation 2, Y
-                // = 0.5 gives 4, which is black. A bar exactly on a limit goes to the inner layer.
+                // Y, in inches, is tested against cumulative layer limits in this order. For
+                // example, with interior wythe 3 and insulation 2, Y = 4 is black. A bar exactly
+                // on a limit goes to the inner layer.
                 if (c.Member.NoOfWythes == 1)
                 {
                     e.Stroke = Brushes.Blue;
                     e.Fill = Brushes.Blue;
                 }
-                else if (r.FirstPoint.Y*c.Member.PanelThickness <= c.Member.InteriorWytheThickness)
+                else if (r.FirstPoint.Y <= c.Member.InteriorWytheThickness)
                 {
                     e.Stroke = Brushes.Blue;
                     e.Fill = Brushes.Blue;
                 }
-                else if (r.FirstPoint.Y*c.Member.PanelThickness <=
+                else if (r.FirstPoint.Y <=
                          c.Member.InteriorWytheThickness + c.Member.InsulationThickness)
                 {
                     // These bars sit within the insulation band.
