@@ -325,9 +325,9 @@ namespace Renledex.Interface.Compression
             additionalSectionsStack.Children.RemoveAt(2 * index);
             DocumentOutline.SetAllowSplit(stackPanel, false);
             DocumentOutline.SetAllowSplit(stackPanel2, false);
-            // The new panels are appended at the end of the stack, not placed back at 2 × index.
-            additionalSectionsStack.Children.Add(stackPanel);
-            additionalSectionsStack.Children.Add(stackPanel2);
+            // The new panels are placed back at 2 × index and 2 × index + 1.
+            additionalSectionsStack.Children.Insert(2 * index, stackPanel);
+            additionalSectionsStack.Children.Insert(2 * index + 1, stackPanel2);
         }
 
         private static void PropertiesPropertyChanged(DependencyObject source, DependencyPropertyChangedEventArgs e)
