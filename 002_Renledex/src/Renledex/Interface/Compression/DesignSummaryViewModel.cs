@@ -490,9 +490,8 @@ namespace Renledex.Interface.Compression
 			{
 				for (int j = i + 1; j < strandReinforcements.Count<Renledex.Core.Reinforcement.StrandReinforcement>(); j++)
 				{
-					// Strands merge on diameter and area only. The group then shows the first
-					// entry's grade and pull percent.
-					if (strandReinforcements[i].Diameter == strandReinforcements[j].Diameter && strandReinforcements[i].Area == strandReinforcements[j].Area)
+					// Strands merge only when diameter, area, grade and pull percent all match.
+					if (strandReinforcements[i].Diameter == strandReinforcements[j].Diameter && strandReinforcements[i].Area == strandReinforcements[j].Area && strandReinforcements[i].PrestressMaterial.Ultimate == strandReinforcements[j].PrestressMaterial.Ultimate && strandReinforcements[i].PullPercent == strandReinforcements[j].PullPercent)
 					{
 						strandReinforcements[i].NoOfStrands += strandReinforcements[j].NoOfStrands;
 						strandReinforcements.Remove(strandReinforcements[j]);
@@ -504,7 +503,7 @@ namespace Renledex.Interface.Compression
 			{
 				for (int l = k + 1; l < strandReinforcements1.Count<Renledex.Core.Reinforcement.StrandReinforcement>(); l++)
 				{
-					if (strandReinforcements1[k].Diameter == strandReinforcements1[l].Diameter && strandReinforcements1[k].Area == strandReinforcements1[l].Area)
+					if (strandReinforcements1[k].Diameter == strandReinforcements1[l].Diameter && strandReinforcements1[k].Area == strandReinforcements1[l].Area && strandReinforcements1[k].PrestressMaterial.Ultimate == strandReinforcements1[l].PrestressMaterial.Ultimate && strandReinforcements1[k].PullPercent == strandReinforcements1[l].PullPercent)
 					{
 						strandReinforcements1[k].NoOfStrands += strandReinforcements1[l].NoOfStrands;
 						strandReinforcements1.Remove(strandReinforcements1[l]);
