@@ -335,6 +335,13 @@ namespace Renledex.Interface.Compression
             // read margins when building each graph.
             margins = new Thickness(20, 10, 10, 25);
 
+            // Every draw adds to its canvas, so the old diagrams are removed first.
+            cvsAxial.Children.Clear();
+            cvsShear.Children.Clear();
+            cvsMoment.Children.Clear();
+
+            if (Properties == null) return;
+
             // Each diagram is drawn only when its result type is switched on.
             if (Properties.ShowFlexure) DrawMomentDiagram();
 
