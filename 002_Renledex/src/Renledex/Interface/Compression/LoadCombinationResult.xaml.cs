@@ -218,10 +218,10 @@ namespace Renledex.Interface.Compression
 
             section.Update();
 
-            // The old panel at index is removed and the rebuilt one is added at the end of the
-            // stack.
+            // The old panel at index is removed and the rebuilt one is inserted at the same
+            // index.
             additionalSectionsStack.Children.RemoveAt(index);
-            additionalSectionsStack.Children.Add(stackpanel);
+            additionalSectionsStack.Children.Insert(index, stackpanel);
         }
 
         protected bool SetField<T>(ref T field, T value, Action<Object, System.ComponentModel.PropertyChangedEventArgs> propEvent, [System.Runtime.CompilerServices.CallerMemberName] string propertyName = null)
@@ -685,6 +685,7 @@ namespace Renledex.Interface.Compression
             graphUtilization.yAxis.MaxValue = maxY;
             graphUtilization.yAxis.MinValue = minY;
 
+            cvsUtilization.Children.Clear();
             graphUtilization.DrawOnCanvas(ref cvsUtilization);
 
             if (Double.IsNaN(graphUtilization.yAxis.MajorUnits) || Double.IsNaN(graphUtilization.yAxis.MaxValue) || Double.IsNaN(graphUtilization.yAxis.MinorUnits) || Double.IsNaN(graphUtilization.yAxis.MinValue))
