@@ -139,7 +139,12 @@ namespace Renledex.Interface.Compression
         /// Assigning ViewModel redraws everything. Because of this, the instance built in
         /// GetPrintingItems is already drawn once its initializer runs.
         /// </summary>
-        private static void ViewModelPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e) => (d as PerformanceSummary)?.UpdateDrawings((d as PerformanceSummary).ViewModel.PrintInBW);
+        private static void ViewModelPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            var summary = d as PerformanceSummary;
+            if (summary?.ViewModel != null)
+                summary.UpdateDrawings(summary.ViewModel.PrintInBW);
+        }
 
         /// <summary>
         /// Both checkboxes share this handler, and each redraws every plot with the view model's
