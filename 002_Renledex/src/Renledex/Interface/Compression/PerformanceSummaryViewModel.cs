@@ -502,7 +502,7 @@ namespace Renledex.Interface.Compression
 
             if (insertLoads != null)
             {
-                retVal.Quantity = (insertLoads.Count - 1) * 2;
+                retVal.Quantity = ((EdgeLifters && insertLoads.Count > 0) ? insertLoads.Count - 1 : insertLoads.Count) * 2;
                 foreach (var point in insertLoads)
                 {
                     // When edge lifters are used, the top-edge insert is skipped so that its load
@@ -829,7 +829,7 @@ namespace Renledex.Interface.Compression
                         }
                     }
 
-                    NotifyPropertyChanged("MinPrestress");
+                    NotifyPropertyChanged("MinimumPrestress");
                 }
 
                 // The starting infinities let the first service value replace both bounds. If
@@ -957,7 +957,7 @@ namespace Renledex.Interface.Compression
                 compressionCheck = false;
             }
 
-            if (!tensionCheck && !compressionCheck)
+            if (!tensionCheck || !compressionCheck)
                 pass = false;
 
             return retVal;
