@@ -176,7 +176,7 @@ namespace Renledex.Interface.Compression
             LimitBottomSeries = new BaseSeries() { Name = "Allowable Deflection" };
             LimitTopSeries = new BaseSeries();
 
-            double allwDeflection = this.Properties.Project.Member.AllowableDeflection();
+            double allwDeflection = this.Properties.Project.Member.AllowableDeflection().Convert(Length.IN, this.Properties.Project.Settings.LengthSmall);
 
             graph.Margin = margins;
             graph.xAxis.AxisLocation = AxisLocations.Minimum;
@@ -193,7 +193,7 @@ namespace Renledex.Interface.Compression
                 // Location is scaled by wallHeight, so it is read as a fraction of the height: 0.5
                 // on a height of 120 plots at 60.
                 double Location = dp.Location * wallHeight;
-                double m_val = dp.Forces.Dy.Value;
+                double m_val = dp.Forces.Dy.Value.Convert(Length.IN, this.Properties.Project.Settings.LengthSmall);
 
                 deflectionSeries.Data.Add(new Point2D(Location, m_val));
 
