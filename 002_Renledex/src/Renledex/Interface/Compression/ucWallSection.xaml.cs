@@ -151,10 +151,10 @@ namespace Renledex.Interface.Compression
                 // The handler is detached from the old value before it is attached to the new one,
                 // so only the current value reports changes.
                 if (field is INotifyPropertyChanged observable)
-                    if (field != null) observable.PropertyChanged -= new PropertyChangedEventHandler(propEvent.Invoke);
+                    if (field != null) observable.PropertyChanged -= (PropertyChangedEventHandler)Delegate.CreateDelegate(typeof(PropertyChangedEventHandler), propEvent.Target, propEvent.Method);
 
                 if (value is INotifyPropertyChanged observable2)
-                    if (value != null) observable2.PropertyChanged += new PropertyChangedEventHandler(propEvent.Invoke);
+                    if (value != null) observable2.PropertyChanged += (PropertyChangedEventHandler)Delegate.CreateDelegate(typeof(PropertyChangedEventHandler), propEvent.Target, propEvent.Method);
             }
 
             field = value;
