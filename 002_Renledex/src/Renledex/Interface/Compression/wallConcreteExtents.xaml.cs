@@ -121,7 +121,7 @@ namespace Renledex.Interface.Compression
                 int clickedIndex = Project.Member.VoidLocations.IndexOf(clickedVoidLoc);
 
                 int m_Start, m_End, i;
-                if (index < clickedIndex)
+                if (index >= 0 && index < clickedIndex)
                 {
                     m_Start = index;
                     m_End = clickedIndex;
