@@ -260,6 +260,7 @@ namespace Renledex.Interface.Compression {
             T.Depth = EndsV;
             T.LocFromLeft = edge;
             T.LocFromRight = edge;
+            T.StartFromBottom = edge;
             T.EndFromTop = edge;
             T.LineWireSize = wMat[mt, 0] * 100;
             T.LineWireSpacing = ms;
