@@ -396,7 +396,7 @@ namespace Renledex.Interface.Compression
         /// Snaps a location to the nearest analysis point. The drag, click and typed paths all pass
         /// a fraction of the panel height. With no structural member the value comes back
         /// unchanged, and an exact match is returned as is. When there is no exact match, at least
-        /// one point is needed because the fallback reads the first one.
+        /// one point is needed because the fallback reads the first or the last one.
         /// </summary>
         double FindNearestResult(double value)
         {
@@ -419,6 +419,8 @@ namespace Renledex.Interface.Compression
                     value_in = (analysis_points[index]);
                 else value_in = (analysis_points[index - 1]);
             }
+            else if (index >= analysis_points.Count)
+                value_in = (analysis_points[analysis_points.Count - 1]);
             else
                 value_in = (analysis_points[0]);
 
