@@ -138,7 +138,7 @@ namespace Renledex.Interface.Compression
             List<double> zeroShearPoints = new List<double>();
             double lengthMultiplier = Project.Member.Height.Convert(Length.FT, Project.Settings.LengthSmall);
 
-            for (int i = 0; i < Result.Count - 1; i++)
+            for (int i = 0; i < Result.Count; i++)
             {
                 // Rounding to 10 decimals turns tiny non-zero values into exact zeros before the
                 // sign test.
@@ -195,7 +195,7 @@ namespace Renledex.Interface.Compression
             List<double> zeroMomentPoints = new List<double>();
             double lengthMultiplier = Project.Member.Height.Convert(Length.FT, Project.Settings.LengthSmall);
 
-            for (int i = 0; i < Result.Count - 1; i++)
+            for (int i = 0; i < Result.Count; i++)
             {
                 // The same rounding as the shear search keeps numerical noise from creating false
                 // crossings.
