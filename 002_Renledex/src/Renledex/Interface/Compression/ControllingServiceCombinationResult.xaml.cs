@@ -358,7 +358,7 @@ namespace Renledex.Interface.Compression
                 // Location is scaled by the span, so it is a fraction of the height: 0.25 on a 144
                 // in wall gives 36.
                 double x = r.Location * dmax;
-                double y = r.Forces.Dy.Value;
+                double y = r.Forces.Dy.Value.Convert(Length.IN, project.Settings.LengthSmall);
                 maxPoints.Data.Add(new Point2D(x, y));
             }
             maxPoints.LineProperties.Stroke = Brushes.Black;
@@ -372,11 +372,11 @@ namespace Renledex.Interface.Compression
             // only, and the limits can lie outside it.
             BaseSeries aDeflect = new BaseSeries() { Name = "Allowable Deflection" };
             BaseSeries minPoints = new BaseSeries();
-            double d = Properties.Project.Member.AllowableDeflection();
+            double d = Properties.Project.Member.AllowableDeflection().Convert(Length.IN, project.Settings.LengthSmall);
             foreach (DesignParameters r in Properties.MinResult)
             {
                 double x = r.Location * dmax;
-                double y = r.Forces.Dy.Value;
+                double y = r.Forces.Dy.Value.Convert(Length.IN, project.Settings.LengthSmall);
                 // The blue curve takes its values from MinResult and the black one from MaxResult.
                 maxLine.Data.Add(new Point2D(x, y));
                 aDeflect.Data.Add(new Point2D(x, -d));
