@@ -8,6 +8,7 @@ using Renledex.Core.Members;
 using Renledex.Core.Project;
 using Renledex.Core.Reinforcement;
 using Renledex.Core.Section;
+using Renledex.Interface.Compression;
 using Renledex.Utilities;
 using Xunit;
 
@@ -245,6 +246,28 @@ namespace CallaDor.Tests
             Assert.Equal(29.897, at(95).BotStress.Value, 0.005);
             Assert.Equal(-1.414, at(120).TopStress.Value, 0.005);
             Assert.Equal(26.637, at(60).TopStress.Value, 0.005);
+        }
+
+        [Fact]
+        public void ZeroMomentAndZeroShearInTheLastIntervalAreListed()
+        {
+            // Points at 0, 0.5 and 1 of a 10 ft panel; Mz 4, 2, -2 and Fy 3, 1, -1 change sign only
+            // between the last two points, at 1 - 0.5 * 2/(2 + 2) = 0.75, i.e. 0.75 * 120 = 90 in.
+            var project = new CompressionProject();
+            project.Member.Height = 10;
+            var result = new AnalysisResult();
+            double[] loc = { 0, 0.5, 1 }, mz = { 4, 2, -2 }, fy = { 3, 1, -1 };
+            for (int i = 0; i < 3; i++)
+            {
+                var p = new DesignParameters { Location = loc[i] };
+                p.Forces.Mz.Value = mz[i];
+                p.Forces.Fy.Value = fy[i];
+                result.Add(p);
+            }
+            var props = new LoadCombinationResultProperties { Project = project, Result = result };
+            props.Update();
+            Assert.Equal(90, Assert.Single(props.ZeroMomentLocations), 6);
+            Assert.Equal(90, Assert.Single(props.ZeroShearLocations), 6);
         }
     }
 }
