@@ -166,6 +166,24 @@ namespace CallaDor.Tests
         }
 
         [Fact]
+        public void FixedEndForcesOfATrapezoidChangingSignMatchTheTwoTriangles()
+        {
+            // One element, L = 120 in, w = +10 lb/in at i to -10 lb/in at j: the triangle 10 -> 0
+            // (Mi = -wL^2/20, Mj = +wL^2/30, Vi = -7wL/20, Vj = -3wL/20) less the triangle 0 -> 10
+            // (Mi = -wL^2/30, Mj = +wL^2/20, Vi = -3wL/20, Vj = -7wL/20):
+            // Vi = -420 + 180 = -240, Mi = -7200 + 4800 = -2400, Vj = -180 + 420 = 240, Mj = 4800 - 7200 = -2400.
+            var beam = Prismatic(120, 1, 4e6, 1000, 100);
+            var model = new Structural.AnalysisModel();
+            Structural.ThreeD_Frame_Build_AnalysisModel(beam, ref model);
+            var ml = new Structural.MemberLoads[1];
+            var f = Structural.FixedEndForces(beam, GlobalYLoads(2, Each(1, 0, 10, 1, -10), Each(1)), model, 1, ref ml);
+            Assert.Equal(-240, f[1, 0, 0], 0.01);
+            Assert.Equal(-2400, f[5, 0, 0], 0.1);
+            Assert.Equal(240, f[7, 0, 0], 0.01);
+            Assert.Equal(-2400, f[11, 0, 0], 0.1);
+        }
+
+        [Fact]
         public void PDeltaAmplifiesThePinnedColumnDeflection()
         {
             // Pinned column L = 240 in, 20 elements, EI = 4e9 lb-in^2: Pe = pi^2 EI/L^2 = 685,389 lb.
