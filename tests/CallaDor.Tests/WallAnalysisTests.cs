@@ -184,6 +184,22 @@ namespace CallaDor.Tests
         }
 
         [Fact]
+        public void ShearDiagramIgnoresAPointLoadAtTheMemberEnd()
+        {
+            // L = 100, 4 steps (stations 0, 25, 50, 75, 100), i-end shear 300, P = -200 at 50 and
+            // P = -500 at the j end (100). The mid load counts from the next station on; the end
+            // load lies past every station, so V = 300, 300, 300, 100, 100.
+            var loads = new Structural.MemberLoads
+            {
+                Type = new[] { 1, 0, 0 },
+                Point = new double[,] { { -200, 50 }, { -500, 100 } },
+                Trapezoidal = new double[0, 4],
+            };
+            var v = Structural.ShearDiagram(4, 100, new double[] { 300, 0 }, loads);
+            Assert.Equal(new double[] { 300, 300, 300, 100, 100 }, Enumerable.Range(0, 5).Select(i => v[i, 1]));
+        }
+
+        [Fact]
         public void PDeltaAmplifiesThePinnedColumnDeflection()
         {
             // Pinned column L = 240 in, 20 elements, EI = 4e9 lb-in^2: Pe = pi^2 EI/L^2 = 685,389 lb.
