@@ -238,7 +238,7 @@ namespace Renledex.Interface.Compression
                         }
 
                     }
-                    else if (llr.FirstPoint.Y * c.Member.PanelThickness <= c.Member.InteriorWytheThickness)
+                    else if (llr.FirstPoint.Y <= c.Member.InteriorWytheThickness)
                     {
                         r.Stroke = Brushes.Blue;
                         r.Fill = Brushes.Blue;
@@ -248,7 +248,7 @@ namespace Renledex.Interface.Compression
                             r.Fill = Brushes.Black;
                         }
                     }
-                    else if (llr.FirstPoint.Y * c.Member.PanelThickness <= c.Member.InteriorWytheThickness + c.Member.InsulationThickness)
+                    else if (llr.FirstPoint.Y <= c.Member.InteriorWytheThickness + c.Member.InsulationThickness)
                     {
                         r.Stroke = Brushes.Black;
                         r.Fill = Brushes.Black;
@@ -314,7 +314,7 @@ namespace Renledex.Interface.Compression
                             r.Fill = Brushes.Black;
                         }
                     }
-                    else if (llr.FirstPoint.Y * c.Member.PanelThickness <= c.Member.InteriorWytheThickness)
+                    else if (llr.FirstPoint.Y <= c.Member.InteriorWytheThickness)
                     {
                         r.Stroke = Brushes.Blue;
                         r.Fill = Brushes.Blue;
@@ -324,7 +324,7 @@ namespace Renledex.Interface.Compression
                             r.Fill = Brushes.Black;
                         }
                     }
-                    else if (llr.FirstPoint.Y * c.Member.PanelThickness <= c.Member.InteriorWytheThickness + c.Member.InsulationThickness)
+                    else if (llr.FirstPoint.Y <= c.Member.InteriorWytheThickness + c.Member.InsulationThickness)
                     {
                         r.Stroke = Brushes.Black;
                         r.Fill = Brushes.Black;
