@@ -104,12 +104,12 @@ namespace Renledex.Interface.Compression
                 if (field is INotifyPropertyChanged)
                 {
                     if (field != null)
-                        (field as INotifyPropertyChanged).PropertyChanged -= propEvent.Invoke;
+                        (field as INotifyPropertyChanged).PropertyChanged -= (PropertyChangedEventHandler)Delegate.CreateDelegate(typeof(PropertyChangedEventHandler), propEvent.Target, propEvent.Method);
                 }
                 // Values that do not implement INotifyPropertyChanged get no handler attached.
                 if (value is INotifyPropertyChanged)
                     if (value != null)
-                        (value as INotifyPropertyChanged).PropertyChanged += propEvent.Invoke;
+                        (value as INotifyPropertyChanged).PropertyChanged += (PropertyChangedEventHandler)Delegate.CreateDelegate(typeof(PropertyChangedEventHandler), propEvent.Target, propEvent.Method);
             }
             field = value;
             if (PropertyChanged != null)
