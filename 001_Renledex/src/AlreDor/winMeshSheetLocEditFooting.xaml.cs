@@ -24,10 +24,10 @@ namespace AlreDor
     {
         StripFooting member;
         List<MeshSheetLocation> SelectedMeshSheetLoc;
+        bool FieldsFilled;
 
         /// <summary>
-        /// The selection list is read again on each activation, so changes to it show up when the
-        /// window next gets focus.
+        /// The selection list is kept by reference and read on the first activation.
         /// </summary>
         public winMeshSheetLocEditFooting(List<MeshSheetLocation> oSelectedMeshSheetLoc, StripFooting oMember)
         {
@@ -51,10 +51,12 @@ namespace AlreDor
         private void Window_Activated(object sender, EventArgs e)
         {
             // Only a single selection fills the boxes; with none or several they keep their
-            // current text. Activated fires each time the window gets focus, so coming back to it
-            // overwrites typed edits here. Width and depth are not filled.
-            if (SelectedMeshSheetLoc.Count == 1)
+            // current text. Activated fires each time the window gets focus, so the boxes are
+            // filled on the first activation only and typed edits are kept. Width and depth are not
+            // filled.
+            if (SelectedMeshSheetLoc.Count == 1 && !FieldsFilled)
             {
+                FieldsFilled = true;
                 txtXPos.Text = SelectedMeshSheetLoc[0].LocFromStart.ToString();
                 cmbDesignation.EditValue = SelectedMeshSheetLoc[0].Designation;
             }
