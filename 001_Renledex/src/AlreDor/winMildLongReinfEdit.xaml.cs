@@ -24,6 +24,7 @@ namespace AlreDor
     {
         StripFooting member;
         List<MildRebarReinforcement> SelectedRebarReinf;
+        bool FieldsFilled;
         public winMildLongReinfEdit(List<MildRebarReinforcement> oSelectedRebarReinf,  StripFooting oMember)
         {
             this.SelectedRebarReinf = oSelectedRebarReinf;
@@ -46,10 +47,11 @@ namespace AlreDor
         private void Window_Activated(object sender, EventArgs e)
         {
             // Only a single selection fills the boxes; with none or several they are left as they
-            // are. Activated fires each time the window gets focus, so switching away and back
-            // resets all these fields to the stored values and drops typed edits.
-            if (SelectedRebarReinf.Count == 1)
+            // are. Activated fires each time the window gets focus, so the boxes are filled on the
+            // first activation only and typed edits survive switching away and back.
+            if (SelectedRebarReinf.Count == 1 && !FieldsFilled)
             {
+                FieldsFilled = true;
                 cmbBarSize.EditValue = SelectedRebarReinf[0].BarSize;
                 txtLength.Text = SelectedRebarReinf[0].Length.ToString();
                 txtDiameter.Text = SelectedRebarReinf[0].CustomBarDiameter.ToString();
