@@ -13,6 +13,7 @@ namespace AlreDor
     {
         StripFooting member;
         List<MildRebarReinforcement> SelectedRebarReinf;
+        bool FieldsFilled;
         public winMildTransReinfEdit(List<MildRebarReinforcement> oSelectedRebarReinf, StripFooting oMember)
         {
             this.SelectedRebarReinf = oSelectedRebarReinf;
@@ -34,10 +35,11 @@ namespace AlreDor
 
         private void Window_Activated(object sender, EventArgs e)
         {
-            // As in winMildLongReinfEdit: only a single selection fills the boxes, and each
-            // activation refills them from the stored values.
-            if (SelectedRebarReinf.Count == 1)
+            // As in winMildLongReinfEdit: only a single selection fills the boxes, and only on
+            // the first activation, so typed edits are kept.
+            if (SelectedRebarReinf.Count == 1 && !FieldsFilled)
             {
+                FieldsFilled = true;
                 cmbBarSize.EditValue = SelectedRebarReinf[0].BarSize;
                 txtNoOfBars.Text = SelectedRebarReinf[0].NoOfBars.ToString();
                 txtDiameter.Text = SelectedRebarReinf[0].CustomBarDiameter.ToString();
