@@ -14,6 +14,7 @@ namespace CallaDor
 
         CompressionMember member;
         List<MeshSheetLocation> SelectedMeshSheetLoc;
+        bool FieldsFilled;
 
         #endregion
 
@@ -49,13 +50,14 @@ namespace CallaDor
         }
 
         /// <summary>
-        /// Raised on every activation, so the fields are refilled each time. Only a single selected
+        /// Raised on every activation, but the fields are filled on the first one only. Only a single selected
         /// location is shown; otherwise the fields keep their contents.
         /// </summary>
         private void Window_Activated(object sender, EventArgs e)
         {
-            if (SelectedMeshSheetLoc.Count == 1)
+            if (SelectedMeshSheetLoc.Count == 1 && !FieldsFilled)
             {
+                FieldsFilled = true;
                 txtLocFromStart.Text = SelectedMeshSheetLoc[0].LocFromStart.ToString();
                 txtStartFromBottom.Text = SelectedMeshSheetLoc[0].StartFromBottom.ToString();
                 txtDepth.Text = SelectedMeshSheetLoc[0].Depth.ToString();
