@@ -10,6 +10,7 @@ namespace CallaDor
     public partial class winMildSteelMatEdit : System.Windows.Window
     {
         private List<Steel> SteelMats;
+        private bool FieldsFilled;
         /// <summary>
         /// The list is kept by reference, not copied.
         /// </summary>
@@ -25,12 +26,13 @@ namespace CallaDor
         }
 
         /// <summary>
-        /// Refills Fy and Es on every activation, and only when exactly one material is selected.
+        /// Fills Fy and Es on the first activation only, and only when exactly one material is selected.
         /// </summary>
         private void Window_Activated(object sender, EventArgs e)
         {
-            if (SteelMats.Count == 1)
+            if (SteelMats.Count == 1 && !FieldsFilled)
             {
+                FieldsFilled = true;
                 txtFy.Text = SteelMats[0].Yield.ToString();
                 txtEs.Text = SteelMats[0].ElasticModulus.ToString();
             }
