@@ -11,6 +11,7 @@ namespace CallaDor
     {
         Prestress prestressMat;
         List<Prestress> PrestressMats;
+        bool FieldsFilled;
         public winPrestressMatEdit(List<Prestress> prestressMats)
         {
             this.InitializeComponent();
@@ -30,13 +31,14 @@ namespace CallaDor
         }
 
         /// <summary>
-        /// Refills fpu, Ep and strand type on every activation, only when exactly one material is
-        /// selected; otherwise the fields are left unchanged.
+        /// Fills fpu, Ep and strand type on the first activation only, and only when exactly one
+        /// material is selected; otherwise the fields are left unchanged.
         /// </summary>
         private void Window_Activated(object sender, EventArgs e)
         {
-            if (this.PrestressMats.Count == 1)
+            if (this.PrestressMats.Count == 1 && !FieldsFilled)
             {
+                FieldsFilled = true;
                 txtFpu.Text = PrestressMats[0].Ultimate.ToString();
                 txtEp.Text = PrestressMats[0].ElasticModulus.ToString();
                 cmbType.EditValue = PrestressMats[0].StrandType;
