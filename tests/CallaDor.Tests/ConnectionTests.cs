@@ -128,6 +128,32 @@ namespace CallaDor.Tests
         }
 
         /// <summary>
+        /// The same bracket with the supports listed first: wall nodes 0 (4, 0) and 1 (4, -3) are
+        /// restrained, the loaded node 2 (0, 0) carries 30 down. Statics as above: tie 40, strut -50.
+        /// </summary>
+        [Fact]
+        public void TwoBarTrussForcesWithSupportsListedFirst()
+        {
+            var model = new StrutAndTieModel();
+            model.Verticies.Add(new Point2D(4, 0));
+            model.Verticies.Add(new Point2D(4, -3));
+            model.Verticies.Add(new Point2D(0, 0));
+            model.AddTie(2, 0);
+            model.AddStrut(2, 1);
+            model.AddRestraint(0, 0);
+            model.AddRestraint(0, 1);
+            model.AddRestraint(1, 0);
+            model.AddRestraint(1, 1);
+            model.AddLoad(2, 1, -30);
+
+            model.RunAnalysis();
+            model.SetMemberForces();
+
+            Assert.Equal(40, model.Members[0].BarForce, 6);
+            Assert.Equal(-50, model.Members[1].BarForce, 6);
+        }
+
+        /// <summary>
         /// A bar is laid between two existing nodes only: one to node 5 of a two-node model is
         /// refused.
         /// </summary>
