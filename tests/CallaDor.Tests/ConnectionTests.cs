@@ -154,6 +154,28 @@ namespace CallaDor.Tests
         }
 
         /// <summary>
+        /// A 6 x 6 plate with 2 x 2 studs at 3, f'c 5 ksi, stud 11.375 long with a 0.375 head, so
+        /// hef = 11: 24 √5000 × 11^1.5 = 61913.5 lb, capped by 16 √5000 × 11^(5/3)
+        /// = 16 × 70.7107 × 54.4070 = 61554.4 lb, so Nb = 61.554 kips.
+        /// </summary>
+        [Fact]
+        public void BasicTensionBreakoutUsesFiveThirdsPowerCap()
+        {
+            var plate = new EmbeddedStudPlate() { Width = 6, Length = 6, Thickness = 0.25 };
+            plate.Pattern.AutoRowSpacing = 3;
+            plate.Pattern.AutoColSpacing = 3;
+            plate.Pattern.NumRows = 2;
+            plate.Pattern.NumCols = 2;
+            plate.Studs.Length = 11.375;
+            var analysis = new EmbeddedStudPlate_ACI();
+
+            analysis.TensionAnalysis(plate, 0.75);
+
+            Assert.Equal(11, analysis.Hef, 6);
+            Assert.Equal(61.554, analysis.Nb, 3);
+        }
+
+        /// <summary>
         /// A bar is laid between two existing nodes only: one to node 5 of a two-node model is
         /// refused.
         /// </summary>
