@@ -176,6 +176,31 @@ namespace CallaDor.Tests
         }
 
         /// <summary>
+        /// The same plate (pattern 2 x 3 = 6 wide, so no stud inset), side covers 2 (ca1 = 2, other
+        /// edges open), hef = 8 > 2.5 ca1: Abrg = π (1.25² − 0.75²) / 4 = π/4;
+        /// Nsb = 160 × 2 × √(π/4) × √5000 = 20053.0 lb = 20.053 kips; group 1 + 3 / (6 × 2) = 1.25,
+        /// so φ Nsbg = 0.75 × 1.25 × 20.053 = 18.800.
+        /// </summary>
+        [Fact]
+        public void SideFaceBlowoutIsInKips()
+        {
+            var plate = new EmbeddedStudPlate() { Width = 6, Length = 6, Thickness = 0.25 };
+            plate.Pattern.AutoRowSpacing = 3;
+            plate.Pattern.AutoColSpacing = 3;
+            plate.Pattern.NumRows = 2;
+            plate.Pattern.NumCols = 2;
+            plate.Studs.Length = 8.375;
+            plate.LeftCover = 2;
+            plate.RightCover = 2;
+            var analysis = new EmbeddedStudPlate_ACI();
+
+            analysis.TensionAnalysis(plate, 0.75);
+
+            Assert.Equal(20.053, analysis.NsbFront, 3);
+            Assert.Equal(18.800, analysis.Phi_NsbgFront, 3);
+        }
+
+        /// <summary>
         /// A bar is laid between two existing nodes only: one to node 5 of a two-node model is
         /// refused.
         /// </summary>
