@@ -62,8 +62,7 @@ namespace Renledex.Analysis.SAC2.Preprocessing
 
         /// <summary>
         /// An element counts when the load start or end lies in the half-open range [start, end) of
-        /// its scaled node coordinates; a load that fully covers the element without ending inside
-        /// it is not applied.
+        /// its scaled node coordinates, or when the load fully covers the element.
         /// </summary>
         private static bool ApplyTempLoadToMember(int member, int[,] con, double[,] xyz, double loadStart, double loadEnd, double totalHeight)
         {
@@ -75,6 +74,12 @@ namespace Renledex.Analysis.SAC2.Preprocessing
             }
 
             if (startZ <= loadEnd && loadEnd < endZ)
+            {
+                return true;
+            }
+
+            // An element lying wholly between the start and the end is loaded too.
+            if (loadStart <= startZ && endZ <= loadEnd)
             {
                 return true;
             }
