@@ -174,5 +174,21 @@ namespace CallaDor.Tests
             Assert.All(bars.Skip(1), b => Assert.Equal(0.1, b.FirstPoint.Y, 9));
             Assert.All(bars.Skip(1), b => Assert.Equal(0.31, b.Reinforcement.Area, 9));
         }
+
+        [Fact]
+        public void StripFootingKeepsItsEditedLoadCombinationsWhenReadBack()
+        {
+            // The project file is a BinaryFormatter stream of the footing; DeepClone goes through
+            // the same write and read. A combination the user added must come back with it.
+            var p = new StripFootingProject();
+            int defaults = p.Member.LoadCombinations.Collection.Count;
+            p.AddCombinationCommand.Execute(null);
+            p.Member.LoadCombinations.Collection.Last().D = 0.7;
+
+            var read = System.CopyExtensions.DeepClone(p.Member);
+
+            Assert.Equal(defaults + 1, read.LoadCombinations.Collection.Count);
+            Assert.Equal(0.7, read.LoadCombinations.Collection.Last().D, 9);
+        }
     }
 }
