@@ -151,14 +151,15 @@ namespace Renledex.Interface.Compression
 
                     double MeshLengthI = MeshLength * 12;
 
-                    double num = MeshLengthI / m1.LineWireSpacing;
-                    num = Math.Floor(num);
+                    double wireCount = MeshLengthI / m1.LineWireSpacing;
+                    wireCount = Math.Floor(wireCount);
 
                     // Spreads the wires evenly and centres them, splitting the leftover length
-                    // between both ends. Example: a 50 in mesh at 12 in spacing gives num = 4 and
-                    // offset = 50 - 36 = 14, so wires sit 7, 19, 31 and 43 in from the mesh start.
-                    // A mesh shorter than one spacing gives num = 0 and draws no wires.
-                    double offset = MeshLengthI - (num - 1) * m1.LineWireSpacing;
+                    // between both ends. Example: a 50 in mesh at 12 in spacing gives wireCount = 4
+                    // and offset = 50 - 36 = 14, so wires sit 7, 19, 31 and 43 in from the mesh
+                    // start. A mesh shorter than one spacing gives wireCount = 0 and draws no
+                    // wires.
+                    double offset = MeshLengthI - (wireCount - 1) * m1.LineWireSpacing;
 
                     for (double j = m1.LocFromLeft + offset / 2; j <= m1.LocFromLeft + MeshLengthI; j += m1.LineWireSpacing)
                     {
