@@ -259,9 +259,9 @@ namespace Renledex.Interface.Compression
             {
                 List<Point2D> pts = new List<Point2D>();
 
-                // Points run from the memberHeight side down to 0, and temp below is filled in the
-                // same order. The conditions here and there must stay identical to keep one string
-                // per gap.
+                // Points run from the memberHeight side down to 0, and segmentHeights below is
+                // filled in the same order. The conditions here and there must stay identical to
+                // keep one string per gap.
                 pts.Add(new Point2D(mapper.MapX(0) - 3, mapper.MapY(memberHeight)));
 
                 // End blocks are dimensioned only for panels with more than one wythe. A single
@@ -286,46 +286,46 @@ namespace Renledex.Interface.Compression
                     // There are at most three segments: bottom block, middle and top block. With
                     // memberHeight 10, BottomEndBlock 12 and TopEndBlock 18 the strings are 1, 7.5
                     // and 1.5, matching points at 10, 9, 1.5 and 0.
-                    double[] temp = new double[3];
+                    double[] segmentHeights = new double[3];
                     int size = 0;
                     if (proj.Member.BottomEndBlock > 0 && proj.Member.NoOfWythes > 1)
                     {
-                        temp[0] = proj.Member.BottomEndBlock / 12;
+                        segmentHeights[0] = proj.Member.BottomEndBlock / 12;
                         size += 1;
 
                         // NoOfWythes is already known to exceed 1 inside this branch.
                         if (proj.Member.TopEndBlock > 0)
                         {
-                            temp[1] = memberHeight - proj.Member.TopEndBlock / 12 - proj.Member.BottomEndBlock / 12;
+                            segmentHeights[1] = memberHeight - proj.Member.TopEndBlock / 12 - proj.Member.BottomEndBlock / 12;
                             size += 1;
 
-                            temp[2] = proj.Member.TopEndBlock / 12;
+                            segmentHeights[2] = proj.Member.TopEndBlock / 12;
                             size += 1;
                         }
                         else
                         {
-                            temp[1] = memberHeight - proj.Member.BottomEndBlock / 12;
+                            segmentHeights[1] = memberHeight - proj.Member.BottomEndBlock / 12;
                             size += 1;
                         }
                     }
                     else if (proj.Member.TopEndBlock > 0 && proj.Member.NoOfWythes > 1)
                     {
-                        temp[0] = memberHeight - proj.Member.TopEndBlock / 12;
+                        segmentHeights[0] = memberHeight - proj.Member.TopEndBlock / 12;
                         size += 1;
 
-                        temp[1] = proj.Member.TopEndBlock / 12;
+                        segmentHeights[1] = proj.Member.TopEndBlock / 12;
                         size += 1;
 
                     }
                     else
                     {
-                        temp[0] = memberHeight;
+                        segmentHeights[0] = memberHeight;
                         size += 1;
                     }
 
                     for (int j = 0; j < size; j++)
                     {
-                        dimensionStrings.Add(EyeshotUltilies.FeetToString(temp[j], Units.USCustomary, true));
+                        dimensionStrings.Add(EyeshotUltilies.FeetToString(segmentHeights[j], Units.USCustomary, true));
                     }
                 }
 
