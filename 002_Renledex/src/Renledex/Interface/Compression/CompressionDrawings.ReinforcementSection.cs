@@ -73,11 +73,11 @@ namespace Renledex.Interface.Compression
             {
                 if (layer.Count > 0)
                 {
-                    BarDimensionObject obj = layer[0];
+                    BarDimensionObject firstBar = layer[0];
                     // ℄ marks the note as a centreline callout. A size outside these cases leaves
                     // just the symbol, and custom bars show their area followed by an inch mark.
                     string size = "℄ ";
-                    switch (obj.size)
+                    switch (firstBar.size)
                     {
                         case MildSizes.US_Rebar_3:
                             size += "#3 bars";
@@ -107,7 +107,7 @@ namespace Renledex.Interface.Compression
                             size += "#11 bars";
                             break;
                         case MildSizes.Custom:
-                            size += obj.area.ToString() + "\"";
+                            size += firstBar.area.ToString() + "\"";
                             break;
                     }
                     barTextGrid.Add(size);
