@@ -95,20 +95,20 @@ namespace Renledex.Interface.Compression
             Dictionary<List<LocatedObject<BaseMildReinforcement>>, double[]> res =
                 new Dictionary<List<LocatedObject<BaseMildReinforcement>>, double[]>();
 
-            double val;
-            double val2;
+            double meshDepth;
+            double rightOverhang;
 
-            double convertVal = 0.00000001;
+            double tolerance = 0.00000001;
             MeshSheetReinforcement mesh;
-            double diameter;
+            double leftOverhang;
             foreach (List<LocatedObject<BaseMildReinforcement>> currentSheet in meshSheets)
             {
                 // This is the depth from the opposite face. For TopInForm Interior in the Inplace
                 // state it is flipped back to the raw Y.
-                val = compMember.PanelThickness - currentSheet[0].Y;
+                meshDepth = compMember.PanelThickness - currentSheet[0].Y;
                 if (compMember.TopInForm == SideLocation.Interior && state == CompressionMember.MemberState.Inplace)
                 {
-                    val = compMember.PanelThickness - val;
+                    meshDepth = compMember.PanelThickness - meshDepth;
                 }
 
                 mesh = null;
@@ -118,7 +118,7 @@ namespace Renledex.Interface.Compression
                 {
                     // The mesh is matched within 1e-8 on depth and on LineWireSize equal to the
                     // wire area times 100. For example, area 0.04 must match LineWireSize 4.
-                    if (((reinfMesh.Depth - val).Abs() < convertVal) && ((reinfMesh.LineWireSize - (currentSheet[0].Object.Area * 100)).Abs() < convertVal))
+                    if (((reinfMesh.Depth - meshDepth).Abs() < tolerance) && ((reinfMesh.LineWireSize - (currentSheet[0].Object.Area * 100)).Abs() < tolerance))
                     {
                         mesh = reinfMesh;
                         break;
@@ -127,11 +127,11 @@ namespace Renledex.Interface.Compression
 
                 if (mesh != null)
                 {
-                    diameter = mesh.LocFromLeft;
+                    leftOverhang = mesh.LocFromLeft;
                     // Both values are measured from the left edge. The right overhang is taken off
                     // PanelWidth * 12.
-                    val2 = compMember.PanelWidth * 12 - mesh.LocFromRight;
-                    res.Add(currentSheet, new double[] { diameter, val2 });
+                    rightOverhang = compMember.PanelWidth * 12 - mesh.LocFromRight;
+                    res.Add(currentSheet, new double[] { leftOverhang, rightOverhang });
                 }
                 else
                 {
@@ -147,20 +147,20 @@ namespace Renledex.Interface.Compression
         {
             Dictionary<Rect, TextBlock> res = new Dictionary<Rect, TextBlock>();
 
-            foreach (KeyValuePair<Rect, string> val in values)
+            foreach (KeyValuePair<Rect, string> entry in values)
             {
                 TextBlock block = new TextBlock();
                 // The first character stays normal and the rest is subscripted. An empty string
                 // makes First() throw.
-                Run firstPart = new Run(val.Value.First().ToString());
-                Run secondPart = new Run(val.Value.Substring(1));
+                Run firstPart = new Run(entry.Value.First().ToString());
+                Run secondPart = new Run(entry.Value.Substring(1));
                 secondPart.BaselineAlignment = BaselineAlignment.Subscript;
                 block.Inlines.Add(firstPart);
                 block.Inlines.Add(secondPart);
                 // Measuring here makes DesiredSize available for placement before the block is on
                 // the canvas.
                 block.Measure(cvs.DesiredSize);
-                res.Add(val.Key, block);
+                res.Add(entry.Key, block);
             }
 
             return res;
@@ -178,19 +178,19 @@ namespace Renledex.Interface.Compression
             return new CombinedGeometry(GeometryCombineMode.Exclude, backRect, concGeo);
         }
 
-        private static List<Point3D> CreateMild(List<LocatedObject<BaseMildReinforcement>> strand, BaseSection section)
+        private static List<Point3D> CreateMild(List<LocatedObject<BaseMildReinforcement>> bars, BaseSection section)
         {
             List<Point3D> res = new List<Point3D>();
 
             MultiPolygon poly = section.GetPolygon();
 
-            foreach (LocatedObject<BaseMildReinforcement> currentStrand in strand)
+            foreach (LocatedObject<BaseMildReinforcement> bar in bars)
             {
-                if (poly.ContainsPoint(new Point2D(currentStrand.X, currentStrand.Y)))
+                if (poly.ContainsPoint(new Point2D(bar.X, bar.Y)))
                 {
                     // Z carries the bar diameter, not a coordinate. Bars outside the section
                     // polygon are dropped.
-                    res.Add(new Point3D(currentStrand.X, currentStrand.Y, currentStrand.Object.Diameter));
+                    res.Add(new Point3D(bar.X, bar.Y, bar.Object.Diameter));
                 }
             }
             return res;
