@@ -23,26 +23,26 @@ namespace Renledex.Interface.Compression
         /// </summary>
         private static Rect GetPlacement(Dictionary<Rect, TextBlock> labels, int i, double zeroEcc)
         {
-            double dw;
-            Rect t, z = new Rect();
+            double width;
+            Rect anchor, placement = new Rect();
             int index = 0;
-            foreach (KeyValuePair<Rect, TextBlock> q in labels)
+            foreach (KeyValuePair<Rect, TextBlock> entry in labels)
                 if (index++ == i)
                 {
-                    var ab = q.Value.DesiredSize;
-                    dw = ab.Width;
-                    t = q.Key;
-                    z.X = t.X - dw;
+                    var size = entry.Value.DesiredSize;
+                    width = size.Width;
+                    anchor = entry.Key;
+                    placement.X = anchor.X - width;
                     // A label whose anchor lies left of zeroEcc extends leftwards and ends at the
                     // anchor; any other label starts at its anchor.
-                    if (!(t.X < zeroEcc))
-                        z.X = t.X;
-                    z.Width = dw;
-                    ab = q.Value.DesiredSize;
-                    z.Height = ab.Height;
-                    t = q.Key;
-                    z.Y = t.Y;
-                    return z;
+                    if (!(anchor.X < zeroEcc))
+                        placement.X = anchor.X;
+                    placement.Width = width;
+                    size = entry.Value.DesiredSize;
+                    placement.Height = size.Height;
+                    anchor = entry.Key;
+                    placement.Y = anchor.Y;
+                    return placement;
                 }
             return new Rect();
         }
@@ -59,24 +59,23 @@ namespace Renledex.Interface.Compression
         /// </summary>
         private static double MapToRect(List<ScreenLine> edges, List<ScreenLine> hidden, Rect placement) // scales the section view to the available placement, returns scale factor
         {
-            List<ScreenLine> q = new List<ScreenLine>();
-            q.AddRange(edges);
-            q.AddRange(hidden);
-            List<ScreenLine> e = q;
-            double xMin = e.Min(w => DoubleExtensionMethods.Min(w.X1, w.X2)), xMax = e.Max(w => DoubleExtensionMethods.Max(w.X1, w.X2)), yMin = e.Min(w => DoubleExtensionMethods.Min(w.Y1, w.Y2)), yMax = e.Max(w => DoubleExtensionMethods.Max(w.Y1, w.Y2));
+            List<ScreenLine> allLines = new List<ScreenLine>();
+            allLines.AddRange(edges);
+            allLines.AddRange(hidden);
+            double xMin = allLines.Min(line => DoubleExtensionMethods.Min(line.X1, line.X2)), xMax = allLines.Max(line => DoubleExtensionMethods.Max(line.X1, line.X2)), yMin = allLines.Min(line => DoubleExtensionMethods.Min(line.Y1, line.Y2)), yMax = allLines.Max(line => DoubleExtensionMethods.Max(line.Y1, line.Y2));
             double sx = placement.Width / (xMax - xMin), sy = placement.Height / (yMax - yMin);
             // Taking the smaller factor keeps the aspect ratio. A 100 x 50 extent in a 400 x 100
             // placement gives sx 4, sy 2 and scale 2, so the drawing is 200 wide with a 100 inset
             // on each side.
             double scale = DoubleExtensionMethods.Min(sx, sy);
             double left = placement.Left + (placement.Width - (xMax - xMin) * scale) / 2, right = placement.Right - (placement.Width - (xMax - xMin) * scale) / 2, top = placement.Top + (placement.Height - (yMax - yMin) * scale) / 2, bottom = placement.Bottom - (placement.Height - (yMax - yMin) * scale) / 2;
-            foreach (ScreenLine w in e)
+            foreach (ScreenLine line in allLines)
             {
-                w.X1 = MapCoordinate(xMin, xMax, w.X1, left, right);
-                w.X2 = MapCoordinate(xMin, xMax, w.X2, left, right);
+                line.X1 = MapCoordinate(xMin, xMax, line.X1, left, right);
+                line.X2 = MapCoordinate(xMin, xMax, line.X2, left, right);
                 // Flips Y so a larger source Y lands nearer the top of the screen.
-                w.Y1 = bottom + top - MapCoordinate(yMin, yMax, w.Y1, top, bottom);
-                w.Y2 = bottom + top - MapCoordinate(yMin, yMax, w.Y2, top, bottom);
+                line.Y1 = bottom + top - MapCoordinate(yMin, yMax, line.Y1, top, bottom);
+                line.Y2 = bottom + top - MapCoordinate(yMin, yMax, line.Y2, top, bottom);
             }
             return scale;
         }
@@ -106,8 +105,8 @@ namespace Renledex.Interface.Compression
         {
             if (currentLayer.Count == 0)
                 return true;
-            BarDimensionObject q = currentLayer.Last();
-            if (q.size == barDimensionObject.size && DoubleExtensionMethods.Abs(q.area - barDimensionObject.area) < 1e-10)
+            BarDimensionObject lastBar = currentLayer.Last();
+            if (lastBar.size == barDimensionObject.size && DoubleExtensionMethods.Abs(lastBar.area - barDimensionObject.area) < 1e-10)
                 return true;
             return false;
         }
@@ -118,22 +117,22 @@ namespace Renledex.Interface.Compression
         /// </summary>
         private static List<List<BarDimensionObject>> SplitToLayers(List<BarDimensionObject> barDimensions)
         {
-            List<List<BarDimensionObject>> q = new List<List<BarDimensionObject>>();
+            List<List<BarDimensionObject>> layers = new List<List<BarDimensionObject>>();
             while (true)
             {
-                List<BarDimensionObject> w = new List<BarDimensionObject>();
+                List<BarDimensionObject> layer = new List<BarDimensionObject>();
                 for (int i = 0; i < barDimensions.Count; ++i)
-                    if (!DimensionsOverlap(w, barDimensions[i]) && SameBar(w, barDimensions[i]))
+                    if (!DimensionsOverlap(layer, barDimensions[i]) && SameBar(layer, barDimensions[i]))
                     {
-                        w.Add(barDimensions[i]);
+                        layer.Add(barDimensions[i]);
                         // Stepping back keeps the element that shifted into slot i from being
                         // skipped.
                         barDimensions.RemoveAt(i);
                         --i;
                     }
-                q.Add(w);
+                layers.Add(layer);
                 if (barDimensions.Count <= 0)
-                    return q;
+                    return layers;
             }
         }
 
