@@ -83,7 +83,7 @@ namespace Renledex.Interface.Compression
                     boundsDictionary[sections[i]] = currentBound;
                 }
             }
-            List<DraggableControl> list = new List<DraggableControl>();
+            List<DraggableControl> draggables = new List<DraggableControl>();
             foreach (var item in sections)
             {
                 Canvas canvas = new Canvas();
@@ -128,10 +128,10 @@ namespace Renledex.Interface.Compression
                     draggable.DragMode =  DraggableControl.DragModes.Horizontal;
                     canvas.Cursor = Cursors.Hand;
                     draggable.Tag = item;
-                    list.Add(draggable);
+                    draggables.Add(draggable);
                 }
             }
-            return list;
+            return draggables;
         }
 
         /// <summary>
@@ -163,24 +163,24 @@ namespace Renledex.Interface.Compression
             vector.Normalize();
             // v is both the head length and the base width. Each side is sqrt(v² + v²/4), about
             // 1.118v, and each side makes atan(0.5), about 26.57°, with the shaft.
-            double dim = v;
-            double Dim = Math.Sqrt(v * v + dim / 2 * dim / 2);
+            double baseWidth = v;
+            double sideLength = Math.Sqrt(v * v + baseWidth / 2 * baseWidth / 2);
             // The shaft ends at the base of the head, not the tip, so the thin line does not run
             // through the filled triangle.
-            Vector2D unitV4 = (Vector2D)head2D + v * vector;
-            double theta = Math.Atan(dim / 2 / v);
+            Vector2D shaftEnd = (Vector2D)head2D + v * vector;
+            double theta = Math.Atan(baseWidth / 2 / v);
 
             vector.Rotate(theta);
-            Vector2D unitV1 = (Vector2D)head2D + Dim * vector;
+            Vector2D firstCorner = (Vector2D)head2D + sideLength * vector;
             vector.Rotate(-2 * theta);
-            Vector2D unitV3 = (Vector2D)head2D + Dim * vector;
+            Vector2D secondCorner = (Vector2D)head2D + sideLength * vector;
 
             Polygon triangle = new Polygon() ;
-            triangle.Points.Add(new Point(unitV1.X, unitV1.Y));
+            triangle.Points.Add(new Point(firstCorner.X, firstCorner.Y));
             triangle.Points.Add(new Point(((Vector2D)head2D).X, ((Vector2D)head2D).Y));
-            triangle.Points.Add(new Point(unitV3.X, unitV3.Y));
+            triangle.Points.Add(new Point(secondCorner.X, secondCorner.Y));
             // The first point is repeated so the outline returns to its start.
-            triangle.Points.Add(new Point(unitV1.X, unitV1.Y));
+            triangle.Points.Add(new Point(firstCorner.X, firstCorner.Y));
             triangle.Fill = fill;
             triangle.Stroke = fill;
             triangle.StrokeThickness = 0;
@@ -188,9 +188,9 @@ namespace Renledex.Interface.Compression
 
             Line line = new Line();
             line.X1 = ((Vector2D)tail2D).X;
-            line.X2 = unitV4.X;
+            line.X2 = shaftEnd.X;
             line.Y1 = ((Vector2D)tail2D).Y;
-            line.Y2 = unitV4.Y;
+            line.Y2 = shaftEnd.Y;
             line.Stroke = System.Windows.Media.Brushes.Black;
             line.StrokeThickness = .5;
             lineCollection.Add(line);
