@@ -44,8 +44,8 @@ namespace Renledex.Interface.Compression
 
             // Calculate Sizes
             double width = memberCanvas.Width;
-            // The drawing area excludes both covers, and the full member length z maps onto it
-            // from the bottom up. Canvas 300 tall with covers 30 and 20 gives 250; a restraint at
+            // The drawing area excludes both covers, and the full memberLength maps onto it from
+            // the bottom up. Canvas 300 tall with covers 30 and 20 gives 250; a restraint at
             // 5 ft on a 20 ft member sits 20 + 5/20*250 = 82.5 from the bottom.
             double height = memberCanvas.Height - topCover - botCover;
 
@@ -53,23 +53,23 @@ namespace Renledex.Interface.Compression
             switch (c.Member.FoundationConnection)
             {
                 case RestraintTypes.Fixed:
-                    Canvas f = Drawing.Support(6 * 1, 6 * 1, 0, 1, 8, 2);
+                    Canvas fixedSupport = Drawing.Support(6 * 1, 6 * 1, 0, 1, 8, 2);
                     // Centres the support horizontally under the bottom of the drawing area.
-                    Canvas.SetLeft(f, width / 2 - f.Width / 2);
-                    Canvas.SetTop(f, topCover + height);
-                    memberCanvas.Children.Add(f);
+                    Canvas.SetLeft(fixedSupport, width / 2 - fixedSupport.Width / 2);
+                    Canvas.SetTop(fixedSupport, topCover + height);
+                    memberCanvas.Children.Add(fixedSupport);
                     break;
                 case RestraintTypes.Pinned:
-                    Canvas g = Drawing.Support(0 * 6 * 1, 0 * 6, 0, 1, 8, 2);
-                    Canvas.SetLeft(g, width / 2 - g.Width / 2);
-                    Canvas.SetTop(g, topCover + height);
-                    memberCanvas.Children.Add(g);
+                    Canvas pinnedSupport = Drawing.Support(0 * 6 * 1, 0 * 6, 0, 1, 8, 2);
+                    Canvas.SetLeft(pinnedSupport, width / 2 - pinnedSupport.Width / 2);
+                    Canvas.SetTop(pinnedSupport, topCover + height);
+                    memberCanvas.Children.Add(pinnedSupport);
                     break;
                 case RestraintTypes.Roller:
-                    Canvas h = Drawing.Support(6 * 1, 6 * 1, 2, 3, 8, 2);
-                    Canvas.SetTop(h, topCover + height);
-                    Canvas.SetLeft(h, width / 2 - h.Width / 2);
-                    memberCanvas.Children.Add(h);
+                    Canvas rollerSupport = Drawing.Support(6 * 1, 6 * 1, 2, 3, 8, 2);
+                    Canvas.SetTop(rollerSupport, topCover + height);
+                    Canvas.SetLeft(rollerSupport, width / 2 - rollerSupport.Width / 2);
+                    memberCanvas.Children.Add(rollerSupport);
                     break;
                 case RestraintTypes.Free:
                 default:
@@ -82,24 +82,25 @@ namespace Renledex.Interface.Compression
             //Draw a line under each of the segments
             double len = 0;
             // Segments are walked in reverse so lengths add up from the foundation. Lengths 4, 6,
-            // 10 give joints at 4 and 10 and z = 20; neither 0 nor the top end is added.
-            foreach (var x in c.Member.StructuralSegments.Reverse())
+            // 10 give joints at 4 and 10 and memberLength = 20; neither 0 nor the top end is
+            // added.
+            foreach (var segment in c.Member.StructuralSegments.Reverse())
             {
                 if(len != 0) //Do not draw a line at the start of the segment.
                     lines.Add(len);
-                len += x.Length;
+                len += segment.Length;
             }
-            // With no segments, or lengths summing to zero, z is 0, so every j / z and d / z below
-            // becomes NaN or infinity.
-            double z = len; //End of segment/length of member
+            // With no segments, or lengths summing to zero, memberLength is 0, so every location
+            // divided by it below becomes NaN or infinity.
+            double memberLength = len; //End of segment/length of member
 
             //Add restraint locations to the lines list
             List<double> restraintLocations = new List<double>();
-            foreach (Restraint x in c.Member.Restraints)
+            foreach (Restraint restraint in c.Member.Restraints)
             {
                 //Check if the restraint at the end for the member if it is free and thus the restraint is the on the cap and not the member
-                if (x.Location.X <= z)
-                    restraintLocations.Add(x.Location.X);
+                if (restraint.Location.X <= memberLength)
+                    restraintLocations.Add(restraint.Location.X);
             }
             // Stays 0 when no restraint lies on the member, but then the loop below never runs.
             double restraintLocationMin = 0;
@@ -117,90 +118,90 @@ namespace Renledex.Interface.Compression
             memberCanvas.Children.Add(line);
 
             // Draw restraint boundaries
-            foreach (double j in restraintLocations)
+            foreach (double restraintLocation in restraintLocations)
             {
-                // k stays in scope after the branch because the elevation label is offset by its
-                // Height.
-                Canvas k;
+                // support stays in scope after the branch because the elevation label is offset by
+                // its Height.
+                Canvas support;
 
                 //draw restraint lines and free end support if the free point is also a restraint point
-                if (j == restraintLocationMin && c.Member.FoundationConnection == RestraintTypes.Free)
+                if (restraintLocation == restraintLocationMin && c.Member.FoundationConnection == RestraintTypes.Free)
                 {
                     // Draw the column support
-                    k = Drawing.Support(6 * 1, 6 * 1, 0, 1, 8, 2);
-                    k.LayoutTransform = new RotateTransform(-90);
-                    Canvas.SetLeft(k, width / 2);
+                    support = Drawing.Support(6 * 1, 6 * 1, 0, 1, 8, 2);
+                    support.LayoutTransform = new RotateTransform(-90);
+                    Canvas.SetLeft(support, width / 2);
                     // After the -90 rotation the support's Width runs vertically, so subtracting
                     // half of it centres the symbol on the elevation.
-                    Canvas.SetBottom(k, botCover + j / z * height - (k.Width) / 2);
-                    memberCanvas.Children.Add(k);
+                    Canvas.SetBottom(support, botCover + restraintLocation / memberLength * height - (support.Width) / 2);
+                    memberCanvas.Children.Add(support);
                 }
                 else
                 {
-                    k = Drawing.Support(6*1, 6*1, 2, 3, 8, 2);
-                    k.LayoutTransform = new RotateTransform(-90);
-                    Canvas.SetLeft(k, width / 2);
-                    Canvas.SetBottom(k, botCover + j / z * height - (k.Width) / 2);
-                    memberCanvas.Children.Add(k);
+                    support = Drawing.Support(6*1, 6*1, 2, 3, 8, 2);
+                    support.LayoutTransform = new RotateTransform(-90);
+                    Canvas.SetLeft(support, width / 2);
+                    Canvas.SetBottom(support, botCover + restraintLocation / memberLength * height - (support.Width) / 2);
+                    memberCanvas.Children.Add(support);
                 }
 
                 if (drawElevations)
                 {
                     #region -- Elevation Labels --
-                    TextBlock b = new TextBlock();
+                    TextBlock labelBlock = new TextBlock();
 
-                    b.FontSize = fontSize;
-                    b.Text = j.ToString("F2") + " ft";
+                    labelBlock.FontSize = fontSize;
+                    labelBlock.Text = restraintLocation.ToString("F2") + " ft";
                     // Measure fills DesiredSize, which the bottom offset needs before the block is
                     // laid out.
-                    b.Measure(memberCanvas.DesiredSize);
+                    labelBlock.Measure(memberCanvas.DesiredSize);
 
-                    Canvas.SetLeft(b, 5 + k.Height + width / 2);
-                    Canvas.SetBottom(b, botCover + j / z * height - b.DesiredSize.Height / 2);
-                    memberCanvas.Children.Add(b);
+                    Canvas.SetLeft(labelBlock, 5 + support.Height + width / 2);
+                    Canvas.SetBottom(labelBlock, botCover + restraintLocation / memberLength * height - labelBlock.DesiredSize.Height / 2);
+                    memberCanvas.Children.Add(labelBlock);
 
                     if (rotateLabels)
                     {
-                        b.LayoutTransform = new RotateTransform(-90);
+                        labelBlock.LayoutTransform = new RotateTransform(-90);
 
                         // DesiredSize still holds the unrotated measure, so its Width is now the
                         // vertical extent and its Height the horizontal one.
-                        Canvas.SetLeft(b, 5 + k.Height + width / 2 - 2 * b.DesiredSize.Height);
-                        Canvas.SetBottom(b, botCover + j / z * height - b.DesiredSize.Width / 2);
+                        Canvas.SetLeft(labelBlock, 5 + support.Height + width / 2 - 2 * labelBlock.DesiredSize.Height);
+                        Canvas.SetBottom(labelBlock, botCover + restraintLocation / memberLength * height - labelBlock.DesiredSize.Width / 2);
                     }
                     #endregion -- Elevation Labels --
                 }
             }
 
             //Draw Markers at the end of wall segments and retaining wall supports
-            foreach (double d in lines)
+            foreach (double jointLocation in lines)
             {
-                Ellipse e;
+                Ellipse marker;
                 
-                e = new Ellipse();
+                marker = new Ellipse();
                 double circleWidth = 4;
-                e.Width = circleWidth;
-                e.Height = circleWidth;
-                e.Fill = Brushes.White;
-                e.Stroke = Brushes.Black;
-                e.StrokeThickness = 1;
-                Canvas.SetLeft(e, width / 2 - circleWidth / 2);
-                Canvas.SetBottom(e, botCover + d / z * height - circleWidth / 2);
-                memberCanvas.Children.Add(e);
+                marker.Width = circleWidth;
+                marker.Height = circleWidth;
+                marker.Fill = Brushes.White;
+                marker.Stroke = Brushes.Black;
+                marker.StrokeThickness = 1;
+                Canvas.SetLeft(marker, width / 2 - circleWidth / 2);
+                Canvas.SetBottom(marker, botCover + jointLocation / memberLength * height - circleWidth / 2);
+                memberCanvas.Children.Add(marker);
             }
 
             //Draw member segment labels
             double elevation = 0;
-            foreach (var x in c.Member.StructuralSegments.Reverse())
+            foreach (var segment in c.Member.StructuralSegments.Reverse())
             {
                 // Uses the same bottom-up accumulation as the joint markers, so each label sits
                 // halfway between its two markers.
-                double mid = elevation + x.Length / 2;
-                double end = elevation + x.Length;
+                double mid = elevation + segment.Length / 2;
+                double end = elevation + segment.Length;
 
-                TextBlock b = new TextBlock();
-                b.FontSize = fontSize;
-                string label = x.Label;
+                TextBlock labelBlock = new TextBlock();
+                labelBlock.FontSize = fontSize;
+                string label = segment.Label;
                 // Text from the first "(" onward is dropped and the rest trimmed, so "Wall A
                 // (upper)" shows as "Wall A".
                 if (label.Contains("("))
@@ -208,23 +209,23 @@ namespace Renledex.Interface.Compression
                     label = label.Remove(label.IndexOf("("));
                     label = label.Trim();
                 }
-                b.Text = label;
-                b.TextAlignment = System.Windows.TextAlignment.Right;
-                b.Measure(memberCanvas.DesiredSize);
-                Canvas.SetRight(b, 2 + width / 2);
-                Canvas.SetBottom(b, botCover + mid / z * height - b.DesiredSize.Height / 2);
-                memberCanvas.Children.Add(b);
+                labelBlock.Text = label;
+                labelBlock.TextAlignment = System.Windows.TextAlignment.Right;
+                labelBlock.Measure(memberCanvas.DesiredSize);
+                Canvas.SetRight(labelBlock, 2 + width / 2);
+                Canvas.SetBottom(labelBlock, botCover + mid / memberLength * height - labelBlock.DesiredSize.Height / 2);
+                memberCanvas.Children.Add(labelBlock);
 
                 // Only upright labels get the " -" leader toward the centreline; rotated ones do
                 // not.
                 if (rotateLabels)
                 {
-                    b.LayoutTransform = new RotateTransform(-90);
-                    Canvas.SetRight(b, 2 + width / 2 + b.DesiredSize.Height);
-                    Canvas.SetBottom(b, botCover + mid / z * height - b.DesiredSize.Width / 2);
+                    labelBlock.LayoutTransform = new RotateTransform(-90);
+                    Canvas.SetRight(labelBlock, 2 + width / 2 + labelBlock.DesiredSize.Height);
+                    Canvas.SetBottom(labelBlock, botCover + mid / memberLength * height - labelBlock.DesiredSize.Width / 2);
                 }
                 else
-                    b.Text += " -";
+                    labelBlock.Text += " -";
 
                 elevation = end;
             }
