@@ -31,31 +31,30 @@ namespace Renledex.Interface.Compression
             var xStart = 25d;
             var xEnd = 45d;
             // The member fills the height between the top margin xStart and the bottom margin
-            // xEnd. Locations are scaled onto it by xSub1 / end2.
+            // xEnd. Locations are scaled onto it by baseHeight / memberLength.
             var baseHeight = h - xStart - xEnd;
             var baseWidth = w;
-            double xSub1 = baseHeight;
 
             switch (c.Member.FoundationConnection)
             {
                 case RestraintTypes.Fixed:
                     var bottomSupport = Drawing.Support(6, 6, 0, 1, 8, 2);
                     Canvas.SetLeft(bottomSupport, baseWidth / 2 - bottomSupport.Width / 2);
-                    Canvas.SetTop(bottomSupport, xStart + xSub1);
+                    Canvas.SetTop(bottomSupport, xStart + baseHeight);
                     memberCanvas.Children.Add(bottomSupport);
                     break;
 
                 case RestraintTypes.Pinned:
                     var bottomPinned = Drawing.Support(0, 0, 0, 1, 8, 2);
                     Canvas.SetLeft(bottomPinned, baseWidth / 2 - bottomPinned.Width / 2);
-                    Canvas.SetTop(bottomPinned, xStart + xSub1);
+                    Canvas.SetTop(bottomPinned, xStart + baseHeight);
                     memberCanvas.Children.Add(bottomPinned);
                     break;
 
                 case RestraintTypes.FixedToGrade:
                     var bottomFixedToGrade = Drawing.Support(6, 6, 2, 3, 8, 2);
                     Canvas.SetLeft(bottomFixedToGrade, baseWidth / 2 - bottomFixedToGrade.Width / 2);
-                    Canvas.SetTop(bottomFixedToGrade, xStart + xSub1);
+                    Canvas.SetTop(bottomFixedToGrade, xStart + baseHeight);
                     memberCanvas.Children.Add(bottomFixedToGrade);
                     break;
                 case RestraintTypes.PinnedToGrade:
@@ -65,10 +64,11 @@ namespace Renledex.Interface.Compression
             // Restraint point calculator
             var lstHeight = new List<double>();
             var cumHeight = 0d;
-            double start = 0, end = 0, end2 = 0;
+            double start = 0, end = 0, memberLength = 0;
             // Segments are walked in reverse so heights accumulate from the bottom. start and end
-            // bracket the current segment, and end2 ends as the total length. Zero is skipped and
-            // the total is only reached after the last check, so only inner joints are listed.
+            // bracket the current segment, and memberLength ends as the total length. Zero is
+            // skipped and the total is only reached after the last check, so only inner joints are
+            // listed.
             foreach (var s in c.Member.StructuralSegments.Reverse())
             {
                 if (s == c.Member.Segment)
@@ -80,14 +80,14 @@ namespace Renledex.Interface.Compression
                     lstHeight.Add(cumHeight);
                 cumHeight += s.Length;
             }
-            end2 = cumHeight;
+            memberLength = cumHeight;
 
             var potentialRestraint = new List<double>();
             foreach (var r in c.Member.Restraints)
             {
                 // Restraints beyond the member's total length are dropped so nothing is placed off
                 // the member.
-                if (r.Location.X <= end2)
+                if (r.Location.X <= memberLength)
                     potentialRestraint.Add(r.Location.X);
             }
 
@@ -96,20 +96,20 @@ namespace Renledex.Interface.Compression
             tpVertical.X1 = baseWidth / 2;
             tpVertical.X2 = baseWidth / 2;
             tpVertical.Y1 = xStart;
-            tpVertical.Y2 = xStart + xSub1;
+            tpVertical.Y2 = xStart + baseHeight;
             tpVertical.Stroke = Brushes.Black;
             tpVertical.StrokeThickness = 1;
             memberCanvas.Children.Add(tpVertical);
             // The thick overlay is drawn only when the current segment does not span the whole
             // member. Heights count from the bottom, so y is measured down from xStart. Example:
-            // end2 20, start 5, end 15 and xSub1 300 give y from 250 to 100.
-            if (start != 0 || end != end2)
+            // memberLength 20, start 5, end 15 and baseHeight 300 give y from 250 to 100.
+            if (start != 0 || end != memberLength)
             {
                 tpVertical = new Line();
                 tpVertical.X1 = baseWidth / 2;
                 tpVertical.X2 = baseWidth / 2;
-                tpVertical.Y1 = xStart + (end2 - start) / end2 * xSub1;
-                tpVertical.Y2 = xStart + (end2 - end) / end2 * xSub1;
+                tpVertical.Y1 = xStart + (memberLength - start) / memberLength * baseHeight;
+                tpVertical.Y2 = xStart + (memberLength - end) / memberLength * baseHeight;
                 tpVertical.Stroke = Brushes.Black;
                 tpVertical.StrokeThickness = 2;
                 memberCanvas.Children.Add(tpVertical);
@@ -132,7 +132,7 @@ namespace Renledex.Interface.Compression
                     Canvas.SetLeft(topSupport, baseWidth / 2);
                     // After the -90 degree rotation the support's Width runs vertically, so
                     // subtracting half of it centers the symbol on the restraint height.
-                    Canvas.SetBottom(topSupport, xEnd + r / end2 * xSub1 - topSupport.Width / 2);
+                    Canvas.SetBottom(topSupport, xEnd + r / memberLength * baseHeight - topSupport.Width / 2);
                     memberCanvas.Children.Add(topSupport);
                 }
                 else
@@ -140,23 +140,23 @@ namespace Renledex.Interface.Compression
                     var topPinned = Drawing.Support(6, 6, 2, 3, 8, 2);
                     topPinned.LayoutTransform = new RotateTransform(-90);
                     Canvas.SetLeft(topPinned, baseWidth / 2);
-                    Canvas.SetBottom(topPinned, xEnd + r / end2 * xSub1 - topPinned.Width / 2);
+                    Canvas.SetBottom(topPinned, xEnd + r / memberLength * baseHeight - topPinned.Width / 2);
                     memberCanvas.Children.Add(topPinned);
                 }
             }
 
-            foreach (var h1 in lstHeight)
+            foreach (var jointHeight in lstHeight)
             {
-                var e = 4d;
+                var circleDiameter = 4d;
                 Ellipse cir = new Ellipse();
-                cir.Width = e;
-                cir.Height = e;
+                cir.Width = circleDiameter;
+                cir.Height = circleDiameter;
                 cir.Stroke = Brushes.Black;
                 cir.StrokeThickness = 1;
                 // The white fill hides the member line inside the joint circle.
                 cir.Fill = Brushes.White;
-                Canvas.SetLeft(cir, baseWidth / 2 - e / 2);
-                Canvas.SetBottom(cir, xEnd + h1 / end2 * xSub1 - e / 2);
+                Canvas.SetLeft(cir, baseWidth / 2 - circleDiameter / 2);
+                Canvas.SetBottom(cir, xEnd + jointHeight / memberLength * baseHeight - circleDiameter / 2);
                 memberCanvas.Children.Add(cir);
             }
 
@@ -179,12 +179,12 @@ namespace Renledex.Interface.Compression
                 double conMinValue = double.MaxValue;
                 double conPositiveLocation, conPostZone, conNegZone, conRange;
 
-                foreach (var c1 in c.Member.ConcLoadEntities)
+                foreach (var load in c.Member.ConcLoadEntities)
                 {
-                    if (c1.MaxMagnitude() != 0)
+                    if (load.MaxMagnitude() != 0)
                     {
-                        conMaxValue = Math.Max(conMaxValue, c1.MaxMagnitude().Abs());
-                        conMinValue = Math.Min(conMinValue, c1.MaxMagnitude().Abs());
+                        conMaxValue = Math.Max(conMaxValue, load.MaxMagnitude().Abs());
+                        conMinValue = Math.Min(conMinValue, load.MaxMagnitude().Abs());
                     }
                 }
 
@@ -193,19 +193,19 @@ namespace Renledex.Interface.Compression
                 conNegZone = w / 2 - 14;
                 conRange = conMaxValue - conMinValue;
 
-                foreach (var c2 in c.Member.ConcLoadEntities)
+                foreach (var load in c.Member.ConcLoadEntities)
                 {
-                    double tempLoad;
+                    double verticalLoad;
 
                     // draw vertical load
-                    tempLoad = c2.MaxVerticalMagnitude();
-                    if (tempLoad != 0)
+                    verticalLoad = load.MaxVerticalMagnitude();
+                    if (verticalLoad != 0)
                     {
                         Point arrowTarget = new Point();
                         Point arrowStart = new Point();
-                        arrowTarget.Y = xStart + (end2 - c2.Location.IN_FT()) / end2 * xSub1;
+                        arrowTarget.Y = xStart + (memberLength - load.Location.IN_FT()) / memberLength * baseHeight;
 
-                        double locationCG = c2.Eccentricity + c.Member.CalculateCG();
+                        double locationCG = load.Eccentricity + c.Member.CalculateCG();
                         // The arrow sits 14 px left or right of center by the sign of eccentricity
                         // plus CG, and on center only when that sum is exactly zero.
                         if (locationCG < 0)
@@ -226,13 +226,13 @@ namespace Renledex.Interface.Compression
                         // of 6 give 7.5 + 7.5 / 8 * 4 = 11.25 px. When all magnitudes are equal,
                         // conRange is 0 and the division yields NaN or infinity, which the next
                         // line replaces with full length.
-                        double arrowEnd = conMinLength + (conMaxLength - conMinLength) / conRange * (tempLoad.Abs() - conMinValue);
+                        double arrowEnd = conMinLength + (conMaxLength - conMinLength) / conRange * (verticalLoad.Abs() - conMinValue);
                         if (conRange == 0) arrowEnd = conMaxLength;
                         arrowStart.X = arrowTarget.X;
 
                         // A negative load starts below its target point and a positive one above
                         // it, while the target stays at the load height.
-                        if (tempLoad < 0)
+                        if (verticalLoad < 0)
                         {
                             arrowStart.Y = arrowTarget.Y + arrowEnd;
 
@@ -247,12 +247,12 @@ namespace Renledex.Interface.Compression
                         // tip on the eccentric side. Loads that land on the same anchor share one
                         // label, with their IDs joined by commas. Only vertical loads register
                         // labels.
-                        Rect tempRect = new Rect(arrowTarget.X + (locationCG >= 0 ? 4 : -4), arrowTarget.Y, 0, 0);
-                        var tempString = c2.ID;
-                        if (conProcess.ContainsKey(tempRect))
-                            conProcess[tempRect] += "," + tempString;
+                        Rect labelAnchor = new Rect(arrowTarget.X + (locationCG >= 0 ? 4 : -4), arrowTarget.Y, 0, 0);
+                        var loadId = load.ID;
+                        if (conProcess.ContainsKey(labelAnchor))
+                            conProcess[labelAnchor] += "," + loadId;
                         else
-                            conProcess.Add(tempRect, tempString);
+                            conProcess.Add(labelAnchor, loadId);
 
                         foreach (var item in arrowShapes)
                         {
@@ -261,13 +261,13 @@ namespace Renledex.Interface.Compression
                     }
 
                     // draw horizontal load
-                    var cl = c2.MaxHorizontalMagnitude();
-                    if (cl != 0)
+                    var horizontalLoad = load.MaxHorizontalMagnitude();
+                    if (horizontalLoad != 0)
                     {
                         Point arrowTarget = new Point();
-                        arrowTarget.Y = xStart + (end2 - c2.Location.IN_FT()) / end2 * xSub1;
+                        arrowTarget.Y = xStart + (memberLength - load.Location.IN_FT()) / memberLength * baseHeight;
 
-                        double locationCG = c2.Eccentricity + c.Member.CalculateCG();
+                        double locationCG = load.Eccentricity + c.Member.CalculateCG();
                         if (locationCG < 0)
                         {
                             arrowTarget.X = conNegZone;
@@ -284,11 +284,11 @@ namespace Renledex.Interface.Compression
                         Point arrowStart = new Point();
                         // Horizontal lengths use the absolute magnitude. The sign only decides
                         // which side the arrow comes from.
-                        var arrowEnd = conMinLength + (conMaxLength - conMinLength) / conRange * (cl.Abs() - conMinValue);
+                        var arrowEnd = conMinLength + (conMaxLength - conMinLength) / conRange * (horizontalLoad.Abs() - conMinValue);
                         if (conRange == 0) arrowEnd = conMaxLength;
                         arrowStart.Y = arrowTarget.Y;
 
-                        if (cl < 0)
+                        if (horizontalLoad < 0)
                         {
                             arrowStart.X = arrowTarget.X + arrowEnd;
                         }
@@ -358,7 +358,7 @@ namespace Renledex.Interface.Compression
             }
 
             // insert lateral earth pressure to the list
-            List<DistributedLoad> dlTemp = new List<DistributedLoad>();
+            List<DistributedLoad> earthPressureLoads = new List<DistributedLoad>();
 
             // Earth pressure values must join distMaxValue before any distributed arrow is drawn,
             // since every arrow length is scaled against that one shared maximum.
@@ -380,7 +380,7 @@ namespace Renledex.Interface.Compression
                     dl.StartLoad.Fy = -lateral / 1000;
                     distMaxValue = Math.Max(distMaxValue, dl.EndLoad.Fy.Abs());
                     distMinValue = Math.Min(distMinValue, dl.StartLoad.Fy.Abs());
-                    dlTemp.Add(dl);
+                    earthPressureLoads.Add(dl);
                 }
             }
             if (c.Member.InternalFF > 0)
@@ -393,7 +393,7 @@ namespace Renledex.Interface.Compression
                     dl.StartLoad.Fy = lateral / 1000;
                     dl.EndLoad.Fy = (lateral + c.Member.SoilWeight * c.Member.InternalFF * c.Member.CoeffLateralEarthPressure * c.Member.PanelWidth) / 1000;
                     dl.EndLoad.Location.X = c.Member.InternalFF;
-                    dlTemp.Add(dl);
+                    earthPressureLoads.Add(dl);
                     distMaxValue = Math.Max(distMaxValue, dl.EndLoad.Fy.Abs());
                     distMinValue = Math.Min(distMinValue, dl.StartLoad.Fy.Abs());
                 }
@@ -432,10 +432,10 @@ namespace Renledex.Interface.Compression
                             dn *= -1;
                         }
 
-                        // The factor 12 puts end2 in the units of the distributed load locations,
-                        // the same scaling used for the earth pressure EndLocation.
-                        var arrowLocations = GetDistributedLoadArrowLocations(d, distArrowSpacing, baseHeight, end2 * 12);
-                        var arrowLengths = GetDistributedLoadArrowLengths(distTotalArrowSpace, distMaxValue, arrowLocations, d, baseHeight, end2 * 12, k == 1);
+                        // The factor 12 puts memberLength in the units of the distributed load
+                        // locations, the same scaling used for the earth pressure EndLocation.
+                        var arrowLocations = GetDistributedLoadArrowLocations(d, distArrowSpacing, baseHeight, memberLength * 12);
+                        var arrowLengths = GetDistributedLoadArrowLengths(distTotalArrowSpace, distMaxValue, arrowLocations, d, baseHeight, memberLength * 12, k == 1);
 
                         // check arrows
                         if (arrowLengths.Count <= 0) continue;
@@ -527,7 +527,7 @@ namespace Renledex.Interface.Compression
             }
 
             // earth pressure load drawing
-            if (dlTemp.Count > 0)
+            if (earthPressureLoads.Count > 0)
             {
                 // Global Cap
                 double distTotalArrowSpace = 30;
@@ -537,19 +537,19 @@ namespace Renledex.Interface.Compression
                 double distXposition1 = Math.Max(conLastCol2, distEdge + 12) + 10;
                 double distXposition2 = Math.Min(conLastCol, distEdge - 12) - 10;
 
-                foreach (var d in dlTemp)
+                foreach (var d in earthPressureLoads)
                 {
-                    WindLoadEntity wTemp = new WindLoadEntity();
+                    WindLoadEntity earthPressure = new WindLoadEntity();
                     // Earth pressure is recast as a pressure entity. Its start takes the full
                     // value including the soil term, its end the surcharge-only value, and it
                     // spans 0 to depth * 12. It is always drawn as pressure.
-                    wTemp.StartMagPressure = d.EndLoad.Fy;
-                    wTemp.EndMagPressure = d.StartLoad.Fy;
-                    wTemp.StartLocation = 0;
-                    wTemp.EndLocation = (end2 - d.EndLoad.Location.X) * 12;
+                    earthPressure.StartMagPressure = d.EndLoad.Fy;
+                    earthPressure.EndMagPressure = d.StartLoad.Fy;
+                    earthPressure.StartLocation = 0;
+                    earthPressure.EndLocation = (memberLength - d.EndLoad.Location.X) * 12;
 
-                    var arrowLocations = GetDistributedLoadArrowLocations(wTemp, distArrowSpacing, baseHeight, end2 * 12);
-                    var arrowLengths = GetDistributedLoadArrowLengths(distTotalArrowSpace, distMaxValue, arrowLocations, wTemp, baseHeight, end2 * 12, true);
+                    var arrowLocations = GetDistributedLoadArrowLocations(earthPressure, distArrowSpacing, baseHeight, memberLength * 12);
+                    var arrowLengths = GetDistributedLoadArrowLengths(distTotalArrowSpace, distMaxValue, arrowLocations, earthPressure, baseHeight, memberLength * 12, true);
 
                     // check arrows
                     if (arrowLengths.Count <= 0) continue;
@@ -557,7 +557,7 @@ namespace Renledex.Interface.Compression
                     var distXposition = distXposition2;
                     // Interior earth pressure is positive and goes in the right column, while
                     // exterior is negative and goes left.
-                    if (wTemp.StartMagPressure > 0)
+                    if (earthPressure.StartMagPressure > 0)
                     {
                         distXposition = distXposition1;
                     }
