@@ -21,19 +21,19 @@ namespace Renledex.Core.Members
             /// </summary>
             public MemberReveals ReadFile(ref BinaryReader reader, ref Dictionary<int, object> references, bool checkReferences = true)
             {
-                int num = -1;
+                int id = -1;
                 if (checkReferences)
                 {
-                    num = reader.ReadInt32();
+                    id = reader.ReadInt32();
                 }
-                // With checkReferences false, num stays at -1 and is never looked up or added.
-                if (references.ContainsKey(num) & checkReferences)
+                // With checkReferences false, id stays at -1 and is never looked up or added.
+                if (references.ContainsKey(id) & checkReferences)
                 {
-                    return (MemberReveals)references[num];
+                    return (MemberReveals)references[id];
                 }
                 if (checkReferences)
                 {
-                    references.Add(num, this);
+                    references.Add(id, this);
                 }
                 string _ = reader.ReadString();
                 reader.ReadString();
@@ -49,7 +49,7 @@ namespace Renledex.Core.Members
 
             public void WriteFile(ref RenledexWriter writer, ref Dictionary<object, int> references, bool checkReferences = true)
             {
-                Type version;
+                Type type;
                 if (checkReferences && references.ContainsKey(this) & checkReferences)
                 {
                     writer.Write(references[this]);
@@ -57,15 +57,15 @@ namespace Renledex.Core.Members
                 }
                 if (checkReferences)
                 {
-                    int num = references.Count;
-                    references.Add(this, num);
-                    writer.Write(num);
+                    int id = references.Count;
+                    references.Add(this, id);
+                    writer.Write(id);
                 }
                 // The type's full name and assembly version are written for each object. The
                 // reader skips both, so renaming the type does not stop older files from loading.
-                version = typeof(MemberReveals);
-                writer.Write(version.FullName);
-                writer.Write(version.Assembly.GetName().Version.ToString());
+                type = typeof(MemberReveals);
+                writer.Write(type.FullName);
+                writer.Write(type.Assembly.GetName().Version.ToString());
                 base.WriteFile(ref writer, ref references, false);
                 writer.Write(this.depth);
                 writer.Write(this.height);
@@ -284,21 +284,21 @@ namespace Renledex.Core.Members
             /// </summary>
             public StructuralSegment ReadFile(ref System.IO.BinaryReader reader, ref Dictionary<int, object> references, bool checkReferences = true)
             {
-                int num = -1;
+                int id = -1;
                 if (checkReferences)
                 {
-                    num = reader.ReadInt32();
+                    id = reader.ReadInt32();
                 }
                 // The object is registered before its fields are read. A reference back to it from
                 // a nested object, such as Source, then resolves to this partly read instance
                 // instead of looping.
-                if (references.ContainsKey(num) & checkReferences)
+                if (references.ContainsKey(id) & checkReferences)
                 {
-                    return (CompressionMember.StructuralSegment)references[num];
+                    return (CompressionMember.StructuralSegment)references[id];
                 }
                 if (checkReferences)
                 {
-                    references.Add(num, this);
+                    references.Add(id, this);
                 }
                 string _ = reader.ReadString();
                 reader.ReadString();
@@ -327,7 +327,7 @@ namespace Renledex.Core.Members
             /// </summary>
             public void WriteFile(ref RenledexWriter writer, ref Dictionary<object, int> references, bool checkReferences = true)
             {
-                Type version;
+                Type type;
                 if (checkReferences && references.ContainsKey(this) & checkReferences)
                 {
                     writer.Write(references[this]);
@@ -335,13 +335,13 @@ namespace Renledex.Core.Members
                 }
                 if (checkReferences)
                 {
-                    int num = references.Count;
-                    references.Add(this, num);
-                    writer.Write(num);
+                    int id = references.Count;
+                    references.Add(this, id);
+                    writer.Write(id);
                 }
-                version = typeof(StructuralSegment);
-                writer.Write(version.FullName);
-                writer.Write(version.Assembly.GetName().Version.ToString());
+                type = typeof(StructuralSegment);
+                writer.Write(type.FullName);
+                writer.Write(type.Assembly.GetName().Version.ToString());
                 base.WriteFile(ref writer, ref references, false);
                 writer.Write(this.area);
                 writer.Write(this.elasticModulus);
