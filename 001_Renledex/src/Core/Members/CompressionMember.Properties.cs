@@ -56,15 +56,15 @@ namespace Renledex.Core.Members
 				Type getLoadTypes = this.Compliance.GetLoadTypes;
 				EnumerationExtension enumerationExtension = new EnumerationExtension(getLoadTypes);
 				Array values = Enum.GetValues(getLoadTypes);
-				List<EnumerationExtension.EnumerationMember> list = new List<EnumerationExtension.EnumerationMember>();
+				List<EnumerationExtension.EnumerationMember> members = new List<EnumerationExtension.EnumerationMember>();
 				foreach (Enum @enum in values)
 				{
 					enumerationMember = new EnumerationExtension.EnumerationMember();
 					enumerationMember.Description = enumerationExtension.GetDescription(@enum);
 					enumerationMember.Value = @enum;
-					list.Add(enumerationMember);
+					members.Add(enumerationMember);
 				}
-				return list;
+				return members;
 			}
 		}
 
@@ -311,8 +311,7 @@ namespace Renledex.Core.Members
 			{
 				// Created lazily, with its change handler attached, so Output is never returned
 				// null.
-				bool flag = this._Output == null;
-				if (flag)
+				if (this._Output == null)
 				{
 					this._Output = new OutputData(this);
 					this._Output.PropertyChanged += this.Output_PropertyChanged;
@@ -331,9 +330,8 @@ namespace Renledex.Core.Members
 			{
 				// Only exactly one wythe uses Thickness. Every other count, including 0, sums the
 				// three layer thicknesses.
-				bool flag = this.NoOfWythes == 1;
 				double result;
-				if (flag)
+				if (this.NoOfWythes == 1)
 				{
 					result = this.Thickness;
 				}
@@ -367,8 +365,7 @@ namespace Renledex.Core.Members
 			{
 				// Area and inertia of Segment are refreshed only on a real change. Segment must be
 				// non-null before the width is assigned.
-				bool flag = base.SetField<double>(ref this.panelWidth, value, "PanelWidth");
-				if (flag)
+				if (base.SetField<double>(ref this.panelWidth, value, "PanelWidth"))
 				{
 					this.Segment.Area = this.NominalArea();
 					this.Segment.MomentInertia = this.NominalMomentOfInertia();
@@ -706,8 +703,7 @@ namespace Renledex.Core.Members
 			{
 				// Same recompute as for PanelWidth. Segment must exist before Thickness is first
 				// changed.
-				bool flag = base.SetField<double>(ref this.thickness, value, "Thickness");
-				if (flag)
+				if (base.SetField<double>(ref this.thickness, value, "Thickness"))
 				{
 					this.Segment.Area = this.NominalArea();
 					this.Segment.MomentInertia = this.NominalMomentOfInertia();
@@ -771,8 +767,7 @@ namespace Renledex.Core.Members
 			}
 			set
 			{
-				bool flag = base.SetField<double>(ref this._TwoPointPickDefault, value, "TwoPointPickDefault");
-				if (flag)
+				if (base.SetField<double>(ref this._TwoPointPickDefault, value, "TwoPointPickDefault"))
 				{
 					// Reads the backing field, so this does not go through any
 					// DefaultLiftLocations getter logic.
@@ -824,10 +819,9 @@ namespace Renledex.Core.Members
 		{
 			// The leading flag tells whether a stored member follows. When it is false, a default
 			// member is returned without reading anything further.
-			bool flag = reader.ReadBoolean();
+			bool exists = reader.ReadBoolean();
 			CompressionMember result = new CompressionMember();
-			bool flag2 = flag;
-			if (flag2)
+			if (exists)
 			{
 				result = result.ReadFile(ref reader, ref references, checkReferences);
 			}
@@ -836,59 +830,56 @@ namespace Renledex.Core.Members
 
 		public double AllowableDeflection()
 		{
-			double num = 0.0;
-			double num2 = 0.0;
+			double longestSpan = 0.0;
+			double previousX = 0.0;
 			// Tracks the largest clear span between consecutive restraints, starting from the base
 			// at 0. Restraints are assumed sorted by Location.X ascending; out of order entries
 			// give negative spans that Max ignores, so the result can be wrong without any error.
 			for (int i = 0; i < this.Restraints.Count; i++)
 			{
 				double x = this.Restraints[i].Location.X;
-				double num3 = x - num2;
+				double span = x - previousX;
 				// Spans are stored in feet and converted to inches here (x 12). Example:
 				// restraints at 0, 10 and 25 ft give spans of 0, 120 and 180 in, so the running
 				// maximum becomes 180.
-				num = num.Max(num3 * 12.0);
-				num2 = x;
+				longestSpan = longestSpan.Max(span * 12.0);
+				previousX = x;
 			}
 			// Adds the cantilever from the last restraint to the top. With Height 30 ft and the
 			// last restraint at 25 ft this adds 60 in, and 180 stays the maximum. With no
 			// restraints the whole height counts as one span.
-			num = num.Max(this.Height * 12.0 - num2 * 12.0);
+			longestSpan = longestSpan.Max(this.Height * 12.0 - previousX * 12.0);
 			// Compliance.AllowableDeflection is a span divisor, so a value of 240 turns a 180 in
 			// span into a limit of 0.75 in. A zero divisor gives infinity, not an exception.
-			return num / this.Compliance.AllowableDeflection;
+			return longestSpan / this.Compliance.AllowableDeflection;
 		}
 
 		public double CalculateCG()
 		{
-			double num = 0.0;
-			bool flag = this.NoOfWythes == 2;
-			if (flag)
+			double cg = 0.0;
+			if (this.NoOfWythes == 2)
 			{
 				// Any StructuralWythe value other than ExteriorWythe falls back to the interior
 				// wythe centre.
-				double num2 = this.InteriorWytheThickness / 2.0;
-				num = num2;
-				bool flag2 = this.StructuralWythe == SideLocation.Exterior;
-				if (flag2)
+				cg = this.InteriorWytheThickness / 2.0;
+				if (this.StructuralWythe == SideLocation.Exterior)
 				{
-					num = this.ExteriorWytheThickness / 2.0;
+					cg = this.ExteriorWytheThickness / 2.0;
 				}
 				// CompositeDeflection moves the CG from the structural wythe's own mid-depth
 				// toward the mid-depth of the full sandwich. At 0 the CG stays at the wythe
 				// centre; at 1 it reaches the centre of the whole panel. Example: interior 3,
 				// insulation 2, exterior 3, interior structural, factor 0.5 gives 1.5 + 0.5 * (4 -
 				// 1.5) = 2.75.
-				num += this.CompositeDeflection * ((this.InteriorWytheThickness + this.InsulationThickness + this.ExteriorWytheThickness) / 2.0 - num);
+				cg += this.CompositeDeflection * ((this.InteriorWytheThickness + this.InsulationThickness + this.ExteriorWytheThickness) / 2.0 - cg);
 			}
 			else
 			{
 				// A NoOfWythes value other than 2 is treated as a solid section, so a value of 3
 				// also lands here.
-				num = this.Thickness / 2.0;
+				cg = this.Thickness / 2.0;
 			}
-			return num;
+			return cg;
 		}
 
 		public double CalculateTiltPotential(double cl)
@@ -898,8 +889,8 @@ namespace Renledex.Core.Members
 			// result is an angle in radians. A zero MassCenterInY gives plus or minus pi/2 rather
 			// than an error.
 			double x = this.MassCenterInX() * this.Height * 12.0;
-			double num = this.MassCenterInY();
-			return Math.Atan((cl - x) / num);
+			double y = this.MassCenterInY();
+			return Math.Atan((cl - x) / y);
 		}
 
 		public DistributedLoadEntity CreateAdditionalDeadLoad()
