@@ -25,47 +25,44 @@ namespace Renledex.Core.Members
             /// </summary>
             internal static void CutAndSetReinforcement(CompressionMember member, CompressionMember.MemberState state, ref StructuralMember rtn)
             {
-                foreach (LinearLocatedReinforcement<BaseMildReinforcement> mild2 in member.MildReinforcement)
+                foreach (LinearLocatedReinforcement<BaseMildReinforcement> sourceMild in member.MildReinforcement)
                 {
                     // Works on a copy so the member's own layout is not altered by the cut and the
                     // flip.
-                    var mild = mild2.Copy();
-                    BaseMildReinforcement mildReinforcement = mild.Reinforcement;
-                    mildReinforcement.ReinfType = Types.Rebar;
-                    BaseMildReinforcement reinforcement2 = mild.Reinforcement;
-                    Steel steelMild = member.SteelMild;
-                    reinforcement2.Steel = steelMild;
+                    var mild = sourceMild.Copy();
+                    mild.Reinforcement.ReinfType = Types.Rebar;
+                    mild.Reinforcement.Steel = member.SteelMild;
                     var SortedMild = member.CutReinforcementAtOpenings<BaseMildReinforcement>(mild);
                     // With the interior face up in the form, the in-place position is measured
                     // from the other face. So y becomes PanelThickness - y. Example: thickness 8
                     // and y 2 gives 6.
                     if ((member.TopInForm == SideLocation.Interior) && (state == CompressionMember.MemberState.Inplace))
                     {
-                        using (List<LinearLocatedReinforcement<BaseMildReinforcement>>.Enumerator enumerator2 = SortedMild.GetEnumerator())
+                        using (List<LinearLocatedReinforcement<BaseMildReinforcement>>.Enumerator mildPieces = SortedMild.GetEnumerator())
                         {
-                            while (enumerator2.MoveNext())
+                            while (mildPieces.MoveNext())
                             {
-                                LinearLocatedReinforcement<BaseMildReinforcement> item = enumerator2.Current;
-                                int num = 0;
+                                LinearLocatedReinforcement<BaseMildReinforcement> item = mildPieces.Current;
+                                int i = 0;
                                 // The guard skips empty centroid lists, since the do-while body
                                 // would otherwise index element 0.
-                                if (num < item.Centroids.Count)
+                                if (i < item.Centroids.Count)
                                 {
                                     do
                                     {
-                                        item.Centroids[num].Y = member.PanelThickness - item.Centroids[num].Y;
-                                        num++;
+                                        item.Centroids[i].Y = member.PanelThickness - item.Centroids[i].Y;
+                                        i++;
                                     }
-                                    while (num < item.Centroids.Count);
+                                    while (i < item.Centroids.Count);
                                 }
                             }
                         }
                     }
-                    using (List<LinearLocatedReinforcement<BaseMildReinforcement>>.Enumerator enumerator2 = SortedMild.GetEnumerator())
+                    using (List<LinearLocatedReinforcement<BaseMildReinforcement>>.Enumerator mildPieces = SortedMild.GetEnumerator())
                     {
-                        while (enumerator2.MoveNext())
+                        while (mildPieces.MoveNext())
                         {
-                            LinearLocatedReinforcement<BaseMildReinforcement> item = enumerator2.Current;
+                            LinearLocatedReinforcement<BaseMildReinforcement> item = mildPieces.Current;
                             // Only pieces starting exactly at the panel base (x == 0) on a fixed
                             // foundation get a mechanically anchored start. Pieces beginning above
                             // an opening keep their own condition.
@@ -89,29 +86,29 @@ namespace Renledex.Core.Members
                     List<LinearLocatedReinforcement<BaseMeshReinforcement>> sortedMesh = member.CutReinforcementAtOpenings<BaseMeshReinforcement>(mesh);
                     if ((member.TopInForm == SideLocation.Interior) && (state == CompressionMember.MemberState.Inplace))
                     {
-                        using (List<LinearLocatedReinforcement<BaseMeshReinforcement>>.Enumerator enumerator4 = sortedMesh.GetEnumerator())
+                        using (List<LinearLocatedReinforcement<BaseMeshReinforcement>>.Enumerator meshPieces = sortedMesh.GetEnumerator())
                         {
-                            while (enumerator4.MoveNext())
+                            while (meshPieces.MoveNext())
                             {
-                                LinearLocatedReinforcement<BaseMeshReinforcement> item = enumerator4.Current;
-                                int num = 0;
-                                if (num < item.Centroids.Count)
+                                LinearLocatedReinforcement<BaseMeshReinforcement> item = meshPieces.Current;
+                                int i = 0;
+                                if (i < item.Centroids.Count)
                                 {
                                     do
                                     {
-                                        item.Centroids[num].Y = member.PanelThickness - item.Centroids[num].Y;
-                                        num++;
+                                        item.Centroids[i].Y = member.PanelThickness - item.Centroids[i].Y;
+                                        i++;
                                     }
-                                    while (num < item.Centroids.Count);
+                                    while (i < item.Centroids.Count);
                                 }
                             }
                         }
                     }
-                    using (List<LinearLocatedReinforcement<BaseMeshReinforcement>>.Enumerator enumerator3 = sortedMesh.GetEnumerator())
+                    using (List<LinearLocatedReinforcement<BaseMeshReinforcement>>.Enumerator meshPieces = sortedMesh.GetEnumerator())
                     {
-                        while (enumerator3.MoveNext())
+                        while (meshPieces.MoveNext())
                         {
-                            LinearLocatedReinforcement<BaseMeshReinforcement> item = enumerator3.Current;
+                            LinearLocatedReinforcement<BaseMeshReinforcement> item = meshPieces.Current;
                             // Mesh pieces are wrapped as mild reinforcement so they share the mild
                             // list. The wrapper shares the centroids and reinforcement objects
                             // with the cut piece.
@@ -137,29 +134,29 @@ namespace Renledex.Core.Members
                     var Strands = member.CutReinforcementAtOpenings<BasePrestressedReinforcement>(preStress);
                     if ((member.TopInForm == SideLocation.Interior) && (state == CompressionMember.MemberState.Inplace))
                     {
-                        using (List<LinearLocatedReinforcement<BasePrestressedReinforcement>>.Enumerator enumerator6 = Strands.GetEnumerator())
+                        using (List<LinearLocatedReinforcement<BasePrestressedReinforcement>>.Enumerator strandPieces = Strands.GetEnumerator())
                         {
-                            while (enumerator6.MoveNext())
+                            while (strandPieces.MoveNext())
                             {
-                                LinearLocatedReinforcement<BasePrestressedReinforcement> item = enumerator6.Current;
-                                int num = 0;
-                                if (num < item.Centroids.Count)
+                                LinearLocatedReinforcement<BasePrestressedReinforcement> item = strandPieces.Current;
+                                int i = 0;
+                                if (i < item.Centroids.Count)
                                 {
                                     do
                                     {
-                                        item.Centroids[num].Y = member.PanelThickness - item.Centroids[num].Y;
-                                        num++;
+                                        item.Centroids[i].Y = member.PanelThickness - item.Centroids[i].Y;
+                                        i++;
                                     }
-                                    while (num < item.Centroids.Count);
+                                    while (i < item.Centroids.Count);
                                 }
                             }
                         }
                     }
-                    using (List<LinearLocatedReinforcement<BasePrestressedReinforcement>>.Enumerator enumerator5 = Strands.GetEnumerator())
+                    using (List<LinearLocatedReinforcement<BasePrestressedReinforcement>>.Enumerator strandPieces = Strands.GetEnumerator())
                     {
-                        while (enumerator5.MoveNext())
+                        while (strandPieces.MoveNext())
                         {
-                            LinearLocatedReinforcement<BasePrestressedReinforcement> item = enumerator5.Current;
+                            LinearLocatedReinforcement<BasePrestressedReinforcement> item = strandPieces.Current;
                             if ((item.FirstPoint.X == 0.0) && (member.FoundationConnection == RestraintTypes.Fixed))
                             {
                                 item.Reinforcement.StartCondition = EndAnchorages.MechanicallyAnchored;
@@ -281,14 +278,14 @@ namespace Renledex.Core.Members
                 BaseSection section;
                 double width = xR - xL;
                 double yLoc;
-                double d = top - insulationTop;
-                double d1 = insulationBottom - bot;
+                double aboveInsulation = top - insulationTop;
+                double belowInsulation = insulationBottom - bot;
                 // A sandwich section is only built when both insulation bounds are finite and
-                // there is concrete both below the insulation (d1) and above it (d). Otherwise the
-                // slice falls through to a single solid rectangle.
-                if (!double.IsInfinity(insulationTop) && (d1 > 0.0))
+                // there is concrete both below the insulation (belowInsulation) and above it
+                // (aboveInsulation). Otherwise the slice falls through to a single solid rectangle.
+                if (!double.IsInfinity(insulationTop) && (belowInsulation > 0.0))
                 {
-                    if ((!double.IsInfinity(insulationBottom) && (d1 > 0.0)) && (d > 0.0))
+                    if ((!double.IsInfinity(insulationBottom) && (belowInsulation > 0.0)) && (aboveInsulation > 0.0))
                     {
                         // Arguments are width, insulation thickness, bottom wythe thickness and
                         // top wythe thickness. Example: bot 0, insulation 3 to 5, top 8 gives 2, 3
@@ -307,14 +304,14 @@ namespace Renledex.Core.Members
                 // Solid fallback. The rectangle sits on top of the insulation when concrete exists
                 // above it, and otherwise starts at bot.
                 yLoc = bot;
-                if (d > 0.0)
+                if (aboveInsulation > 0.0)
                 {
                     yLoc = insulationTop;
                 }
                 // Takes the thicker of the two concrete layers. When an insulation bound is
                 // infinite the difference is infinite, so the full depth top - bot is used
                 // instead.
-                var h = d.Max(d1);
+                var h = aboveInsulation.Max(belowInsulation);
                 if (double.IsInfinity(h))
                 {
                     h = top - bot;
@@ -330,69 +327,68 @@ namespace Renledex.Core.Members
             /// </summary>
             private static List<double> CrossSectionMarkers(CompressionMember member, double loc)
             {
-                var list = new List<double>();
-                double item = 0.0;
-                list.Add(item);
+                var markers = new List<double>();
+                markers.Add(0.0);
                 // The panel edges, 0 and PanelWidth*12, are always present, so the list never has
                 // fewer than two entries.
-                list.Add(member.PanelWidth * 12.0);
-                IEnumerator<CompressionMember.MemberHoles> enumerator = member.Holes.GetEnumerator();
+                markers.Add(member.PanelWidth * 12.0);
+                IEnumerator<CompressionMember.MemberHoles> holes = member.Holes.GetEnumerator();
                 try
                 {
-                    while (enumerator.MoveNext())
+                    while (holes.MoveNext())
                     {
-                        CompressionMember.MemberHoles current = enumerator.Current;
+                        CompressionMember.MemberHoles hole = holes.Current;
                         // An opening counts only when loc lies within its vertical span, inclusive
                         // at both ends. Example: Height 10 ft, hole at YLoc 24 in with Height 36
                         // in covers loc 0.2 to 0.5.
-                        if ((current.YLoc / (member.Height * 12.0)) > loc)
+                        if ((hole.YLoc / (member.Height * 12.0)) > loc)
                         {
                             continue;
                         }
-                        if (((current.YLoc + current.Height) / (member.Height * 12.0)) >= loc)
+                        if (((hole.YLoc + hole.Height) / (member.Height * 12.0)) >= loc)
                         {
                             // AddUnique keeps shared edges of adjacent openings from producing
                             // zero-width slices.
-                            list.AddUnique<double>(current.XLoc);
-                            list.AddUnique<double>(current.XLoc + current.Width);
+                            markers.AddUnique<double>(hole.XLoc);
+                            markers.AddUnique<double>(hole.XLoc + hole.Width);
                         }
                     }
                 }
                 finally
                 {
-                    if (enumerator != null)
+                    if (holes != null)
                     {
-                        enumerator.Dispose();
+                        holes.Dispose();
                     }
                 }
-                IEnumerator<CompressionMember.MemberReveals> enumerator2 = member.Reveals.GetEnumerator();
+                IEnumerator<CompressionMember.MemberReveals> reveals = member.Reveals.GetEnumerator();
                 try
                 {
-                    while (enumerator2.MoveNext())
+                    while (reveals.MoveNext())
                     {
-                        CompressionMember.MemberReveals current2 = enumerator2.Current;
-                        if ((current2.YLoc / (member.Height * 12.0)) > loc)
+                        CompressionMember.MemberReveals reveal = reveals.Current;
+                        if ((reveal.YLoc / (member.Height * 12.0)) > loc)
                         {
                             continue;
                         }
-                        if (((current2.YLoc + current2.Height) / (member.Height * 12.0)) >= loc)
+                        if (((reveal.YLoc + reveal.Height) / (member.Height * 12.0)) >= loc)
                         {
-                            list.AddUnique<double>(current2.XLoc);
-                            list.AddUnique<double>(current2.XLoc + current2.Width);
+                            markers.AddUnique<double>(reveal.XLoc);
+                            markers.AddUnique<double>(reveal.XLoc + reveal.Width);
                         }
                     }
                 }
                 finally
                 {
-                    if (enumerator2 != null)
+                    if (reveals != null)
                     {
-                        enumerator2.Dispose();
+                        reveals.Dispose();
                     }
                 }
                 // Sorting is required because hole and reveal edges are appended in collection
                 // order, and consecutive pairs are later used as slice bounds.
-                list.Sort();
-                return list;
+                markers.Sort();
+                return markers;
             }
 
             /// <summary>
@@ -401,25 +397,25 @@ namespace Renledex.Core.Members
             /// </summary>
             private static double GetBottomStart(CompressionMember member, List<CompressionMember.MemberReveals> reveals)
             {
-                double num = 0.0;
+                double start = 0.0;
                 SideLocation face = SideLocation.Interior;
                 double height = 0.0;
                 if (member.TopInForm == SideLocation.Interior)
                 {
                     face = SideLocation.Exterior;
                 }
-                using (List<CompressionMember.MemberReveals>.Enumerator enumerator = reveals.GetEnumerator())
+                using (List<CompressionMember.MemberReveals>.Enumerator revealEnumerator = reveals.GetEnumerator())
                 {
-                    while (enumerator.MoveNext())
+                    while (revealEnumerator.MoveNext())
                     {
-                        CompressionMember.MemberReveals reveal = enumerator.Current;
+                        CompressionMember.MemberReveals reveal = revealEnumerator.Current;
                         if (reveal.Face == face)
                         {
                             height = Math.Max(reveal.Depth, height);
                         }
                     }
                 }
-                return (num + height);
+                return (start + height);
             }
         }
     }
