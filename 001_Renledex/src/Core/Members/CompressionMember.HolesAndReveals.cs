@@ -276,13 +276,13 @@ namespace Renledex.Core.Members
                 tempList.Add(1);
 
                 // holes
-                foreach (MemberHoles reveal in member.Holes)
+                foreach (MemberHoles hole in member.Holes)
                 {
-                    tempPoint = reveal.YLoc / (member.Height * 12);
+                    tempPoint = hole.YLoc / (member.Height * 12);
                     // AddUnique keeps repeated edge positions from producing zero-length regions.
                     tempList.AddUnique(tempPoint);
 
-                    tempPoint = (reveal.YLoc + reveal.Height) / (member.Height * 12);
+                    tempPoint = (hole.YLoc + hole.Height) / (member.Height * 12);
                     tempList.AddUnique(tempPoint);
                 }
 
@@ -404,7 +404,7 @@ namespace Renledex.Core.Members
                 if (reader.ReadBoolean())
                 {
                     // return the new object
-                    return (MemberHoles)new MemberHoles().ReadFile(ref reader, ref references, checkReferences);
+                    return new MemberHoles().ReadFile(ref reader, ref references, checkReferences);
                 }
                 // return an empty object
                 return new MemberHoles();
@@ -652,7 +652,7 @@ namespace Renledex.Core.Members
                 if (reader.ReadBoolean())
                 {
                     // return the new object
-                    return (MemberReveals)new MemberReveals().ReadFile(ref reader, ref references, checkReferences);
+                    return new MemberReveals().ReadFile(ref reader, ref references, checkReferences);
                 }
                 // return an empty object
                 return new MemberReveals();
