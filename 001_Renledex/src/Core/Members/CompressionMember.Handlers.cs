@@ -153,10 +153,10 @@ namespace Renledex.Core.Members
         /// </summary>
         List<MemberHoles> GetHolesAt(double x, double y)
         {
-            double mass = height * 12, width = panelWidth;
+            double panelHeight = height * 12, width = panelWidth;
             List<MemberHoles> holesFound = new List<MemberHoles>();
             foreach (MemberHoles hole in Holes)
-                if ((hole.YLoc + hole.Height) / mass >= y && hole.XLoc <= x && hole.XLoc + hole.Width >= x && hole.YLoc / mass <= y)// to check intersection between input and hole location
+                if ((hole.YLoc + hole.Height) / panelHeight >= y && hole.XLoc <= x && hole.XLoc + hole.Width >= x && hole.YLoc / panelHeight <= y)// to check intersection between input and hole location
                     holesFound.Add(hole);
             return holesFound;
         }
@@ -166,10 +166,10 @@ namespace Renledex.Core.Members
         /// </summary>
         List<MemberReveals> GetRevealsAt(double x, double y)
         {
-            double mass = height * 12, width = panelWidth;
+            double panelHeight = height * 12, width = panelWidth;
             List<MemberReveals> revealsFound = new List<MemberReveals>();
             foreach (MemberReveals reveal in Reveals)
-                if ((reveal.YLoc + reveal.Height) / mass >= y && reveal.XLoc <= x && reveal.XLoc + reveal.Width >= x && reveal.YLoc / mass <= y)// to check intersection between input and reveal location
+                if ((reveal.YLoc + reveal.Height) / panelHeight >= y && reveal.XLoc <= x && reveal.XLoc + reveal.Width >= x && reveal.YLoc / panelHeight <= y)// to check intersection between input and reveal location
                     revealsFound.Add(reveal);
             return revealsFound;
         }
@@ -254,10 +254,10 @@ namespace Renledex.Core.Members
             {
                 MultiPolygon poly = r.iEnd.GetPolygon();
                 double area = poly.Area() * (r.End.X - r.Start.X);
-                // This is the section centroid's Y coordinate, not an area times a distance. It is
-                // multiplied by the weighted area on the next line.
-                double areaTimesDistance = poly.Centroid().Y;
-                mass_times_location += area * areaTimesDistance;
+                // The section centroid's Y coordinate, multiplied by the weighted area on the next
+                // line.
+                double centroidY = poly.Centroid().Y;
+                mass_times_location += area * centroidY;
                 mass += area;
             }
             hstar = mass_times_location / mass;
