@@ -191,8 +191,8 @@ namespace Renledex.Core.Members
                 // block.
                 for (int j = 0; j < additionalCount; j++)
                 {
-                    StructuralSegment obj = StructuralSegment.Read(ref reader, ref references, checkReferences);
-                    additionalSectionsAbove.Add(obj);
+                    StructuralSegment segment = StructuralSegment.Read(ref reader, ref references, checkReferences);
+                    additionalSectionsAbove.Add(segment);
                 }
             }
 
@@ -224,8 +224,8 @@ namespace Renledex.Core.Members
                 int additionalCount = reader.ReadInt32();
                 for (int j = 0; j < additionalCount; j++)
                 {
-                    ConcentratedLoadEntity obj = ConcentratedLoadEntity.Read(ref reader, ref references, checkReferences);
-                    ConcLoadEntities.Add(obj);
+                    ConcentratedLoadEntity load = ConcentratedLoadEntity.Read(ref reader, ref references, checkReferences);
+                    ConcLoadEntities.Add(load);
                 }
             }
 
@@ -257,8 +257,8 @@ namespace Renledex.Core.Members
                 {
                     // Distributed loads are restored as WindLoadEntity. Every element read here
                     // must be of that type, because the collection is typed to it.
-                    WindLoadEntity obj = WindLoadEntity.Read(ref reader, ref references, checkReferences);
-                    DistLoadEntities.Add(obj);
+                    WindLoadEntity load = WindLoadEntity.Read(ref reader, ref references, checkReferences);
+                    DistLoadEntities.Add(load);
                 }
             }
 
@@ -292,8 +292,8 @@ namespace Renledex.Core.Members
                     // Dunnage points and lift points both hold BindableDouble items. They are
                     // still separate collections with their own ids, and they are read in this
                     // fixed order: dunnage first, lift second.
-                    BindableDouble obj = BindableDouble.Read(ref reader, ref references, checkReferences);
-                    DunnagePoints.Add(obj);
+                    BindableDouble point = BindableDouble.Read(ref reader, ref references, checkReferences);
+                    DunnagePoints.Add(point);
                 }
             }
 
@@ -323,8 +323,8 @@ namespace Renledex.Core.Members
                 int additionalCount = reader.ReadInt32();
                 for (int j = 0; j < additionalCount; j++)
                 {
-                    MemberHoles obj = MemberHoles.Read(ref reader, ref references, checkReferences);
-                    Holes.Add(obj);
+                    MemberHoles hole = MemberHoles.Read(ref reader, ref references, checkReferences);
+                    Holes.Add(hole);
                 }
             }
 
@@ -354,8 +354,8 @@ namespace Renledex.Core.Members
                 int additionalCount = reader.ReadInt32();
                 for (int j = 0; j < additionalCount; j++)
                 {
-                    MemberLegs obj = MemberLegs.Read(ref reader, ref references, checkReferences);
-                    Legs.Add(obj);
+                    MemberLegs leg = MemberLegs.Read(ref reader, ref references, checkReferences);
+                    Legs.Add(leg);
                 }
             }
 
@@ -386,8 +386,8 @@ namespace Renledex.Core.Members
                 int additionalCount = reader.ReadInt32();
                 for (int j = 0; j < additionalCount; j++)
                 {
-                    BindableDouble obj = BindableDouble.Read(ref reader, ref references, checkReferences);
-                    LiftPoints.Add(obj);
+                    BindableDouble point = BindableDouble.Read(ref reader, ref references, checkReferences);
+                    LiftPoints.Add(point);
                 }
             }
 
@@ -417,8 +417,8 @@ namespace Renledex.Core.Members
                 int additionalCount = reader.ReadInt32();
                 for (int j = 0; j < additionalCount; j++)
                 {
-                    MeshSheetReinforcement obj = MeshSheetReinforcement.Read(ref reader, ref references, checkReferences);
-                    MeshGridReinforcement.Add(obj);
+                    MeshSheetReinforcement sheet = MeshSheetReinforcement.Read(ref reader, ref references, checkReferences);
+                    MeshGridReinforcement.Add(sheet);
                 }
             }
 
@@ -448,8 +448,8 @@ namespace Renledex.Core.Members
                 int additionalCount = reader.ReadInt32();
                 for (int j = 0; j < additionalCount; j++)
                 {
-                    MildRebarReinforcement obj = MildRebarReinforcement.Read(ref reader, ref references, checkReferences);
-                    MildGridReinforcement.Add(obj);
+                    MildRebarReinforcement rebar = MildRebarReinforcement.Read(ref reader, ref references, checkReferences);
+                    MildGridReinforcement.Add(rebar);
                 }
             }
 
@@ -482,8 +482,8 @@ namespace Renledex.Core.Members
                 int additionalCount = reader.ReadInt32();
                 for (int j = 0; j < additionalCount; j++)
                 {
-                    Steel obj = Steel.Read(ref reader, ref references, checkReferences);
-                    MildMaterialsProps.Add(obj);
+                    Steel steel = Steel.Read(ref reader, ref references, checkReferences);
+                    MildMaterialsProps.Add(steel);
                 }
             }
 
@@ -513,8 +513,8 @@ namespace Renledex.Core.Members
                 int additionalCount = reader.ReadInt32();
                 for (int j = 0; j < additionalCount; j++)
                 {
-                    Prestress obj = Prestress.Read(ref reader, ref references, checkReferences);
-                    PrestressMaterialsProps.Add(obj);
+                    Prestress prestress = Prestress.Read(ref reader, ref references, checkReferences);
+                    PrestressMaterialsProps.Add(prestress);
                 }
             }
 
@@ -545,8 +545,8 @@ namespace Renledex.Core.Members
                 int additionalCount = reader.ReadInt32();
                 for (int j = 0; j < additionalCount; j++)
                 {
-                    Restraint obj = Restraint.Read(ref reader, ref references, checkReferences);
-                    Restraints.Add(obj);
+                    Restraint restraint = Restraint.Read(ref reader, ref references, checkReferences);
+                    Restraints.Add(restraint);
                 }
             }
 
@@ -576,8 +576,8 @@ namespace Renledex.Core.Members
                 int additionalCount = reader.ReadInt32();
                 for (int j = 0; j < additionalCount; j++)
                 {
-                    MemberReveals obj = MemberReveals.Read(ref reader, ref references, checkReferences);
-                    Reveals.Add(obj);
+                    MemberReveals reveal = MemberReveals.Read(ref reader, ref references, checkReferences);
+                    Reveals.Add(reveal);
                 }
             }
 
@@ -610,8 +610,8 @@ namespace Renledex.Core.Members
                 int additionalCount = reader.ReadInt32();
                 for (int j = 0; j < additionalCount; j++)
                 {
-                    StrandReinforcement obj = Core.Reinforcement.StrandReinforcement.Read(ref reader, ref references, checkReferences);
-                    StrandGridExtWytheReinforcement.Add(obj);
+                    StrandReinforcement strand = Core.Reinforcement.StrandReinforcement.Read(ref reader, ref references, checkReferences);
+                    StrandGridExtWytheReinforcement.Add(strand);
                 }
             }
 
@@ -641,8 +641,8 @@ namespace Renledex.Core.Members
                 int additionalCount = reader.ReadInt32();
                 for (int j = 0; j < additionalCount; j++)
                 {
-                    StrandReinforcement obj = Core.Reinforcement.StrandReinforcement.Read(ref reader, ref references, checkReferences);
-                    StrandGridIntWytheReinforcement.Add(obj);
+                    StrandReinforcement strand = Core.Reinforcement.StrandReinforcement.Read(ref reader, ref references, checkReferences);
+                    StrandGridIntWytheReinforcement.Add(strand);
                 }
             }
 
@@ -672,8 +672,8 @@ namespace Renledex.Core.Members
                 int additionalCount = reader.ReadInt32();
                 for (int j = 0; j < additionalCount; j++)
                 {
-                    StrandReinforcement obj = Core.Reinforcement.StrandReinforcement.Read(ref reader, ref references, checkReferences);
-                    StrandGridReinforcement.Add(obj);
+                    StrandReinforcement strand = Core.Reinforcement.StrandReinforcement.Read(ref reader, ref references, checkReferences);
+                    StrandGridReinforcement.Add(strand);
                 }
             }
 
@@ -706,8 +706,8 @@ namespace Renledex.Core.Members
                 int additionalCount = reader.ReadInt32();
                 for (int j = 0; j < additionalCount; j++)
                 {
-                    VoidDesignation obj = VoidDesignation.Read(ref reader, ref references, checkReferences);
-                    VoidDesignations.Add(obj);
+                    VoidDesignation designation = VoidDesignation.Read(ref reader, ref references, checkReferences);
+                    VoidDesignations.Add(designation);
                 }
             }
 
@@ -738,8 +738,8 @@ namespace Renledex.Core.Members
                 int additionalCount = reader.ReadInt32();
                 for (int j = 0; j < additionalCount; j++)
                 {
-                    VoidLocation obj = VoidLocation.Read(ref reader, ref references, checkReferences);
-                    VoidLocations.Add(obj);
+                    VoidLocation location = VoidLocation.Read(ref reader, ref references, checkReferences);
+                    VoidLocations.Add(location);
                 }
             }
 
