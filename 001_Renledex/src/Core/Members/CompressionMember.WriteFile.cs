@@ -187,7 +187,7 @@ namespace Renledex.Core.Members
                         writer.Write<StructuralSegment>(ref entry, ref references, checkReferences);
                     }
                 }
-                else writer.Write((int)references[additionalSectionsAbove]);
+                else writer.Write(references[additionalSectionsAbove]);
                 
                 // Concentrated loads and the other lists below follow the same pattern as the
                 // sections above; their order here is part of the file layout.
@@ -208,7 +208,7 @@ namespace Renledex.Core.Members
                         writer.Write<ConcentratedLoadEntity>(ref entry, ref references, checkReferences);
                     }
                 }
-                else writer.Write((int)references[concLoadEntities]);
+                else writer.Write(references[concLoadEntities]);
                 
                 if ((references.ContainsKey(distLoadEntities) && checkReferences) == false)
                 {
@@ -229,7 +229,7 @@ namespace Renledex.Core.Members
                         writer.Write<WindLoadEntity>(ref entry, ref references, checkReferences);
                     }
                 }
-                else writer.Write((int)references[distLoadEntities]);
+                else writer.Write(references[distLoadEntities]);
                 
                 if ((references.ContainsKey(dunnagePoints) && checkReferences) == false)
                 {
@@ -250,7 +250,7 @@ namespace Renledex.Core.Members
                         writer.Write<BindableDouble>(ref entry, ref references, checkReferences);
                     }
                 }
-                else writer.Write((int)references[dunnagePoints]);
+                else writer.Write(references[dunnagePoints]);
                 
                 if ((references.ContainsKey(holes) && checkReferences) == false)
                 {
@@ -269,7 +269,7 @@ namespace Renledex.Core.Members
                         writer.Write<MemberHoles>(ref entry, ref references, checkReferences);
                     }
                 }
-                else writer.Write((int)references[holes]);
+                else writer.Write(references[holes]);
                 
                 if ((references.ContainsKey(legs) && checkReferences) == false)
                 {
@@ -288,7 +288,7 @@ namespace Renledex.Core.Members
                         writer.Write<MemberLegs>(ref entry, ref references, checkReferences);
                     }
                 }
-                else writer.Write((int)references[legs]);
+                else writer.Write(references[legs]);
                 
                 if ((references.ContainsKey(liftPoints) && checkReferences) == false)
                 {
@@ -307,7 +307,7 @@ namespace Renledex.Core.Members
                         writer.Write<BindableDouble>(ref entry, ref references, checkReferences);
                     }
                 }
-                else writer.Write((int)references[liftPoints]);
+                else writer.Write(references[liftPoints]);
                 
                 if ((references.ContainsKey(meshGridReinforcement) && checkReferences) == false)
                 {
@@ -326,7 +326,7 @@ namespace Renledex.Core.Members
                         writer.Write<MeshSheetReinforcement>(ref entry, ref references, checkReferences);
                     }
                 }
-                else writer.Write((int)references[meshGridReinforcement]);
+                else writer.Write(references[meshGridReinforcement]);
                 
                 if ((references.ContainsKey(mildGridReinforcement) && checkReferences) == false)
                 {
@@ -345,7 +345,7 @@ namespace Renledex.Core.Members
                         writer.Write<MildRebarReinforcement>(ref entry, ref references, checkReferences);
                     }
                 }
-                else writer.Write((int)references[mildGridReinforcement]);
+                else writer.Write(references[mildGridReinforcement]);
                 
                 if ((references.ContainsKey(mildMaterials) && checkReferences) == false)
                 {
@@ -367,7 +367,7 @@ namespace Renledex.Core.Members
                         writer.Write<Steel>(ref entry, ref references, checkReferences);
                     }
                 }
-                else writer.Write((int)references[mildMaterials]);
+                else writer.Write(references[mildMaterials]);
                 
                 if ((references.ContainsKey(prestressMaterials) && checkReferences) == false)
                 {
@@ -386,7 +386,7 @@ namespace Renledex.Core.Members
                         writer.Write<Prestress>(ref entry, ref references, checkReferences);
                     }
                 }
-                else writer.Write((int)references[prestressMaterials]);
+                else writer.Write(references[prestressMaterials]);
                 
                 if ((references.ContainsKey(restraints) && checkReferences) == false)
                 {
@@ -405,7 +405,7 @@ namespace Renledex.Core.Members
                         writer.Write<Restraint>(ref entry, ref references, checkReferences);
                     }
                 }
-                else writer.Write((int)references[restraints]);
+                else writer.Write(references[restraints]);
                 
                 if ((references.ContainsKey(reveals) && checkReferences) == false)
                 {
@@ -424,7 +424,7 @@ namespace Renledex.Core.Members
                         writer.Write<MemberReveals>(ref entry, ref references, checkReferences);
                     }
                 }
-                else writer.Write((int)references[reveals]);
+                else writer.Write(references[reveals]);
                 
                 if ((references.ContainsKey(strandGridExtWytheReinforcement) && checkReferences) == false)
                 {
@@ -446,7 +446,7 @@ namespace Renledex.Core.Members
                         writer.Write<StrandReinforcement>(ref entry, ref references, checkReferences);
                     }
                 }
-                else writer.Write((int)references[strandGridExtWytheReinforcement]);
+                else writer.Write(references[strandGridExtWytheReinforcement]);
                 
                 if ((references.ContainsKey(strandGridIntWytheReinforcement) && checkReferences) == false)
                 {
@@ -465,7 +465,7 @@ namespace Renledex.Core.Members
                         writer.Write<StrandReinforcement>(ref entry, ref references, checkReferences);
                     }
                 }
-                else writer.Write((int)references[strandGridIntWytheReinforcement]);
+                else writer.Write(references[strandGridIntWytheReinforcement]);
                 
                 if ((references.ContainsKey(strandGridReinforcement) && checkReferences) == false)
                 {
@@ -484,7 +484,7 @@ namespace Renledex.Core.Members
                         writer.Write<StrandReinforcement>(ref entry, ref references, checkReferences);
                     }
                 }
-                else writer.Write((int)references[strandGridReinforcement]);
+                else writer.Write(references[strandGridReinforcement]);
                 
                 if ((references.ContainsKey(voidDesignations) && checkReferences) == false)
                 {
@@ -503,7 +503,7 @@ namespace Renledex.Core.Members
                         writer.Write<VoidDesignation>(ref entry, ref references, checkReferences);
                     }
                 }
-                else writer.Write((int)references[voidDesignations]);
+                else writer.Write(references[voidDesignations]);
                 
                 if ((references.ContainsKey(voidLocations) && checkReferences) == false)
                 {
@@ -522,9 +522,9 @@ namespace Renledex.Core.Members
                         writer.Write<VoidLocation>(ref entry, ref references, checkReferences);
                     }
                 }
-                else writer.Write((int)references[voidLocations]);
+                else writer.Write(references[voidLocations]);
             }
-            else writer.Write((int)references[this]);
+            else writer.Write(references[this]);
         }
         #endregion
     }
