@@ -65,32 +65,32 @@ namespace Renledex.Core.Members
 
             List<double> analysisPoints = GetAnalysisPoints();
 
-            DesignParameters set2 = new DesignParameters();
+            DesignParameters previous = new DesignParameters();
 
-            DesignParameters set1;
+            DesignParameters current;
             double loc;
             int i;
             for (i = 0; i < analysisPoints.Count; i++)
             {
-                loc = (double)analysisPoints[i];
-                set1 = new DesignParameters() { Location = loc };
+                loc = analysisPoints[i];
+                current = new DesignParameters() { Location = loc };
 
-                double[] data = IntermediateResultsAtLocation(loc, pls, dls, appliedMoments, inputData, set2);
+                double[] data = IntermediateResultsAtLocation(loc, pls, dls, appliedMoments, inputData, previous);
 
-                set1.Forces.Fx.Value = data[0];
-                set1.Forces.Fy.Value = data[1];
-                set1.Forces.Fz.Value = data[2];
-                set1.Forces.Mx.Value = data[3];
-                set1.Forces.My.Value = data[4];
-                set1.Forces.Mz.Value = data[5];
+                current.Forces.Fx.Value = data[0];
+                current.Forces.Fy.Value = data[1];
+                current.Forces.Fz.Value = data[2];
+                current.Forces.Mx.Value = data[3];
+                current.Forces.My.Value = data[4];
+                current.Forces.Mz.Value = data[5];
                 // Fr is the resultant shear from Fy and Fz, e.g. Fy = 3 and Fz = 4 give 5. Fx is
                 // left out because it is axial.
-                set1.Forces.Fr.Value = System.Math.Sqrt(data[1] * data[1] + data[2] * data[2]);
+                current.Forces.Fr.Value = System.Math.Sqrt(data[1] * data[1] + data[2] * data[2]);
                 // Mr is the resultant bending moment from My and Mz; torsion Mx is left out.
-                set1.Forces.Mr.Value = System.Math.Sqrt(set1.Forces.My.Value * set1.Forces.My.Value + set1.Forces.Mz.Value * set1.Forces.Mz.Value);
+                current.Forces.Mr.Value = System.Math.Sqrt(current.Forces.My.Value * current.Forces.My.Value + current.Forces.Mz.Value * current.Forces.Mz.Value);
                 // The current point becomes the previous one passed to the next call.
-                set2 = set1;
-                toReturn.Add(set1);
+                previous = current;
+                toReturn.Add(current);
             }
 
             return toReturn;
@@ -104,33 +104,33 @@ namespace Renledex.Core.Members
 
             // An empty DesignParameters seeds the first step, so the first point has nothing
             // earlier to add to.
-            DesignParameters set2 = new DesignParameters();
+            DesignParameters previous = new DesignParameters();
 
-            DesignParameters set1;
+            DesignParameters current;
             double loc;
             int i;
             for (i = 0; i < analysisPoints.Count; i++)
             {
-                loc = (double)analysisPoints[i];
-                set1 = new DesignParameters() { Location = loc };
+                loc = analysisPoints[i];
+                current = new DesignParameters() { Location = loc };
 
                 // The previous point's parameters are passed in, so each step can depend on the
                 // one before it.
-                double[] data = IntermediateResultsAtLocation(loc, pls, dls, appliedMoments, inputData, set2);
+                double[] data = IntermediateResultsAtLocation(loc, pls, dls, appliedMoments, inputData, previous);
 
-                set1.Forces.Fx.Value = data[0];
-                set1.Forces.Fy.Value = data[1];
-                set1.Forces.Fz.Value = data[2];
+                current.Forces.Fx.Value = data[0];
+                current.Forces.Fy.Value = data[1];
+                current.Forces.Fz.Value = data[2];
                 // In this overload the moment terms from each point are summed onto the previous
                 // point's moments, so the result is a running total along the member and depends
                 // on analysisPoints being in increasing order.
-                set1.Forces.Mx.Value = set2.Forces.Mx.Value + data[3];
-                set1.Forces.My.Value = set2.Forces.My.Value + data[4];
-                set1.Forces.Mz.Value = set2.Forces.Mz.Value + data[5];
-                set1.Forces.Fr.Value = System.Math.Sqrt(data[1] * data[1] + data[2] * data[2]);
-                set1.Forces.Mr.Value = System.Math.Sqrt(set1.Forces.My.Value * set1.Forces.My.Value + set1.Forces.Mz.Value * set1.Forces.Mz.Value);
-                set2 = set1;
-                toReturn.Add(set1);
+                current.Forces.Mx.Value = previous.Forces.Mx.Value + data[3];
+                current.Forces.My.Value = previous.Forces.My.Value + data[4];
+                current.Forces.Mz.Value = previous.Forces.Mz.Value + data[5];
+                current.Forces.Fr.Value = System.Math.Sqrt(data[1] * data[1] + data[2] * data[2]);
+                current.Forces.Mr.Value = System.Math.Sqrt(current.Forces.My.Value * current.Forces.My.Value + current.Forces.Mz.Value * current.Forces.Mz.Value);
+                previous = current;
+                toReturn.Add(current);
             }
 
             return toReturn;
@@ -138,7 +138,7 @@ namespace Renledex.Core.Members
 
         public AnalysisResult GenerateAnalysisResult(StructuralMember Member, InputData input, StaticOutput output,  double betaD)
         {
-            SortedList<double, DesignParameters> list = new SortedList<double, DesignParameters>();
+            SortedList<double, DesignParameters> byLocation = new SortedList<double, DesignParameters>();
 
             List<double> fx = NodalResults.Force(output, 0);
             List<double> fy = NodalResults.Force(output, 1);
@@ -178,35 +178,35 @@ namespace Renledex.Core.Members
                 force.Forces.Fr.Value = System.Math.Sqrt(fy[i] * fy[i] + fz[i] * fz[i]);
                 // SortedList.Add throws ArgumentException if two nodes share the same x
                 // coordinate, so node x positions must be distinct.
-                list.Add(force.Location, force);
+                byLocation.Add(force.Location, force);
             }
             AnalysisResult toReturn = new AnalysisResult();
-            for (int i2 = 0; i2 < list.Count; i2++)
+            for (int i = 0; i < byLocation.Count; i++)
             {
-                toReturn.Add(list.ElementAt(i2).Value);
+                toReturn.Add(byLocation.ElementAt(i).Value);
             }
 
             // The cast throws InvalidCastException when Compliance is not ACI318_14; only that
             // code path reaches the magnification branch.
             if (((ACI318_14)Member.Compliance).SecondOrderEffect == SecondOrderEffects.MomentMagnification)
             {
-                for (int i2 = 0; i2 < input.XYZ.GetLength(0); i2++)
+                for (int i = 0; i < input.XYZ.GetLength(0); i++)
                 {
                     ACI318_14 compliance = (ACI318_14)Compliance;
-                    double location = toReturn[i2].Location;
+                    double location = toReturn[i].Location;
                     // Magnification reads moments from toReturn, which is ordered by location, and
-                    // location is taken from toReturn[i2], so both refer to the same node.
+                    // location is taken from toReturn[i], so both refer to the same node.
                     Renledex.Core.Math.Vector2D Cm = compliance.GetCm(toReturn, location, this);
                     Renledex.Core.Math.Vector2D EI = compliance.GetEI_Buckling(GetSection(location), mildReinforcement.GetReinforcement(location), PrestressedReinforcement.GetReinforcement(location), location, betaD);
                     Renledex.Core.Math.Vector2D Pc = compliance.GetP_Critical(EI, this, location);
                     // Axial force Fx at the node is passed as the load against the critical load
                     // Pc.
-                    var d = compliance.MomentMagnification(Cm, EI, Pc, toReturn[i2].Forces.Fx.Value);
+                    var magnification = compliance.MomentMagnification(Cm, EI, Pc, toReturn[i].Forces.Fx.Value);
                     // My is scaled by the Y component and Mz by the X component of the
                     // magnification vector, so the two axes are swapped on purpose by this
                     // pairing.
-                    toReturn[i2].Forces.My.Value *= d.Y;
-                    toReturn[i2].Forces.Mz.Value *= d.X;
+                    toReturn[i].Forces.My.Value *= magnification.Y;
+                    toReturn[i].Forces.Mz.Value *= magnification.X;
                 }
             }
        
@@ -220,7 +220,7 @@ namespace Renledex.Core.Members
         /// </summary>
         public AnalysisResult GenerateAnalysisResult(List<StructuralMember> Members, int AnalysisPanel, InputData input, StaticOutput output)
         {
-            SortedList<double, DesignParameters> list = new SortedList<double, DesignParameters>();
+            SortedList<double, DesignParameters> byLocation = new SortedList<double, DesignParameters>();
             // The index passed to each NodalResults call selects the x, y or z component. Every
             // list must have one entry per XYZ row.
             var fx = NodalResults.Force(output, 0);
@@ -258,12 +258,12 @@ namespace Renledex.Core.Members
                 force.Forces.Tz.Value = tz[j];
                 force.Forces.Mr.Value = System.Math.Sqrt(my[j] * my[j] + mz[j] * mz[j]);
                 force.Forces.Fr.Value = System.Math.Sqrt(fy[j] * fy[j] + fz[j] * fz[j]);
-                list.Add(force.Location, force);
+                byLocation.Add(force.Location, force);
             }
             AnalysisResult toReturn = new AnalysisResult();
-            for (j = 0; j < list.Count; j++)
+            for (j = 0; j < byLocation.Count; j++)
             {
-                toReturn.Add(list.ElementAt(j).Value);
+                toReturn.Add(byLocation.ElementAt(j).Value);
             }
             return toReturn;
         }
