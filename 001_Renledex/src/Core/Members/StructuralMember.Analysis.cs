@@ -50,15 +50,15 @@ namespace Renledex.Core.Members
                 if (polygonal.ContainsPoint(bar))
                 {
                     List<LineSegment2D> lines = polygonal.GetLines();
-                    foreach (LineSegment2D current in lines)
+                    foreach (LineSegment2D line in lines)
                     {
-                        Point2D point = current.Start;
-                        Point2D p2 = current.End;
+                        Point2D start = line.Start;
+                        Point2D end = line.End;
                         // Distance from the bar to the infinite line through this edge, not to the
                         // segment itself. For an edge from (0,0) to (10,0) and a bar at (3,2),
                         // this is |0*3 - 10*2 + 0 - 0| / 10 = 2.
-                        double numerator = Math.Abs((p2.Y - point.Y) * bar.X - (p2.X - point.X) * bar.Y + p2.X * point.Y - p2.Y * point.X);
-                        double denominator = Math.Sqrt((p2.Y - point.Y) * (p2.Y - point.Y) + (p2.X - point.X) * (p2.X - point.X));
+                        double numerator = Math.Abs((end.Y - start.Y) * bar.X - (end.X - start.X) * bar.Y + end.X * start.Y - end.Y * start.X);
+                        double denominator = Math.Sqrt((end.Y - start.Y) * (end.Y - start.Y) + (end.X - start.X) * (end.X - start.X));
                         double distance = numerator / denominator;
                         cover = Math.Min(cover, distance);
                     }
@@ -76,20 +76,20 @@ namespace Renledex.Core.Members
             double spacing = 1000;
             foreach (LocatedReinforcement<BaseMildReinforcement> mildBar in mildBars)
             {
-                Point3D point;
-                if (!mildBar.GetCentroid(loc, out point))
+                Point3D centroid;
+                if (!mildBar.GetCentroid(loc, out centroid))
                 {
                     continue;
                 }
                 // Skips the bar being measured so its distance to itself (zero) does not become
                 // the spacing.
-                if ((Vector)point == (Vector)bar)
+                if ((Vector)centroid == (Vector)bar)
                 {
                     continue;
                 }
-                double dx2 = (point.X - bar.X) * (point.X - bar.X);
-                double dy2 = (point.Y - bar.Y) * (point.Y - bar.Y);
-                double dz2 = (point.Z - bar.Z) * (point.Z - bar.Z);
+                double dx2 = (centroid.X - bar.X) * (centroid.X - bar.X);
+                double dy2 = (centroid.Y - bar.Y) * (centroid.Y - bar.Y);
+                double dz2 = (centroid.Z - bar.Z) * (centroid.Z - bar.Z);
                 distance = Math.Sqrt((dx2 + dy2) + dz2);
                 spacing = Math.Min(spacing, distance);
             }
@@ -97,18 +97,18 @@ namespace Renledex.Core.Members
             // clear-distance basis to the nearest of either kind.
             foreach (LocatedReinforcement<BasePrestressedReinforcement> prestressedBar in prestressedBars)
             {
-                Point3D point2;
-                if (!prestressedBar.GetCentroid(loc, out point2))
+                Point3D centroid;
+                if (!prestressedBar.GetCentroid(loc, out centroid))
                 {
                     continue;
                 }
-                if ((Vector)point2 == (Vector)bar)
+                if ((Vector)centroid == (Vector)bar)
                 {
                     continue;
                 }
-                double dx2 = (point2.X - bar.X) * (point2.X - bar.X);
-                double dy2 = (point2.Y - bar.Y) * (point2.Y - bar.Y);
-                double dz2 = (point2.Z - bar.Z) * (point2.Z - bar.Z);
+                double dx2 = (centroid.X - bar.X) * (centroid.X - bar.X);
+                double dy2 = (centroid.Y - bar.Y) * (centroid.Y - bar.Y);
+                double dz2 = (centroid.Z - bar.Z) * (centroid.Z - bar.Z);
                 distance = Math.Sqrt((dx2 + dy2) + dz2);
                 spacing = Math.Min(spacing, distance);
             }
@@ -128,24 +128,24 @@ namespace Renledex.Core.Members
 
         public List<DistributedLoad> GetSelfWeightForLifting()
         {
-            List<DistributedLoad> list = new List<DistributedLoad>();
-            foreach (Region<BaseSection> current in this.Sections)
+            List<DistributedLoad> liftingLoads = new List<DistributedLoad>();
+            foreach (Region<BaseSection> region in this.Sections)
             {
                 // Dividing by 1728 cubic inches per cubic foot turns an area in square inches
                 // times a unit weight per cubic foot into load per inch. Example: 300 in² at 150
                 // gives 300 * 150 / 1728 = 26.04 per inch.
-                double startWeight = current.iEnd.GetPolygon().Area() * current.iEnd.Material.UnitWeight / 1728;
-                double endWeight = current.jEnd.GetPolygon().Area() * current.jEnd.Material.UnitWeight / 1728;
-                DistributedLoad item = new DistributedLoad();
-                item.StartLoad.Location.X = current.Start.X;
+                double startWeight = region.iEnd.GetPolygon().Area() * region.iEnd.Material.UnitWeight / 1728;
+                double endWeight = region.jEnd.GetPolygon().Area() * region.jEnd.Material.UnitWeight / 1728;
+                DistributedLoad load = new DistributedLoad();
+                load.StartLoad.Location.X = region.Start.X;
                 // Lifting load acts in -Fy, transverse to the member, unlike SelfWeight which uses
                 // -Fx.
-                item.StartLoad.Fy = -startWeight;
-                item.EndLoad.Location.X = current.End.X;
-                item.EndLoad.Fy = -endWeight;
-                list.Add(item);
+                load.StartLoad.Fy = -startWeight;
+                load.EndLoad.Location.X = region.End.X;
+                load.EndLoad.Fy = -endWeight;
+                liftingLoads.Add(load);
             }
-            return list;
+            return liftingLoads;
         }
 
         public double[] IntermediateResultsAtLocation(double loc, List<PointLoad> pls, List<DistributedLoad> dls, List<PointLoad> appliedMoments, InputData inputData, DesignParameters previousForce)
@@ -158,12 +158,12 @@ namespace Renledex.Core.Members
             double mz = 0.0;
             if (pls != null)
             {
-                foreach (PointLoad current in pls)
+                foreach (PointLoad load in pls)
                 {
                     PointLoad cont = null;
                     // Only loads at or left of loc contribute, so the sums are the free-body
                     // forces from the start of the member.
-                    if (!this.PointLoadContributionShear(current, loc, ref cont))
+                    if (!this.PointLoadContributionShear(load, loc, ref cont))
                     {
                         continue;
                     }
@@ -175,16 +175,16 @@ namespace Renledex.Core.Members
                     mz += cont.Mz;
                     // Load locations are taken as fractions of Length, so the arm is scaled by it.
                     // Example: loc 0.5, load at 0.2, Length 240 gives an arm of 0.3 * 240 = 72.
-                    mz += cont.Fy * (loc - current.Location.X) * this.Length;
-                    my += cont.Fz * (loc - current.Location.X) * this.Length;
+                    mz += cont.Fy * (loc - load.Location.X) * this.Length;
+                    my += cont.Fz * (loc - load.Location.X) * this.Length;
                 }
             }
             if (dls != null)
             {
-                foreach (DistributedLoad current in dls)
+                foreach (DistributedLoad load in dls)
                 {
                     PointLoad cont = null;
-                    if (!this.DistributedLoadContributionShear(current, loc, ref cont))
+                    if (!this.DistributedLoadContributionShear(load, loc, ref cont))
                     {
                         continue;
                     }
@@ -197,17 +197,17 @@ namespace Renledex.Core.Members
             }
             if (appliedMoments != null)
             {
-                foreach (PointLoad current2 in appliedMoments)
+                foreach (PointLoad moment in appliedMoments)
                 {
                     // Applied moments act only when placed at loc within 1E-10; their Fx, Fy, Fz
                     // fields carry Mx, My, Mz.
-                    if (!((current2.Location.X - loc).Abs() < 1E-10))
+                    if (!((moment.Location.X - loc).Abs() < 1E-10))
                     {
                         continue;
                     }
-                    mx += current2.Fx;
-                    my += current2.Fy;
-                    mz += current2.Fz;
+                    mx += moment.Fx;
+                    my += moment.Fy;
+                    mz += moment.Fz;
                 }
             }
             return new double[] { fx, fy, fz, mx, my, mz };
@@ -215,16 +215,16 @@ namespace Renledex.Core.Members
 
         public void OverridePercentComposite(double composite)
         {
-            foreach (Region<BaseSection> current in this.Sections)
+            foreach (Region<BaseSection> region in this.Sections)
             {
                 // Exact type match, so types derived from InsulatedWallSection are left unchanged;
                 // only the iEnd section of each region is updated.
-                if (current.iEnd.GetType() == typeof(InsulatedWallSection))
+                if (region.iEnd.GetType() == typeof(InsulatedWallSection))
                 {
-                    ((InsulatedWallSection)current.iEnd).PercentComposite = composite;
+                    ((InsulatedWallSection)region.iEnd).PercentComposite = composite;
                     // Section properties depend on PercentComposite and must be recomputed after
                     // it changes.
-                    current.iEnd.UpdateSectionProperties();
+                    region.iEnd.UpdateSectionProperties();
                 }
             }
         }
@@ -279,9 +279,9 @@ namespace Renledex.Core.Members
             {
                 this
             };
-            double AutoMemberExtension;
-            double debug;
-            this.GetPanelBoundaryConditions(inputData, staticOutput, out AutoMemberExtension, out debug);
+            double initialDeflection;
+            double initialCurvature;
+            this.GetPanelBoundaryConditions(inputData, staticOutput, out initialDeflection, out initialCurvature);
             AnalysisResult analysisResult = this.GenerateAnalysisResult(members, 0, inputData, staticOutput);
             analysisResult.SetReactions(this, staticOutput, inputData);
             return analysisResult;
@@ -301,22 +301,22 @@ namespace Renledex.Core.Members
 
         public List<AppliedLoad> SelfWeight()
         {
-            List<AppliedLoad> list = new List<AppliedLoad>();
-            foreach (Region<BaseSection> current in this.Sections)
+            List<AppliedLoad> selfWeight = new List<AppliedLoad>();
+            foreach (Region<BaseSection> region in this.Sections)
             {
                 DistributedLoad load = new DistributedLoad();
-                load.StartLoad.Location = current.Start.Copy();
+                load.StartLoad.Location = region.Start.Copy();
                 // Dead load acts in -Fx, along the member's axis, with the same per-inch
                 // conversion as the lifting weight.
-                load.StartLoad.Fx = -current.iEnd.GetPolygon().Area() * current.iEnd.Material.UnitWeight / 1728;
-                load.EndLoad.Location = current.End.Copy();
-                load.EndLoad.Fx = -current.jEnd.GetPolygon().Area() * current.jEnd.Material.UnitWeight / 1728;
+                load.StartLoad.Fx = -region.iEnd.GetPolygon().Area() * region.iEnd.Material.UnitWeight / 1728;
+                load.EndLoad.Location = region.End.Copy();
+                load.EndLoad.Fx = -region.jEnd.GetPolygon().Area() * region.jEnd.Material.UnitWeight / 1728;
                 AppliedLoad item = new AppliedLoad();
                 item.Force = load;
                 item.LoadType = ACI318_14_LoadTypes.D;
-                list.Add(item);
+                selfWeight.Add(item);
             }
-            return list;
+            return selfWeight;
         }
     }
 }
