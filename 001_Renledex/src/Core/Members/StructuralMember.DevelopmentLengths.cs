@@ -186,7 +186,7 @@ namespace Renledex.Core.Members
         /// </summary>
         public void SetEffectiveReinforcementAreas(ReinforcementList<BaseMildReinforcement> mildReinforcement, ReinforcementList<BasePrestressedReinforcement> prestressing, double loc)
         {
-            double startDistance, endDistance, startRatio, endRatio, strandForce, fpe, strandStress, ultimateStress, effectiveStrandArea, x, x1, m, b;
+            double startDistance, endDistance, startRatio, endRatio, strandForce, fpe, strandStress, ultimateStress, effectiveStrandArea, mEnd, bEnd, m, b;
             for (int i = 0; i < mildReinforcement.Count; i++)
             {
                 // Centroid X and loc are fractions of the member, so both are multiplied by
@@ -267,9 +267,9 @@ namespace Renledex.Core.Members
                     }
                     else
                     {
-                        x = (ultimateStress - strandStress) / (prestressing[i].Reinforcement.DevelopmentLengthEnd - prestressing[i].Reinforcement.TransferLength);
-                        x1 = strandStress - x * prestressing[i].Reinforcement.TransferLength;
-                        strandForce = x * endDistance + x1;
+                        mEnd = (ultimateStress - strandStress) / (prestressing[i].Reinforcement.DevelopmentLengthEnd - prestressing[i].Reinforcement.TransferLength);
+                        bEnd = strandStress - mEnd * prestressing[i].Reinforcement.TransferLength;
+                        strandForce = mEnd * endDistance + bEnd;
                     }
                 }
 
@@ -363,7 +363,7 @@ namespace Renledex.Core.Members
         /// </summary>
         internal double GetBucklingLength(int i, double loc)
         {
-            int j = 0;
+            int supportSum = 0;
             double coeff = double.MaxValue;
             double lowerLocation = 0;
             double upperLocation = 1;
@@ -378,22 +378,22 @@ namespace Renledex.Core.Members
 
             GetNearestEnds(loc, dof, out lowerLocation, out upperLocation);
 
-            int num2 = SupportCondition(lowerLocation, (int)dof);
-            int num3 = SupportCondition(upperLocation, (int)dof);
+            int lowerSupport = SupportCondition(lowerLocation, (int)dof);
+            int upperSupport = SupportCondition(upperLocation, (int)dof);
 
             // The sum of the two support codes picks the effective length factor.
-            j = num2 + num3;
+            supportSum = lowerSupport + upperSupport;
 
             // Sums not listed leave coeff at double.MaxValue.
-            if (j == 1)
+            if (supportSum == 1)
                 coeff = 2;
-            else if (j == 2)
+            else if (supportSum == 2)
                 coeff = 1;
-            else if (j == 3)
+            else if (supportSum == 3)
                 coeff = 2;
-            else if (j == 4)
+            else if (supportSum == 4)
                 coeff = 0.70;
-            else if (j == 6)
+            else if (supportSum == 6)
                 coeff = 0.50;
 
             // Length is a fraction of the member. For example, 0.7 × (0.8 − 0.2) = 0.42.
