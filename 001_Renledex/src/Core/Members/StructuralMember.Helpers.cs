@@ -66,20 +66,20 @@ namespace Renledex.Core.Members
         }
         internal void UpdateSurfaceAreaAndVolume()
         {
-            double s;
-            double x;
-            double v;
+            double span;
+            double perimeter;
+            double area;
             double sa = 0, vol = 0;
             for (int i = 0; i < Sections.Count; i++)
             {
                 // Section Start and End are fractions of the member, so multiplying by Length
                 // gives a real span. For example, 0.25 to 0.75 on a 20 unit member gives a span of
                 // 10. Area and volume per unit length are then scaled by that span.
-                s = Sections[i].Start.X * Length;
-                CalculateSAandVolume(Sections[i].iEnd, out x, out v);
-                s = (Sections[i].End.X * Length - s);
-                sa += x * s;
-                vol += v * s;
+                span = Sections[i].Start.X * Length;
+                CalculateSAandVolume(Sections[i].iEnd, out perimeter, out area);
+                span = (Sections[i].End.X * Length - span);
+                sa += perimeter * span;
+                vol += area * span;
             }
             SurfaceArea = sa;
             Volume = vol;
@@ -145,10 +145,9 @@ namespace Renledex.Core.Members
             int node = default(int);
             PointLoad pl = new PointLoad();
             {
-                var withBlock = pl;
                 // The right end of element p is read from slot (p+1)*6, which is the next node's
                 // block. The node position comes from CON[p, 1].
-                withBlock.Fz = outputs.FElement[(p + 1) * 6 + 2, 0, 0];
+                pl.Fz = outputs.FElement[(p + 1) * 6 + 2, 0, 0];
                 if (pl.Fz != 0)
                 {
                     node = inputData.CON[p, 1];
@@ -165,8 +164,7 @@ namespace Renledex.Core.Members
             int node = default(int);
             PointLoad pl = new PointLoad();
             {
-                var withBlock = pl;
-                withBlock.Fz = outputs.FElement[(p + 1) * 6 + 5, 0, 0];
+                pl.Fz = outputs.FElement[(p + 1) * 6 + 5, 0, 0];
                 // Unlike the other three helpers, this one treats magnitudes of 1e-06 or less as
                 // zero.
                 if (Math.Abs(pl.Fz) > 1e-06)
@@ -221,7 +219,7 @@ namespace Renledex.Core.Members
         }
         private List<SolidPMDiagram> CreateInteractionDiagrams()
         {
-            DesignParameters order = default(DesignParameters);
+            DesignParameters parameters = default(DesignParameters);
             SolidPMDiagram diagram = default(SolidPMDiagram);
             List<SolidPMDiagram> diagrams = new List<SolidPMDiagram>();
             var analysisPoints = GetAnalysisPoints();
@@ -229,11 +227,11 @@ namespace Renledex.Core.Members
             // at that point.
             foreach (double analysisPoint in analysisPoints)
             {
-                order = new DesignParameters();
-                order.Location = analysisPoint;
-                order.Section = GetSection(analysisPoint);
-                order.PrestressLosses = GetLosses(analysisPoint);
-                diagram = Compliance.CalculatePMDiagram(order, this);
+                parameters = new DesignParameters();
+                parameters.Location = analysisPoint;
+                parameters.Section = GetSection(analysisPoint);
+                parameters.PrestressLosses = GetLosses(analysisPoint);
+                diagram = Compliance.CalculatePMDiagram(parameters, this);
                 diagrams.Add(diagram);
             }
             return diagrams;
