@@ -39,12 +39,12 @@ namespace Renledex.Core.Members
                 // reaction matches.
                 if (lifterMap.ContainsKey(Math.Round(curLocation, 6)) && reaction.DoF == DegreesOfFreedom.YTranslation)
                 {
-                    var numLifters = lifterMap[Math.Round(curLocation, 6)];
+                    var lifterOffsets = lifterMap[Math.Round(curLocation, 6)];
                     // Splits the reaction evenly across the lifters; for example, 9 over three
                     // offsets gives 3 at each.
-                    var curMagnitude = reaction.Magnitude / numLifters.Count;
+                    var curMagnitude = reaction.Magnitude / lifterOffsets.Count;
 
-                    foreach (var lifterOffset in numLifters)
+                    foreach (var lifterOffset in lifterOffsets)
                     {
                         var newReaction = new Reaction();
                         newReaction.DoF = reaction.DoF;
@@ -108,10 +108,10 @@ namespace Renledex.Core.Members
 
                 if (lifterMap.ContainsKey(Math.Round(curLocation, 10)) && reaction.DoF == DegreesOfFreedom.YTranslation)
                 {
-                    var numLifters = lifterMap[Math.Round(curLocation, 10)];
-                    var curMagnitude = reaction.Magnitude/numLifters.Count;
+                    var lifterOffsets = lifterMap[Math.Round(curLocation, 10)];
+                    var curMagnitude = reaction.Magnitude/lifterOffsets.Count;
 
-                    foreach (var lifterOffset in numLifters)
+                    foreach (var lifterOffset in lifterOffsets)
                     {
                         var newReaction = new Reaction();
                         newReaction.DoF = reaction.DoF;
@@ -164,13 +164,11 @@ namespace Renledex.Core.Members
         {
             var Structure = new AnalysisModel();
 
-            var b = false;
+            var success = false;
 
             ThreeD_Frame_Build_AnalysisModel(inputData, ref Structure);
 
-            var o = ThreeD_Frame_Static_Analysis(inputData, Loads, Structure, false, (Compliance as ACI318_14).SecondOrderEffect == SecondOrderEffects.PDelta, out b);
-
-            return o;
+            return ThreeD_Frame_Static_Analysis(inputData, Loads, Structure, false, (Compliance as ACI318_14).SecondOrderEffect == SecondOrderEffects.PDelta, out success);
         }
 
         /// <summary>
@@ -246,8 +244,8 @@ namespace Renledex.Core.Members
                 rt = Compliance.RunWallAnalysis(this, combo, out success);
 
                 // rt.Max and rt.Min throw if rt is empty, and they run before success is checked.
-                var a = rt.Max(c => c.Forces.Mz.Value)/12000;
-                var b = rt.Min(c => c.Forces.Mz.Value)/12000;
+                var maxMoment = rt.Max(c => c.Forces.Mz.Value)/12000;
+                var minMoment = rt.Min(c => c.Forces.Mz.Value)/12000;
 
                 if (!success)
                 {
