@@ -331,29 +331,29 @@ namespace Renledex.Core.Members
 
 		public void CalculateSAandVolume(BaseSection sec, out double sa, out double a)
 		{
-            double sa1, sa2, a1, a2;
+            double topSa, botSa, topA, botA;
             if (sec is InsulatedWallSection)
             {
-                var s2 = sec as InsulatedWallSection;
+                var insulated = sec as InsulatedWallSection;
 
                 // Each wythe is measured as a multi-section first. Then the width of every
                 // sub-section is taken off its perimeter, so faces that touch inside the wythe are
                 // not counted as exposed surface.
-                CalculateSAandVolume(s2.TopWythe, out sa1, out a1);
-                CalculateSAandVolume(s2.BotWythe, out sa2, out a2);
+                CalculateSAandVolume(insulated.TopWythe, out topSa, out topA);
+                CalculateSAandVolume(insulated.BotWythe, out botSa, out botA);
 
-                foreach (var item in s2.TopWythe.Sections)
+                foreach (var item in insulated.TopWythe.Sections)
                 {
-                    sa1 -= item.Width;
+                    topSa -= item.Width;
                 }
 
-                foreach (var item in s2.BotWythe.Sections)
+                foreach (var item in insulated.BotWythe.Sections)
                 {
-                    sa2 -= item.Width;
+                    botSa -= item.Width;
                 }
 
-                sa = sa1 + sa2;
-                a = a1 + a2;
+                sa = topSa + botSa;
+                a = topA + botA;
             }
             else if (sec is MultiSection)
             {
@@ -362,23 +362,23 @@ namespace Renledex.Core.Members
 
                 foreach (var item in ((MultiSection)sec).Sections)
                 {
-                    double sa3, a3;
+                    double itemSa, itemA;
 
-                    CalculateSAandVolume(item, out sa3, out a3);
+                    CalculateSAandVolume(item, out itemSa, out itemA);
 
-                    sa += sa3;
-                    a += a3;
+                    sa += itemSa;
+                    a += itemA;
                 }
 
             } else if (sec is RectangularSection)
             {
-                var s2 = sec as RectangularSection;
-                sa = s2.Width * 2 + 2 * sec.Height;
-                a = s2.Width * s2.Height;
+                var rectangle = sec as RectangularSection;
+                sa = rectangle.Width * 2 + 2 * sec.Height;
+                a = rectangle.Width * rectangle.Height;
             }
             else if (sec is PolygonalSection)
             {
-                var s3 = sec as PolygonalSection;
+                var polygonal = sec as PolygonalSection;
 
                 // A polygon whose signed area is negative adds nothing to either total. In a
                 // multi-section this leaves an opening region out of the sum.
@@ -393,8 +393,8 @@ namespace Renledex.Core.Members
                     // A polygon counts only its top and bottom widths toward the perimeter, with
                     // no height term. Its area is the bounding width times height, not the
                     // polygon's own area.
-                    sa = s3.Width * 2;
-                    a = s3.Width * s3.Height;
+                    sa = polygonal.Width * 2;
+                    a = polygonal.Width * polygonal.Height;
                 }
             }
             else
@@ -442,27 +442,27 @@ namespace Renledex.Core.Members
 					// reach it, add no force or eccentricity.
 					if (!prestForce[i].GetCentroid(result[a].Location, out pt))
 						continue;
-					double CGS;
+					double effectiveRatio;
 
 					// The effective-to-strand area ratio is passed as the share of the strand that
 					// counts when losses are applied.
-					CGS = (prestForce[i].Reinforcement.EffectivePrestressArea / prestForce[i].Reinforcement.StrandArea);
+					effectiveRatio = (prestForce[i].Reinforcement.EffectivePrestressArea / prestForce[i].Reinforcement.StrandArea);
 
 					double force;
 
-					force = prestForce[i].Reinforcement.GetForceAfterLosses(result[a].PrestressLosses, CGS);
+					force = prestForce[i].Reinforcement.GetForceAfterLosses(result[a].PrestressLosses, effectiveRatio);
 
-					double moment;
+					double eccentricity;
 
 					// This is the tendon's eccentricity from the section centroid. It is positive
 					// when the tendon lies above the centroid.
-					moment = pt.Y - ycent;
+					eccentricity = pt.Y - ycent;
 
 					// Prestress is treated as compression, so it lowers the axial force. The force
 					// times the eccentricity adds to the applied moment in both stress formulas
 					// below.
 					Fx -= force;
-					eforce += force * moment;
+					eforce += force * eccentricity;
 				}
 
 				// The signs follow the code: the top fibre adds the moment term and the bottom
@@ -492,11 +492,10 @@ namespace Renledex.Core.Members
 		/// <param name="cont"></param>
 		public bool DistributedLoadContributionShear(DistributedLoad load, double loc, ref PointLoad cont)
 		{
-            var loc2 = loc;
             double startVal = load.StartLoad.Location.X;
             // A point at or before the start of the load gets no contribution and leaves cont
             // untouched.
-            if (loc2 <= startVal)
+            if (loc <= startVal)
             {
                 return false;
             }
