@@ -58,12 +58,12 @@ namespace Renledex.Core.Members
         {
             // Digits come back most-significant first, each in 0..25, and are mapped to 'A'..'Z'.
             // Section 0 gives "A", 25 gives "Z", 26 gives "BA" (digits 1,0), so there is no "AA".
-            var num = ConvertToBase(sectionNumber, 26);
+            var digits = ConvertToBase(sectionNumber, 26);
 
             var tempLabel = "";
-            foreach (var bit in num)
+            foreach (var digit in digits)
             {
-                tempLabel += ((char)(65 + bit)).ToString();
+                tempLabel += ((char)(65 + digit)).ToString();
             }
             Label = tempLabel;
             // Single letters V, M and S are skipped by moving on to the next section number.
@@ -114,15 +114,15 @@ namespace Renledex.Core.Members
 
             // YMax follows the canvas's ActualHeight, so the drag limit tracks the member as it is
             // resized.
-            Binding sb = new Binding("ActualHeight");
-            sb.Source = memberCanvas;
-            sb.UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged;
-            BindingOperations.SetBinding(dragLabel, DraggableControl.YMaxProperty, sb);
+            Binding heightBinding = new Binding("ActualHeight");
+            heightBinding.Source = memberCanvas;
+            heightBinding.UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged;
+            BindingOperations.SetBinding(dragLabel, DraggableControl.YMaxProperty, heightBinding);
 
             dragLabel.DragMode = DraggableControl.DragModes.Vertical;
 
             memberCanvas.Children.Add(dragLabel);
-            Border b = new Border()
+            Border tag = new Border()
             {
                 Width = 20,
                 Height = 20,
@@ -141,7 +141,7 @@ namespace Renledex.Core.Members
                     VerticalAlignment = VerticalAlignment.Center,
                 }
             };
-            dragLabel.Content = b;
+            dragLabel.Content = tag;
         }
         static System.Collections.Generic.List<int> ConvertToBase(int value, int newBase)
         {
@@ -233,12 +233,12 @@ namespace Renledex.Core.Members
                 writer.Write(refIndex);
             }
             Type reactionType = typeof(Reaction);
-            System.Reflection.Assembly v1Current = reactionType.Assembly;
+            System.Reflection.Assembly assembly = reactionType.Assembly;
 
             // The field order here must match ReadFile: type name, version, DoF as int, Location,
             // then Magnitude.
             writer.Write(reactionType.FullName);
-            writer.Write(v1Current.GetName().Version.ToString());
+            writer.Write(assembly.GetName().Version.ToString());
             writer.Write((int)DoF);
             writer.Write(Location);
             writer.Write(Magnitude);
