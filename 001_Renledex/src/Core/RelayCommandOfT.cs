@@ -58,7 +58,7 @@ namespace Renledex.Core
             remove { System.Windows.Input.CommandManager.RequerySuggested -= value; }
         }
 
-        private PropertyChangedEventHandler mh;
+        private PropertyChangedEventHandler propertyChangedHandlers;
         public event PropertyChangedEventHandler PropertyChanged
         {
             add
@@ -68,20 +68,20 @@ namespace Renledex.Core
                 // the read and the exchange.
                 do
                 {
-                    handler = mh;
+                    handler = propertyChangedHandlers;
                     newhandler = (PropertyChangedEventHandler)System.Delegate.Combine(handler, value);
                 }
-                while (System.Threading.Interlocked.CompareExchange(ref mh, newhandler, handler) != handler);
+                while (System.Threading.Interlocked.CompareExchange(ref propertyChangedHandlers, newhandler, handler) != handler);
             }
             remove
             {
                 PropertyChangedEventHandler handler, newhandler;
                 do
                 {
-                    handler = mh;
+                    handler = propertyChangedHandlers;
                     newhandler = (PropertyChangedEventHandler)System.Delegate.Remove(handler, value);
                 }
-                while (System.Threading.Interlocked.CompareExchange(ref mh, newhandler, handler) != handler);
+                while (System.Threading.Interlocked.CompareExchange(ref propertyChangedHandlers, newhandler, handler) != handler);
             }
         }
         public bool CanExecute(object parameter)
@@ -92,7 +92,7 @@ namespace Renledex.Core
                 if (this.canExecute == false)
                 {
                     this.canExecute = true;
-                    mh?.Invoke(this, new PropertyChangedEventArgs("Reason"));
+                    propertyChangedHandlers?.Invoke(this, new PropertyChangedEventArgs("Reason"));
                 }
                 return true;
             }
@@ -105,7 +105,7 @@ namespace Renledex.Core
             if (this.canExecute != result)
             {
                 this.canExecute = result;
-                mh?.Invoke(this, new PropertyChangedEventArgs("Reason"));
+                propertyChangedHandlers?.Invoke(this, new PropertyChangedEventArgs("Reason"));
             }
             return result;
         }
