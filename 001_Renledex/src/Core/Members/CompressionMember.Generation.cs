@@ -131,7 +131,7 @@ namespace Renledex.Core.Members
             codeCompliance.TransferControlledPhiFactor = Compliance.TransferControlledPhiFactor;
             codeCompliance.TensionControlledPhiFactor = Compliance.TensionControlledPhiFactor;
             codeCompliance.IsPrestressed = this.IsPrestressed;
-            (codeCompliance as ACI318_14).ModulusOfRuptureMultiplier = this.ModulusRuptureMultiplier;
+            codeCompliance.ModulusOfRuptureMultiplier = this.ModulusRuptureMultiplier;
             codeCompliance.Humidity = Humidity;
             codeCompliance.BetaDManual = Compliance.BetaDManual;
             codeCompliance.SecondOrderEffect = Compliance.SecondOrderEffect;
