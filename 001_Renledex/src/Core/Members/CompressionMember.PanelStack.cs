@@ -102,7 +102,7 @@ namespace Renledex.Core.Members
                 unitLoad.SetFactor(loadType, 1d);
                 StructuralSystem.Connectivity[0].member.GenerateLoadCombo(unitLoad, out var pointLoads,
                     out var distributedLoads);
-                var _LoadingData = BuildLoads.BuildLoadingArrays(StructuralSystem.Connectivity[0].member, allInputData[0],
+                var loadingData = BuildLoads.BuildLoadingArrays(StructuralSystem.Connectivity[0].member, allInputData[0],
                     pointLoads, distributedLoads, null, null);
 
                 for (var c = 1; c < StructuralSystem.Connectivity.Count; c++)
@@ -114,10 +114,10 @@ namespace Renledex.Core.Members
                     // Each member's loads are merged using the combined geometry up to that
                     // member, so node numbering follows the same accumulation used when the
                     // geometry was combined.
-                    _LoadingData = CombineLoads.CombineSACloadData(_LoadingData, newLoad, combinedInputData[c]);
+                    loadingData = CombineLoads.CombineSACloadData(loadingData, newLoad, combinedInputData[c]);
                 }
 
-                var statics = ThreeD_Frame_Static_Analysis(combinedData, _LoadingData, analysisModel,
+                var statics = ThreeD_Frame_Static_Analysis(combinedData, loadingData, analysisModel,
                     false, false, out var converged);
 
                 var supportForces = NodalResults.Force(statics, 0);
@@ -192,7 +192,7 @@ namespace Renledex.Core.Members
             {
                 StructuralSystem.Connectivity[0].member.GenerateLoadCombo(factoredLoad, out var pointLoads,
                     out var distributedLoads);
-                var _LoadingData = BuildLoads.BuildLoadingArrays(StructuralSystem.Connectivity[0].member, allInputData[0],
+                var loadingData = BuildLoads.BuildLoadingArrays(StructuralSystem.Connectivity[0].member, allInputData[0],
                     pointLoads, distributedLoads, null, null);
 
                 for (var c = 1; c < StructuralSystem.Connectivity.Count; c++)
@@ -201,20 +201,20 @@ namespace Renledex.Core.Members
                         out distributedLoads);
                     var newLoad = BuildLoads.BuildLoadingArrays(StructuralSystem.Connectivity[c].member, allInputData[c],
                         pointLoads, distributedLoads, null, null);
-                    _LoadingData = CombineLoads.CombineSACloadData(_LoadingData, newLoad, combinedInputData[c]);
+                    loadingData = CombineLoads.CombineSACloadData(loadingData, newLoad, combinedInputData[c]);
                 }
 
-                var statics = ThreeD_Frame_Static_Analysis(combinedData, _LoadingData, analysisModel,
+                var statics = ThreeD_Frame_Static_Analysis(combinedData, loadingData, analysisModel,
                     false, false, out var converged);
 
-                var momentDiagram = NodalResults.Force(statics, 1);
+                var shearDiagram = NodalResults.Force(statics, 1);
                 var towardsCenterMomentDiagram = NodalResults.Moment(statics, 2);
                 var displacementsOutOfPlane = NodalResults.Displacements(statics, 1, combinedData.XYZ_Datum);
-                var diagramCount = momentDiagram.Count();
+                var diagramCount = shearDiagram.Count();
                 for (var c = 0; c < diagramCount; c++)
                 {
-                    PanelStackResults[0][c] = Math.Max(PanelStackResults[0][c], momentDiagram[c]); // Vmax
-                    PanelStackResults[1][c] = Math.Min(PanelStackResults[1][c], momentDiagram[c]); // Vmin
+                    PanelStackResults[0][c] = Math.Max(PanelStackResults[0][c], shearDiagram[c]); // Vmax
+                    PanelStackResults[1][c] = Math.Min(PanelStackResults[1][c], shearDiagram[c]); // Vmin
                     PanelStackResults[2][c] = Math.Max(PanelStackResults[2][c], towardsCenterMomentDiagram[c]); // Mmax
                     PanelStackResults[3][c] = Math.Min(PanelStackResults[3][c], towardsCenterMomentDiagram[c]); // Mmin
                     PanelStackResults[4][c] =
