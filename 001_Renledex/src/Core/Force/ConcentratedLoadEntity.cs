@@ -305,9 +305,9 @@ namespace Renledex.Core.Force
 			{
 				// Reference numbers follow write order. The first entity gets 0, the next 1, and
 				// so on.
-				int num = references.Count;
-				references.Add(this, num);
-				writer.Write(num);
+				int referenceNumber = references.Count;
+				references.Add(this, referenceNumber);
+				writer.Write(referenceNumber);
 			}
 
 			Type thisType = typeof(InternalForce);
