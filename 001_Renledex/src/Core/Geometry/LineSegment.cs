@@ -241,21 +241,18 @@ namespace Renledex.Core.Geometry
 		
 		public override bool OnLine(Point point)
 		{
-			double num = this.pts[0].Distance(point);
-			double num2 = this.Length();
-			bool result;
+			double distanceFromStart = this.pts[0].Distance(point);
+			double length = this.Length();
 			// The point must be within Length of both endpoints before the infinite-line test
 			// runs, which confines it to the span.
-			if (num <= num2)
+			if (distanceFromStart <= length)
 			{
 				if (this.pts[1].Distance(point) <= this.Length())
 				{
-					result = base.OnLine(point);
-					return result;
+					return base.OnLine(point);
 				}
 			}
-			result = false;
-			return result;
+			return false;
 		}
 		public override bool Colinear(Line line)
 		{
