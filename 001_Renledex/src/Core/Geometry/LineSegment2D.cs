@@ -33,10 +33,10 @@ namespace Renledex.Core.Geometry
 		public LineSegment2D(Point2D midPoint, double beta, double length)
 		{
 			Start = new Point2D(midPoint.X, midPoint.Y);
-			double num = length * System.Math.Cos(beta);
-			double num2 = length * System.Math.Sin(beta);
-			Start = new Point2D(midPoint.X - num / 2.0, midPoint.Y - num2 / 2.0);
-			End = new Point2D(midPoint.X + num / 2.0, midPoint.Y + num2 / 2.0);
+			double dx = length * System.Math.Cos(beta);
+			double dy = length * System.Math.Sin(beta);
+			Start = new Point2D(midPoint.X - dx / 2.0, midPoint.Y - dy / 2.0);
+			End = new Point2D(midPoint.X + dx / 2.0, midPoint.Y + dy / 2.0);
 		}
 
 		public LineSegment2D(double x1, double y1, double x2, double y2)
@@ -155,9 +155,9 @@ namespace Renledex.Core.Geometry
 
 		public static LineSegment2D Read(ref BinaryReader reader, ref Dictionary<int, object> references, bool checkReferences = true)
 		{
-			var flag = reader.ReadBoolean();
+			var exists = reader.ReadBoolean();
 			var line = new LineSegment2D();
-			if (flag)
+			if (exists)
 			{
 				line = line.ReadFile(ref reader, ref references, checkReferences);
 			}
