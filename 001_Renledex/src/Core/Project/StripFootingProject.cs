@@ -211,12 +211,12 @@ namespace Renledex.Core.Project
 
 		public bool CanRemoveCombination()
 		{
-			int num = 0;
-			while (num < Member.LoadCombinations.Collection.Count())
+			int index = 0;
+			while (index < Member.LoadCombinations.Collection.Count())
 			{
-				if (!Member.LoadCombinations.Collection[num].Selected)
+				if (!Member.LoadCombinations.Collection[index].Selected)
 				{
-					num++;
+					index++;
 				}
 				else
 				{
@@ -258,12 +258,9 @@ namespace Renledex.Core.Project
 
 		public void EditMeshSheetDesig()
 		{
-			bool? nullable;
-			bool flag = true;
 			winMeshSheetDesigEdit _winMeshSheetDesigEdit = new winMeshSheetDesigEdit(SelectedMeshSheetDesig);
-			nullable = _winMeshSheetDesigEdit.ShowDialog();
-			bool? nullable1 = nullable;
-			if (!(nullable1.GetValueOrDefault() == flag & nullable1.HasValue))
+			bool? dialogResult = _winMeshSheetDesigEdit.ShowDialog();
+			if (dialogResult != true)
 			{
 				return;
 			}
@@ -304,12 +301,9 @@ namespace Renledex.Core.Project
 
 		public void EditMeshSheetLoc()
 		{
-			bool? nullable;
-			bool flag = true;
 			winMeshSheetLocEditFooting _winMeshSheetLocEditFooting = new winMeshSheetLocEditFooting(SelectedMeshSheetLoc, Member);
-			nullable = _winMeshSheetLocEditFooting.ShowDialog();
-			bool? nullable1 = nullable;
-			if (!(nullable1.GetValueOrDefault() == flag & nullable1.HasValue))
+			bool? dialogResult = _winMeshSheetLocEditFooting.ShowDialog();
+			if (dialogResult != true)
 			{
 				return;
 			}
@@ -322,9 +316,9 @@ namespace Renledex.Core.Project
 			}
 			if (_winMeshSheetLocEditFooting.txtXPos.Text != string.Empty)
 			{
-				foreach (MeshSheetLocation selectedMeshSheetLoc in SelectedMeshSheetLoc)
+				foreach (MeshSheetLocation meshSheetLocation in SelectedMeshSheetLoc)
 				{
-					selectedMeshSheetLoc.LocFromStart = ModifyStringsDoubles.ToString(selectedMeshSheetLoc.LocFromStart, _winMeshSheetLocEditFooting.txtXPos.Text);
+					meshSheetLocation.LocFromStart = ModifyStringsDoubles.ToString(meshSheetLocation.LocFromStart, _winMeshSheetLocEditFooting.txtXPos.Text);
 				}
 			}
 			if (_winMeshSheetLocEditFooting.txtDepth.Text != string.Empty)
@@ -336,21 +330,18 @@ namespace Renledex.Core.Project
 			}
 			if (_winMeshSheetLocEditFooting.cmbDesignation.Text != string.Empty)
 			{
-				foreach (MeshSheetLocation meshSheetLocation1 in SelectedMeshSheetLoc)
+				foreach (MeshSheetLocation meshSheetLocation in SelectedMeshSheetLoc)
 				{
-					meshSheetLocation1.Designation = (MeshSheetDesignation)_winMeshSheetLocEditFooting.cmbDesignation.EditValue;
+					meshSheetLocation.Designation = (MeshSheetDesignation)_winMeshSheetLocEditFooting.cmbDesignation.EditValue;
 				}
 			}
 		}
 
 		public void EditMildLongReinf()
 		{
-			bool? nullable;
-			bool flag = true;
 			winMildLongReinfEdit _winMildLongReinfEdit = new winMildLongReinfEdit(SelectedMildLongReinf, Member);
-			nullable = _winMildLongReinfEdit.ShowDialog();
-			bool? nullable1 = nullable;
-			if (!(nullable1.GetValueOrDefault() == flag & nullable1.HasValue))
+			bool? dialogResult = _winMildLongReinfEdit.ShowDialog();
+			if (dialogResult != true)
 			{
 				return;
 			}
@@ -376,64 +367,64 @@ namespace Renledex.Core.Project
 			{
 				if (_winMildLongReinfEdit.cmbBarSize.Text != string.Empty)
 				{
-					foreach (MildRebarReinforcement selectedMildLongReinf in SelectedMildLongReinf)
+					foreach (MildRebarReinforcement mildRebarReinforcement in SelectedMildLongReinf)
 					{
-						selectedMildLongReinf.BarSize = (MildSizes)_winMildLongReinfEdit.cmbBarSize.EditValue;
+						mildRebarReinforcement.BarSize = (MildSizes)_winMildLongReinfEdit.cmbBarSize.EditValue;
 					}
 				}
 				if (_winMildLongReinfEdit.txtArea.Text != string.Empty)
 				{
-					foreach (MildRebarReinforcement mildRebarReinforcement1 in SelectedMildLongReinf)
+					foreach (MildRebarReinforcement mildRebarReinforcement in SelectedMildLongReinf)
 					{
-						mildRebarReinforcement1.CustomBarArea = ModifyStringsDoubles.ToString(mildRebarReinforcement1.CustomBarArea, _winMildLongReinfEdit.txtArea.Text);
+						mildRebarReinforcement.CustomBarArea = ModifyStringsDoubles.ToString(mildRebarReinforcement.CustomBarArea, _winMildLongReinfEdit.txtArea.Text);
 					}
 				}
 				if (_winMildLongReinfEdit.txtDiameter.Text != string.Empty)
 				{
-					foreach (MildRebarReinforcement selectedMildLongReinf1 in SelectedMildLongReinf)
+					foreach (MildRebarReinforcement mildRebarReinforcement in SelectedMildLongReinf)
 					{
-						selectedMildLongReinf1.CustomBarDiameter = ModifyStringsDoubles.ToString(selectedMildLongReinf1.CustomBarDiameter, _winMildLongReinfEdit.txtDiameter.Text);
+						mildRebarReinforcement.CustomBarDiameter = ModifyStringsDoubles.ToString(mildRebarReinforcement.CustomBarDiameter, _winMildLongReinfEdit.txtDiameter.Text);
 					}
 				}
 				if (_winMildLongReinfEdit.txtSpacing.Text != string.Empty)
 				{
-					foreach (MildRebarReinforcement mildRebarReinforcement2 in SelectedMildLongReinf)
+					foreach (MildRebarReinforcement mildRebarReinforcement in SelectedMildLongReinf)
 					{
-						mildRebarReinforcement2.Spacing = ModifyStringsDoubles.ToString(mildRebarReinforcement2.Spacing, _winMildLongReinfEdit.txtSpacing.Text);
+						mildRebarReinforcement.Spacing = ModifyStringsDoubles.ToString(mildRebarReinforcement.Spacing, _winMildLongReinfEdit.txtSpacing.Text);
 					}
 				}
 				if (_winMildLongReinfEdit.txtLocFromStart.Text != string.Empty)
 				{
-					foreach (MildRebarReinforcement selectedMildLongReinf2 in SelectedMildLongReinf)
+					foreach (MildRebarReinforcement mildRebarReinforcement in SelectedMildLongReinf)
 					{
-						selectedMildLongReinf2.LocOfFirstBar = ModifyStringsDoubles.ToString(selectedMildLongReinf2.LocOfFirstBar, _winMildLongReinfEdit.txtLocFromStart.Text);
+						mildRebarReinforcement.LocOfFirstBar = ModifyStringsDoubles.ToString(mildRebarReinforcement.LocOfFirstBar, _winMildLongReinfEdit.txtLocFromStart.Text);
 					}
 				}
 				if (_winMildLongReinfEdit.txtDepth.Text != string.Empty)
 				{
-					foreach (MildRebarReinforcement selectedMildLongReinf3 in SelectedMildLongReinf)
+					foreach (MildRebarReinforcement mildRebarReinforcement in SelectedMildLongReinf)
 					{
-						selectedMildLongReinf3.Depth = ModifyStringsDoubles.ToString(selectedMildLongReinf3.Depth, _winMildLongReinfEdit.txtDepth.Text);
+						mildRebarReinforcement.Depth = ModifyStringsDoubles.ToString(mildRebarReinforcement.Depth, _winMildLongReinfEdit.txtDepth.Text);
 					}
 				}
 				if (_winMildLongReinfEdit.txtLength.Text != string.Empty)
 				{
-					foreach (MildRebarReinforcement mildRebarReinforcement3 in SelectedMildLongReinf)
+					foreach (MildRebarReinforcement mildRebarReinforcement in SelectedMildLongReinf)
 					{
-						mildRebarReinforcement3.Length = ModifyStringsDoubles.ToString(mildRebarReinforcement3.Length, _winMildLongReinfEdit.txtLength.Text);
+						mildRebarReinforcement.Length = ModifyStringsDoubles.ToString(mildRebarReinforcement.Length, _winMildLongReinfEdit.txtLength.Text);
 					}
 				}
 				if (_winMildLongReinfEdit.cmbMaterial.Text != string.Empty)
 				{
-					foreach (MildRebarReinforcement selectedMildLongReinf4 in SelectedMildLongReinf)
+					foreach (MildRebarReinforcement mildRebarReinforcement in SelectedMildLongReinf)
 					{
-						foreach (Steel mildMaterialsProp1 in Member.MildMaterialsProps)
+						foreach (Steel mildMaterialsProp in Member.MildMaterialsProps)
 						{
-							if (mildMaterialsProp1.Label != _winMildLongReinfEdit.cmbMaterial.Text)
+							if (mildMaterialsProp.Label != _winMildLongReinfEdit.cmbMaterial.Text)
 							{
 								continue;
 							}
-							selectedMildLongReinf4.SteelMaterial = mildMaterialsProp1;
+							mildRebarReinforcement.SteelMaterial = mildMaterialsProp;
 						}
 					}
 					return;
@@ -443,12 +434,9 @@ namespace Renledex.Core.Project
 
 		public void EditMildTransReinf()
 		{
-			bool? nullable;
-			bool flag = true;
 			winMildTransReinfEdit _winMildTransReinfEdit = new winMildTransReinfEdit(SelectedMildTransReinf, Member);
-			nullable = _winMildTransReinfEdit.ShowDialog();
-			bool? nullable1 = nullable;
-			if (!(nullable1.GetValueOrDefault() == flag & nullable1.HasValue))
+			bool? dialogResult = _winMildTransReinfEdit.ShowDialog();
+			if (dialogResult != true)
 			{
 				return;
 			}
@@ -474,64 +462,64 @@ namespace Renledex.Core.Project
 			{
 				if (_winMildTransReinfEdit.cmbBarSize.Text != string.Empty)
 				{
-					foreach (MildRebarReinforcement mildRebarReinforcement1 in SelectedMildTransReinf)
+					foreach (MildRebarReinforcement mildRebarReinforcement in SelectedMildTransReinf)
 					{
-						mildRebarReinforcement1.BarSize = (MildSizes)_winMildTransReinfEdit.cmbBarSize.EditValue;
+						mildRebarReinforcement.BarSize = (MildSizes)_winMildTransReinfEdit.cmbBarSize.EditValue;
 					}
 				}
 				if (_winMildTransReinfEdit.txtArea.Text != string.Empty)
 				{
-					foreach (MildRebarReinforcement selectedMildTransReinf in SelectedMildTransReinf)
+					foreach (MildRebarReinforcement mildRebarReinforcement in SelectedMildTransReinf)
 					{
-						selectedMildTransReinf.CustomBarArea = ModifyStringsDoubles.ToString(selectedMildTransReinf.CustomBarArea, _winMildTransReinfEdit.txtArea.Text);
+						mildRebarReinforcement.CustomBarArea = ModifyStringsDoubles.ToString(mildRebarReinforcement.CustomBarArea, _winMildTransReinfEdit.txtArea.Text);
 					}
 				}
 				if (_winMildTransReinfEdit.txtDiameter.Text != string.Empty)
 				{
-					foreach (MildRebarReinforcement selectedMildTransReinf1 in SelectedMildTransReinf)
+					foreach (MildRebarReinforcement mildRebarReinforcement in SelectedMildTransReinf)
 					{
-						selectedMildTransReinf1.CustomBarDiameter = ModifyStringsDoubles.ToString(selectedMildTransReinf1.CustomBarDiameter, _winMildTransReinfEdit.txtDiameter.Text);
+						mildRebarReinforcement.CustomBarDiameter = ModifyStringsDoubles.ToString(mildRebarReinforcement.CustomBarDiameter, _winMildTransReinfEdit.txtDiameter.Text);
 					}
 				}
 				if (_winMildTransReinfEdit.txtNoOfBars.Text != string.Empty)
 				{
-					foreach (MildRebarReinforcement mildRebarReinforcement2 in SelectedMildTransReinf)
+					foreach (MildRebarReinforcement mildRebarReinforcement in SelectedMildTransReinf)
 					{
-						mildRebarReinforcement2.NoOfBars = ModifyStringsDoubles.ToString(mildRebarReinforcement2.NoOfBars, _winMildTransReinfEdit.txtNoOfBars.Text);
+						mildRebarReinforcement.NoOfBars = ModifyStringsDoubles.ToString(mildRebarReinforcement.NoOfBars, _winMildTransReinfEdit.txtNoOfBars.Text);
 					}
 				}
 				if (_winMildTransReinfEdit.txtSpacing.Text != string.Empty)
 				{
-					foreach (MildRebarReinforcement selectedMildTransReinf2 in SelectedMildTransReinf)
+					foreach (MildRebarReinforcement mildRebarReinforcement in SelectedMildTransReinf)
 					{
-						selectedMildTransReinf2.Spacing = ModifyStringsDoubles.ToString(selectedMildTransReinf2.Spacing, _winMildTransReinfEdit.txtSpacing.Text);
+						mildRebarReinforcement.Spacing = ModifyStringsDoubles.ToString(mildRebarReinforcement.Spacing, _winMildTransReinfEdit.txtSpacing.Text);
 					}
 				}
 				if (_winMildTransReinfEdit.txtLocFromStart.Text != string.Empty)
 				{
-					foreach (MildRebarReinforcement mildRebarReinforcement3 in SelectedMildTransReinf)
+					foreach (MildRebarReinforcement mildRebarReinforcement in SelectedMildTransReinf)
 					{
-						mildRebarReinforcement3.LocOfFirstBar = ModifyStringsDoubles.ToString(mildRebarReinforcement3.LocOfFirstBar, _winMildTransReinfEdit.txtLocFromStart.Text);
+						mildRebarReinforcement.LocOfFirstBar = ModifyStringsDoubles.ToString(mildRebarReinforcement.LocOfFirstBar, _winMildTransReinfEdit.txtLocFromStart.Text);
 					}
 				}
 				if (_winMildTransReinfEdit.txtDepth.Text != string.Empty)
 				{
-					foreach (MildRebarReinforcement selectedMildTransReinf3 in SelectedMildTransReinf)
+					foreach (MildRebarReinforcement mildRebarReinforcement in SelectedMildTransReinf)
 					{
-						selectedMildTransReinf3.Depth = ModifyStringsDoubles.ToString(selectedMildTransReinf3.Depth, _winMildTransReinfEdit.txtDepth.Text);
+						mildRebarReinforcement.Depth = ModifyStringsDoubles.ToString(mildRebarReinforcement.Depth, _winMildTransReinfEdit.txtDepth.Text);
 					}
 				}
 				if (_winMildTransReinfEdit.cmbMaterial.Text != string.Empty)
 				{
-					foreach (MildRebarReinforcement mildRebarReinforcement4 in SelectedMildTransReinf)
+					foreach (MildRebarReinforcement mildRebarReinforcement in SelectedMildTransReinf)
 					{
-						foreach (Steel mildMaterialsProp1 in Member.MildMaterialsProps)
+						foreach (Steel mildMaterialsProp in Member.MildMaterialsProps)
 						{
-							if (mildMaterialsProp1.Label != _winMildTransReinfEdit.cmbMaterial.Text)
+							if (mildMaterialsProp.Label != _winMildTransReinfEdit.cmbMaterial.Text)
 							{
 								continue;
 							}
-							mildRebarReinforcement4.SteelMaterial = mildMaterialsProp1;
+							mildRebarReinforcement.SteelMaterial = mildMaterialsProp;
 						}
 					}
 					return;
@@ -541,16 +529,16 @@ namespace Renledex.Core.Project
 
 		public void RemoveCombination()
 		{
-			int num = 0;
-			while (num < Member.LoadCombinations.Collection.Count())
+			int index = 0;
+			while (index < Member.LoadCombinations.Collection.Count())
 			{
-				if (!Member.LoadCombinations.Collection[num].Selected)
+				if (!Member.LoadCombinations.Collection[index].Selected)
 				{
-					num++;
+					index++;
 				}
 				else
 				{
-					Member.LoadCombinations.Collection.RemoveAt(num);
+					Member.LoadCombinations.Collection.RemoveAt(index);
 				}
 			}
 		}
