@@ -434,24 +434,25 @@ namespace Renledex.Interface.Compression
                 // Rounding to 10 places makes residual noise near zero count as exactly zero in
                 // the sign test.
                 double current = Math.Round(Result[i].Forces.Mz.Value, 10);
-                double num = 0;
+                double crossingLocation = 0;
                 bool found = false;
                 if (i != 0)
                 {
                     double previous = Math.Round(Result[i - 1].Forces.Mz.Value, 10);
                     double diff = Result[i].Location - Result[i - 1].Location;
-                    double num2 = Math.Abs(current) + Math.Abs(previous);
-                    double percent = Math.Abs(current) / num2;
+                    double magnitudeSum = Math.Abs(current) + Math.Abs(previous);
+                    double percent = Math.Abs(current) / magnitudeSum;
                     double percentDiff = diff * percent;
                     // Linear interpolation of the zero crossing between results i-1 and i,
                     // measured back from result i in proportion to |current|. Example: previous
                     // -30 and current 10 at locations 0.4 and 0.5 give percent 0.25 and a crossing
                     // at 0.5 - 0.025 = 0.475, which is then scaled by the member height in display
                     // length units.
-                    num = ht * (Result[i].Location - percentDiff);
+                    crossingLocation = ht * (Result[i].Location - percentDiff);
                     // A product at or below zero means a sign change or a point exactly at zero.
                     // Requiring one nonzero side rejects flat zero spans, and it also keeps out
-                    // the NaN from num2 being zero, because num is only kept when found.
+                    // the NaN from magnitudeSum being zero, because crossingLocation is only kept
+                    // when found.
                     if (current * previous <= 0.0 && (current != 0.0 || previous != 0.0))
                     {
                         found = true;
@@ -459,7 +460,7 @@ namespace Renledex.Interface.Compression
                 }
                 if (found)
                 {
-                    tmp.Add(num);
+                    tmp.Add(crossingLocation);
                 }
             }
             // Lets the view hide the list when no crossings were found.
@@ -478,16 +479,16 @@ namespace Renledex.Interface.Compression
             for (int i = 0; i < Result.Count; i++)
             {
                 double current = Math.Round(Result[i].Forces.Fy.Value, 10);
-                double num = 0;
+                double crossingLocation = 0;
                 bool found = false;
                 if (i != 0)
                 {
                     double previous = Math.Round(Result[i - 1].Forces.Fy.Value, 10);
                     double diff = Result[i].Location - Result[i - 1].Location;
-                    double num2 = Math.Abs(current) + Math.Abs(previous);
-                    double percent = Math.Abs(current) / num2;
+                    double magnitudeSum = Math.Abs(current) + Math.Abs(previous);
+                    double percent = Math.Abs(current) / magnitudeSum;
                     double percentDiff = diff * percent;
-                    num = ht * (Result[i].Location - percentDiff);
+                    crossingLocation = ht * (Result[i].Location - percentDiff);
                     if (current * previous <= 0.0 && (current != 0.0 || previous != 0.0))
                     {
                         found = true;
@@ -495,7 +496,7 @@ namespace Renledex.Interface.Compression
                 }
                 if (found)
                 {
-                    tmp.Add(num);
+                    tmp.Add(crossingLocation);
                 }
             }
             ShowZeroShearLocations = tmp.Count > 0;
