@@ -381,10 +381,10 @@ namespace Renledex.Interface
 		}
 
 		/// <summary>
-		/// Matches on part of the node text, in depth-first order. num picks among the matches, and
-		/// a num past the last match throws.
+		/// Matches on part of the node text, in depth-first order. matchIndex picks among the
+		/// matches, and a matchIndex past the last match throws.
 		/// </summary>
-		public OutlineNode GetTreeItem(string name, int num = 0)
+		public OutlineNode GetTreeItem(string name, int matchIndex = 0)
 		{
 			List<OutlineNode> nodes = new List<OutlineNode>();
 			foreach (OutlineNode parent in docOutline.Items) {
@@ -395,7 +395,7 @@ namespace Renledex.Interface
 			}
 			if (nodes.Count == 0)
 				return null;
-			return nodes[num];
+			return nodes[matchIndex];
 		}
 
 		/// <summary>
@@ -405,8 +405,8 @@ namespace Renledex.Interface
 		{
 			yield return node;
 			foreach (OutlineNode item in node.Items) {
-				foreach (var node2 in GetNodes(item)) {
-					yield return node2;
+				foreach (var descendant in GetNodes(item)) {
+					yield return descendant;
 				}
 			}
 			yield break;
