@@ -46,35 +46,35 @@ namespace Renledex.Utilities
 
             Point3D p1jog = new Point3D(pfront.X + up.X * barWidth / 4 + jogDir.X * h, pfront.Y + up.Y * barWidth / 4 + jogDir.Y * h, pfront.Z + up.Z * barWidth / 4 + jogDir.Z * h);
 
-            Point3D p4 = new Point3D(p1.X + up.X * (lenght / 2 + barWidth), p1.Y + up.Y * (lenght / 2 + barWidth), p1.Z + up.Z * (lenght / 2 + barWidth));
+            Point3D pback = new Point3D(p1.X + up.X * (lenght / 2 + barWidth), p1.Y + up.Y * (lenght / 2 + barWidth), p1.Z + up.Z * (lenght / 2 + barWidth));
 
-            Point3D p2jog = new Point3D(p4.X - up.X * barWidth / 4 - jogDir.X * h, p4.Y - up.Y * barWidth / 4 - jogDir.Y * h, p4.Z - up.Z * barWidth / 4 - jogDir.Z * h);
+            Point3D p2jog = new Point3D(pback.X - up.X * barWidth / 4 - jogDir.X * h, pback.Y - up.Y * barWidth / 4 - jogDir.Y * h, pback.Z - up.Z * barWidth / 4 - jogDir.Z * h);
 
 
 
-            Point3D p11 = p1 + extrude;
+            Point3D p1Extruded = p1 + extrude;
 
-            Point3D p21 = p2 + extrude;
+            Point3D p2Extruded = p2 + extrude;
 
-            Point3D p3 = pfront + extrude;
+            Point3D pfrontExtruded = pfront + extrude;
 
-            Point3D p41 = p4 + extrude;
+            Point3D pbackExtruded = pback + extrude;
 
-            Point3D p1jog1 = p1jog + extrude;
+            Point3D p1jogExtruded = p1jog + extrude;
 
-            Point3D p2jog1 = p2jog + extrude;
+            Point3D p2jogExtruded = p2jog + extrude;
 
             // Five quads in order: lead-in, rising side, offset middle, falling side, lead-out;
             // each shares an edge with the next, so Weld can join them.
-            q1 = new Quad(p1, pfront, p3, p11);
+            q1 = new Quad(p1, pfront, pfrontExtruded, p1Extruded);
 
-            q2 = new Quad(pfront, p1jog, p1jog1, p3);
+            q2 = new Quad(pfront, p1jog, p1jogExtruded, pfrontExtruded);
 
-            q3 = new Quad(p1jog, p2jog, p2jog1, p1jog1);
+            q3 = new Quad(p1jog, p2jog, p2jogExtruded, p1jogExtruded);
 
-            q4 = new Quad(p2jog, p4, p41, p2jog1);
+            q4 = new Quad(p2jog, pback, pbackExtruded, p2jogExtruded);
 
-            q5 = new Quad(p4, p2, p21, p41);
+            q5 = new Quad(pback, p2, p2Extruded, pbackExtruded);
 
             // Mesh.natureType is set from a raw value here.
             Mesh composite= new Mesh((Mesh.natureType)5);
@@ -127,10 +127,10 @@ namespace Renledex.Utilities
                 feet = Math.Abs(feet);
                 if (units == Units.USCustomary)
                 {
-                    // E.g. 5.3 ft: num 5, remainder 3.6 in, inches 3, inchFraction 0.6, which
+                    // E.g. 5.3 ft: wholeFeet 5, remainder 3.6 in, inches 3, inchFraction 0.6, which
                     // rounds to 0.625 and gives 5'-3⅝".
-                    var num = (int)feet;
-                    var remainder = (feet - num) * 12;
+                    var wholeFeet = (int)feet;
+                    var remainder = (feet - wholeFeet) * 12;
                     var inches = (int)remainder;
                     var inchFraction = remainder - inches;
                     string fraction = "";
@@ -193,15 +193,15 @@ namespace Renledex.Utilities
                     // next foot.
                     if (inches == 12)
                     {
-                        num++;
+                        wholeFeet++;
                         inches = 0;
                     }
 
                     string res = "";
                     // Under one foot the feet part and dash are left out, e.g. 0.5 ft gives 6".
-                    if (num != 0)
-                        res = num + "'";
-                    if (num != 0)
+                    if (wholeFeet != 0)
+                        res = wholeFeet + "'";
+                    if (wholeFeet != 0)
                         res += "-";
                     res = res + inches + fraction + "\"";
                     return res;
@@ -221,14 +221,14 @@ namespace Renledex.Utilities
                 feet = Math.Abs(feet);
                 if (units == Units.USCustomary)
                 {
-                    var num = (int)feet;
-                    var remainder = (feet - num) * 12;
+                    var wholeFeet = (int)feet;
+                    var remainder = (feet - wholeFeet) * 12;
                     // Decimal inches to at most three places, with no dash between feet and
                     // inches.
-                    if (num == 0)
+                    if (wholeFeet == 0)
                         return remainder.ToString("0.###") + "\"";
                     else
-                        return string.Format("{0}'{1}", num, remainder.ToString("0.###") + "\"");
+                        return string.Format("{0}'{1}", wholeFeet, remainder.ToString("0.###") + "\"");
 
                 }
                 else
