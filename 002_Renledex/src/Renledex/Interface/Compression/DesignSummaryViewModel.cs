@@ -221,21 +221,21 @@ namespace Renledex.Interface.Compression
 
 		private double CalculateLiveLoadDeflections(CompressionProject project)
 		{
-			double a = 0;
+			double maxDeflection = 0;
 			Renledex.Core.Members.StructuralMember structuralMember = project.Member.StructuralMember;
 			if (structuralMember != null && structuralMember.loadCaseResults.ContainsKey(Renledex.Core.Members.ACI318_14_LoadTypes.L))
 			{
 				Renledex.Core.Members.AnalysisResult item = structuralMember.loadCaseResults[Renledex.Core.Members.ACI318_14_LoadTypes.L];
 				// Largest absolute vertical deflection under the L case. This is 0 when there is
 				// no member or no L entry. An L entry with no results makes Max throw.
-				a = item.Max<Renledex.Core.Members.DesignParameters>((Renledex.Core.Members.DesignParameters w) => w.Forces.Dy.Value.Abs());
+				maxDeflection = item.Max<Renledex.Core.Members.DesignParameters>((Renledex.Core.Members.DesignParameters w) => w.Forces.Dy.Value.Abs());
 			}
-			return a;
+			return maxDeflection;
 		}
 
 		private double CalculateTotalDeflections(CompressionProject project)
 		{
-			double a = 0;
+			double maxDeflection = 0;
 			Renledex.Core.Members.StructuralMember structuralMember = project.Member.StructuralMember;
 			if (structuralMember != null)
 			{
@@ -245,11 +245,11 @@ namespace Renledex.Interface.Compression
 					{
 						// Starts from 0 and covers every point of every service combination. With
 						// no member or no results the total reads 0.00.
-						a = DoubleExtensionMethods.AbsMax(a, item.Forces.Dy.Value);
+						maxDeflection = DoubleExtensionMethods.AbsMax(maxDeflection, item.Forces.Dy.Value);
 					}
 				}
 			}
-			return a;
+			return maxDeflection;
 		}
 
 		private BitmapImage ConvertImage(Bitmap bmp)
@@ -337,7 +337,7 @@ namespace Renledex.Interface.Compression
 
 		private string CreateStrandString(Renledex.Core.Reinforcement.StrandReinforcement strand)
 		{
-			double num = 0;
+			double jackingForce = 0;
 			string str = "";
 			// Builds text such as (4) 0.500"Ø 270KSI @ 31.0K/strand.
 			str = string.Concat(new object[] { str, "(", strand.NoOfStrands, ") " });
@@ -345,33 +345,32 @@ namespace Renledex.Interface.Compression
 			str = string.Concat(new object[] { str, "Ø ", strand.PrestressMaterial.Ultimate / 1000, "KSI" });
 			// Jacking force per strand in kips. For example, 0.153 in² × 270000 psi / 1000 × 0.75
 			// gives 30.98, shown as "31.0K/strand".
-			num = strand.Area * strand.PrestressMaterial.Ultimate / 1000 * strand.PullPercent;
-			str = str + " @ " + num.ToString("0.0") + "K/strand";
+			jackingForce = strand.Area * strand.PrestressMaterial.Ultimate / 1000 * strand.PullPercent;
+			str = str + " @ " + jackingForce.ToString("0.0") + "K/strand";
 			return str;
 		}
 
 		private void SetCambersAndDeflections(CompressionProject project)
 		{
-			double num = this.CalculateLiveLoadDeflections(project);
+			double liveLoadDeflection = this.CalculateLiveLoadDeflections(project);
 			// Two decimals followed by an inch mark, for example 0.35".
-			this.LiveLoadDeflection = string.Concat(num.ToString("F2"), "\"");
+			this.LiveLoadDeflection = string.Concat(liveLoadDeflection.ToString("F2"), "\"");
 			// Cambers are always shown as zero here.
 			this.CamberAtRelease = "0\"";
-			double num1 = this.CalculateTotalDeflections(project);
+			double totalDeflection = this.CalculateTotalDeflections(project);
 			this.CamberAtErection = "0\"";
-			this.TotalDeflection = string.Concat(num1.ToString("F2"), "\"");
+			this.TotalDeflection = string.Concat(totalDeflection.ToString("F2"), "\"");
 		}
 
 		private void SetConcreteProperties(CompressionProject project)
 		{
-			double fci = project.Member.ConcreteData.Fci;
+			double value = project.Member.ConcreteData.Fci;
 			// Numbers are formatted with the current culture.
-			this.ConcreteAtRelease = string.Concat(fci.ToString(), " psi");
-			fci = project.Member.ConcreteData.Fc;
-			string str = string.Concat(fci.ToString(), " psi");
-			this.ConcreteAt28Days = str;
-			fci = project.Member.ConcreteData.UnitWeight;
-			this.ConcreteDensity = string.Concat(fci.ToString(), " pcf");
+			this.ConcreteAtRelease = string.Concat(value.ToString(), " psi");
+			value = project.Member.ConcreteData.Fc;
+			this.ConcreteAt28Days = string.Concat(value.ToString(), " psi");
+			value = project.Member.ConcreteData.UnitWeight;
+			this.ConcreteDensity = string.Concat(value.ToString(), " pcf");
 			this.DesignLength = EyeshotUltilies.FeetToString(project.Member.Height, Renledex.Utilities.Enums.Units.USCustomary, true);
 			this.DesignWidth = EyeshotUltilies.FeetToString(project.Member.PanelWidth, Renledex.Utilities.Enums.Units.USCustomary, true);
 		}
@@ -382,46 +381,46 @@ namespace Renledex.Interface.Compression
 			// them.
 			this.PrimaryTopReinf.Clear();
 			this.PrimaryBottomReinf.Clear();
-			List<Renledex.Core.Reinforcement.MildRebarReinforcement> mildRebarReinforcements = new List<Renledex.Core.Reinforcement.MildRebarReinforcement>();
-			List<Renledex.Core.Reinforcement.MildRebarReinforcement> mildRebarReinforcements1 = new List<Renledex.Core.Reinforcement.MildRebarReinforcement>();
+			List<Renledex.Core.Reinforcement.MildRebarReinforcement> topBars = new List<Renledex.Core.Reinforcement.MildRebarReinforcement>();
+			List<Renledex.Core.Reinforcement.MildRebarReinforcement> bottomBars = new List<Renledex.Core.Reinforcement.MildRebarReinforcement>();
 			foreach (Renledex.Core.Reinforcement.MildRebarReinforcement mildRebarReinforcement in project.Member.MildGridReinforcement)
 			{
 				// Sums and lengths are written to the objects that Clone returns, not to the
 				// entries of the project's grid.
-				Renledex.Core.Reinforcement.MildRebarReinforcement mildRebarReinforcement1 = mildRebarReinforcement.Clone();
+				Renledex.Core.Reinforcement.MildRebarReinforcement bar = mildRebarReinforcement.Clone();
 				// Height is in feet and the offsets are in inches, so the bar length is in inches.
 				// For example, 20 ft with 3 in at each end gives 240 - 3 - 3 = 234 in.
-				mildRebarReinforcement1.Length = project.Member.Height * 12 - mildRebarReinforcement1.StartFromBottom - mildRebarReinforcement1.EndFromTop;
+				bar.Length = project.Member.Height * 12 - bar.StartFromBottom - bar.EndFromTop;
 				// With the top outside, bars at or below mid-thickness go to the bottom list.
 				// Otherwise only bars above mid-thickness go there. A bar exactly at mid-thickness
 				// goes to the bottom list when the top is outside and to the top list otherwise.
-				if (project.Member.TopInForm == Renledex.Core.Members.SideLocation.Exterior && !(mildRebarReinforcement1.Depth < project.Member.PanelThickness / 2))
+				if (project.Member.TopInForm == Renledex.Core.Members.SideLocation.Exterior && !(bar.Depth < project.Member.PanelThickness / 2))
 				{
-					mildRebarReinforcements1.Add(mildRebarReinforcement1);
+					bottomBars.Add(bar);
 				}
-				else if (project.Member.TopInForm != Renledex.Core.Members.SideLocation.Exterior && mildRebarReinforcement1.Depth < project.Member.PanelThickness / 2)
+				else if (project.Member.TopInForm != Renledex.Core.Members.SideLocation.Exterior && bar.Depth < project.Member.PanelThickness / 2)
 				{
-					mildRebarReinforcements1.Add(mildRebarReinforcement1);
+					bottomBars.Add(bar);
 				}
 				else
 				{
-					mildRebarReinforcements.Add(mildRebarReinforcement1);
+					topBars.Add(bar);
 				}
 			}
 			// Merges bars of equal length and size into the earlier entry. Custom bars merge only
 			// when their area and diameter also match.
-			for (int i = 0; i < mildRebarReinforcements.Count<Renledex.Core.Reinforcement.MildRebarReinforcement>() - 1; i++)
+			for (int i = 0; i < topBars.Count<Renledex.Core.Reinforcement.MildRebarReinforcement>() - 1; i++)
 			{
-				for (int j = i + 1; j < mildRebarReinforcements.Count<Renledex.Core.Reinforcement.MildRebarReinforcement>(); j++)
+				for (int j = i + 1; j < topBars.Count<Renledex.Core.Reinforcement.MildRebarReinforcement>(); j++)
 				{
-					if (mildRebarReinforcements[i].Length == mildRebarReinforcements[j].Length && mildRebarReinforcements[i].BarSize == mildRebarReinforcements[j].BarSize)
+					if (topBars[i].Length == topBars[j].Length && topBars[i].BarSize == topBars[j].BarSize)
 					{
-						if (mildRebarReinforcements[i].BarSize != Renledex.Core.Reinforcement.MildSizes.Custom || mildRebarReinforcements[i].CustomBarArea != mildRebarReinforcements[j].CustomBarArea || mildRebarReinforcements[i].CustomBarDiameter != mildRebarReinforcements[j].CustomBarDiameter)
+						if (topBars[i].BarSize != Renledex.Core.Reinforcement.MildSizes.Custom || topBars[i].CustomBarArea != topBars[j].CustomBarArea || topBars[i].CustomBarDiameter != topBars[j].CustomBarDiameter)
 						{
-							if (mildRebarReinforcements[i].BarSize != Renledex.Core.Reinforcement.MildSizes.Custom)
+							if (topBars[i].BarSize != Renledex.Core.Reinforcement.MildSizes.Custom)
 							{
-								mildRebarReinforcements[i].NoOfBars += mildRebarReinforcements[j].NoOfBars;
-								mildRebarReinforcements.Remove(mildRebarReinforcements[j]);
+								topBars[i].NoOfBars += topBars[j].NoOfBars;
+								topBars.Remove(topBars[j]);
 								// Removal shifts later items down by one, so the same index must
 								// be checked again.
 								j--;
@@ -429,95 +428,95 @@ namespace Renledex.Interface.Compression
 						}
 						else
 						{
-							mildRebarReinforcements[i].NoOfBars += mildRebarReinforcements[j].NoOfBars;
-							mildRebarReinforcements.Remove(mildRebarReinforcements[j]);
+							topBars[i].NoOfBars += topBars[j].NoOfBars;
+							topBars.Remove(topBars[j]);
 							j--;
 						}
 					}
 				}
 			}
-			for (int k = 0; k < mildRebarReinforcements1.Count<Renledex.Core.Reinforcement.MildRebarReinforcement>() - 1; k++)
+			for (int k = 0; k < bottomBars.Count<Renledex.Core.Reinforcement.MildRebarReinforcement>() - 1; k++)
 			{
-				for (int l = k + 1; l < mildRebarReinforcements1.Count<Renledex.Core.Reinforcement.MildRebarReinforcement>(); l++)
+				for (int l = k + 1; l < bottomBars.Count<Renledex.Core.Reinforcement.MildRebarReinforcement>(); l++)
 				{
-					if (mildRebarReinforcements1[k].Length == mildRebarReinforcements1[l].Length && mildRebarReinforcements1[k].BarSize == mildRebarReinforcements1[l].BarSize)
+					if (bottomBars[k].Length == bottomBars[l].Length && bottomBars[k].BarSize == bottomBars[l].BarSize)
 					{
-						if (mildRebarReinforcements1[k].BarSize != Renledex.Core.Reinforcement.MildSizes.Custom || mildRebarReinforcements1[k].CustomBarArea != mildRebarReinforcements1[l].CustomBarArea || mildRebarReinforcements1[k].CustomBarDiameter != mildRebarReinforcements1[l].CustomBarDiameter)
+						if (bottomBars[k].BarSize != Renledex.Core.Reinforcement.MildSizes.Custom || bottomBars[k].CustomBarArea != bottomBars[l].CustomBarArea || bottomBars[k].CustomBarDiameter != bottomBars[l].CustomBarDiameter)
 						{
-							if (mildRebarReinforcements1[k].BarSize != Renledex.Core.Reinforcement.MildSizes.Custom)
+							if (bottomBars[k].BarSize != Renledex.Core.Reinforcement.MildSizes.Custom)
 							{
-								mildRebarReinforcements1[k].NoOfBars += mildRebarReinforcements1[l].NoOfBars;
-								mildRebarReinforcements1.Remove(mildRebarReinforcements1[l]);
+								bottomBars[k].NoOfBars += bottomBars[l].NoOfBars;
+								bottomBars.Remove(bottomBars[l]);
 								l--;
 							}
 						}
 						else
 						{
-							mildRebarReinforcements1[k].NoOfBars += mildRebarReinforcements1[l].NoOfBars;
-							mildRebarReinforcements1.Remove(mildRebarReinforcements1[l]);
+							bottomBars[k].NoOfBars += bottomBars[l].NoOfBars;
+							bottomBars.Remove(bottomBars[l]);
 							l--;
 						}
 					}
 				}
 			}
-			foreach (Renledex.Core.Reinforcement.MildRebarReinforcement mildRebarReinforcement2 in mildRebarReinforcements)
+			foreach (Renledex.Core.Reinforcement.MildRebarReinforcement bar in topBars)
 			{
-				this.PrimaryTopReinf.Add(this.CreateRebarString(mildRebarReinforcement2));
+				this.PrimaryTopReinf.Add(this.CreateRebarString(bar));
 			}
-			foreach (Renledex.Core.Reinforcement.MildRebarReinforcement mildRebarReinforcement3 in mildRebarReinforcements1)
+			foreach (Renledex.Core.Reinforcement.MildRebarReinforcement bar in bottomBars)
 			{
-				this.PrimaryBottomReinf.Add(this.CreateRebarString(mildRebarReinforcement3));
+				this.PrimaryBottomReinf.Add(this.CreateRebarString(bar));
 			}
-			List<StrandReinforcement> strandReinforcements = new List<StrandReinforcement>();
-			List<StrandReinforcement> strandReinforcements1 = new List<StrandReinforcement>();
+			List<StrandReinforcement> topStrands = new List<StrandReinforcement>();
+			List<StrandReinforcement> bottomStrands = new List<StrandReinforcement>();
 			foreach (StrandReinforcement item in project.Member.StrandGridReinforcement)
 			{
-				StrandReinforcement strandReinforcement = item.Clone();
-				if (project.Member.TopInForm == Renledex.Core.Members.SideLocation.Exterior && !(strandReinforcement.Depth < project.Member.PanelThickness / 2))
+				StrandReinforcement strand = item.Clone();
+				if (project.Member.TopInForm == Renledex.Core.Members.SideLocation.Exterior && !(strand.Depth < project.Member.PanelThickness / 2))
 				{
-					strandReinforcements1.Add(strandReinforcement);
+					bottomStrands.Add(strand);
 				}
-				else if (project.Member.TopInForm != Renledex.Core.Members.SideLocation.Exterior && strandReinforcement.Depth < project.Member.PanelThickness / 2)
+				else if (project.Member.TopInForm != Renledex.Core.Members.SideLocation.Exterior && strand.Depth < project.Member.PanelThickness / 2)
 				{
-					strandReinforcements1.Add(strandReinforcement);
+					bottomStrands.Add(strand);
 				}
 				else
 				{
-					strandReinforcements.Add(strandReinforcement);
+					topStrands.Add(strand);
 				}
 			}
-			for (int i = 0; i < strandReinforcements.Count<Renledex.Core.Reinforcement.StrandReinforcement>() - 1; i++)
+			for (int i = 0; i < topStrands.Count<Renledex.Core.Reinforcement.StrandReinforcement>() - 1; i++)
 			{
-				for (int j = i + 1; j < strandReinforcements.Count<Renledex.Core.Reinforcement.StrandReinforcement>(); j++)
+				for (int j = i + 1; j < topStrands.Count<Renledex.Core.Reinforcement.StrandReinforcement>(); j++)
 				{
 					// Strands merge only when diameter, area, grade and pull percent all match.
-					if (strandReinforcements[i].Diameter == strandReinforcements[j].Diameter && strandReinforcements[i].Area == strandReinforcements[j].Area && strandReinforcements[i].PrestressMaterial.Ultimate == strandReinforcements[j].PrestressMaterial.Ultimate && strandReinforcements[i].PullPercent == strandReinforcements[j].PullPercent)
+					if (topStrands[i].Diameter == topStrands[j].Diameter && topStrands[i].Area == topStrands[j].Area && topStrands[i].PrestressMaterial.Ultimate == topStrands[j].PrestressMaterial.Ultimate && topStrands[i].PullPercent == topStrands[j].PullPercent)
 					{
-						strandReinforcements[i].NoOfStrands += strandReinforcements[j].NoOfStrands;
-						strandReinforcements.Remove(strandReinforcements[j]);
+						topStrands[i].NoOfStrands += topStrands[j].NoOfStrands;
+						topStrands.Remove(topStrands[j]);
 						j--;
 					}
 				}
 			}
-			for (int k = 0; k < strandReinforcements1.Count<Renledex.Core.Reinforcement.StrandReinforcement>() - 1; k++)
+			for (int k = 0; k < bottomStrands.Count<Renledex.Core.Reinforcement.StrandReinforcement>() - 1; k++)
 			{
-				for (int l = k + 1; l < strandReinforcements1.Count<Renledex.Core.Reinforcement.StrandReinforcement>(); l++)
+				for (int l = k + 1; l < bottomStrands.Count<Renledex.Core.Reinforcement.StrandReinforcement>(); l++)
 				{
-					if (strandReinforcements1[k].Diameter == strandReinforcements1[l].Diameter && strandReinforcements1[k].Area == strandReinforcements1[l].Area && strandReinforcements1[k].PrestressMaterial.Ultimate == strandReinforcements1[l].PrestressMaterial.Ultimate && strandReinforcements1[k].PullPercent == strandReinforcements1[l].PullPercent)
+					if (bottomStrands[k].Diameter == bottomStrands[l].Diameter && bottomStrands[k].Area == bottomStrands[l].Area && bottomStrands[k].PrestressMaterial.Ultimate == bottomStrands[l].PrestressMaterial.Ultimate && bottomStrands[k].PullPercent == bottomStrands[l].PullPercent)
 					{
-						strandReinforcements1[k].NoOfStrands += strandReinforcements1[l].NoOfStrands;
-						strandReinforcements1.Remove(strandReinforcements1[l]);
+						bottomStrands[k].NoOfStrands += bottomStrands[l].NoOfStrands;
+						bottomStrands.Remove(bottomStrands[l]);
 						l--;
 					}
 				}
 			}
-			foreach (StrandReinforcement strandReinforcement1 in strandReinforcements)
+			foreach (StrandReinforcement strand in topStrands)
 			{
-				this.PrimaryTopReinf.Add(this.CreateStrandString(strandReinforcement1));
+				this.PrimaryTopReinf.Add(this.CreateStrandString(strand));
 			}
-			foreach (StrandReinforcement strandReinforcement2 in strandReinforcements1)
+			foreach (StrandReinforcement strand in bottomStrands)
 			{
-				this.PrimaryBottomReinf.Add(this.CreateStrandString(strandReinforcement2));
+				this.PrimaryBottomReinf.Add(this.CreateStrandString(strand));
 			}
 			// Pads each face to at least ten rows with empty strings. Longer lists are kept whole.
 			while (this.PrimaryTopReinf.Count < 10)
