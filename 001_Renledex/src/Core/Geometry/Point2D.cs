@@ -189,10 +189,10 @@ namespace Renledex.Core.Geometry
             // A false flag means no more data follows. In that case the caller gets a default
             // Point2D, not null.
             bool exists = reader.ReadBoolean();
-            Point2D obj = new Point2D();
+            Point2D point = new Point2D();
             if (exists)
-                obj = obj.ReadFile(ref reader, ref references, checkReferences);
-            return obj;
+                point = point.ReadFile(ref reader, ref references, checkReferences);
+            return point;
         }
 
         public new Point2D ReadFile(ref System.IO.BinaryReader reader,
