@@ -77,10 +77,10 @@ namespace Renledex.Core.Geometry
             // A false flag means no more data follows. In that case the caller gets a default
             // Point3D at the origin, not null.
             bool exists = reader.ReadBoolean();
-            Point3D obj = new Point3D();
+            Point3D point = new Point3D();
             if (exists)
-                obj = obj.ReadFile(ref reader, ref references, checkReferences);
-            return obj;
+                point = point.ReadFile(ref reader, ref references, checkReferences);
+            return point;
 
         }
 
