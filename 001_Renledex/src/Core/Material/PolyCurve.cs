@@ -42,11 +42,11 @@ namespace Renledex.Core.Material
         public static PolyCurve Read(ref BinaryReader reader, ref Dictionary<int, object> references, bool checkReferences = true)
         {
             var exists = reader.ReadBoolean();
-            var obj = new PolyCurve();
-            if (!exists) return obj;
+            var curve = new PolyCurve();
+            if (!exists) return curve;
 
-            obj = obj.ReadFile(ref reader, ref references, checkReferences) as PolyCurve;
-            return obj;
+            curve = curve.ReadFile(ref reader, ref references, checkReferences) as PolyCurve;
+            return curve;
         }
 
 
