@@ -58,11 +58,11 @@ namespace Renledex.Core.Material
         public static Steel Read(ref BinaryReader reader, ref Dictionary<int, object> references, bool checkReferences = true)
         {
             var exists = reader.ReadBoolean();
-            var obj = new Steel();
-            if (!exists) return obj;
+            var steel = new Steel();
+            if (!exists) return steel;
 
-            obj = obj.ReadFile(ref reader, ref references, checkReferences);
-            return obj;
+            steel = steel.ReadFile(ref reader, ref references, checkReferences);
+            return steel;
         }
 
         #endregion
