@@ -55,12 +55,12 @@ namespace Renledex.Core.Project
         public static Information Read(ref BinaryReader reader, ref Dictionary<int, object> references, bool checkReferences = true)
         {
             bool fullyDefined = reader.ReadBoolean();
-            Information obj = new Information();
+            Information information = new Information();
             if (fullyDefined)
             {
-                obj = obj.ReadFile(ref reader, ref references, checkReferences);
+                information = information.ReadFile(ref reader, ref references, checkReferences);
             }
-            return obj;
+            return information;
         }
 
         /// <summary>
