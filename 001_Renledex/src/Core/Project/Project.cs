@@ -81,12 +81,12 @@ namespace Renledex.Core.Project
         public static Project Read(ref BinaryReader reader, ref Dictionary<int, object> references, bool checkReferences = true)
         {
             bool fullyDefined = reader.ReadBoolean();
-            Project obj = new Project();
+            Project project = new Project();
             if (fullyDefined)
             {
-                obj = obj.ReadFile(ref reader, ref references, checkReferences);
+                project = project.ReadFile(ref reader, ref references, checkReferences);
             }
-            return obj;
+            return project;
         }
 
         public Project ReadFile(ref BinaryReader reader, ref Dictionary<int, object> references, bool checkReferences = true)
