@@ -987,10 +987,10 @@ namespace Renledex.Core
             bool hasValue = reader.ReadBoolean();
             // The constructor runs even when data follows. Its defaults and OutputUnits are then
             // overwritten field by field in ReadFile.
-            ProjectInformation obj = new ProjectInformation();
+            ProjectInformation projectInformation = new ProjectInformation();
             if (hasValue)
-                obj = obj.ReadFile(ref reader, ref references, checkReferences);
-            return obj;
+                projectInformation = projectInformation.ReadFile(ref reader, ref references, checkReferences);
+            return projectInformation;
         }
 
         /// <summary>
@@ -1127,10 +1127,10 @@ namespace Renledex.Core
                 bool checkReferences = true)
             {
                 bool hasValue = reader.ReadBoolean();
-                UnitList obj = new UnitList();
+                UnitList unitList = new UnitList();
                 if (hasValue)
-                    obj = obj.ReadFile(ref reader, ref references, checkReferences);
-                return obj;
+                    unitList = unitList.ReadFile(ref reader, ref references, checkReferences);
+                return unitList;
             }
 
             /// <summary>
