@@ -60,15 +60,15 @@ namespace Renledex.Core.Force {
         /// all values zero is returned.
         /// </summary>
         public static WindLoadEntity Read(ref BinaryReader reader, ref Dictionary<int, object> references, bool checkReferences = true) {
-            bool flag = reader.ReadBoolean();
+            bool exists = reader.ReadBoolean();
 
-            WindLoadEntity temp = new WindLoadEntity();
+            WindLoadEntity entity = new WindLoadEntity();
 
-            if (flag) {
-                return temp.ReadFile(ref reader, ref references, checkReferences);
+            if (exists) {
+                return entity.ReadFile(ref reader, ref references, checkReferences);
             }
 
-            return temp;
+            return entity;
         }
 
         /// <summary>
@@ -185,34 +185,34 @@ namespace Renledex.Core.Force {
         internal List<AppliedLoad> ExtractAppliedLoads(double start, double end, double totalHeight) {
             var returnValue = new List<AppliedLoad>();
 
-            double magP = GetMagnitudePressure(start * totalHeight, totalHeight);
-            double magP2 = GetMagnitudePressure(end * totalHeight, totalHeight);
+            double startPressure = GetMagnitudePressure(start * totalHeight, totalHeight);
+            double endPressure = GetMagnitudePressure(end * totalHeight, totalHeight);
 
-            double magS = 0.0;
+            double startSuction = 0.0;
 
             // A pressure that is zero at both ends adds no load, so the list may be empty.
-            if (Abs(magP) > 0 || Abs(magP2) > 0) {
-                DistributedLoad load1 = new DistributedLoad();
+            if (Abs(startPressure) > 0 || Abs(endPressure) > 0) {
+                DistributedLoad pressureLoad = new DistributedLoad();
                 // Magnitudes are scaled by 1000/12. For example, 0.024 becomes 2.0.
-                load1.StartLoad.Fy = -magP * 1000.0 / 12.0;
-                load1.EndLoad.Fy = -magP2 * 1000.0 / 12.0;
+                pressureLoad.StartLoad.Fy = -startPressure * 1000.0 / 12.0;
+                pressureLoad.EndLoad.Fy = -endPressure * 1000.0 / 12.0;
                 var appliedLoad = new AppliedLoad();
-                appliedLoad.Force = load1;
+                appliedLoad.Force = pressureLoad;
                 appliedLoad.LoadType = Wp;
                 returnValue.Add(appliedLoad);
             }
 
             //get suction
-            magS = GetMagnitudeSuction(start * totalHeight, totalHeight);
-            double magS2 = GetMagnitudeSuction(end * totalHeight, totalHeight);
-            if (Abs(magS) > 0 || Abs(magS2) > 0) {
-                DistributedLoad load2 = new DistributedLoad();
-                load2.StartLoad.Fy = magS * 1000.0 / 12.0;
-                load2.EndLoad.Fy = magS2 * 1000.0 / 12.0;
-                AppliedLoad loadCase3 = new AppliedLoad();
-                loadCase3.Force = load2;
-                loadCase3.LoadType = Ws;
-                returnValue.Add(loadCase3);
+            startSuction = GetMagnitudeSuction(start * totalHeight, totalHeight);
+            double endSuction = GetMagnitudeSuction(end * totalHeight, totalHeight);
+            if (Abs(startSuction) > 0 || Abs(endSuction) > 0) {
+                DistributedLoad suctionLoad = new DistributedLoad();
+                suctionLoad.StartLoad.Fy = startSuction * 1000.0 / 12.0;
+                suctionLoad.EndLoad.Fy = endSuction * 1000.0 / 12.0;
+                AppliedLoad suctionAppliedLoad = new AppliedLoad();
+                suctionAppliedLoad.Force = suctionLoad;
+                suctionAppliedLoad.LoadType = Ws;
+                returnValue.Add(suctionAppliedLoad);
             }
             return returnValue;
         }
