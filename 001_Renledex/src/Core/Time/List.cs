@@ -71,21 +71,21 @@ namespace Renledex.Core.Time
         /// </summary>
         public KeyValuePair<DateTime, T>[] TimeSegment(DateTime t)
         {
-            KeyValuePair<DateTime, T>[] array = new KeyValuePair<DateTime, T>[2];
+            KeyValuePair<DateTime, T>[] segment = new KeyValuePair<DateTime, T>[2];
 
             foreach (KeyValuePair<DateTime, T> kpair in this)
             {
                 if (kpair.Key > t)
                 {
-                    array[1] = kpair;
+                    segment[1] = kpair;
                     break;
                 }
                 else
                 {
-                    array[0] = kpair;
+                    segment[0] = kpair;
                 }
             }
-            return array;
+            return segment;
         }
 
         public DateTime Milliseconds(double Value)
