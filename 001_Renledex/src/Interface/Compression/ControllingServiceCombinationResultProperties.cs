@@ -264,16 +264,16 @@ namespace Renledex.Interface.Compression
         {
 
             var tokens = prop.Split('.');
-            var obj = (object)item;
+            var value = (object)item;
             for (var i = 0; i < tokens.Length; i++)
             {
-                var second = tokens[i];
+                var propertyName = tokens[i];
                 // A null intermediate value, such as a missing Forces object, throws here.
-                obj = obj.GetType().GetProperty(second).GetValue(obj, null);
+                value = value.GetType().GetProperty(propertyName).GetValue(value, null);
             }
             // Unboxing requires the final property to hold a double exactly. An int or float would
             // throw InvalidCastException.
-            return (double)obj;
+            return (double)value;
         }
     }
 }
