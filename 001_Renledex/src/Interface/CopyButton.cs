@@ -63,16 +63,16 @@ namespace Renledex.Interface
             List<object> newItems = new List<object>();
             // The clones are collected before anything is added, so the items source is not
             // changed while the selection is being enumerated.
-            foreach (object obj in grid.SelectedItems)
+            foreach (object item in grid.SelectedItems)
             {
                 //keep it a deep copy
-                newItems.Add(obj.DeepClone());
+                newItems.Add(item.DeepClone());
             }
             //add it to the old collections items source
             IList itemsSource = (IList)grid.ItemsSource;
-            foreach (object obj in newItems)
+            foreach (object copy in newItems)
             {
-                itemsSource.Add(obj);
+                itemsSource.Add(copy);
             }
             //we're going to assume that all items in this group will share the same prefix here
             //first we need to get the prefix from the original object.
