@@ -8,11 +8,11 @@ namespace Renledex.Utilities
         /// <summary>
         /// Adds items one by one, so each add raises its own change notification.
         /// </summary>
-        public static void AddRange<T>(this ObservableCollection<T> array, IEnumerable<T> range)
+        public static void AddRange<T>(this ObservableCollection<T> collection, IEnumerable<T> range)
         {
             foreach (var item in range)
             {
-                array.Add(item);
+                collection.Add(item);
             }
         }
     }
