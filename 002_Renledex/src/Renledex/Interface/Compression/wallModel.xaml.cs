@@ -238,30 +238,30 @@ namespace Renledex.Interface.Compression
 
         private void ListItem_GotFocus(object sender, RoutedEventArgs e)
         {
-            var obj = sender as FrameworkElement;
-            if (obj == null)
+            var element = sender as FrameworkElement;
+            if (element == null)
                 return;
 
-            var listBox = obj.TryFindParent<ListBox>();
+            var listBox = element.TryFindParent<ListBox>();
             if (listBox == null)
                 return;
 
-            (obj.DataContext as StaticEntity).Selected = true;
-            listBox.SelectedItems.Add(obj.DataContext);
+            (element.DataContext as StaticEntity).Selected = true;
+            listBox.SelectedItems.Add(element.DataContext);
         }
 
         private void ListItem_LostFocus(object sender, RoutedEventArgs e)
         {
-            var obj = sender as FrameworkElement;
-            if (obj == null)
+            var element = sender as FrameworkElement;
+            if (element == null)
                 return;
 
-            var listBox = obj.TryFindParent<ListBox>();
+            var listBox = element.TryFindParent<ListBox>();
             if (listBox == null)
                 return;
 
-            (obj.DataContext as StaticEntity).Selected = false;
-            listBox.SelectedItems.Remove(obj.DataContext);
+            (element.DataContext as StaticEntity).Selected = false;
+            listBox.SelectedItems.Remove(element.DataContext);
         }
 
         private void ListBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
