@@ -1129,15 +1129,15 @@ namespace Renledex.Interface.Compression
 
         Object startValue;
 
-        public bool SetField<T>(ref T obj, T value,
+        public bool SetField<T>(ref T field, T value,
             [CallerMemberName] string propertyName = null)
         {
 
-            Object aObj = (Object)obj;
-            Object valueObj = (Object)value;
-            if (aObj != valueObj)
+            Object fieldObj = field;
+            Object valueObj = value;
+            if (fieldObj != valueObj)
             {
-                obj = value;
+                field = value;
                 if (PropertyChanged != null)
                     PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
                 return true;
