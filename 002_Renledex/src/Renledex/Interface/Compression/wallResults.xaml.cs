@@ -673,19 +673,19 @@ namespace Renledex.Interface.Compression
         TreeViewItem CreateTreeViewItem(string label, StackPanel element, NavigationTypes navType)
         {
             var item = new TreeViewItem();
-            NavigationNode n1 = new NavigationNode();
-            n1.Label = label;
-            n1._ElementTab = UIHelpers.TryFindParent<TabItem>(this);
-            n1.Element = element;
-            n1.NavigationType = navType;
-            item.DataContext = n1;
-            Binding bind_1 = new Binding();
-            bind_1.UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged;
-            bind_1.Mode = BindingMode.TwoWay;
-            bind_1.Source = n1;
-            bind_1.Path = new PropertyPath("Visible");
-            bind_1.Converter = new BooleanToVisibilityConverter();
-            BindingOperations.SetBinding(n1.Element, VisibilityProperty, bind_1);
+            NavigationNode node = new NavigationNode();
+            node.Label = label;
+            node._ElementTab = UIHelpers.TryFindParent<TabItem>(this);
+            node.Element = element;
+            node.NavigationType = navType;
+            item.DataContext = node;
+            Binding visibilityBinding = new Binding();
+            visibilityBinding.UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged;
+            visibilityBinding.Mode = BindingMode.TwoWay;
+            visibilityBinding.Source = node;
+            visibilityBinding.Path = new PropertyPath("Visible");
+            visibilityBinding.Converter = new BooleanToVisibilityConverter();
+            BindingOperations.SetBinding(node.Element, VisibilityProperty, visibilityBinding);
             return item;
         }
         #endregion
