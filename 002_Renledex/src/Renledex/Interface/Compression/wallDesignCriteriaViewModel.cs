@@ -119,40 +119,40 @@ namespace Renledex.Interface.Compression
                         //Req.1
                         Project.Member.StrengthCombinations.AddLoadCombination().D = 1.4;
                         //Req.2
-                        LoadCombination temp2 = Project.Member.StrengthCombinations.AddLoadCombination();
-                        temp2.D = 1.2;
-                        temp2.L = 1.6;
-                        temp2.R = 0.5;
+                        LoadCombination req2 = Project.Member.StrengthCombinations.AddLoadCombination();
+                        req2.D = 1.2;
+                        req2.L = 1.6;
+                        req2.R = 0.5;
                         //Req.4
-                        LoadCombination temp4 = Project.Member.StrengthCombinations.AddLoadCombination();
-                        temp4.D = 1.2;
-                        temp4.R = 1.6;
-                        temp4.L = 1;
+                        LoadCombination req4 = Project.Member.StrengthCombinations.AddLoadCombination();
+                        req4.D = 1.2;
+                        req4.R = 1.6;
+                        req4.L = 1;
                         //Req.5.6.d
-                        LoadCombination temp56d = Project.Member.StrengthCombinations.AddLoadCombination();
-                        temp56d.D = 1.2;
-                        temp56d.R = 1.6;
-                        temp56d.W = 0.5;
+                        LoadCombination req56d = Project.Member.StrengthCombinations.AddLoadCombination();
+                        req56d.D = 1.2;
+                        req56d.R = 1.6;
+                        req56d.W = 0.5;
                         //Req.5.6.a
-                        LoadCombination temp56a = Project.Member.StrengthCombinations.AddLoadCombination();
-                        temp56a.D = 1.2;
-                        temp56a.W = 1;
-                        temp56a.L = 1;
-                        temp56a.R = 0.5;
+                        LoadCombination req56a = Project.Member.StrengthCombinations.AddLoadCombination();
+                        req56a.D = 1.2;
+                        req56a.W = 1;
+                        req56a.L = 1;
+                        req56a.R = 0.5;
                         //Req.3
-                        LoadCombination temp3 = Project.Member.StrengthCombinations.AddLoadCombination();
-                        temp3.D = 1.2;
-                        temp3.E = 1;
-                        temp3.L = 1;
-                        temp3.R = 0.2;
+                        LoadCombination req3 = Project.Member.StrengthCombinations.AddLoadCombination();
+                        req3.D = 1.2;
+                        req3.E = 1;
+                        req3.L = 1;
+                        req3.R = 0.2;
                         //Req.5.6.c
-                        LoadCombination temp56c = Project.Member.StrengthCombinations.AddLoadCombination();
-                        temp56c.D = 0.9;
-                        temp56c.W = 1;
+                        LoadCombination req56c = Project.Member.StrengthCombinations.AddLoadCombination();
+                        req56c.D = 0.9;
+                        req56c.W = 1;
                         //Req.5.6.b
-                        LoadCombination temp56b = Project.Member.StrengthCombinations.AddLoadCombination();
-                        temp56b.D = 0.9;
-                        temp56b.E = 1;
+                        LoadCombination req56b = Project.Member.StrengthCombinations.AddLoadCombination();
+                        req56b.D = 0.9;
+                        req56b.E = 1;
                         break;
                     }
                 case MemberSpecifications.ACI_318_14:
@@ -161,40 +161,40 @@ namespace Renledex.Interface.Compression
                         //Req.1
                         Project.Member.StrengthCombinations.AddLoadCombination().D = 1.4;
                         //Req.2
-                        LoadCombination temp2 = Project.Member.StrengthCombinations.AddLoadCombination();
-                        temp2.D = 1.2;
-                        temp2.L = 1.6;
-                        temp2.R = 0.5;
+                        LoadCombination req2 = Project.Member.StrengthCombinations.AddLoadCombination();
+                        req2.D = 1.2;
+                        req2.L = 1.6;
+                        req2.R = 0.5;
                         //Req.4
-                        LoadCombination temp4 = Project.Member.StrengthCombinations.AddLoadCombination();
-                        temp4.D = 1.2;
-                        temp4.R = 1.6;
-                        temp4.L = 1;
+                        LoadCombination req4 = Project.Member.StrengthCombinations.AddLoadCombination();
+                        req4.D = 1.2;
+                        req4.R = 1.6;
+                        req4.L = 1;
                         //Req.5.6.d
-                        LoadCombination temp56d = Project.Member.StrengthCombinations.AddLoadCombination();
-                        temp56d.D = 1.2;
-                        temp56d.R = 1.6;
-                        temp56d.W = 0.5;
+                        LoadCombination req56d = Project.Member.StrengthCombinations.AddLoadCombination();
+                        req56d.D = 1.2;
+                        req56d.R = 1.6;
+                        req56d.W = 0.5;
                         //Req.5.6.a
-                        LoadCombination temp56a = Project.Member.StrengthCombinations.AddLoadCombination();
-                        temp56a.D = 1.2;
-                        temp56a.W = 1;
-                        temp56a.L = 1;
-                        temp56a.R = 0.5;
+                        LoadCombination req56a = Project.Member.StrengthCombinations.AddLoadCombination();
+                        req56a.D = 1.2;
+                        req56a.W = 1;
+                        req56a.L = 1;
+                        req56a.R = 0.5;
                         //Req.3
-                        LoadCombination temp3 = Project.Member.StrengthCombinations.AddLoadCombination();
-                        temp3.D = 1.2;
-                        temp3.E = 1;
-                        temp3.L = 1;
-                        temp3.R = 0.2;
+                        LoadCombination req3 = Project.Member.StrengthCombinations.AddLoadCombination();
+                        req3.D = 1.2;
+                        req3.E = 1;
+                        req3.L = 1;
+                        req3.R = 0.2;
                         //Req.5.6.c
-                        LoadCombination temp56c = Project.Member.StrengthCombinations.AddLoadCombination();
-                        temp56c.D = 0.9;
-                        temp56c.W = 1;
+                        LoadCombination req56c = Project.Member.StrengthCombinations.AddLoadCombination();
+                        req56c.D = 0.9;
+                        req56c.W = 1;
                         //Req.5.6.b
-                        LoadCombination temp56b = Project.Member.StrengthCombinations.AddLoadCombination();
-                        temp56b.D = 0.9;
-                        temp56b.E = 1;
+                        LoadCombination req56b = Project.Member.StrengthCombinations.AddLoadCombination();
+                        req56b.D = 0.9;
+                        req56b.E = 1;
                         break;
                     }
                 // Compared with Uniform, wind factors rise (0.5 to 0.8 in 5.6.d, 1 to 1.6 in 5.6.a
@@ -204,59 +204,59 @@ namespace Renledex.Interface.Compression
                     {
                         //ULS
                         //Req.1
-                        LoadCombination temp1 = Project.Member.StrengthCombinations.AddLoadCombination();
-                        temp1.D = 1.4;
-                        temp1.H_Max = 0;
-                        temp1.H_Min = 0;
+                        LoadCombination req1 = Project.Member.StrengthCombinations.AddLoadCombination();
+                        req1.D = 1.4;
+                        req1.H_Max = 0;
+                        req1.H_Min = 0;
                         //Req.2
-                        LoadCombination temp2 = Project.Member.StrengthCombinations.AddLoadCombination();
-                        temp2.D = 1.2;
-                        temp2.L = 1.6;
-                        temp2.H_Max = 1.6;
-                        temp2.H_Min = 0;
-                        temp2.R = 0.5;
+                        LoadCombination req2 = Project.Member.StrengthCombinations.AddLoadCombination();
+                        req2.D = 1.2;
+                        req2.L = 1.6;
+                        req2.H_Max = 1.6;
+                        req2.H_Min = 0;
+                        req2.R = 0.5;
                         //Req.4
-                        LoadCombination temp4 = Project.Member.StrengthCombinations.AddLoadCombination();
-                        temp4.D = 1.2;
-                        temp4.R = 1.6;
-                        temp4.L = 1;
-                        temp4.H_Max = 0;
-                        temp4.H_Min = 0;
+                        LoadCombination req4 = Project.Member.StrengthCombinations.AddLoadCombination();
+                        req4.D = 1.2;
+                        req4.R = 1.6;
+                        req4.L = 1;
+                        req4.H_Max = 0;
+                        req4.H_Min = 0;
                         //Req.5.6.d
-                        LoadCombination temp56d = Project.Member.StrengthCombinations.AddLoadCombination();
-                        temp56d.D = 1.2;
-                        temp56d.R = 1.6;
-                        temp56d.W = 0.8;
-                        temp56d.H_Max = 0;
-                        temp56d.H_Min = 0;
+                        LoadCombination req56d = Project.Member.StrengthCombinations.AddLoadCombination();
+                        req56d.D = 1.2;
+                        req56d.R = 1.6;
+                        req56d.W = 0.8;
+                        req56d.H_Max = 0;
+                        req56d.H_Min = 0;
                         //Req.5.6.a
-                        LoadCombination temp56a = Project.Member.StrengthCombinations.AddLoadCombination();
-                        temp56a.D = 1.2;
-                        temp56a.W = 1.6;
-                        temp56a.L = 1;
-                        temp56a.R = 0.5;
-                        temp56a.H_Max = 0;
-                        temp56a.H_Min = 0;
+                        LoadCombination req56a = Project.Member.StrengthCombinations.AddLoadCombination();
+                        req56a.D = 1.2;
+                        req56a.W = 1.6;
+                        req56a.L = 1;
+                        req56a.R = 0.5;
+                        req56a.H_Max = 0;
+                        req56a.H_Min = 0;
                         //Req.3
-                        LoadCombination temp3 = Project.Member.StrengthCombinations.AddLoadCombination();
-                        temp3.D = 1.2;
-                        temp3.E = 1;
-                        temp3.L = 1;
-                        temp3.R = 0.2;
-                        temp3.H_Max = 0;
-                        temp3.H_Min = 0;
+                        LoadCombination req3 = Project.Member.StrengthCombinations.AddLoadCombination();
+                        req3.D = 1.2;
+                        req3.E = 1;
+                        req3.L = 1;
+                        req3.R = 0.2;
+                        req3.H_Max = 0;
+                        req3.H_Min = 0;
                         //Req.5.6.c
-                        LoadCombination temp56c = Project.Member.StrengthCombinations.AddLoadCombination();
-                        temp56c.D = 0.9;
-                        temp56c.W = 1.6;
-                        temp56c.H_Max = 1.6;
-                        temp56c.H_Min = 0;
+                        LoadCombination req56c = Project.Member.StrengthCombinations.AddLoadCombination();
+                        req56c.D = 0.9;
+                        req56c.W = 1.6;
+                        req56c.H_Max = 1.6;
+                        req56c.H_Min = 0;
                         //Req.5.6.b
-                        LoadCombination temp56b = Project.Member.StrengthCombinations.AddLoadCombination();
-                        temp56b.D = 0.9;
-                        temp56b.E = 1;
-                        temp56b.H_Max = 1.6;
-                        temp56b.H_Min = 0;
+                        LoadCombination req56b = Project.Member.StrengthCombinations.AddLoadCombination();
+                        req56b.D = 0.9;
+                        req56b.E = 1;
+                        req56b.H_Max = 1.6;
+                        req56b.H_Min = 0;
                         break;
                     }
                 // The first five rows are the same as in LCL, but Lateral stops after Req.5.6.a
@@ -265,39 +265,39 @@ namespace Renledex.Interface.Compression
                     {
                         //ULS
                         //Req.1
-                        LoadCombination temp1 = Project.Member.StrengthCombinations.AddLoadCombination();
-                        temp1.D = 1.4;
-                        temp1.H_Max = 0;
-                        temp1.H_Min = 0;
+                        LoadCombination req1 = Project.Member.StrengthCombinations.AddLoadCombination();
+                        req1.D = 1.4;
+                        req1.H_Max = 0;
+                        req1.H_Min = 0;
                         //Req.2
-                        LoadCombination temp2 = Project.Member.StrengthCombinations.AddLoadCombination();
-                        temp2.D = 1.2;
-                        temp2.L = 1.6;
-                        temp2.H_Max = 1.6;
-                        temp2.H_Min = 0;
-                        temp2.R = 0.5;
+                        LoadCombination req2 = Project.Member.StrengthCombinations.AddLoadCombination();
+                        req2.D = 1.2;
+                        req2.L = 1.6;
+                        req2.H_Max = 1.6;
+                        req2.H_Min = 0;
+                        req2.R = 0.5;
                         //Req.4
-                        LoadCombination temp4 = Project.Member.StrengthCombinations.AddLoadCombination();
-                        temp4.D = 1.2;
-                        temp4.R = 1.6;
-                        temp4.L = 1;
-                        temp4.H_Max = 0;
-                        temp4.H_Min = 0;
+                        LoadCombination req4 = Project.Member.StrengthCombinations.AddLoadCombination();
+                        req4.D = 1.2;
+                        req4.R = 1.6;
+                        req4.L = 1;
+                        req4.H_Max = 0;
+                        req4.H_Min = 0;
                         //Req.5.6.d
-                        LoadCombination temp56d = Project.Member.StrengthCombinations.AddLoadCombination();
-                        temp56d.D = 1.2;
-                        temp56d.R = 1.6;
-                        temp56d.W = 0.8;
-                        temp56d.H_Max = 0;
-                        temp56d.H_Min = 0;
+                        LoadCombination req56d = Project.Member.StrengthCombinations.AddLoadCombination();
+                        req56d.D = 1.2;
+                        req56d.R = 1.6;
+                        req56d.W = 0.8;
+                        req56d.H_Max = 0;
+                        req56d.H_Min = 0;
                         //Req.5.6.a
-                        LoadCombination temp56a = Project.Member.StrengthCombinations.AddLoadCombination();
-                        temp56a.D = 1.2;
-                        temp56a.W = 1.6;
-                        temp56a.L = 1;
-                        temp56a.R = 0.5;
-                        temp56a.H_Max = 0;
-                        temp56a.H_Min = 0;
+                        LoadCombination req56a = Project.Member.StrengthCombinations.AddLoadCombination();
+                        req56a.D = 1.2;
+                        req56a.W = 1.6;
+                        req56a.L = 1;
+                        req56a.R = 0.5;
+                        req56a.H_Max = 0;
+                        req56a.H_Min = 0;
                         break;
                     }
             }
@@ -316,56 +316,56 @@ namespace Renledex.Interface.Compression
                 case MemberSpecifications.ACI_318_11:
                     {
                         //SLS
-                        LoadCombination temp = Project.Member.ServiceCombinations.AddLoadCombination();
-                        temp.D = 1;
-                        temp.L = 1;
-                        temp.R = 1;
-                        temp.W = 1;
-                        temp.E = 1;
-                        temp.T = 1;
-                        temp.H_Min = 0;
-                        temp.H_Max = 1;
+                        LoadCombination service = Project.Member.ServiceCombinations.AddLoadCombination();
+                        service.D = 1;
+                        service.L = 1;
+                        service.R = 1;
+                        service.W = 1;
+                        service.E = 1;
+                        service.T = 1;
+                        service.H_Min = 0;
+                        service.H_Max = 1;
                         break;
                     }
                 case MemberSpecifications.ACI_318_14:
                     {
                         //SLS
-                        LoadCombination temp = Project.Member.ServiceCombinations.AddLoadCombination();
-                        temp.D = 1;
-                        temp.L = 1;
-                        temp.R = 1;
-                        temp.W = 1;
-                        temp.E = 1;
-                        temp.T = 1;
-                        temp.H_Min = 0;
-                        temp.H_Max = 1;
+                        LoadCombination service = Project.Member.ServiceCombinations.AddLoadCombination();
+                        service.D = 1;
+                        service.L = 1;
+                        service.R = 1;
+                        service.W = 1;
+                        service.E = 1;
+                        service.T = 1;
+                        service.H_Min = 0;
+                        service.H_Max = 1;
                         break;
                     }
                 case MemberSpecifications.ACI_318_08:
                     {
                         //SLS
-                        LoadCombination temp = Project.Member.ServiceCombinations.AddLoadCombination();
-                        temp.D = 1;
-                        temp.L = 1;
-                        temp.R = 1;
-                        temp.W = 1;
-                        temp.E = 1;
-                        temp.T = 1;
-                        temp.H_Min = 0;
-                        temp.H_Max = 1;
+                        LoadCombination service = Project.Member.ServiceCombinations.AddLoadCombination();
+                        service.D = 1;
+                        service.L = 1;
+                        service.R = 1;
+                        service.W = 1;
+                        service.E = 1;
+                        service.T = 1;
+                        service.H_Min = 0;
+                        service.H_Max = 1;
                         break;
                     }
                 case MemberSpecifications.ACI_318_05:
                     {
-                        LoadCombination temp = Project.Member.ServiceCombinations.AddLoadCombination();
-                        temp.D = 1;
-                        temp.L = 1;
-                        temp.R = 1;
-                        temp.W = 1;
-                        temp.E = 1;
-                        temp.T = 1;
-                        temp.H_Min = 0;
-                        temp.H_Max = 1;
+                        LoadCombination service = Project.Member.ServiceCombinations.AddLoadCombination();
+                        service.D = 1;
+                        service.L = 1;
+                        service.R = 1;
+                        service.W = 1;
+                        service.E = 1;
+                        service.T = 1;
+                        service.H_Min = 0;
+                        service.H_Max = 1;
                         break;
                     }
             }
