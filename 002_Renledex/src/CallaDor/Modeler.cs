@@ -680,9 +680,9 @@ namespace CallaDor
             // half of it is above the panel and the cut leaves a half-disc notch in the top edge.
             // It is extruded cupWidth along Y and centred in the plate width: with Thickness 8,
             // plateWidth is 7 and the cup spans Y 3.0 to 5.0 for a lifting point at Y 0.5.
-            double temp = plateWidth - cupWidth;
+            double spareWidth = plateWidth - cupWidth;
             recessCup = new Solid_EdgeControl(reCup.ExtrudeAsSolid(0, cupWidth, 0, .001));
-            recessCup.Translate(0, temp / 2, 0);
+            recessCup.Translate(0, spareWidth / 2, 0);
 
             var edgePlate = Solid.CreateBox<Solid_EdgeControl>(plateWidth, plateDepth, plateHeight);
 
@@ -695,11 +695,11 @@ namespace CallaDor
                 botOpeningC.Translate(new Vector3D((-1 * botOpeningC.BoxMin).ToArray()));
                 botOpeningC.Translate(5 * plateWidth / 6 - botOpeningDiameter / 2, 0, botOpeningCover);
 
-                Solid_EdgeControl[] temp3 = Solid.Difference(edgePlate, botOpeningC);
-                if (temp3 != null)
+                Solid_EdgeControl[] pieces = Solid.Difference(edgePlate, botOpeningC);
+                if (pieces != null)
                 {
                     // Only the first piece of the difference is kept.
-                    edgePlate = temp3[0];
+                    edgePlate = pieces[0];
                 }
             }
 
@@ -710,10 +710,10 @@ namespace CallaDor
                 botOpening2.Translate(new Vector3D((-1 * botOpening2.BoxMin).ToArray()));
                 botOpening2.Translate(plateWidth / 6 - botOpeningDiameter / 2, 0, botOpeningCover);
 
-                Solid_EdgeControl[] temp4 = Solid.Difference(edgePlate, botOpening2);
-                if (temp4 != null)
+                Solid_EdgeControl[] pieces = Solid.Difference(edgePlate, botOpening2);
+                if (pieces != null)
                 {
-                    edgePlate = temp4[0];
+                    edgePlate = pieces[0];
                 }
             }
 
@@ -724,10 +724,10 @@ namespace CallaDor
                 topOpening.Translate(new Vector3D((-1 * topOpening.BoxMin).ToArray()));
                 topOpening.Translate(plateWidth / 2 - topOpeningDiameter / 2, 0, plateHeight - topOpeningDiameter - topOpeningCover);
 
-                Solid_EdgeControl[] temp4 = Solid.Difference(edgePlate, topOpening);
-                if (temp4 != null)
+                Solid_EdgeControl[] pieces = Solid.Difference(edgePlate, topOpening);
+                if (pieces != null)
                 {
-                    edgePlate = temp4[0];
+                    edgePlate = pieces[0];
                 }
             }
             
