@@ -111,9 +111,9 @@ namespace Renledex.Core.DesignCodes
         /// </summary>
         private void NewTransientLeafs(List<T> TL)
         {
-            foreach (LoadCombinations<T> item2 in leafs)
+            foreach (LoadCombinations<T> leaf in leafs)
             {
-                item2.NewTransientLeafs(TL);
+                leaf.NewTransientLeafs(TL);
             }
 
             foreach (T item in TL)
