@@ -746,11 +746,11 @@ namespace Renledex.Core.Reinforcement
                         int count = item.Value.Count;
                         writer.Write(count);
 
-                        foreach (var item2 in item.Value)
+                        foreach (var specEntry in item.Value)
                         {
-                            writer.Write((int)item2.Key);
+                            writer.Write((int)specEntry.Key);
 
-                            BarSizeCollection sizes = item2.Value;
+                            BarSizeCollection sizes = specEntry.Value;
 
                             // Each collection writes its own reference handling through the
                             // writer.
