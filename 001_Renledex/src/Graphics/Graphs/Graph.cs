@@ -166,24 +166,24 @@ namespace Renledex.Graphics.Graphs
 			// side.
 			for (int i = 0; i < list.Count - 1; i++)
 			{
-				var item1 = list[i];
-				var item2 = list[i + 1];
+				var xStart = list[i];
+				var xEnd = list[i + 1];
 
-				var d1Value1 = d1.EvaluateAt(item1);
-				var d1Value2 = d1.EvaluateAt(item2);
+				var d1Value1 = d1.EvaluateAt(xStart);
+				var d1Value2 = d1.EvaluateAt(xEnd);
 
-				var d2Value1 = d2.EvaluateAt(item1);
-				var d2Value2 = d2.EvaluateAt(item2);
+				var d2Value1 = d2.EvaluateAt(xStart);
+				var d2Value2 = d2.EvaluateAt(xEnd);
 
-				LineSegment2D ls1bis = new LineSegment2D(item1, d1Value1, item2, d1Value2);
-				LineSegment2D ls2bis = new LineSegment2D(item1, d2Value1, item2, d2Value2);
+				LineSegment2D ls1bis = new LineSegment2D(xStart, d1Value1, xEnd, d1Value2);
+				LineSegment2D ls2bis = new LineSegment2D(xStart, d2Value1, xEnd, d2Value2);
 
 				Point2D ptIntersection;
 				if (ls1bis.Intersects(ls2bis, out ptIntersection))
 				{
 					// Only crossings within the current interval count, which excludes hits on the
 					// extended lines.
-					if (ptIntersection.X >= item1 && ptIntersection.X <= item2)
+					if (ptIntersection.X >= xStart && ptIntersection.X <= xEnd)
 					{
 						intersectionPts.Add(ptIntersection);
 					}
@@ -206,17 +206,17 @@ namespace Renledex.Graphics.Graphs
 
 			for (int j = 0; j < list.Count - 1; j++)
 			{
-				var item1 = list[j];
-				var item2 = list[j + 1];
+				var xStart = list[j];
+				var xEnd = list[j + 1];
 
-				var d1Value1 = d1.EvaluateAt(item1);
-				var d1Value2 = d1.EvaluateAt(item2);
+				var d1Value1 = d1.EvaluateAt(xStart);
+				var d1Value2 = d1.EvaluateAt(xEnd);
 
-				var d2Value1 = d2.EvaluateAt(item1);
-				var d2Value2 = d2.EvaluateAt(item2);
+				var d2Value1 = d2.EvaluateAt(xStart);
+				var d2Value2 = d2.EvaluateAt(xEnd);
 
-				LineSegment2D ls1 = new LineSegment2D(item1, d1Value1, item2, d1Value2);
-				LineSegment2D ls2 = new LineSegment2D(item1, d2Value1, item2, d2Value2);
+				LineSegment2D ls1 = new LineSegment2D(xStart, d1Value1, xEnd, d1Value2);
+				LineSegment2D ls2 = new LineSegment2D(xStart, d2Value1, xEnd, d2Value2);
 
 				// The absolute values only decide which pieces are kept. The segments ls1 and ls2
 				// keep their signed values, so the drawn outline is unchanged.
