@@ -49,12 +49,11 @@ namespace Renledex.Core.Reinforcement
         {
             // A non-Rebar or null argument is not equal. Both the specification and the size must
             // match.
-            Rebar p = obj as Rebar;
-            if (p == null)
+            Rebar other = obj as Rebar;
+            if (other == null)
                 return false;
 
-            Rebar item = (Rebar)obj;
-            if ((barSize == item.barSize) && (type == item.type))
+            if ((barSize == other.barSize) && (type == other.type))
                 return true;
 
             return false;
