@@ -145,14 +145,14 @@ namespace Renledex.Interface.Compression
             // nearestDistance follows the overall minimum, and the result changes only when that
             // minimum is also under tolerance. The closest curve is therefore returned only if it
             // lies within tolerance, and ties go to the earlier curve.
-            foreach (var key2 in lines)
+            foreach (var curve in lines)
             {
-                if (dictionary[key2] < nearestDistance)
+                if (dictionary[curve] < nearestDistance)
                 {
-                    nearestDistance = dictionary[key2];
+                    nearestDistance = dictionary[curve];
                     if (nearestDistance < tolerance)
                     {
-                        result = key2;
+                        result = curve;
                     }
                 }
             }
@@ -199,14 +199,14 @@ namespace Renledex.Interface.Compression
                 {
                     shearTitle.Text = "8.5 Shear " + Properties.ShearSection.Location + " (" +
                                       Properties.ShearSection.Parameters.Forces.Fy.Combo + ")";
-                    var ucWallSection2 = shearSec.Children[1] as ucWallSection;
-                    ucWallSection2.ViewModel = new ucWallSectionViewModel
+                    var shearView = shearSec.Children[1] as ucWallSection;
+                    shearView.ViewModel = new ucWallSectionViewModel
                     {
                         Parameters = Properties.ShearSection.Parameters,
                         Member = Properties.ShearSection.Member,
                         Information = Properties.ShearSection.Information
                     };
-                    ucWallSection2.Update();
+                    shearView.Update();
                 }
             }
             tbMaxShear.Text = string.Format("{0:0.0} kips @ {1:0.0} in", Properties.MaxShear, Properties.MaxShearLocation);
@@ -230,9 +230,9 @@ namespace Renledex.Interface.Compression
             {
                 for (var j = 0; j < Properties.ZeroMomentLocations.Count; j++)
                 {
-                    var textBlock2 = new TextBlock();
-                    textBlock2.Text = string.Format(" {0:0.0} ", Properties.ZeroMomentLocations[j]);
-                    wpContraflexure.Children.Add(textBlock2);
+                    var textBlock = new TextBlock();
+                    textBlock.Text = string.Format(" {0:0.0} ", Properties.ZeroMomentLocations[j]);
+                    wpContraflexure.Children.Add(textBlock);
                 }
             }
             UpdateAdditionalSections();
@@ -302,32 +302,32 @@ namespace Renledex.Interface.Compression
             textBlock.FontWeight = FontWeights.SemiBold;
             stackPanel.Children.Add(textBlock);
             stackPanel.Children.Add(ucWallSection);
-            var stackPanel2 = new StackPanel();
-            var ucWallSection2 = new ucWallSection();
-            ucWallSection2.ViewModel = new ucWallSectionViewModel
+            var shearPanel = new StackPanel();
+            var shearView = new ucWallSection();
+            shearView.ViewModel = new ucWallSectionViewModel
             {
                 Parameters = shearParameters,
                 Member = Properties.SectionViews[index].Member,
                 Information = Properties.SectionViews[index].Information
             };
-            ucWallSection2.Update();
-            var textBlock2 = new TextBlock();
-            textBlock2.Text = string.Concat("8.3.", 3 + 2 * index, " Shear Section - ",
+            shearView.Update();
+            var shearTitle = new TextBlock();
+            shearTitle.Text = string.Concat("8.3.", 3 + 2 * index, " Shear Section - ",
                 EyeshotUltilies.FeetToString(shearParameters.Location * Properties.Project.Member.Height,
                     Units.USCustomary, true), "from Bottom");
-            textBlock2.Margin = new Thickness(12.0, 0.0, 0.0, 0.0);
-            textBlock2.FontWeight = FontWeights.SemiBold;
-            stackPanel2.Children.Add(textBlock2);
-            stackPanel2.Children.Add(ucWallSection2);
+            shearTitle.Margin = new Thickness(12.0, 0.0, 0.0, 0.0);
+            shearTitle.FontWeight = FontWeights.SemiBold;
+            shearPanel.Children.Add(shearTitle);
+            shearPanel.Children.Add(shearView);
             // The second RemoveAt uses the same index because the shear panel shifts down once the
             // flexure panel is gone. The stack needs at least 2 × index + 2 children.
             additionalSectionsStack.Children.RemoveAt(2 * index);
             additionalSectionsStack.Children.RemoveAt(2 * index);
             DocumentOutline.SetAllowSplit(stackPanel, false);
-            DocumentOutline.SetAllowSplit(stackPanel2, false);
+            DocumentOutline.SetAllowSplit(shearPanel, false);
             // The new panels are placed back at 2 × index and 2 × index + 1.
             additionalSectionsStack.Children.Insert(2 * index, stackPanel);
-            additionalSectionsStack.Children.Insert(2 * index + 1, stackPanel2);
+            additionalSectionsStack.Children.Insert(2 * index + 1, shearPanel);
         }
 
         private static void PropertiesPropertyChanged(DependencyObject source, DependencyPropertyChangedEventArgs e)
@@ -385,15 +385,15 @@ namespace Renledex.Interface.Compression
                 polyline.StrokeThickness = 1.0;
                 polyline.Stroke = Brushes.Black;
             }
-            var polyline2 = NearestCurve(lines, position, tolerance);
-            if (polyline2 == null)
+            var nearest = NearestCurve(lines, position, tolerance);
+            if (nearest == null)
             {
                 return;
             }
             var graph = canvas.Tag as Graph;
-            polyline2.StrokeThickness = 1.5;
-            polyline2.Stroke = Brushes.Blue;
-            var point = Evaluate(polyline2, position.X);
+            nearest.StrokeThickness = 1.5;
+            nearest.Stroke = Brushes.Blue;
+            var point = Evaluate(nearest, position.X);
             pt = CreatePoint();
             ptText = CreatePointText(point, graph, canvas);
             canvas.Children.Add(pt);
@@ -467,16 +467,16 @@ namespace Renledex.Interface.Compression
             var maxMomentSeries = new BaseSeries();
             maxMomentSeries.PointProperties.Visibility = Visibility.Collapsed;
             var maxCapacitySeries = new BaseSeries();
-            foreach (var designParameters2 in Properties.MaxMomentResults)
+            foreach (var parameters in Properties.MaxMomentResults)
             {
-                var location = designParameters2.Location * height;
-                var moment = Renledex.Utilities.DoubleExtensionMethods.Convert(designParameters2.Forces.Mz.Value, Moment.LBIN,
+                var location = parameters.Location * height;
+                var moment = Renledex.Utilities.DoubleExtensionMethods.Convert(parameters.Forces.Mz.Value, Moment.LBIN,
                     Properties.Project.Settings.MomentLarge);
-                var capacity = Renledex.Utilities.DoubleExtensionMethods.Convert(designParameters2.FlexureCapacityNominalNegative,
+                var capacity = Renledex.Utilities.DoubleExtensionMethods.Convert(parameters.FlexureCapacityNominalNegative,
                     Moment.LBIN, Properties.Project.Settings.MomentLarge);
                 if (moment > 0.0)
                 {
-                    capacity = Renledex.Utilities.DoubleExtensionMethods.Convert(designParameters2.FlexureCapacityNominalPositive,
+                    capacity = Renledex.Utilities.DoubleExtensionMethods.Convert(parameters.FlexureCapacityNominalPositive,
                         Moment.LBIN, Properties.Project.Settings.MomentLarge);
                 }
                 maxMomentSeries.Data.Add(new Point2D(location, moment));
@@ -612,13 +612,13 @@ namespace Renledex.Interface.Compression
             maxShearSeries.PointProperties.Visibility = Visibility.Collapsed;
             var maxCapacitySeries = new BaseSeries();
             var maxNegativeCapacitySeries = new BaseSeries();
-            foreach (var designParameters2 in Properties.MaxShearResults)
+            foreach (var parameters in Properties.MaxShearResults)
             {
-                var location = designParameters2.Location * height;
-                var shear = Renledex.Utilities.DoubleExtensionMethods.Convert(designParameters2.Forces.Fy.Value, Force.LB,
+                var location = parameters.Location * height;
+                var shear = Renledex.Utilities.DoubleExtensionMethods.Convert(parameters.Forces.Fy.Value, Force.LB,
                     Properties.Project.Settings.ForceLarge);
                 var capacity = Renledex.Utilities.DoubleExtensionMethods.Abs(Renledex.Utilities.DoubleExtensionMethods.Convert(
-                    designParameters2.ShearCapacityNominal.Value, Force.LB, Properties.Project.Settings.ForceLarge));
+                    parameters.ShearCapacityNominal.Value, Force.LB, Properties.Project.Settings.ForceLarge));
                 maxShearSeries.Data.Add(new Point2D(location, shear));
                 maxCapacitySeries.Data.Add(new Point2D(location, capacity));
                 maxNegativeCapacitySeries.Data.Add(new Point2D(location, -capacity));
@@ -723,12 +723,12 @@ namespace Renledex.Interface.Compression
                 Name = "Flexure"
             };
             utilzationSeries.PointProperties.Visibility = Visibility.Collapsed;
-            var utilzationSeries2 = new UtilzationSeries
+            var shearSeries = new UtilzationSeries
             {
                 Name = "Shear"
             };
-            utilzationSeries2.PointProperties.Visibility = Visibility.Collapsed;
-            utilzationSeries2.LineProperties.Stroke = Brushes.Blue;
+            shearSeries.PointProperties.Visibility = Visibility.Collapsed;
+            shearSeries.LineProperties.Stroke = Brushes.Blue;
             var capacitySeries = new BaseSeries
             {
                 Name = "Capacity"
@@ -757,8 +757,8 @@ namespace Renledex.Interface.Compression
                 var location = Properties.MinShearResults[i].Location * height;
                 var controllingShearSection = Properties.ControllingShearSection(Properties.MinShearResults[i].Location);
                 var utilization = controllingShearSection.ShearUtilization;
-                utilzationSeries2.Data.Add(new Point2D(location, utilization));
-                utilzationSeries2.MetaData.Add(new UtilzationSeries.UtilizationSeriesMetaData
+                shearSeries.Data.Add(new Point2D(location, utilization));
+                shearSeries.MetaData.Add(new UtilzationSeries.UtilizationSeriesMetaData
                 {
                     Capacity = controllingShearSection.ShearCapacityNominal.Value / 1000.0,
                     Demand = Renledex.Utilities.DoubleExtensionMethods.Abs(controllingShearSection.Forces.Fy.Value) /
@@ -766,7 +766,7 @@ namespace Renledex.Interface.Compression
                     LoadCombinations = controllingShearSection.Forces.Fy.Combo.ToString()
                 });
             }
-            graph.Data.Add(utilzationSeries2);
+            graph.Data.Add(shearSeries);
             // Because the capacity line sits at 1.0, the utilization axis always reaches 1.0
             // whenever MinMomentResults has entries.
             graph.Data.Add(capacitySeries);
@@ -829,7 +829,7 @@ namespace Renledex.Interface.Compression
                 return;
             }
             graph.FillArea(utilzationSeries, capacitySeries, Brushes.Red, true);
-            graph.FillArea(utilzationSeries2, capacitySeries, Brushes.Red, true);
+            graph.FillArea(shearSeries, capacitySeries, Brushes.Red, true);
         }
 
         private void Properties_PropertyChanged(object sender, PropertyChangedEventArgs e)
