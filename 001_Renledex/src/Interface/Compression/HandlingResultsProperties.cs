@@ -398,9 +398,9 @@ namespace Renledex.Interface.Compression
             object value = item;
 
             var propsToGet = prop.Split('.');
-            foreach (var prop1 in propsToGet)
+            foreach (var propertyName in propsToGet)
             {
-                value = value.GetType().GetProperty(prop1).GetValue(value, null);
+                value = value.GetType().GetProperty(propertyName).GetValue(value, null);
             }
 
             return (double) value;
@@ -455,9 +455,9 @@ namespace Renledex.Interface.Compression
 
         private void SetContraflexurePoints()
         {
-            // Despite its name, this is the member height converted to the small length unit. It
-            // turns fractional locations into lengths.
-            var increment = Project.Member.Height.Convert(Renledex.Utilities.Enums.Length.FT, Project.Settings.LengthSmall);
+            // The member height converted to the small length unit. It turns fractional locations
+            // into lengths.
+            var height = Project.Member.Height.Convert(Renledex.Utilities.Enums.Length.FT, Project.Settings.LengthSmall);
             var zeros = new List<double>();
 
             // Each sign change between neighbouring samples is placed by linear interpolation. For
@@ -469,31 +469,31 @@ namespace Renledex.Interface.Compression
             {
                 // Rounding to 10 decimals makes floating-point noise near zero count as an exact
                 // zero in the sign test below.
-                var temp = System.Math.Round(Result[i].Forces.Mz.Value, 10);
+                var current = System.Math.Round(Result[i].Forces.Mz.Value, 10);
                 double cf = 0;
 
                 var exists = false;
 
                 if (i != 0)
                 {
-                    var mom2 = System.Math.Round(Result[i - 1].Forces.Mz.Value, 10);
+                    var previous = System.Math.Round(Result[i - 1].Forces.Mz.Value, 10);
 
                     var increm = Result[i].Location - Result[i - 1].Location;
-                    var absSum = temp.Abs() + mom2.Abs();
-                    var ratio = temp.Abs()/absSum;
+                    var absSum = current.Abs() + previous.Abs();
+                    var ratio = current.Abs()/absSum;
 
                     increm = increm*ratio;
-                    cf = increment*(Result[i].Location - increm);
+                    cf = height*(Result[i].Location - increm);
 
                     // A product of zero or less means a sign change or a touch of zero. A sample
                     // exactly at zero is reported twice at the same position, once from each
                     // adjacent pair. For example, 5, 0, -5 yields two entries at the middle
                     // location.
-                    if (temp*mom2 <= 0)
+                    if (current*previous <= 0)
                     {
                         // A run of consecutive zeros is not a crossing, so pairs where both values
                         // are zero are excluded.
-                        if (temp != 0 || mom2 != 0) exists = true;
+                        if (current != 0 || previous != 0) exists = true;
                     }
                 }
 
@@ -508,32 +508,32 @@ namespace Renledex.Interface.Compression
 
         private void SetZeroShearPoints()
         {
-            var increment = Project.Member.Height.Convert(Renledex.Utilities.Enums.Length.FT, Project.Settings.LengthSmall);
+            var height = Project.Member.Height.Convert(Renledex.Utilities.Enums.Length.FT, Project.Settings.LengthSmall);
             var zeros = new List<double>();
 
             // This uses the same interpolation and sign rules as SetContraflexurePoints, applied
             // to shear Fy instead of moment Mz.
             for (var i = 0; i < Result.Count; i++)
             {
-                var temp = System.Math.Round(Result[i].Forces.Fy.Value, 10);
+                var current = System.Math.Round(Result[i].Forces.Fy.Value, 10);
                 double cf = 0;
 
                 var exists = false;
 
                 if (i != 0)
                 {
-                    var mom2 = System.Math.Round(Result[i - 1].Forces.Fy.Value, 10);
+                    var previous = System.Math.Round(Result[i - 1].Forces.Fy.Value, 10);
 
                     var increm = Result[i].Location - Result[i - 1].Location;
-                    var absSum = temp.Abs() + mom2.Abs();
-                    var ratio = temp.Abs()/absSum;
+                    var absSum = current.Abs() + previous.Abs();
+                    var ratio = current.Abs()/absSum;
 
                     increm = increm*ratio;
-                    cf = increment*(Result[i].Location - increm);
+                    cf = height*(Result[i].Location - increm);
 
-                    if (temp*mom2 <= 0)
+                    if (current*previous <= 0)
                     {
-                        if (temp != 0 || mom2 != 0) exists = true;
+                        if (current != 0 || previous != 0) exists = true;
                     }
                 }
 
