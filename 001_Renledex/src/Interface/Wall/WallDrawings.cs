@@ -1384,14 +1384,13 @@ namespace Renledex.Interface.Wall
         {
             double width = r.Member.FootingWidth;
             double height = r.Member.FootingThickness;
-            double keyWidth = 0;
+            double keyHeight = 0;
 
             if (r.Member.KeyHeight > 0 && r.Member.KeyWidth > 0)
             {
                 height = height + r.Member.KeyHeight;
-                // This value holds the key height despite its name. It lifts the footing's lines
-                // and bars above the key.
-                keyWidth = r.Member.KeyHeight;
+                // The key height lifts the footing's lines and bars above the key.
+                keyHeight = r.Member.KeyHeight;
             }
 
             double canvasMargin = 15;
@@ -1399,7 +1398,7 @@ namespace Renledex.Interface.Wall
             Line line = new Line();
 
             //Construct polygon from bottom-left
-            if (keyWidth > 0)
+            if (keyHeight > 0)
             {
                 if (r.Member.KeyStart > 0)
                 {
@@ -1458,7 +1457,7 @@ namespace Renledex.Interface.Wall
             line.Stroke = Brushes.Black;
             line.StrokeThickness = 1;
             line.Y2 = r.Member.FootingThickness * canvasMapper.Scale;
-            Canvas.SetBottom(line, canvasMapper.MapY(keyWidth));
+            Canvas.SetBottom(line, canvasMapper.MapY(keyHeight));
             Canvas.SetLeft(line, canvasMapper.MapX(width));
             memberCanvas.Children.Add(line);
 
@@ -1466,7 +1465,7 @@ namespace Renledex.Interface.Wall
             line.Stroke = Brushes.Black;
             line.StrokeThickness = 1;
             line.X2 = width * canvasMapper.Scale;
-            Canvas.SetBottom(line, canvasMapper.MapY(keyWidth + r.Member.FootingThickness));
+            Canvas.SetBottom(line, canvasMapper.MapY(keyHeight + r.Member.FootingThickness));
             Canvas.SetLeft(line, canvasMapper.MapX(0));
             memberCanvas.Children.Add(line);
 
@@ -1474,7 +1473,7 @@ namespace Renledex.Interface.Wall
             line.Stroke = Brushes.Black;
             line.StrokeThickness = 1;
             line.Y2 = r.Member.FootingThickness * canvasMapper.Scale;
-            Canvas.SetBottom(line, canvasMapper.MapY(keyWidth));
+            Canvas.SetBottom(line, canvasMapper.MapY(keyHeight));
             Canvas.SetLeft(line, canvasMapper.MapX(0));
             memberCanvas.Children.Add(line);
 
@@ -1507,7 +1506,7 @@ namespace Renledex.Interface.Wall
                     sState.Width = (r.Member.SlabReinforcement[i].EndLoc - r.Member.SlabReinforcement[i].StartLoc) * canvasMapper.Scale;
                     sState.Height = reo.Diameter * canvasMapper.Scale;
                     Canvas.SetLeft(sState, canvasMapper.MapX(r.Member.SlabReinforcement[i].StartLoc));
-                    Canvas.SetTop(sState, canvasMapper.MapY(height - keyWidth - r.Member.SlabReinforcement[i].Cover - reo.Diameter));
+                    Canvas.SetTop(sState, canvasMapper.MapY(height - keyHeight - r.Member.SlabReinforcement[i].Cover - reo.Diameter));
                     memberCanvas.Children.Add(sState);
                 }
                 else
