@@ -298,13 +298,13 @@ namespace Renledex.Interface.Compression
 
             BaseSeries demandFlexure = new BaseSeries() { Name = "Demand" };
             BaseSeries capacityFlexure = new BaseSeries() { Name = "Capacity" };
-            BaseSeries zeroDemand = new BaseSeries();
+            BaseSeries negativeCapacity = new BaseSeries();
 
             BaseSeries mcrPos = new BaseSeries() { Name = "1.2 Mcr" };
             BaseSeries mcrNeg = new BaseSeries();
             mcrPos.LineProperties.Stroke = mcrNeg.LineProperties.Stroke = System.Windows.Media.Brushes.Green;
 
-            capacityFlexure.LineProperties.Stroke = zeroDemand.LineProperties.Stroke = System.Windows.Media.Brushes.Blue;
+            capacityFlexure.LineProperties.Stroke = negativeCapacity.LineProperties.Stroke = System.Windows.Media.Brushes.Blue;
 
 
             foreach (DesignParameters d in p.Result)
@@ -323,9 +323,9 @@ namespace Renledex.Interface.Compression
                 double mrNeg = -d.McrNegative.Convert(Moment.KIPFT, p.Project.Settings.MomentLarge);
 
                 demandFlexure.Data.Add(new Point2D(x, y));
-                // Despite its name, this series carries the negative nominal capacity and is the
-                // lower bound that the second fill works against.
-                zeroDemand.Data.Add(new Point2D(x, cNeg));
+                // This series carries the negative nominal capacity and is the lower bound that
+                // the second fill works against.
+                negativeCapacity.Data.Add(new Point2D(x, cNeg));
                 capacityFlexure.Data.Add(new Point2D(x, cPos));
                 mcrPos.Data.Add(new Point2D(x, mrPos));
                 mcrNeg.Data.Add(new Point2D(x, mrNeg));
@@ -333,7 +333,7 @@ namespace Renledex.Interface.Compression
 
             graphFlexure.Data.Add(demandFlexure);
             graphFlexure.Data.Add(capacityFlexure);
-            graphFlexure.Data.Add(zeroDemand);
+            graphFlexure.Data.Add(negativeCapacity);
             if (p.Project.Member.CalculateMcr)
             {
                 graphFlexure.Data.Add(mcrPos);
@@ -422,7 +422,7 @@ namespace Renledex.Interface.Compression
             // This shades between demand and positive capacity, then between the negative capacity
             // line and demand. The series are passed in a different order for each side.
             graphFlexure.FillArea(demandFlexure, capacityFlexure, System.Windows.Media.Brushes.Red, false);
-            graphFlexure.FillArea(zeroDemand, demandFlexure, System.Windows.Media.Brushes.Red, false);
+            graphFlexure.FillArea(negativeCapacity, demandFlexure, System.Windows.Media.Brushes.Red, false);
         }
 
         private void DrawShearDiagram()
@@ -459,9 +459,9 @@ namespace Renledex.Interface.Compression
 
             BaseSeries demand = new BaseSeries() { Name = "Demand" };
             BaseSeries capacity = new BaseSeries() { Name = "Capacity" };
-            BaseSeries zeroDemand = new BaseSeries();
+            BaseSeries negativeCapacity = new BaseSeries();
 
-            capacity.LineProperties.Stroke = zeroDemand.LineProperties.Stroke = System.Windows.Media.Brushes.Blue;
+            capacity.LineProperties.Stroke = negativeCapacity.LineProperties.Stroke = System.Windows.Media.Brushes.Blue;
 
             foreach (DesignParameters d in p.Result)
             {
@@ -474,12 +474,12 @@ namespace Renledex.Interface.Compression
                 capacity.Data.Add(new Point2D(x, c));
                 // This mirrors the capacity below zero so the fills can cover demand of either
                 // sign.
-                zeroDemand.Data.Add(new Point2D(x, -c));
+                negativeCapacity.Data.Add(new Point2D(x, -c));
             }
 
             graphShear.Data.Add(demand);
             graphShear.Data.Add(capacity);
-            graphShear.Data.Add(zeroDemand);
+            graphShear.Data.Add(negativeCapacity);
 
             double maxY = Double.NegativeInfinity;
             double minY = Double.PositiveInfinity;
@@ -543,7 +543,7 @@ namespace Renledex.Interface.Compression
                 return;
 
             graphShear.FillArea(demand, capacity, System.Windows.Media.Brushes.Red, false);
-            graphShear.FillArea(zeroDemand, demand, System.Windows.Media.Brushes.Red, false);
+            graphShear.FillArea(negativeCapacity, demand, System.Windows.Media.Brushes.Red, false);
         }
 
         private void DrawUtilizationDiagram()
