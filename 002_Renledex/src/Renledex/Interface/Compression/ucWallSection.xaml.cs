@@ -150,11 +150,11 @@ namespace Renledex.Interface.Compression
 
                 // The handler is detached from the old value before it is attached to the new one,
                 // so only the current value reports changes.
-                if (field is INotifyPropertyChanged observable)
-                    if (field != null) observable.PropertyChanged -= (PropertyChangedEventHandler)Delegate.CreateDelegate(typeof(PropertyChangedEventHandler), propEvent.Target, propEvent.Method);
+                if (field is INotifyPropertyChanged oldObservable)
+                    if (field != null) oldObservable.PropertyChanged -= (PropertyChangedEventHandler)Delegate.CreateDelegate(typeof(PropertyChangedEventHandler), propEvent.Target, propEvent.Method);
 
-                if (value is INotifyPropertyChanged observable2)
-                    if (value != null) observable2.PropertyChanged += (PropertyChangedEventHandler)Delegate.CreateDelegate(typeof(PropertyChangedEventHandler), propEvent.Target, propEvent.Method);
+                if (value is INotifyPropertyChanged newObservable)
+                    if (value != null) newObservable.PropertyChanged += (PropertyChangedEventHandler)Delegate.CreateDelegate(typeof(PropertyChangedEventHandler), propEvent.Target, propEvent.Method);
             }
 
             field = value;
@@ -179,8 +179,8 @@ namespace Renledex.Interface.Compression
 
             cvsPMDiagram.Children.Clear();
             double xmin = double.PositiveInfinity, xmax = double.NegativeInfinity, ymin = double.PositiveInfinity, ymax = double.NegativeInfinity;
-            BaseSeries series1 = new BaseSeries();
-            series1.PointProperties.Visibility = Visibility.Hidden;
+            BaseSeries pmCurve = new BaseSeries();
+            pmCurve.PointProperties.Visibility = Visibility.Hidden;
             foreach (var pt in ViewModel.Parameters.PMDiagram)
             {
                 // Moment is divided by 12000 and axial force by 1000, with the axial sign flipped.
@@ -190,13 +190,13 @@ namespace Renledex.Interface.Compression
                 xmax = Math.Max(xmax, pt2d.X);
                 ymin = Math.Min(ymin, pt2d.Y);
                 ymax = Math.Max(ymax, pt2d.Y);
-                series1.Data.Add(pt2d);
+                pmCurve.Data.Add(pt2d);
             }
             // These two points close the curve onto the zero-moment axis at both ends of the axial
             // range. The points are added after the bounds are taken, so they do not change them.
-            series1.Data.Add(new Point2D(0, ymax));
-            series1.Data.Insert(0, new Point2D(0, ymin));
-            g.Data.Add(series1);
+            pmCurve.Data.Add(new Point2D(0, ymax));
+            pmCurve.Data.Insert(0, new Point2D(0, ymin));
+            g.Data.Add(pmCurve);
 
             BaseSeries crackSeries = new BaseSeries();
             crackSeries.PointProperties.Fill = System.Windows.Media.Brushes.White;
