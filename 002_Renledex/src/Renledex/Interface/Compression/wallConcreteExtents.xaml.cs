@@ -61,15 +61,15 @@ namespace Renledex.Interface.Compression
         /// </summary>
         public List<TreeViewItem> NavigationNodes()
         {
-            List<TreeViewItem> li2 = new List<TreeViewItem>();
+            List<TreeViewItem> nodes = new List<TreeViewItem>();
             TreeViewItem root = CreateTreeViewItem("Concrete Extents", concextents);
-            li2.Add(root);
+            nodes.Add(root);
 
             root.Items.Add(CreateTreeViewItem("General", generalExtents));
             root.Items.Add(CreateTreeViewItem("Legs and Voids", legsVoids));
             root.Items.Add(CreateTreeViewItem("Holes and Reveals", holesReveals));
 
-            return li2;
+            return nodes;
         }
 
         public void NotifyPropertyChanged(string property)
