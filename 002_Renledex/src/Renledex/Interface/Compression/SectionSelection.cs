@@ -56,18 +56,18 @@ namespace Renledex.Interface.Compression
             // 0.
             Canvas.SetTop(dc, -20);
 
-            Border b2 = new Border();
-            b2.Width = 20;
-            b2.Height = 20;
-            b2.CornerRadius = new CornerRadius(10);
-            b2.BorderThickness = new System.Windows.Thickness(1);
-            b2.BorderBrush = Brushes.Blue;
+            Border badge = new Border();
+            badge.Width = 20;
+            badge.Height = 20;
+            badge.CornerRadius = new CornerRadius(10);
+            badge.BorderThickness = new System.Windows.Thickness(1);
+            badge.BorderBrush = Brushes.Blue;
             TextBlock tb = new TextBlock();
-            b2.Child = tb;
+            badge.Child = tb;
             tb.Text = p.ToString();
             tb.Foreground = Brushes.Blue;
             tb.TextAlignment = System.Windows.TextAlignment.Center;
-            dc.Content = b2;
+            dc.Content = badge;
             l.HorizontalAlignment = System.Windows.HorizontalAlignment.Center;
             l.Y2 = parCan.Height;
 
