@@ -734,29 +734,29 @@ namespace Renledex.Interface.Compression
 
             foreach (Core.Force.WindLoadEntity item in project.Member.DistLoadEntities)
             {
-                string sT, sT1;
+                string label, magnitude;
 
                 // Each wind entity takes two consecutive labels, pressure then suction, so the
                 // first gets W1 and W2 and the second gets W3 and W4.
-                sT = "W" + (2 * project.Member.DistLoadEntities.IndexOf(item) + 1).ToString();
-                sT1 = GetMagnitude(item.StartMagPressure);
+                label = "W" + (2 * project.Member.DistLoadEntities.IndexOf(item) + 1).ToString();
+                magnitude = GetMagnitude(item.StartMagPressure);
                 // A range is shown only when start and end differ, for example "10.0 to 15.0".
                 // Otherwise a single magnitude is shown.
                 if (item.StartMagPressure != item.EndMagPressure)
                 {
-                    sT1 += " to ";
-                    sT1 += GetMagnitude(item.EndMagPressure);
+                    magnitude += " to ";
+                    magnitude += GetMagnitude(item.EndMagPressure);
                 }
-                Loads.Add(string.Format("{0} Wp {1}", sT, sT1));
+                Loads.Add(string.Format("{0} Wp {1}", label, magnitude));
 
-                sT = "W" + (2 * project.Member.DistLoadEntities.IndexOf(item) + 2).ToString();
-                sT1 = GetMagnitude(item.StartMagSuction);
+                label = "W" + (2 * project.Member.DistLoadEntities.IndexOf(item) + 2).ToString();
+                magnitude = GetMagnitude(item.StartMagSuction);
                 if (item.StartMagSuction != item.EndMagSuction)
                 {
-                    sT1 += " to ";
-                    sT1 += GetMagnitude(item.EndMagSuction);
+                    magnitude += " to ";
+                    magnitude += GetMagnitude(item.EndMagSuction);
                 }
-                Loads.Add(string.Format("{0} Ws {1}       ", sT, sT1));
+                Loads.Add(string.Format("{0} Ws {1}       ", label, magnitude));
             }
 
             // An external earth pressure entry appears only when both the surcharge and the grade
