@@ -452,10 +452,10 @@ namespace Renledex.Interface.Compression
             var min = double.PositiveInfinity;
             var max = double.NegativeInfinity;
 
-            var cap = new BaseSeries();
+            var capNeg = new BaseSeries();
 
             var dmdP = new BaseSeries { Name = "Demand" };
-            var dmdN = new BaseSeries { Name = "Capacity" };
+            var capPos = new BaseSeries { Name = "Capacity" };
 
             graph.xAxis.MinValue = 0;
             graph.xAxis.MaxValue = len;
@@ -485,26 +485,26 @@ namespace Renledex.Interface.Compression
 
             graph.xAxis.AxisLocation = AxisLocations.Minimum;
 
-            dmdN.LineProperties.Stroke = Brushes.Blue;
-            cap.LineProperties.Stroke = Brushes.Blue;
+            capPos.LineProperties.Stroke = Brushes.Blue;
+            capNeg.LineProperties.Stroke = Brushes.Blue;
             
             foreach (var p in Properties.Result)
             {
                 var positionX = p.Location * len;
 
                 var dmd = p.Forces.Fy.Value.Convert(Force.K, Properties.Project.Settings.ForceLarge);
-                var cap1 = p.ShearCapacityNominal.Value.Convert(Force.K, Properties.Project.Settings.ForceLarge);
+                var capacity = p.ShearCapacityNominal.Value.Convert(Force.K, Properties.Project.Settings.ForceLarge);
 
                 dmdP.Data.Add(new Point2D(positionX, dmd));
-                // dmdN carries the positive capacity and cap carries its negation, giving a
+                // capPos carries the positive capacity and capNeg carries its negation, giving a
                 // symmetric envelope that demand is shaded against above and below.
-                dmdN.Data.Add(new Point2D(positionX, cap1));
-                cap.Data.Add(new Point2D(positionX, -cap1));
+                capPos.Data.Add(new Point2D(positionX, capacity));
+                capNeg.Data.Add(new Point2D(positionX, -capacity));
             }
 
             graph.Data.Add(dmdP);
-            graph.Data.Add(dmdN);
-            graph.Data.Add(cap);
+            graph.Data.Add(capPos);
+            graph.Data.Add(capNeg);
 
             foreach (var series in graph.Data)
                 foreach (var point in series.Data)
@@ -561,8 +561,8 @@ namespace Renledex.Interface.Compression
                 double.IsNaN(graph.xAxis.MinorUnits) ||
                 double.IsNaN(graph.xAxis.MinValue)) return;
 
-            graph.FillArea(dmdP, dmdN, Brushes.Red, true);
-            graph.FillArea(dmdP, cap, Brushes.Red, true);
+            graph.FillArea(dmdP, capPos, Brushes.Red, true);
+            graph.FillArea(dmdP, capNeg, Brushes.Red, true);
         }
 
         private void DrawStressDiagram()
@@ -576,10 +576,10 @@ namespace Renledex.Interface.Compression
             var min = double.PositiveInfinity;
             var max = double.NegativeInfinity;
 
-            var cap = new BaseSeries { Name = "Top Stress" };
-            var cap2 = new BaseSeries { Name = "Bot Stress" };
+            var topStress = new BaseSeries { Name = "Top Stress" };
+            var bottomStress = new BaseSeries { Name = "Bot Stress" };
 
-            var tens1 = new BaseSeries { Name = "Tensile Limit" };
+            var tension = new BaseSeries { Name = "Tensile Limit" };
             var comp = new BaseSeries { Name = "Compression Limit" };
 
             graph.xAxis.MinValue = 0;
@@ -591,7 +591,7 @@ namespace Renledex.Interface.Compression
             graph.Border.Visibility = Visibility.Collapsed;
             graph.Title.Visible = false;
             graph.Legend.Visible = false;
-            cap2.LineProperties.Stroke = Brushes.Blue;
+            bottomStress.LineProperties.Stroke = Brushes.Blue;
 
             graph.xAxis.ManualAxisLocation = 0;
             graph.xAxis.LabelPosition = LabelPositions.Low;
@@ -612,7 +612,7 @@ namespace Renledex.Interface.Compression
             graph.xAxis.AxisLocation = AxisLocations.Minimum;
 
             comp.LineProperties.Stroke = Brushes.Red;
-            tens1.LineProperties.Stroke = Brushes.Green;
+            tension.LineProperties.Stroke = Brushes.Green;
             
             foreach (var p in Properties.Result)
             {
@@ -620,21 +620,21 @@ namespace Renledex.Interface.Compression
 
                 // Stresses and limits arrive in psi and are converted to the
                 // project's small pressure unit.
-                var capY = p.TopStress.Value.Convert(Pressure.PSI, Properties.Project.Settings.PressureSmall);
-                var capY2 = p.BotStress.Value.Convert(Pressure.PSI, Properties.Project.Settings.PressureSmall);
+                var topY = p.TopStress.Value.Convert(Pressure.PSI, Properties.Project.Settings.PressureSmall);
+                var bottomY = p.BotStress.Value.Convert(Pressure.PSI, Properties.Project.Settings.PressureSmall);
                 var tensY = p.TensionLimit.Convert(Pressure.PSI, Properties.Project.Settings.PressureSmall);
                 var compY = p.CompressionLimit.Convert(Pressure.PSI, Properties.Project.Settings.PressureSmall);
 
-                cap2.Data.Add(new Point2D(positionX, capY2));
-                cap.Data.Add(new Point2D(positionX, capY));
-                tens1.Data.Add(new Point2D(positionX, tensY));
+                bottomStress.Data.Add(new Point2D(positionX, bottomY));
+                topStress.Data.Add(new Point2D(positionX, topY));
+                tension.Data.Add(new Point2D(positionX, tensY));
 
                 comp.Data.Add(new Point2D(positionX, compY));
             }
 
-            graph.Data.Add(cap);
-            graph.Data.Add(cap2);
-            graph.Data.Add(tens1);
+            graph.Data.Add(topStress);
+            graph.Data.Add(bottomStress);
+            graph.Data.Add(tension);
             graph.Data.Add(comp);
 
             foreach (var series in graph.Data)
@@ -694,10 +694,10 @@ namespace Renledex.Interface.Compression
 
             // Each face stress is paired with the compression limit, and the tension limit with
             // each face stress, marking where either face passes a limit.
-            graph.FillArea(cap, comp, Brushes.Red, false);
-            graph.FillArea(cap2, comp, Brushes.Red, false);
-            graph.FillArea(tens1, cap, Brushes.Red, false);
-            graph.FillArea(tens1, cap2, Brushes.Red, false);
+            graph.FillArea(topStress, comp, Brushes.Red, false);
+            graph.FillArea(bottomStress, comp, Brushes.Red, false);
+            graph.FillArea(tension, topStress, Brushes.Red, false);
+            graph.FillArea(tension, bottomStress, Brushes.Red, false);
         }
 
         private void DrawUtilizationDiagram()
