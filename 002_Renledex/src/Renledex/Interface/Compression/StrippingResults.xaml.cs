@@ -613,9 +613,9 @@ namespace Renledex.Interface.Compression
             };
 
             // series for the negative capacity
-            BaseSeries cap2 = new BaseSeries();
+            BaseSeries negativeCapacity = new BaseSeries();
             cap.LineProperties.Stroke = Brushes.Blue;
-            cap2.LineProperties.Stroke = Brushes.Blue;
+            negativeCapacity.LineProperties.Stroke = Brushes.Blue;
 
             // loop through each of the design parameters
             foreach (DesignParameters dp in Properties.Result)
@@ -632,14 +632,14 @@ namespace Renledex.Interface.Compression
                 cap.Data.Add(new Point2D(location, capv));                
                 // The capacity is mirrored below zero so that demand of either sign is plotted
                 // against a limit.
-                cap2.Data.Add(new Point2D(location, -capv));
+                negativeCapacity.Data.Add(new Point2D(location, -capv));
              }
 
 
             // add the data to the diagram
             shear.Data.Add(dV);
             shear.Data.Add(cap);
-            shear.Data.Add(cap2);
+            shear.Data.Add(negativeCapacity);
 
 
             double maxA = Double.NegativeInfinity;
@@ -710,7 +710,7 @@ namespace Renledex.Interface.Compression
 
 
             shear.FillArea(dV, cap, Brushes.Red);
-            shear.FillArea(cap2, dV, Brushes.Red);
+            shear.FillArea(negativeCapacity, dV, Brushes.Red);
         }
 
 
