@@ -204,26 +204,26 @@ namespace Renledex.Interface.Compression
                 MaxStressInsideFace = maxstressInsideFace;
                 MaxStressLocationInsideFace = maxstresslocationInsideFace;
 
-                double min, location2;
+                double min, minLocation;
 
-                GetMinimum(MinResult, "Forces.Dy.Value", out min, out location2);
+                GetMinimum(MinResult, "Forces.Dy.Value", out min, out minLocation);
 
                 MinDeflection = min;
-                MinDeflectionLocation = location2*v.Member.Height.Convert(Length.FT, v.Settings.LengthSmall);
+                MinDeflectionLocation = minLocation*v.Member.Height.Convert(Length.FT, v.Settings.LengthSmall);
 
-                GetMinimum(MinResult, "TopStress.Value", out min, out location2);
+                GetMinimum(MinResult, "TopStress.Value", out min, out minLocation);
 
                 var minstressOutsideFace = min.Convert(Pressure.PSI,v.Settings.PressureSmall);
-                var minstresslocationoutsideface = location2*
+                var minstresslocationoutsideface = minLocation*
                         v.Member.Height.Convert(Length.FT, v.Settings.LengthSmall);
 
                 MinStressOutsideFace = minstressOutsideFace;
                 MinStressLocationOutsideFace = minstresslocationoutsideface;
 
-                GetMinimum(MinResult, "BotStress.Value", out min, out location2);
+                GetMinimum(MinResult, "BotStress.Value", out min, out minLocation);
 
                 var minstressInsideFace = min.Convert(Pressure.PSI,v.Settings.PressureSmall);
-                var minstresslocationinsideface = location2*
+                var minstresslocationinsideface = minLocation*
                         v.Member.Height.Convert(Length.FT, v.Settings.LengthSmall);
 
                 MinStressInsideFace = minstressInsideFace;
