@@ -970,31 +970,31 @@ namespace Renledex.Core.Project
                 take = 2;
             }
 
-            var res = pick.GetRange(0, take).Average(w => w.Value);
+            var leftMean = pick.GetRange(0, take).Average(w => w.Value);
 
             for (int i = 0; i < take; i++)
             {
                 if (i == 0)
                 {
-                    map.Add(Math.Round(res, 6), new List<double>());
+                    map.Add(Math.Round(leftMean, 6), new List<double>());
                 }
 
-                map[Math.Round(res, 6)].Add(pick[i].Value);
+                map[Math.Round(leftMean, 6)].Add(pick[i].Value);
             }
 
             if (pick.Count > take)
             {
                 // right lift point(s)
 
-                var temp = pick.GetRange(take, pick.Count - take);
+                var rightPicks = pick.GetRange(take, pick.Count - take);
 
-                var res2 = temp.Average(w => w.Value);
+                var rightMean = rightPicks.Average(w => w.Value);
 
-                map.Add(Math.Round(res2, 6), new List<double>());
+                map.Add(Math.Round(rightMean, 6), new List<double>());
 
                 for (int j = take; j < pick.Count; j++)
                 {
-                    map[Math.Round(res2, 6)].Add(pick[j].Value);
+                    map[Math.Round(rightMean, 6)].Add(pick[j].Value);
                 }
             }
 
@@ -1073,31 +1073,31 @@ namespace Renledex.Core.Project
                     take = 2;
                 }
 
-                var res = pick.GetRange(0, take).Average(w => w.Value);
+                var leftMean = pick.GetRange(0, take).Average(w => w.Value);
 
-                res = Math.Round(res, 3);
+                leftMean = Math.Round(leftMean, 3);
 
                 for (int i = 0; i < take; i++)
                 {
                     if (i == 0)
                     {
-                        map.Add(Math.Round(res, 6), new List<double>());
+                        map.Add(Math.Round(leftMean, 6), new List<double>());
                     }
 
-                    map[Math.Round(res, 6)].Add(pick[i].Value);
+                    map[Math.Round(leftMean, 6)].Add(pick[i].Value);
                 }
 
-                var temp = pick.GetRange(take, pick.Count - take);
+                var rightPicks = pick.GetRange(take, pick.Count - take);
 
-                var res2 = temp.Average(w => w.Value);
+                var rightMean = rightPicks.Average(w => w.Value);
 
-                res2 = Math.Round(res2, 3);
+                rightMean = Math.Round(rightMean, 3);
 
-                map.Add(Math.Round(res2, 6), new List<double>());
+                map.Add(Math.Round(rightMean, 6), new List<double>());
 
                 for (int j = take; j < pick.Count; j++)
                 {
-                    map[Math.Round(res2, 6)].Add(pick[j].Value);
+                    map[Math.Round(rightMean, 6)].Add(pick[j].Value);
                 }
             }
             else
@@ -1635,10 +1635,10 @@ namespace Renledex.Core.Project
             double totalMoment = 0;
             var selfWeights = member.GetSelfWeightForLifting();
             double totalWeight;
-            double tVal;
-            double tVal3;
-            double tVal2;
-            double tVal4;
+            double force;
+            double length;
+            double endFy;
+            double startFy;
             double cg;
 
             DistributedLoad sw = this.Member.GetAdditionalWeight();
@@ -1657,17 +1657,17 @@ namespace Renledex.Core.Project
                 dLoad.StartLoad *= loadMultiplier;
                 dLoad.EndLoad *= loadMultiplier;
 
-                tVal = dLoad.Fy;
+                force = dLoad.Fy;
 
-                tVal3 = dLoad.Length();
-                tVal2 = dLoad.EndLoad.Fy;
-                tVal4 = dLoad.StartLoad.Fy;
-                cg = (tVal3 * (2 * tVal2 + tVal4)) / (3 * (tVal2 + tVal4));
+                length = dLoad.Length();
+                endFy = dLoad.EndLoad.Fy;
+                startFy = dLoad.StartLoad.Fy;
+                cg = (length * (2 * endFy + startFy)) / (3 * (endFy + startFy));
 
-                totalMoment += (tVal * (dLoad.StartLoad.Location.X + cg) * (this.Member.Height * 12));
+                totalMoment += (force * (dLoad.StartLoad.Location.X + cg) * (this.Member.Height * 12));
 
                 // note that sloping will not equal load * length
-                totalWeight += (tVal * this.Member.Height * 12);
+                totalWeight += (force * this.Member.Height * 12);
                 member.Loads.Add(new AppliedLoad() { Force = dLoad, LoadType = ACI318_14_LoadTypes.D });
             }
 
