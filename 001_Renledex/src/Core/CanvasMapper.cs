@@ -23,20 +23,20 @@ namespace Renledex.Core
         {
             DrawingOrgin = orgin;
             
-            double width1 = C.ActualWidth;
+            double areaWidth = C.ActualWidth;
             // A usable size of 0 or less falls back to the canvas's laid-out size.
             if(useableWidth >0)
             {
-                width1 = useableWidth;
+                areaWidth = useableWidth;
             }
-            double height1 = C.ActualHeight;
+            double areaHeight = C.ActualHeight;
             if(useableHeight >0)
             {
-                height1 = useableHeight;
+                areaHeight = useableHeight;
             }
             // The smaller ratio makes the model fit both directions. For example, an 800x600 area
             // and a 40x20 model give min(20, 30) = 20.
-            ScaleX = (width1 / width).Min(height1 / height);
+            ScaleX = (areaWidth / width).Min(areaHeight / height);
             ScaleY = ScaleX;
             canvas = C;
         }
