@@ -237,15 +237,15 @@ namespace Renledex.Core.Wall
                 var members = System.Enum.GetValues(loadtype);
 
                 EnumerationExtension.EnumerationMember member;
-                var members2 = new List<EnumerationExtension.EnumerationMember>();
+                var enumerationMembers = new List<EnumerationExtension.EnumerationMember>();
                 foreach (System.Enum item in members)
                 {
                     member = new EnumerationExtension.EnumerationMember();
                     member.Description = e.GetDescription(item);
                     member.Value = item;
-                    members2.Add(member);
+                    enumerationMembers.Add(member);
                 }
-                return members2;
+                return enumerationMembers;
             }
         }
 
