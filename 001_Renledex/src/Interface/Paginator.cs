@@ -542,9 +542,9 @@ namespace Renledex.Interface
 
                         while (os.Children.Count > 0)
                         {
-                            var ele1 = os.Children[0];
+                            var child = os.Children[0];
                             os.Children.RemoveAt(0);
-                            q.Enqueue(ele1);
+                            q.Enqueue(child);
                         }
 
                         content = GetPageContent(pageGrid, q, dataContext, dict);
