@@ -637,8 +637,8 @@ namespace CallaDor
             // Cancel at the save prompt keeps this window, and no start window is opened.
             if (clickedNew == true)
             {
-                winStartUp winStartUp1 = new winStartUp();
-                winStartUp1.Show();
+                winStartUp startUpWindow = new winStartUp();
+                startUpWindow.Show();
             }
         }
 
