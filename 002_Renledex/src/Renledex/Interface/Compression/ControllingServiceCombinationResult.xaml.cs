@@ -144,19 +144,19 @@ namespace Renledex.Interface.Compression
             // Pick distance in canvas units; beyond it nothing is highlighted.
             double tol = 15;
             List<Polyline> lines = GetCurves(cvs);
-            Polyline line1 = NearestCurve(lines, pm, tol);
-            if (line1 == null) return;
+            Polyline nearest = NearestCurve(lines, pm, tol);
+            if (nearest == null) return;
 
             // Snaps to the vertex nearest in X rather than interpolating, so the marker and
             // readout sit on a data point.
-            System.Windows.Point loc = Evaluate(line1, pm.X);
-            line1.StrokeThickness = 1.5;
+            System.Windows.Point loc = Evaluate(nearest, pm.X);
+            nearest.StrokeThickness = 1.5;
 
             pt = CreatePoint();
             // Offset by half the dot size to centre it on the vertex.
             Canvas.SetLeft(pt, loc.X - pt.Width / 2);
             Canvas.SetTop(pt, loc.Y - pt.Height / 2);
-            line1.Stroke = Brushes.Blue;
+            nearest.Stroke = Brushes.Blue;
             cvs.Children.Add(pt);
 
             Graph g = (cvs.Tag as Graph);
@@ -199,9 +199,9 @@ namespace Renledex.Interface.Compression
             List<Polyline> curves = new List<Polyline>();
             UIElement el;
             // Searches nested children too, and every Polyline found counts as a curve.
-            foreach (UIElement el2 in InterfaceHelpers.GetChildren(cvs, true))
+            foreach (UIElement child in InterfaceHelpers.GetChildren(cvs, true))
             {
-                el = el2 as UIElement;
+                el = child;
                 Polyline p = el as Polyline;
                 if (p != null) curves.Add(el as Polyline);
             }
