@@ -131,8 +131,8 @@ namespace Renledex.Interface.Compression
                 return new SolidColorBrush(Color.FromArgb(255, (byte)color.X, (byte)color.Y, (byte)color.Z));
             }
 
-            var interval = blue.Interpolate(interval5, cyan, interval4, value);
-            return new SolidColorBrush(Color.FromArgb(255, (byte)interval.X, (byte)interval.Y, (byte)interval.Z));
+            var blended = blue.Interpolate(interval5, cyan, interval4, value);
+            return new SolidColorBrush(Color.FromArgb(255, (byte)blended.X, (byte)blended.Y, (byte)blended.Z));
         }
 
         /// <summary>
