@@ -120,8 +120,8 @@ namespace Renledex.Core.Reinforcement
         {
             get
             {
-                var tmp = new List<CustomReinforcement>();
-                var result = new List<CustomReinforcement>();
+                var singleLayer = new List<CustomReinforcement>();
+                var multiLayer = new List<CustomReinforcement>();
 
                 foreach (BarSize size in Sizes)
                 {
@@ -137,24 +137,24 @@ namespace Renledex.Core.Reinforcement
 
                         if (cr._Layers == 1)
                         {
-                            tmp.Add(cr);
+                            singleLayer.Add(cr);
                             continue;
                         }
 
-                        result.Add(cr);
+                        multiLayer.Add(cr);
                     }
                 }
 
                 var sorted = new List<CustomReinforcement>();
-                var items1 = tmp.OrderBy(o => o._Area).ToList();
-                var items2 = result.OrderBy(o => o._Area).ToList();
+                var singleLayerByArea = singleLayer.OrderBy(o => o._Area).ToList();
+                var multiLayerByArea = multiLayer.OrderBy(o => o._Area).ToList();
                 
-                foreach (var item in items1)
+                foreach (var item in singleLayerByArea)
                 {
                     sorted.Add(item);
                 }
 
-                foreach (var item in items2)
+                foreach (var item in multiLayerByArea)
                 {
                     sorted.Add(item);
                 }
