@@ -33,11 +33,11 @@ namespace Renledex.Graphics.Graphs
 
                 // OneWay binding to ActualWidth keeps the horizontal lines spanning the canvas as
                 // it resizes. X1 stays at its default of 0.
-                Binding bnd1 = new Binding();
-                bnd1.Source = canvas;
-                bnd1.Path = new PropertyPath("ActualWidth");
-                bnd1.Mode = BindingMode.OneWay;
-                bnd1.UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged;
+                Binding topWidthBinding = new Binding();
+                topWidthBinding.Source = canvas;
+                topWidthBinding.Path = new PropertyPath("ActualWidth");
+                topWidthBinding.Mode = BindingMode.OneWay;
+                topWidthBinding.UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged;
 
 
                 Line lineTop = new Line();
@@ -55,7 +55,7 @@ namespace Renledex.Graphics.Graphs
                 // width binding.
                 Canvas.SetTop(lineTop, 0);
 
-                BindingOperations.SetBinding(lineTop, Line.X2Property, bnd1);
+                BindingOperations.SetBinding(lineTop, Line.X2Property, topWidthBinding);
 
                 Line lineRight = new Line();
                 lineRight.Stroke = ln.Stroke;
@@ -71,17 +71,17 @@ namespace Renledex.Graphics.Graphs
 
                 // The vertical lines bind Y2 to ActualHeight so they span the full height after
                 // resizes.
-                Binding bnd3 = new Binding();
-                bnd3.Source = canvas;
-                bnd3.Path = new PropertyPath("ActualHeight");
-                bnd3.Mode = BindingMode.OneWay;
-                bnd3.UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged;
+                Binding rightHeightBinding = new Binding();
+                rightHeightBinding.Source = canvas;
+                rightHeightBinding.Path = new PropertyPath("ActualHeight");
+                rightHeightBinding.Mode = BindingMode.OneWay;
+                rightHeightBinding.UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged;
 
                 // Anchoring to Right places this line at the right edge without needing the canvas
                 // width.
                 Canvas.SetRight(lineRight, 0);
 
-                BindingOperations.SetBinding(lineRight, Line.Y2Property, bnd3);
+                BindingOperations.SetBinding(lineRight, Line.Y2Property, rightHeightBinding);
 
                 Line lineLeft = new Line();
                 lineLeft.Stroke = ln.Stroke;
@@ -96,23 +96,23 @@ namespace Renledex.Graphics.Graphs
 
                 Canvas.SetLeft(lineLeft, 0);
 
-                Binding bnd5 = new Binding();
-                bnd5.Source = canvas;
-                bnd5.Path = new PropertyPath("ActualHeight");
-                bnd5.Mode = BindingMode.OneWay;
-                bnd5.UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged;
+                Binding leftHeightBinding = new Binding();
+                leftHeightBinding.Source = canvas;
+                leftHeightBinding.Path = new PropertyPath("ActualHeight");
+                leftHeightBinding.Mode = BindingMode.OneWay;
+                leftHeightBinding.UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged;
 
-                BindingOperations.SetBinding(lineLeft, Line.Y2Property, bnd5);
+                BindingOperations.SetBinding(lineLeft, Line.Y2Property, leftHeightBinding);
 
                 Canvas.SetBottom(lineBottom, 0);
 
-                Binding bnd6 = new Binding();
-                bnd6.Source = canvas;
-                bnd6.Path = new PropertyPath("ActualWidth");
-                bnd6.Mode = BindingMode.OneWay;
-                bnd6.UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged;
+                Binding bottomWidthBinding = new Binding();
+                bottomWidthBinding.Source = canvas;
+                bottomWidthBinding.Path = new PropertyPath("ActualWidth");
+                bottomWidthBinding.Mode = BindingMode.OneWay;
+                bottomWidthBinding.UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged;
 
-                BindingOperations.SetBinding(lineBottom, Line.X2Property, bnd6);
+                BindingOperations.SetBinding(lineBottom, Line.X2Property, bottomWidthBinding);
 
                 // Lines are added only after their bindings are set, and each call adds four new
                 // children. Calling twice duplicates the frame.
