@@ -208,7 +208,7 @@ namespace Renledex.Graphics.Graphs
             foreach (var line in lines)
                 distances.Add(line, double.PositiveInfinity);
 
-            Core.Geometry.Point2D san, san1, san2 = new Core.Geometry.Point2D(pt.X, pt.Y);
+            Core.Geometry.Point2D vertex, nextVertex, target = new Core.Geometry.Point2D(pt.X, pt.Y);
 
             foreach (var line in lines)
             {
@@ -216,14 +216,14 @@ namespace Renledex.Graphics.Graphs
                 {
                     double x = (line.Points[p].X);
 
-                    san = new Core.Geometry.Point2D(x, line.Points[p].Y);
+                    vertex = new Core.Geometry.Point2D(x, line.Points[p].Y);
                     x = line.Points[p + 1].X;
-                    san1 = new Core.Geometry.Point2D(x, line.Points[p + 1].Y);
+                    nextVertex = new Core.Geometry.Point2D(x, line.Points[p + 1].Y);
 
                     // Distance is taken to the vertices only, not to the segments between them, so
                     // a long straight segment can be missed near its middle.
-                    var dist1 = san.DistanceTo(san2);
-                    var dist2 = san1.DistanceTo(san2);
+                    var dist1 = vertex.DistanceTo(target);
+                    var dist2 = nextVertex.DistanceTo(target);
 
                     distances[line] = Math.Min(distances[line], dist2);
                     distances[line] = Math.Min(distances[line], dist1);
