@@ -340,7 +340,7 @@ namespace Renledex.Graphics.Graphs
                     var myLine = GetLine();
                     // Positions are bound to the canvas's ActualWidth and ActualHeight through
                     // convRelativePosition, so the ticks follow the canvas when it is resized.
-                    var line1 = new Binding
+                    var x1Binding = new Binding
                     {
                         ConverterParameter = new List<object> {canvas, -dx, value - MinValue},
                         UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged,
@@ -349,20 +349,20 @@ namespace Renledex.Graphics.Graphs
                         Converter = new convRelativePosition(),
                         Source = canvas
                     };
-                    BindingOperations.SetBinding(myLine, Line.X1Property, line1);
+                    BindingOperations.SetBinding(myLine, Line.X1Property, x1Binding);
 
                     // X2 is bound to the line's own X1, which keeps the tick vertical whatever X1
                     // becomes.
-                    var line2 = new Binding
+                    var x2Binding = new Binding
                     {
                         UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged,
                         Path = new PropertyPath("X1"),
                         Mode = BindingMode.OneWay,
                         Source = myLine
                     };
-                    BindingOperations.SetBinding(myLine, Line.X2Property, line2);
+                    BindingOperations.SetBinding(myLine, Line.X2Property, x2Binding);
 
-                    var line3 = new Binding
+                    var y1Binding = new Binding
                     {
                         ConverterParameter = new List<object> {canvas, dy, yIntercept - yMin, lineDown, "a"},
                         UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged,
@@ -371,9 +371,9 @@ namespace Renledex.Graphics.Graphs
                         Converter = new convRelativePosition(),
                         Source = canvas
                     };
-                    BindingOperations.SetBinding(myLine, Line.Y1Property, line3);
+                    BindingOperations.SetBinding(myLine, Line.Y1Property, y1Binding);
 
-                    var line4 = new Binding
+                    var y2Binding = new Binding
                     {
                         ConverterParameter = new List<object> {canvas, dy, yIntercept - yMin, lineUp},
                         UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged,
@@ -382,7 +382,7 @@ namespace Renledex.Graphics.Graphs
                         Converter = new convRelativePosition(),
                         Source = canvas
                     };
-                    BindingOperations.SetBinding(myLine, Line.Y2Property, line4);
+                    BindingOperations.SetBinding(myLine, Line.Y2Property, y2Binding);
 
                     Canvas.SetBottom(myLine, 0);
                     canvas.Children.Add(myLine);
@@ -446,7 +446,7 @@ namespace Renledex.Graphics.Graphs
             {
                 // Line parameters
                 var myLine = GetLine();
-                var line1 = new Binding
+                var x1Binding = new Binding
                 {
                     ConverterParameter = new List<object> {canvas, -dx, x - MinValue},
                     UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged,
@@ -455,18 +455,18 @@ namespace Renledex.Graphics.Graphs
                     Converter = new convRelativePosition(),
                     Source = canvas
                 };
-                BindingOperations.SetBinding(myLine, Line.X1Property, line1);
+                BindingOperations.SetBinding(myLine, Line.X1Property, x1Binding);
 
-                var line2 = new Binding
+                var x2Binding = new Binding
                 {
                     UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged,
                     Path = new PropertyPath("X1"),
                     Mode = BindingMode.OneWay,
                     Source = myLine
                 };
-                BindingOperations.SetBinding(myLine, Line.X2Property, line2);
+                BindingOperations.SetBinding(myLine, Line.X2Property, x2Binding);
 
-                var line3 = new Binding
+                var y1Binding = new Binding
                 {
                     ConverterParameter = new List<object> {canvas, dy, yIntercept - yMin, lineDown},
                     UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged,
@@ -475,9 +475,9 @@ namespace Renledex.Graphics.Graphs
                     Converter = new convRelativePosition(),
                     Source = canvas
                 };
-                BindingOperations.SetBinding(myLine, Line.Y1Property, line3);
+                BindingOperations.SetBinding(myLine, Line.Y1Property, y1Binding);
 
-                var line4 = new Binding
+                var y2Binding = new Binding
                 {
                     ConverterParameter = new List<object> {canvas, dy, yIntercept - yMin, lineUp},
                     UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged,
@@ -486,7 +486,7 @@ namespace Renledex.Graphics.Graphs
                     Converter = new convRelativePosition(),
                     Source = canvas
                 };
-                BindingOperations.SetBinding(myLine, Line.Y2Property, line4);
+                BindingOperations.SetBinding(myLine, Line.Y2Property, y2Binding);
 
                 Canvas.SetBottom(myLine, 0);
                 canvas.Children.Add(myLine);
@@ -746,7 +746,7 @@ namespace Renledex.Graphics.Graphs
                     myLine = GetLine();
                     // Line paramters
 
-                    var line1 = new Binding
+                    var y1Binding = new Binding
                     {
                         ConverterParameter = new List<object> {canvas, dy, value - MinValue},
                         UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged,
@@ -755,18 +755,18 @@ namespace Renledex.Graphics.Graphs
                         Converter = new convRelativePosition(),
                         Source = canvas
                     };
-                    BindingOperations.SetBinding(myLine, Line.Y1Property, line1);
+                    BindingOperations.SetBinding(myLine, Line.Y1Property, y1Binding);
 
-                    var line2 = new Binding
+                    var y2Binding = new Binding
                     {
                         UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged,
                         Path = new PropertyPath("Y1"),
                         Mode = BindingMode.OneWay,
                         Source = myLine
                     };
-                    BindingOperations.SetBinding(myLine, Line.Y2Property, line2);
+                    BindingOperations.SetBinding(myLine, Line.Y2Property, y2Binding);
 
-                    var line3 = new Binding
+                    var x1Binding = new Binding
                     {
                         ConverterParameter = new List<object> {canvas, -dx, xIntercept - xMin, lineDown},
                         UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged,
@@ -775,9 +775,9 @@ namespace Renledex.Graphics.Graphs
                         Converter = new convRelativePosition(),
                         Source = canvas
                     };
-                    BindingOperations.SetBinding(myLine, Line.X1Property, line3);
+                    BindingOperations.SetBinding(myLine, Line.X1Property, x1Binding);
 
-                    var line4 = new Binding
+                    var x2Binding = new Binding
                     {
                         ConverterParameter = new List<object> {canvas, -dx, xIntercept - xMin, lineUp},
                         UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged,
@@ -786,7 +786,7 @@ namespace Renledex.Graphics.Graphs
                         Converter = new convRelativePosition(),
                         Source = canvas
                     };
-                    BindingOperations.SetBinding(myLine, Line.X2Property, line4);
+                    BindingOperations.SetBinding(myLine, Line.X2Property, x2Binding);
 
                     Canvas.SetBottom(myLine, 0);
                     canvas.Children.Add(myLine);
@@ -849,7 +849,7 @@ namespace Renledex.Graphics.Graphs
             {
                 myLine = GetLine();
                 // Line paramters
-                var line1 = new Binding
+                var y1Binding = new Binding
                 {
                     ConverterParameter = new List<object> {canvas, dy, i - MinValue},
                     UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged,
@@ -858,18 +858,18 @@ namespace Renledex.Graphics.Graphs
                     Converter = new convRelativePosition(),
                     Source = canvas
                 };
-                BindingOperations.SetBinding(myLine, Line.Y1Property, line1);
+                BindingOperations.SetBinding(myLine, Line.Y1Property, y1Binding);
 
-                var line2 = new Binding
+                var y2Binding = new Binding
                 {
                     UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged,
                     Path = new PropertyPath("Y1"),
                     Mode = BindingMode.OneWay,
                     Source = myLine
                 };
-                BindingOperations.SetBinding(myLine, Line.Y2Property, line2);
+                BindingOperations.SetBinding(myLine, Line.Y2Property, y2Binding);
 
-                var line3 = new Binding
+                var x1Binding = new Binding
                 {
                     ConverterParameter = new List<object> {canvas, -dx, xIntercept - xMin, lineDown},
                     UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged,
@@ -878,9 +878,9 @@ namespace Renledex.Graphics.Graphs
                     Converter = new convRelativePosition(),
                     Source = canvas
                 };
-                BindingOperations.SetBinding(myLine, Line.X1Property, line3);
+                BindingOperations.SetBinding(myLine, Line.X1Property, x1Binding);
 
-                var line4 = new Binding
+                var x2Binding = new Binding
                 {
                     ConverterParameter = new List<object> {canvas, -dx, xIntercept - xMin, lineUp},
                     UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged,
@@ -889,7 +889,7 @@ namespace Renledex.Graphics.Graphs
                     Converter = new convRelativePosition(),
                     Source = canvas
                 };
-                BindingOperations.SetBinding(myLine, Line.X2Property, line4);
+                BindingOperations.SetBinding(myLine, Line.X2Property, x2Binding);
 
                 Canvas.SetBottom(myLine, 0);
                 canvas.Children.Add(myLine);
