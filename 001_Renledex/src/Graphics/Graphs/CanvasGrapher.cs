@@ -213,16 +213,16 @@ namespace Renledex.Graphics.Graphs
             //Draw y axis
             var yMin = yTicks.Min();
             var yMax = yTicks.Max();
-            var line2 = new Line();
-            line2.X1 = (interceptX - boxMin.X) * scale.X + translation.X;
-            line2.X2 = (interceptX - boxMin.X) * scale.X + translation.X;
-            line2.Y1 = -((yMin - boxMin.Y) * scale.Y + translation.Y);
-            line2.Y2 = -((yMax - boxMin.Y) * scale.Y + translation.Y);
-            line2.Stroke = Brushes.Black;
-            line2.StrokeThickness = 1;
-            Canvas.SetLeft(line2, 0);
-            Canvas.SetBottom(line2, 0);
-            canvas.Children.Add(line2);
+            var yAxisLine = new Line();
+            yAxisLine.X1 = (interceptX - boxMin.X) * scale.X + translation.X;
+            yAxisLine.X2 = (interceptX - boxMin.X) * scale.X + translation.X;
+            yAxisLine.Y1 = -((yMin - boxMin.Y) * scale.Y + translation.Y);
+            yAxisLine.Y2 = -((yMax - boxMin.Y) * scale.Y + translation.Y);
+            yAxisLine.Stroke = Brushes.Black;
+            yAxisLine.StrokeThickness = 1;
+            Canvas.SetLeft(yAxisLine, 0);
+            Canvas.SetBottom(yAxisLine, 0);
+            canvas.Children.Add(yAxisLine);
         }
 
         private static void DrawData(ref Canvas canvas, List<List<Point2D>> pts, List<Brush> brushes, GraphTypes graphType, Point2D boxMin, Vector2D scale, Vector2D translation)
