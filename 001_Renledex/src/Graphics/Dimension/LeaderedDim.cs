@@ -71,34 +71,34 @@ namespace Renledex.Graphics.Dimension
 
             if (yEnd != 0.0)
             {
-                var line1 = new LineSegment2D();
+                var segment = new LineSegment2D();
                 // With a pivot the leader has three parts: down to yPivotStart, across by
                 // PivotWidth while dropping to yPivotEnd, then down to yEnd.
                 if (PivotWidth != 0.0)
                 {
-                    line1.Start = leaderStart.Copy();
-                    line1.End = new Point2D(leaderStart.X, leaderStart.Y - yPivotStart);
-                    lines.Add(line1);
+                    segment.Start = leaderStart.Copy();
+                    segment.End = new Point2D(leaderStart.X, leaderStart.Y - yPivotStart);
+                    lines.Add(segment);
 
-                    line1 = new LineSegment2D();
+                    segment = new LineSegment2D();
                     // Each segment starts from a copy of the previous end, so the in-place
                     // rotation below does not move a shared point twice.
-                    line1.Start = lines.Last().End.Copy();
+                    segment.Start = lines.Last().End.Copy();
 
-                    line1.End = new Point2D(line1.Start.X + PivotWidth, leaderStart.Y - yPivotEnd);
-                    lines.Add(line1);
+                    segment.End = new Point2D(segment.Start.X + PivotWidth, leaderStart.Y - yPivotEnd);
+                    lines.Add(segment);
 
-                    line1 = new LineSegment2D();
-                    line1.Start = lines.Last().End.Copy();
+                    segment = new LineSegment2D();
+                    segment.Start = lines.Last().End.Copy();
 
-                    line1.End = new Point2D(line1.Start.X, leaderStart.Y - yEnd);
-                    lines.Add(line1);
+                    segment.End = new Point2D(segment.Start.X, leaderStart.Y - yEnd);
+                    lines.Add(segment);
                 }
                 else
                 {
-                    line1.Start = leaderStart.Copy();
-                    line1.End = new Point2D(leaderStart.X, leaderStart.Y - yEnd);
-                    lines.Add(line1);
+                    segment.Start = leaderStart.Copy();
+                    segment.End = new Point2D(leaderStart.X, leaderStart.Y - yEnd);
+                    lines.Add(segment);
                 }
             }
 
