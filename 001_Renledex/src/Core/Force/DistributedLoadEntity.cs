@@ -151,12 +151,12 @@ namespace Renledex.Core.Force
         /// </summary>
         internal List<AppliedLoad> ExtractAppliedLoads(double start, double end, double totalHeight)
         {
-            double g1 = GetMagnitude(start, totalHeight);
-            double g2 = GetMagnitude(end, totalHeight);
+            double startMagnitude = GetMagnitude(start, totalHeight);
+            double endMagnitude = GetMagnitude(end, totalHeight);
 
             List<AppliedLoad> result = new List<AppliedLoad>();
 
-            if (Math.Abs(g1) <= 0 && Math.Abs(g2) <= 0)
+            if (Math.Abs(startMagnitude) <= 0 && Math.Abs(endMagnitude) <= 0)
                 return result;
 
             var d = new DistributedLoad();
@@ -164,16 +164,16 @@ namespace Renledex.Core.Force
             switch (Direction)
             {
                 case Bases.X:
-                    d.StartLoad.Fx = g1;
-                    d.EndLoad.Fx = g2;
+                    d.StartLoad.Fx = startMagnitude;
+                    d.EndLoad.Fx = endMagnitude;
                     break;
                 case Bases.Y:
-                    d.StartLoad.Fy = g1;
-                    d.EndLoad.Fy = g2;
+                    d.StartLoad.Fy = startMagnitude;
+                    d.EndLoad.Fy = endMagnitude;
                     break;
                 case Bases.Z:
-                    d.StartLoad.Fz = g1;
-                    d.EndLoad.Fz = g2;
+                    d.StartLoad.Fz = startMagnitude;
+                    d.EndLoad.Fz = endMagnitude;
                     break;
             }
 
