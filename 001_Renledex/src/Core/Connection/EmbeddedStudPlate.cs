@@ -339,16 +339,16 @@ namespace Renledex.Core.Connection
                 }
             }
 
-            Double location1 = 0;
+            Double spaceEnd = 0;
             foreach (StudPattern.GridSpace space in Pattern.ColSpacing)
             {
-                location1 += space.Space;
+                spaceEnd += space.Space;
 
-                Double location2 = location1 - space.Space;
+                Double spaceStart = spaceEnd - space.Space;
 
-                foreach (UIElement element in CanvasDrawing.DimensionX(new Point2D(mapper.MapX(widthEmbedCover - widthCover / 2.0 + location2), printCanvas.ActualHeight - mapper.MapY(lengthEmbedCover)),
-                    new Point2D(mapper.MapX(widthEmbedCover - widthCover / 2.0 + location1), printCanvas.ActualHeight - mapper.MapY(lengthEmbedCover)),
-                    new Point2D(mapper.MapX(widthEmbedCover - widthCover / 2.0 + (location2 + location1) / 2.0), printCanvas.ActualHeight - mapper.MapY(lengthEmbedCover) + dimSpace),
+                foreach (UIElement element in CanvasDrawing.DimensionX(new Point2D(mapper.MapX(widthEmbedCover - widthCover / 2.0 + spaceStart), printCanvas.ActualHeight - mapper.MapY(lengthEmbedCover)),
+                    new Point2D(mapper.MapX(widthEmbedCover - widthCover / 2.0 + spaceEnd), printCanvas.ActualHeight - mapper.MapY(lengthEmbedCover)),
+                    new Point2D(mapper.MapX(widthEmbedCover - widthCover / 2.0 + (spaceStart + spaceEnd) / 2.0), printCanvas.ActualHeight - mapper.MapY(lengthEmbedCover) + dimSpace),
                                             fontSize, Renledex.Utilities.Enums.Units.USCustomary, mapper.Scale))
                 {
                     Panel.SetZIndex(element, 3);
@@ -378,14 +378,14 @@ namespace Renledex.Core.Connection
                 }
             }
 
-            location1 = 0;
+            spaceEnd = 0;
             foreach (StudPattern.GridSpace space in Pattern.RowSpacing)
             {
-                location1 += space.Space;
-                Double location2 = location1 - space.Space;
-                foreach (UIElement element in CanvasDrawing.DimensionY(new Point2D(mapper.MapX(widthEmbedCover), printCanvas.ActualHeight - mapper.MapY(lengthEmbedCover - lengthCover / 2.0 + location2)),
-                    new Point2D(mapper.MapX(widthEmbedCover), printCanvas.ActualHeight - mapper.MapY(lengthEmbedCover - lengthCover / 2.0 + location1)),
-                    new Point2D(mapper.MapX(widthEmbedCover) - dimSpace, printCanvas.ActualHeight - mapper.MapY(lengthEmbedCover - lengthCover / 2.0 + (location1 + location2) / 2.0)),
+                spaceEnd += space.Space;
+                Double spaceStart = spaceEnd - space.Space;
+                foreach (UIElement element in CanvasDrawing.DimensionY(new Point2D(mapper.MapX(widthEmbedCover), printCanvas.ActualHeight - mapper.MapY(lengthEmbedCover - lengthCover / 2.0 + spaceStart)),
+                    new Point2D(mapper.MapX(widthEmbedCover), printCanvas.ActualHeight - mapper.MapY(lengthEmbedCover - lengthCover / 2.0 + spaceEnd)),
+                    new Point2D(mapper.MapX(widthEmbedCover) - dimSpace, printCanvas.ActualHeight - mapper.MapY(lengthEmbedCover - lengthCover / 2.0 + (spaceEnd + spaceStart) / 2.0)),
                                             fontSize, Renledex.Utilities.Enums.Units.USCustomary, mapper.Scale))
                 {
                     Panel.SetZIndex(element, 3);
