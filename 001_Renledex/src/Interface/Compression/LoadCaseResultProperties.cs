@@ -67,7 +67,7 @@ namespace Renledex.Interface.Compression
         {
             CompressionProject project = this.Project;
             AnalysisResult result = this.Result;
-            double min;
+            double extreme;
             double loc;
             // Converts the member height from feet into the small length unit. Multiplying a
             // Location by it gives a distance in the displayed unit.
@@ -78,14 +78,13 @@ namespace Renledex.Interface.Compression
             this.LengthString = project.Settings.LengthSmall_Str;
             this.MomentString = project.Settings.MomentLarge_Str;
 
-            // The out value named min holds the maximum here, because the same variable is reused
-            // for both searches.
-            GetMaximum(result, "Forces.Mz.Value", out min, out loc);
-            this.MaxMoment = min.Convert(Moment.LBIN, project.Settings.MomentLarge);
+            // The same extreme variable takes the maximum and then the minimum of each search.
+            GetMaximum(result, "Forces.Mz.Value", out extreme, out loc);
+            this.MaxMoment = extreme.Convert(Moment.LBIN, project.Settings.MomentLarge);
             this.MaxMomentLocation = loc * lengthMultiplier;
 
-            GetMinimum(result, "Forces.Mz.Value", out min, out loc);
-            this.MinMoment = min.Convert(Moment.LBIN, project.Settings.MomentLarge);
+            GetMinimum(result, "Forces.Mz.Value", out extreme, out loc);
+            this.MinMoment = extreme.Convert(Moment.LBIN, project.Settings.MomentLarge);
             this.MinMomentLocation = loc * project.Member.Height.Convert(Length.FT, project.Settings.LengthSmall);
 
             this.ShowFlexure = true;
@@ -98,12 +97,12 @@ namespace Renledex.Interface.Compression
             // them.
             this.SetContraflexurePoints();
 
-            GetMaximum(result, "Forces.Fy.Value", out min, out loc);
-            this.MaxShear = min.Convert(Force.LB, project.Settings.ForceLarge);
+            GetMaximum(result, "Forces.Fy.Value", out extreme, out loc);
+            this.MaxShear = extreme.Convert(Force.LB, project.Settings.ForceLarge);
             this.MaxShearLocation = loc * project.Member.Height.Convert(Length.FT, project.Settings.LengthSmall);
 
-            GetMinimum(result, "Forces.Fy.Value", out min, out loc);
-            this.MinShear = min.Convert(Force.LB, project.Settings.ForceLarge);
+            GetMinimum(result, "Forces.Fy.Value", out extreme, out loc);
+            this.MinShear = extreme.Convert(Force.LB, project.Settings.ForceLarge);
             this.MinShearLocation = loc * project.Member.Height.Convert(Length.FT, project.Settings.LengthSmall);
 
             this.ShowShear = true;
@@ -112,12 +111,12 @@ namespace Renledex.Interface.Compression
 
             SetZeroShearPoints();
 
-            GetMaximum(result, "Forces.Fx.Value", out min, out loc);
-            this.MaxAxial = min.Convert(Force.LB, project.Settings.ForceLarge);
+            GetMaximum(result, "Forces.Fx.Value", out extreme, out loc);
+            this.MaxAxial = extreme.Convert(Force.LB, project.Settings.ForceLarge);
             this.MaxAxialLocation = loc * project.Member.Height.Convert(Length.FT, project.Settings.LengthSmall);
 
-            GetMinimum(result, "Forces.Fx.Value", out min, out loc);
-            this.MinAxial = min.Convert(Force.LB, project.Settings.ForceLarge);
+            GetMinimum(result, "Forces.Fx.Value", out extreme, out loc);
+            this.MinAxial = extreme.Convert(Force.LB, project.Settings.ForceLarge);
             this.MinAxialLocation = loc * project.Member.Height.Convert(Length.FT, project.Settings.LengthSmall);
 
             this.ShowAxial = true;
