@@ -388,35 +388,35 @@ namespace Renledex.Interface.Compression
             }
 
             var cmem = Project.Member;
-            var tmp = new ObservableCollection<SectionViewProperties>();
+            var views = new ObservableCollection<SectionViewProperties>();
             foreach (var sect in Sections)
             {
                 var loc = sect.Location;
-                var item = new DesignParameters();
-                foreach (var temp in Result)
+                var parameters = new DesignParameters();
+                foreach (var candidate in Result)
                 {
                     // Sections are matched to results by exact double equality on Location. A
                     // section with no exact match gets an empty DesignParameters, not the nearest
                     // result.
-                    if (temp.Location == loc)
+                    if (candidate.Location == loc)
                     {
-                        item = temp;
+                        parameters = candidate;
                         break;
                     }
                 }
                 // ID is the 1-based position of the section. IndexOf returns the first match, so
                 // an instance listed twice gets the same ID both times.
-                var current = new SectionViewProperties
+                var view = new SectionViewProperties
                 {
                     Member = cmem,
-                    Parameters = item,
+                    Parameters = parameters,
                     Information = Project.Settings,
                     ID = (Sections.IndexOf(sect) + 1).ToString()
                 };
-                tmp.Add(current);
+                views.Add(view);
             }
             // The whole collection is replaced rather than updated in place.
-            SectionViews = tmp;
+            SectionViews = views;
         }
 
         private void Sections_CollectionChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
@@ -426,7 +426,7 @@ namespace Renledex.Interface.Compression
 
         private void SetContraflexurePoints()
         {
-            var tmp = new List<double>();
+            var crossings = new List<double>();
             double ht = Project.Member.Height.Convert(Length.FT, Project.Settings.LengthSmall);
             // Index 0 has no predecessor, so crossings are only sought from index 1 on.
             for (int i = 0; i < Result.Count; i++)
@@ -460,12 +460,12 @@ namespace Renledex.Interface.Compression
                 }
                 if (found)
                 {
-                    tmp.Add(crossingLocation);
+                    crossings.Add(crossingLocation);
                 }
             }
             // Lets the view hide the list when no crossings were found.
-            ShowZeroMomentLocations = tmp.Count > 0;
-            ZeroMomentLocations = tmp;
+            ShowZeroMomentLocations = crossings.Count > 0;
+            ZeroMomentLocations = crossings;
         }
 
         /// <summary>
@@ -474,7 +474,7 @@ namespace Renledex.Interface.Compression
         /// </summary>
         private void SetZeroShearPoints()
         {
-            var tmp = new List<double>();
+            var crossings = new List<double>();
             double ht = Project.Member.Height.Convert(Length.FT, Project.Settings.LengthSmall);
             for (int i = 0; i < Result.Count; i++)
             {
@@ -496,11 +496,11 @@ namespace Renledex.Interface.Compression
                 }
                 if (found)
                 {
-                    tmp.Add(crossingLocation);
+                    crossings.Add(crossingLocation);
                 }
             }
-            ShowZeroShearLocations = tmp.Count > 0;
-            ZeroShearLocations = tmp;
+            ShowZeroShearLocations = crossings.Count > 0;
+            ZeroShearLocations = crossings;
         }
         #endregion
     }
