@@ -39,12 +39,12 @@ namespace Renledex.Core.Voids
         {
             // The ellipse is approximated with 20 vertices; raising this count makes the outline
             // finer and the polygon larger.
-            Polygon tmp = Polygon.CreateElipse(this._width, this._height, 20);
+            Polygon polygon = Polygon.CreateElipse(this._width, this._height, 20);
             // Reversed so the outline winds opposite to the order CreateElipse returns;
             // translation to Orgin comes after.
-            tmp.Verticies.Reverse();
-            tmp.Translate(this._orgin.X, this._orgin.Y);
-            return tmp;
+            polygon.Verticies.Reverse();
+            polygon.Translate(this._orgin.X, this._orgin.Y);
+            return polygon;
         }
         public EllipticalVoid()
             : base()

@@ -35,12 +35,12 @@ namespace Renledex.Core.Voids
         {
             // A new rectangle of Width by Height is built each call, so edits to the result never
             // reach this void.
-            Polygon tmp = Polygon.CreateRectangle(this._width, this._height);
+            Polygon polygon = Polygon.CreateRectangle(this._width, this._height);
             // Reversed so the outline winds opposite to the order CreateRectangle returns, then
             // moved to Orgin.
-            tmp.Verticies.Reverse();
-            tmp.Translate(this._orgin.X, this._orgin.Y);
-            return tmp;
+            polygon.Verticies.Reverse();
+            polygon.Translate(this._orgin.X, this._orgin.Y);
+            return polygon;
         }
         public RectangularVoid()
             : base()

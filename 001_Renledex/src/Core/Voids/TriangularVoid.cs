@@ -37,12 +37,12 @@ namespace Renledex.Core.Voids
         /// </summary>
         public override Polygon GetPolygon()
         {
-            Polygon tmp = Polygon.CreateTriangle(this._width, this._height);
+            Polygon polygon = Polygon.CreateTriangle(this._width, this._height);
             // Vertex order is reversed before translating, so the outline winds opposite to the
             // order CreateTriangle returns.
-            tmp.Verticies.Reverse();
-            tmp.Translate(this._orgin.X, this._orgin.Y);
-            return tmp;
+            polygon.Verticies.Reverse();
+            polygon.Translate(this._orgin.X, this._orgin.Y);
+            return polygon;
         }
         public TriangularVoid()
             : base()
