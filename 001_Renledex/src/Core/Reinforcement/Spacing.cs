@@ -106,14 +106,14 @@ namespace Renledex.Core.Reinforcement
         {
             bool exists = reader.ReadBoolean();
 
-            Spacing tmp = new Spacing();
+            Spacing spacing = new Spacing();
 
             if (exists)
             {
-                tmp = tmp.ReadFile(ref reader, ref references, checkReferences);
+                spacing = spacing.ReadFile(ref reader, ref references, checkReferences);
             }
 
-            return tmp;
+            return spacing;
         }
 
         public Spacing ReadFile(ref BinaryReader reader, ref Dictionary<int, object> references, bool checkReferences = true)
