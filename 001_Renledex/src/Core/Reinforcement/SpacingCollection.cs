@@ -52,14 +52,14 @@ namespace Renledex.Core.Reinforcement
         {
             bool exists = reader.ReadBoolean();
 
-            SpacingCollection tmp = new SpacingCollection();
+            SpacingCollection collection = new SpacingCollection();
 
             if (exists)
             {
-                tmp = tmp.ReadFile(ref reader, ref references, checkReferences);
+                collection = collection.ReadFile(ref reader, ref references, checkReferences);
             }
 
-            return tmp;
+            return collection;
         }
 
         public SpacingCollection ReadFile(ref BinaryReader reader, ref Dictionary<int, object> references, bool checkReferences = true)
