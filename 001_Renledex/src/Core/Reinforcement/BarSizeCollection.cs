@@ -124,14 +124,14 @@ namespace Renledex.Core.Reinforcement
         {
             bool exists = reader.ReadBoolean();
 
-            BarSizeCollection tmp = new BarSizeCollection();
+            BarSizeCollection collection = new BarSizeCollection();
 
             if (exists)
             {
-                tmp = tmp.ReadFile(ref reader, ref references, checkReferences);
+                collection = collection.ReadFile(ref reader, ref references, checkReferences);
             }
 
-            return tmp;
+            return collection;
         }
 
         public BarSizeCollection ReadFile(ref BinaryReader reader, ref Dictionary<int, object> references, bool checkReferences = true)
