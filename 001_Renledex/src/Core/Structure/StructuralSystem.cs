@@ -28,8 +28,8 @@ namespace Renledex.Core.Structure
                 this.Members.Add(member);
             // A connection is always added, even when the same member and ends were added before,
             // so duplicates can appear here.
-            Connection tmp = new Connection(start, end, member);
-            this.Connectivity.Add(tmp);
+            Connection connection = new Connection(start, end, member);
+            this.Connectivity.Add(connection);
         }
 
         [Serializable]
