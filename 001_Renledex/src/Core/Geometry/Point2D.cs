@@ -77,12 +77,12 @@ namespace Renledex.Core.Geometry
 
         internal Renledex.Core.LinAlg.Vector MakeVector3D()
         {
-            Renledex.Core.LinAlg.Vector temp = new Renledex.Core.LinAlg.Vector(3);
-            temp.data[0] = X;
-            temp.data[1] = Y;
+            Renledex.Core.LinAlg.Vector vector = new Renledex.Core.LinAlg.Vector(3);
+            vector.data[0] = X;
+            vector.data[1] = Y;
             // Z is fixed at 0, so the point lies in the XY plane.
-            temp.data[2] = 0.0;
-            return temp;
+            vector.data[2] = 0.0;
+            return vector;
         }
 		
 		/// <summary>
@@ -261,10 +261,10 @@ namespace Renledex.Core.Geometry
         /// <returns></returns>
         internal static Math.Vector2D Difference(Point2D End, Point2D Start)
         {
-            Math.Vector2D temp = new Math.Vector2D();
-            temp.data[0] = End.X - Start.X;
-            temp.data[1] = End.Y - Start.Y;
-            return temp;
+            Math.Vector2D difference = new Math.Vector2D();
+            difference.data[0] = End.X - Start.X;
+            difference.data[1] = End.Y - Start.Y;
+            return difference;
         }
 		
 		/// <summary>
