@@ -147,15 +147,15 @@ namespace Renledex.Core.LinAlg
         /// <returns></returns>
         public static Vector operator -(Vector pt1, Vector pt2)
         {
-            var temp = new Vector(pt1.Length());
+            var difference = new Vector(pt1.Length());
 
             // The result takes the length of pt1, and pt2 must be at least that long.
             for (var i = 0; i < pt1.Length(); i++)
             {
-                temp.data[i] = pt1.data[i] - pt2.data[i];
+                difference.data[i] = pt1.data[i] - pt2.data[i];
             }
 
-            return temp;
+            return difference;
         }
 
         /// <summary>
