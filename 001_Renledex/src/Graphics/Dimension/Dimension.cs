@@ -688,13 +688,13 @@ namespace Renledex.Graphics.Dimension
 
             for (int i = 0; i < dimPositions.Count; i++)
             {
-                LineSegment2D temp = new LineSegment2D
+                LineSegment2D extensionLine = new LineSegment2D
                 {
                     Start = {X = dimPositions[i]},
                     End = {X = dimPositions[i], Y = extHeights[i]}
                 };
 
-                output.Add(temp);
+                output.Add(extensionLine);
             }
 
             return output;
@@ -711,13 +711,13 @@ namespace Renledex.Graphics.Dimension
 
             for (int i = 0; i < dimPositions.Count - 1; i++)
             {
-                LeaderedDim temp = new LeaderedDim();
+                LeaderedDim label = new LeaderedDim();
 
                 //Default text at yStart
-                temp.textCover = yStart;
+                label.textCover = yStart;
 
                 // The leader starts at the midpoint of the gap, at y = 0 on the baseline.
-                temp.leaderStart = new Point2D((dimPositions[i] + dimPositions[i + 1]) / 2, 0);
+                label.leaderStart = new Point2D((dimPositions[i] + dimPositions[i + 1]) / 2, 0);
 
                 // The leader heights are set only when the text does not fit in its gap. For
                 // example, with positions 0 and 10, a text width of 8 and a spacing of 3, 10 <=
@@ -725,13 +725,13 @@ namespace Renledex.Graphics.Dimension
                 // from LeaderedDim.
                 if (dimPositions[i + 1] - dimPositions[i] <= textWidths[i] + minSpacing)
                 {
-                    temp.textCover = yStart;
-                    temp.yEnd = yend;
-                    temp.yPivotEnd = pivotEnd;
-                    temp.yPivotStart = pivotStart;
+                    label.textCover = yStart;
+                    label.yEnd = yend;
+                    label.yPivotEnd = pivotEnd;
+                    label.yPivotStart = pivotStart;
                 }
 
-                output.Add(temp);
+                output.Add(label);
             }
 
             return output;
