@@ -115,9 +115,9 @@ namespace Renledex.Utilities
             // called with matching flags.
             if (checkReferences)
             {
-                var temp = references.Count;
-                references.Add(this, temp);
-                writer.Write(temp);
+                var referenceNumber = references.Count;
+                references.Add(this, referenceNumber);
+                writer.Write(referenceNumber);
 
             }
 
