@@ -200,10 +200,10 @@ namespace Renledex.Core.Reinforcement
                     // larger area wins and the loop stops there.
                     for (int i = 0; i < values.Length; i++)
                     {
-                        int temp = values[i];
-                        if (Area < AbstractReinforcement.Area(Types.Rebar, spec, temp))
+                        int candidate = values[i];
+                        if (Area < AbstractReinforcement.Area(Types.Rebar, spec, candidate))
                         {
-                            result = temp;
+                            result = candidate;
                             break;
                         }
                     }
