@@ -15,16 +15,16 @@ namespace Renledex.Core.Reinforcement
         /// </summary>
         public List<LocatedReinforcement<T>> GetReinforcement(double location)
         {
-            List<LocatedReinforcement<T>> temp = new List<LocatedReinforcement<T>>();
+            List<LocatedReinforcement<T>> matches = new List<LocatedReinforcement<T>>();
             foreach (LocatedReinforcement<T> reinf in this)
             {
                 if (reinf.Contains(location))
                 {
-                    temp.Add(reinf);
+                    matches.Add(reinf);
                 }
             }
 
-            return temp;
+            return matches;
         }
     }
 }
