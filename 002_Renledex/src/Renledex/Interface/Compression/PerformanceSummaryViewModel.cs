@@ -672,7 +672,7 @@ namespace Renledex.Interface.Compression
         {
             // The difference is exterior minus interior. For example, 90 and 70 give 20. It is
             // published only after the load list is built.
-            var temp = project.Member.TempExterior - project.Member.TempInterior;
+            var temperatureDifferential = project.Member.TempExterior - project.Member.TempInterior;
 
             Loads = new List<string>();
             foreach (Core.Force.ConcentratedLoadEntity item in project.Member.ConcLoadEntities)
@@ -795,7 +795,7 @@ namespace Renledex.Interface.Compression
                 Loads[Loads.Count - 1] = Loads[Loads.Count - 1].Replace("      ", "");
             }
 
-            TemepratureDifferential = temp;
+            TemepratureDifferential = temperatureDifferential;
         }
 
         void SetPanelProperties(Core.Project.CompressionProject project)
