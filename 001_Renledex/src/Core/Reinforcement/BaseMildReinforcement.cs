@@ -930,14 +930,13 @@ namespace Renledex.Core.Reinforcement
         /// </summary>
         public BaseMildReinforcement Interpolate(double loc1, BaseMildReinforcement val2, double loc2, double loc, InterpolationTypes method)
         {
-            BaseMildReinforcement temp = new BaseMildReinforcement()
+            return new BaseMildReinforcement()
             {
                 Area = Interpolation<double>.Interpolate(loc1, this.Area, loc2, val2.Area, loc, method),
                 Diameter = Interpolation<double>.Interpolate(loc1, this.Diameter, loc2, val2.Diameter, loc, method),
                 Steel = this.Steel.Interpolate(loc1, val2.Steel, loc2, loc, method),
                 BarType = this.BarType
             };
-            return temp;
         }
 
         /// <summary>
