@@ -233,11 +233,11 @@ namespace Renledex.Graphics.Section
             }
 
             //if other we need to create a new
-            var tmp = new CombinedGeometry();
+            var combined = new CombinedGeometry();
             // Nesting keeps every earlier shape, with the newest one at the top level.
-            tmp.Geometry1 = current;
-            tmp.Geometry2 = newItem;
-            current = tmp;
+            combined.Geometry1 = current;
+            combined.Geometry2 = newItem;
+            current = combined;
             SetCombinedMode(ref current,basePolygon);
 
 
@@ -274,10 +274,10 @@ namespace Renledex.Graphics.Section
             }
 
             //if other we need to create a new
-            var tmp = new CombinedGeometry();
-            tmp.Geometry1 = current;
-            tmp.Geometry2 = newItem;
-            current = tmp;
+            var combined = new CombinedGeometry();
+            combined.Geometry1 = current;
+            combined.Geometry2 = newItem;
+            current = combined;
 
 
 
@@ -327,8 +327,7 @@ namespace Renledex.Graphics.Section
             double r = pt.Z * diameterScale/2;
             double x = (pt.X - centerX) * scaleX;
             double y = (pt.Y - centerY) * scaleY;
-            var tmp = new EllipseGeometry(new Point(x,y),  r, r);
-            return tmp;
+            return new EllipseGeometry(new Point(x,y),  r, r);
         }
 
         /// <summary>
@@ -337,24 +336,24 @@ namespace Renledex.Graphics.Section
         /// </summary>
         private static List<double> GetAllSectionStartEnds(MultiSection section)
         {
-            var tmp = new List<double>();
+            var edges = new List<double>();
             foreach (var sec in section.Sections)
             {
                 //risk of recursion
                 switch (sec)
                 {
                     case MultiSection multi:
-                        foreach (var item in GetAllSectionStartEnds(sec as MultiSection))
+                        foreach (var item in GetAllSectionStartEnds(multi))
                         {
-                            tmp.AddUnique(item);
+                            edges.AddUnique(item);
 
                         }
                         break;
                     default:
                         // Bounding boxes are relative to the section origin, so Orgin.X is added
                         // to them.
-                        tmp.AddUnique(section.Orgin.X + sec.BoundingBox.Left);
-                        tmp.AddUnique(section.Orgin.X + sec.BoundingBox.Right);
+                        edges.AddUnique(section.Orgin.X + sec.BoundingBox.Left);
+                        edges.AddUnique(section.Orgin.X + sec.BoundingBox.Right);
                         break;
                 }
                 
@@ -364,7 +363,7 @@ namespace Renledex.Graphics.Section
 
             }
 
-            return tmp;
+            return edges;
 
         }
 
