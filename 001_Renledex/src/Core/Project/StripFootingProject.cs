@@ -258,8 +258,8 @@ namespace Renledex.Core.Project
 
 		public void EditMeshSheetDesig()
 		{
-			winMeshSheetDesigEdit _winMeshSheetDesigEdit = new winMeshSheetDesigEdit(SelectedMeshSheetDesig);
-			bool? dialogResult = _winMeshSheetDesigEdit.ShowDialog();
+			winMeshSheetDesigEdit dialog = new winMeshSheetDesigEdit(SelectedMeshSheetDesig);
+			bool? dialogResult = dialog.ShowDialog();
 			if (dialogResult != true)
 			{
 				return;
@@ -268,95 +268,95 @@ namespace Renledex.Core.Project
 			// renamed there, then stand.
 			if (SelectedMeshSheetDesig.Count <= 1)
 			{
-				SelectedMeshSheetDesig[0].Label = _winMeshSheetDesigEdit.txtLabel.Text;
-				SelectedMeshSheetDesig[0].MeshType = (BarTypes)_winMeshSheetDesigEdit.cmbType.EditValue;
-				SelectedMeshSheetDesig[0].LineWireSize = (MildSizes)_winMeshSheetDesigEdit.cmbLineWireSize.EditValue;
-				SelectedMeshSheetDesig[0].LineWireCustomSize = ModifyStringsDoubles.ToString(SelectedMeshSheetDesig[0].LineWireCustomSize, _winMeshSheetDesigEdit.txtLineWireCustomSize.Text);
-				SelectedMeshSheetDesig[0].LineWireSpacing = ModifyStringsDoubles.ToString(SelectedMeshSheetDesig[0].LineWireSpacing, _winMeshSheetDesigEdit.txtLineWireSpacing.Text);
-				SelectedMeshSheetDesig[0].CrossWireSize = (MildSizes)_winMeshSheetDesigEdit.cmbCrossWireSize.EditValue;
-				SelectedMeshSheetDesig[0].CrossWireCustomSize = ModifyStringsDoubles.ToString(SelectedMeshSheetDesig[0].CrossWireCustomSize, _winMeshSheetDesigEdit.txtCrossWireCustomSize.Text);
-				SelectedMeshSheetDesig[0].CrossWireSpacing = ModifyStringsDoubles.ToString(SelectedMeshSheetDesig[0].CrossWireSpacing, _winMeshSheetDesigEdit.txtCrossWireSpacing.Text);
+				SelectedMeshSheetDesig[0].Label = dialog.txtLabel.Text;
+				SelectedMeshSheetDesig[0].MeshType = (BarTypes)dialog.cmbType.EditValue;
+				SelectedMeshSheetDesig[0].LineWireSize = (MildSizes)dialog.cmbLineWireSize.EditValue;
+				SelectedMeshSheetDesig[0].LineWireCustomSize = ModifyStringsDoubles.ToString(SelectedMeshSheetDesig[0].LineWireCustomSize, dialog.txtLineWireCustomSize.Text);
+				SelectedMeshSheetDesig[0].LineWireSpacing = ModifyStringsDoubles.ToString(SelectedMeshSheetDesig[0].LineWireSpacing, dialog.txtLineWireSpacing.Text);
+				SelectedMeshSheetDesig[0].CrossWireSize = (MildSizes)dialog.cmbCrossWireSize.EditValue;
+				SelectedMeshSheetDesig[0].CrossWireCustomSize = ModifyStringsDoubles.ToString(SelectedMeshSheetDesig[0].CrossWireCustomSize, dialog.txtCrossWireCustomSize.Text);
+				SelectedMeshSheetDesig[0].CrossWireSpacing = ModifyStringsDoubles.ToString(SelectedMeshSheetDesig[0].CrossWireSpacing, dialog.txtCrossWireSpacing.Text);
 				return;
 			}
 			// Several designations keep their own labels; each other field that was filled in is
 			// written to all of them.
 			foreach (MeshSheetDesignation meshSheetDesignation in SelectedMeshSheetDesig)
 			{
-				if (_winMeshSheetDesigEdit.cmbType.Text != string.Empty)
-					meshSheetDesignation.MeshType = (BarTypes)_winMeshSheetDesigEdit.cmbType.EditValue;
-				if (_winMeshSheetDesigEdit.cmbLineWireSize.Text != string.Empty)
-					meshSheetDesignation.LineWireSize = (MildSizes)_winMeshSheetDesigEdit.cmbLineWireSize.EditValue;
-				if (_winMeshSheetDesigEdit.txtLineWireCustomSize.Text != string.Empty)
-					meshSheetDesignation.LineWireCustomSize = ModifyStringsDoubles.ToString(meshSheetDesignation.LineWireCustomSize, _winMeshSheetDesigEdit.txtLineWireCustomSize.Text);
-				if (_winMeshSheetDesigEdit.txtLineWireSpacing.Text != string.Empty)
-					meshSheetDesignation.LineWireSpacing = ModifyStringsDoubles.ToString(meshSheetDesignation.LineWireSpacing, _winMeshSheetDesigEdit.txtLineWireSpacing.Text);
-				if (_winMeshSheetDesigEdit.cmbCrossWireSize.Text != string.Empty)
-					meshSheetDesignation.CrossWireSize = (MildSizes)_winMeshSheetDesigEdit.cmbCrossWireSize.EditValue;
-				if (_winMeshSheetDesigEdit.txtCrossWireCustomSize.Text != string.Empty)
-					meshSheetDesignation.CrossWireCustomSize = ModifyStringsDoubles.ToString(meshSheetDesignation.CrossWireCustomSize, _winMeshSheetDesigEdit.txtCrossWireCustomSize.Text);
-				if (_winMeshSheetDesigEdit.txtCrossWireSpacing.Text != string.Empty)
-					meshSheetDesignation.CrossWireSpacing = ModifyStringsDoubles.ToString(meshSheetDesignation.CrossWireSpacing, _winMeshSheetDesigEdit.txtCrossWireSpacing.Text);
+				if (dialog.cmbType.Text != string.Empty)
+					meshSheetDesignation.MeshType = (BarTypes)dialog.cmbType.EditValue;
+				if (dialog.cmbLineWireSize.Text != string.Empty)
+					meshSheetDesignation.LineWireSize = (MildSizes)dialog.cmbLineWireSize.EditValue;
+				if (dialog.txtLineWireCustomSize.Text != string.Empty)
+					meshSheetDesignation.LineWireCustomSize = ModifyStringsDoubles.ToString(meshSheetDesignation.LineWireCustomSize, dialog.txtLineWireCustomSize.Text);
+				if (dialog.txtLineWireSpacing.Text != string.Empty)
+					meshSheetDesignation.LineWireSpacing = ModifyStringsDoubles.ToString(meshSheetDesignation.LineWireSpacing, dialog.txtLineWireSpacing.Text);
+				if (dialog.cmbCrossWireSize.Text != string.Empty)
+					meshSheetDesignation.CrossWireSize = (MildSizes)dialog.cmbCrossWireSize.EditValue;
+				if (dialog.txtCrossWireCustomSize.Text != string.Empty)
+					meshSheetDesignation.CrossWireCustomSize = ModifyStringsDoubles.ToString(meshSheetDesignation.CrossWireCustomSize, dialog.txtCrossWireCustomSize.Text);
+				if (dialog.txtCrossWireSpacing.Text != string.Empty)
+					meshSheetDesignation.CrossWireSpacing = ModifyStringsDoubles.ToString(meshSheetDesignation.CrossWireSpacing, dialog.txtCrossWireSpacing.Text);
 			}
 		}
 
 		public void EditMeshSheetLoc()
 		{
-			winMeshSheetLocEditFooting _winMeshSheetLocEditFooting = new winMeshSheetLocEditFooting(SelectedMeshSheetLoc, Member);
-			bool? dialogResult = _winMeshSheetLocEditFooting.ShowDialog();
+			winMeshSheetLocEditFooting dialog = new winMeshSheetLocEditFooting(SelectedMeshSheetLoc, Member);
+			bool? dialogResult = dialog.ShowDialog();
 			if (dialogResult != true)
 			{
 				return;
 			}
 			if (SelectedMeshSheetLoc.Count <= 1)
 			{
-				SelectedMeshSheetLoc[0].LocFromStart = ModifyStringsDoubles.ToString(SelectedMeshSheetLoc[0].LocFromStart, _winMeshSheetLocEditFooting.txtXPos.Text);
-				SelectedMeshSheetLoc[0].Depth = ModifyStringsDoubles.ToString(SelectedMeshSheetLoc[0].Depth, _winMeshSheetLocEditFooting.txtDepth.Text);
-				SelectedMeshSheetLoc[0].Designation = (MeshSheetDesignation)_winMeshSheetLocEditFooting.cmbDesignation.EditValue;
+				SelectedMeshSheetLoc[0].LocFromStart = ModifyStringsDoubles.ToString(SelectedMeshSheetLoc[0].LocFromStart, dialog.txtXPos.Text);
+				SelectedMeshSheetLoc[0].Depth = ModifyStringsDoubles.ToString(SelectedMeshSheetLoc[0].Depth, dialog.txtDepth.Text);
+				SelectedMeshSheetLoc[0].Designation = (MeshSheetDesignation)dialog.cmbDesignation.EditValue;
 				return;
 			}
-			if (_winMeshSheetLocEditFooting.txtXPos.Text != string.Empty)
+			if (dialog.txtXPos.Text != string.Empty)
 			{
 				foreach (MeshSheetLocation meshSheetLocation in SelectedMeshSheetLoc)
 				{
-					meshSheetLocation.LocFromStart = ModifyStringsDoubles.ToString(meshSheetLocation.LocFromStart, _winMeshSheetLocEditFooting.txtXPos.Text);
+					meshSheetLocation.LocFromStart = ModifyStringsDoubles.ToString(meshSheetLocation.LocFromStart, dialog.txtXPos.Text);
 				}
 			}
-			if (_winMeshSheetLocEditFooting.txtDepth.Text != string.Empty)
+			if (dialog.txtDepth.Text != string.Empty)
 			{
 				foreach (MeshSheetLocation meshSheetLocation in SelectedMeshSheetLoc)
 				{
-					meshSheetLocation.Depth = ModifyStringsDoubles.ToString(meshSheetLocation.Depth, _winMeshSheetLocEditFooting.txtDepth.Text);
+					meshSheetLocation.Depth = ModifyStringsDoubles.ToString(meshSheetLocation.Depth, dialog.txtDepth.Text);
 				}
 			}
-			if (_winMeshSheetLocEditFooting.cmbDesignation.Text != string.Empty)
+			if (dialog.cmbDesignation.Text != string.Empty)
 			{
 				foreach (MeshSheetLocation meshSheetLocation in SelectedMeshSheetLoc)
 				{
-					meshSheetLocation.Designation = (MeshSheetDesignation)_winMeshSheetLocEditFooting.cmbDesignation.EditValue;
+					meshSheetLocation.Designation = (MeshSheetDesignation)dialog.cmbDesignation.EditValue;
 				}
 			}
 		}
 
 		public void EditMildLongReinf()
 		{
-			winMildLongReinfEdit _winMildLongReinfEdit = new winMildLongReinfEdit(SelectedMildLongReinf, Member);
-			bool? dialogResult = _winMildLongReinfEdit.ShowDialog();
+			winMildLongReinfEdit dialog = new winMildLongReinfEdit(SelectedMildLongReinf, Member);
+			bool? dialogResult = dialog.ShowDialog();
 			if (dialogResult != true)
 			{
 				return;
 			}
 			if (SelectedMildLongReinf.Count <= 1)
 			{
-				SelectedMildLongReinf[0].BarSize = (MildSizes)_winMildLongReinfEdit.cmbBarSize.EditValue;
-				SelectedMildLongReinf[0].CustomBarArea = ModifyStringsDoubles.ToString(SelectedMildLongReinf[0].CustomBarArea, _winMildLongReinfEdit.txtArea.Text);
-				SelectedMildLongReinf[0].CustomBarDiameter = ModifyStringsDoubles.ToString(SelectedMildLongReinf[0].CustomBarDiameter, _winMildLongReinfEdit.txtDiameter.Text);
-				SelectedMildLongReinf[0].Spacing = ModifyStringsDoubles.ToString(SelectedMildLongReinf[0].Spacing, _winMildLongReinfEdit.txtSpacing.Text);
-				SelectedMildLongReinf[0].LocOfFirstBar = ModifyStringsDoubles.ToString(SelectedMildLongReinf[0].LocOfFirstBar, _winMildLongReinfEdit.txtLocFromStart.Text);
-				SelectedMildLongReinf[0].Depth = ModifyStringsDoubles.ToString(SelectedMildLongReinf[0].Depth, _winMildLongReinfEdit.txtDepth.Text);
-				SelectedMildLongReinf[0].Length = ModifyStringsDoubles.ToString(SelectedMildLongReinf[0].Length, _winMildLongReinfEdit.txtLength.Text);
+				SelectedMildLongReinf[0].BarSize = (MildSizes)dialog.cmbBarSize.EditValue;
+				SelectedMildLongReinf[0].CustomBarArea = ModifyStringsDoubles.ToString(SelectedMildLongReinf[0].CustomBarArea, dialog.txtArea.Text);
+				SelectedMildLongReinf[0].CustomBarDiameter = ModifyStringsDoubles.ToString(SelectedMildLongReinf[0].CustomBarDiameter, dialog.txtDiameter.Text);
+				SelectedMildLongReinf[0].Spacing = ModifyStringsDoubles.ToString(SelectedMildLongReinf[0].Spacing, dialog.txtSpacing.Text);
+				SelectedMildLongReinf[0].LocOfFirstBar = ModifyStringsDoubles.ToString(SelectedMildLongReinf[0].LocOfFirstBar, dialog.txtLocFromStart.Text);
+				SelectedMildLongReinf[0].Depth = ModifyStringsDoubles.ToString(SelectedMildLongReinf[0].Depth, dialog.txtDepth.Text);
+				SelectedMildLongReinf[0].Length = ModifyStringsDoubles.ToString(SelectedMildLongReinf[0].Length, dialog.txtLength.Text);
 				foreach (Steel mildMaterialsProp in Member.MildMaterialsProps)
 				{
-					if (mildMaterialsProp.Label != _winMildLongReinfEdit.cmbMaterial.Text)
+					if (mildMaterialsProp.Label != dialog.cmbMaterial.Text)
 					{
 						continue;
 					}
@@ -365,62 +365,62 @@ namespace Renledex.Core.Project
 			}
 			else
 			{
-				if (_winMildLongReinfEdit.cmbBarSize.Text != string.Empty)
+				if (dialog.cmbBarSize.Text != string.Empty)
 				{
 					foreach (MildRebarReinforcement mildRebarReinforcement in SelectedMildLongReinf)
 					{
-						mildRebarReinforcement.BarSize = (MildSizes)_winMildLongReinfEdit.cmbBarSize.EditValue;
+						mildRebarReinforcement.BarSize = (MildSizes)dialog.cmbBarSize.EditValue;
 					}
 				}
-				if (_winMildLongReinfEdit.txtArea.Text != string.Empty)
+				if (dialog.txtArea.Text != string.Empty)
 				{
 					foreach (MildRebarReinforcement mildRebarReinforcement in SelectedMildLongReinf)
 					{
-						mildRebarReinforcement.CustomBarArea = ModifyStringsDoubles.ToString(mildRebarReinforcement.CustomBarArea, _winMildLongReinfEdit.txtArea.Text);
+						mildRebarReinforcement.CustomBarArea = ModifyStringsDoubles.ToString(mildRebarReinforcement.CustomBarArea, dialog.txtArea.Text);
 					}
 				}
-				if (_winMildLongReinfEdit.txtDiameter.Text != string.Empty)
+				if (dialog.txtDiameter.Text != string.Empty)
 				{
 					foreach (MildRebarReinforcement mildRebarReinforcement in SelectedMildLongReinf)
 					{
-						mildRebarReinforcement.CustomBarDiameter = ModifyStringsDoubles.ToString(mildRebarReinforcement.CustomBarDiameter, _winMildLongReinfEdit.txtDiameter.Text);
+						mildRebarReinforcement.CustomBarDiameter = ModifyStringsDoubles.ToString(mildRebarReinforcement.CustomBarDiameter, dialog.txtDiameter.Text);
 					}
 				}
-				if (_winMildLongReinfEdit.txtSpacing.Text != string.Empty)
+				if (dialog.txtSpacing.Text != string.Empty)
 				{
 					foreach (MildRebarReinforcement mildRebarReinforcement in SelectedMildLongReinf)
 					{
-						mildRebarReinforcement.Spacing = ModifyStringsDoubles.ToString(mildRebarReinforcement.Spacing, _winMildLongReinfEdit.txtSpacing.Text);
+						mildRebarReinforcement.Spacing = ModifyStringsDoubles.ToString(mildRebarReinforcement.Spacing, dialog.txtSpacing.Text);
 					}
 				}
-				if (_winMildLongReinfEdit.txtLocFromStart.Text != string.Empty)
+				if (dialog.txtLocFromStart.Text != string.Empty)
 				{
 					foreach (MildRebarReinforcement mildRebarReinforcement in SelectedMildLongReinf)
 					{
-						mildRebarReinforcement.LocOfFirstBar = ModifyStringsDoubles.ToString(mildRebarReinforcement.LocOfFirstBar, _winMildLongReinfEdit.txtLocFromStart.Text);
+						mildRebarReinforcement.LocOfFirstBar = ModifyStringsDoubles.ToString(mildRebarReinforcement.LocOfFirstBar, dialog.txtLocFromStart.Text);
 					}
 				}
-				if (_winMildLongReinfEdit.txtDepth.Text != string.Empty)
+				if (dialog.txtDepth.Text != string.Empty)
 				{
 					foreach (MildRebarReinforcement mildRebarReinforcement in SelectedMildLongReinf)
 					{
-						mildRebarReinforcement.Depth = ModifyStringsDoubles.ToString(mildRebarReinforcement.Depth, _winMildLongReinfEdit.txtDepth.Text);
+						mildRebarReinforcement.Depth = ModifyStringsDoubles.ToString(mildRebarReinforcement.Depth, dialog.txtDepth.Text);
 					}
 				}
-				if (_winMildLongReinfEdit.txtLength.Text != string.Empty)
+				if (dialog.txtLength.Text != string.Empty)
 				{
 					foreach (MildRebarReinforcement mildRebarReinforcement in SelectedMildLongReinf)
 					{
-						mildRebarReinforcement.Length = ModifyStringsDoubles.ToString(mildRebarReinforcement.Length, _winMildLongReinfEdit.txtLength.Text);
+						mildRebarReinforcement.Length = ModifyStringsDoubles.ToString(mildRebarReinforcement.Length, dialog.txtLength.Text);
 					}
 				}
-				if (_winMildLongReinfEdit.cmbMaterial.Text != string.Empty)
+				if (dialog.cmbMaterial.Text != string.Empty)
 				{
 					foreach (MildRebarReinforcement mildRebarReinforcement in SelectedMildLongReinf)
 					{
 						foreach (Steel mildMaterialsProp in Member.MildMaterialsProps)
 						{
-							if (mildMaterialsProp.Label != _winMildLongReinfEdit.cmbMaterial.Text)
+							if (mildMaterialsProp.Label != dialog.cmbMaterial.Text)
 							{
 								continue;
 							}
@@ -434,24 +434,24 @@ namespace Renledex.Core.Project
 
 		public void EditMildTransReinf()
 		{
-			winMildTransReinfEdit _winMildTransReinfEdit = new winMildTransReinfEdit(SelectedMildTransReinf, Member);
-			bool? dialogResult = _winMildTransReinfEdit.ShowDialog();
+			winMildTransReinfEdit dialog = new winMildTransReinfEdit(SelectedMildTransReinf, Member);
+			bool? dialogResult = dialog.ShowDialog();
 			if (dialogResult != true)
 			{
 				return;
 			}
 			if (SelectedMildTransReinf.Count <= 1)
 			{
-				SelectedMildTransReinf[0].BarSize = (MildSizes)_winMildTransReinfEdit.cmbBarSize.EditValue;
-				SelectedMildTransReinf[0].CustomBarArea = ModifyStringsDoubles.ToString(SelectedMildTransReinf[0].CustomBarArea, _winMildTransReinfEdit.txtArea.Text);
-				SelectedMildTransReinf[0].CustomBarDiameter = ModifyStringsDoubles.ToString(SelectedMildTransReinf[0].CustomBarDiameter, _winMildTransReinfEdit.txtDiameter.Text);
-				SelectedMildTransReinf[0].NoOfBars = ModifyStringsDoubles.ToString(SelectedMildTransReinf[0].NoOfBars, _winMildTransReinfEdit.txtNoOfBars.Text);
-				SelectedMildTransReinf[0].Spacing = ModifyStringsDoubles.ToString(SelectedMildTransReinf[0].Spacing, _winMildTransReinfEdit.txtSpacing.Text);
-				SelectedMildTransReinf[0].LocOfFirstBar = ModifyStringsDoubles.ToString(SelectedMildTransReinf[0].LocOfFirstBar, _winMildTransReinfEdit.txtLocFromStart.Text);
-				SelectedMildTransReinf[0].Depth = ModifyStringsDoubles.ToString(SelectedMildTransReinf[0].Depth, _winMildTransReinfEdit.txtDepth.Text);
+				SelectedMildTransReinf[0].BarSize = (MildSizes)dialog.cmbBarSize.EditValue;
+				SelectedMildTransReinf[0].CustomBarArea = ModifyStringsDoubles.ToString(SelectedMildTransReinf[0].CustomBarArea, dialog.txtArea.Text);
+				SelectedMildTransReinf[0].CustomBarDiameter = ModifyStringsDoubles.ToString(SelectedMildTransReinf[0].CustomBarDiameter, dialog.txtDiameter.Text);
+				SelectedMildTransReinf[0].NoOfBars = ModifyStringsDoubles.ToString(SelectedMildTransReinf[0].NoOfBars, dialog.txtNoOfBars.Text);
+				SelectedMildTransReinf[0].Spacing = ModifyStringsDoubles.ToString(SelectedMildTransReinf[0].Spacing, dialog.txtSpacing.Text);
+				SelectedMildTransReinf[0].LocOfFirstBar = ModifyStringsDoubles.ToString(SelectedMildTransReinf[0].LocOfFirstBar, dialog.txtLocFromStart.Text);
+				SelectedMildTransReinf[0].Depth = ModifyStringsDoubles.ToString(SelectedMildTransReinf[0].Depth, dialog.txtDepth.Text);
 				foreach (Steel mildMaterialsProp in Member.MildMaterialsProps)
 				{
-					if (mildMaterialsProp.Label != _winMildTransReinfEdit.cmbMaterial.Text)
+					if (mildMaterialsProp.Label != dialog.cmbMaterial.Text)
 					{
 						continue;
 					}
@@ -460,62 +460,62 @@ namespace Renledex.Core.Project
 			}
 			else
 			{
-				if (_winMildTransReinfEdit.cmbBarSize.Text != string.Empty)
+				if (dialog.cmbBarSize.Text != string.Empty)
 				{
 					foreach (MildRebarReinforcement mildRebarReinforcement in SelectedMildTransReinf)
 					{
-						mildRebarReinforcement.BarSize = (MildSizes)_winMildTransReinfEdit.cmbBarSize.EditValue;
+						mildRebarReinforcement.BarSize = (MildSizes)dialog.cmbBarSize.EditValue;
 					}
 				}
-				if (_winMildTransReinfEdit.txtArea.Text != string.Empty)
+				if (dialog.txtArea.Text != string.Empty)
 				{
 					foreach (MildRebarReinforcement mildRebarReinforcement in SelectedMildTransReinf)
 					{
-						mildRebarReinforcement.CustomBarArea = ModifyStringsDoubles.ToString(mildRebarReinforcement.CustomBarArea, _winMildTransReinfEdit.txtArea.Text);
+						mildRebarReinforcement.CustomBarArea = ModifyStringsDoubles.ToString(mildRebarReinforcement.CustomBarArea, dialog.txtArea.Text);
 					}
 				}
-				if (_winMildTransReinfEdit.txtDiameter.Text != string.Empty)
+				if (dialog.txtDiameter.Text != string.Empty)
 				{
 					foreach (MildRebarReinforcement mildRebarReinforcement in SelectedMildTransReinf)
 					{
-						mildRebarReinforcement.CustomBarDiameter = ModifyStringsDoubles.ToString(mildRebarReinforcement.CustomBarDiameter, _winMildTransReinfEdit.txtDiameter.Text);
+						mildRebarReinforcement.CustomBarDiameter = ModifyStringsDoubles.ToString(mildRebarReinforcement.CustomBarDiameter, dialog.txtDiameter.Text);
 					}
 				}
-				if (_winMildTransReinfEdit.txtNoOfBars.Text != string.Empty)
+				if (dialog.txtNoOfBars.Text != string.Empty)
 				{
 					foreach (MildRebarReinforcement mildRebarReinforcement in SelectedMildTransReinf)
 					{
-						mildRebarReinforcement.NoOfBars = ModifyStringsDoubles.ToString(mildRebarReinforcement.NoOfBars, _winMildTransReinfEdit.txtNoOfBars.Text);
+						mildRebarReinforcement.NoOfBars = ModifyStringsDoubles.ToString(mildRebarReinforcement.NoOfBars, dialog.txtNoOfBars.Text);
 					}
 				}
-				if (_winMildTransReinfEdit.txtSpacing.Text != string.Empty)
+				if (dialog.txtSpacing.Text != string.Empty)
 				{
 					foreach (MildRebarReinforcement mildRebarReinforcement in SelectedMildTransReinf)
 					{
-						mildRebarReinforcement.Spacing = ModifyStringsDoubles.ToString(mildRebarReinforcement.Spacing, _winMildTransReinfEdit.txtSpacing.Text);
+						mildRebarReinforcement.Spacing = ModifyStringsDoubles.ToString(mildRebarReinforcement.Spacing, dialog.txtSpacing.Text);
 					}
 				}
-				if (_winMildTransReinfEdit.txtLocFromStart.Text != string.Empty)
+				if (dialog.txtLocFromStart.Text != string.Empty)
 				{
 					foreach (MildRebarReinforcement mildRebarReinforcement in SelectedMildTransReinf)
 					{
-						mildRebarReinforcement.LocOfFirstBar = ModifyStringsDoubles.ToString(mildRebarReinforcement.LocOfFirstBar, _winMildTransReinfEdit.txtLocFromStart.Text);
+						mildRebarReinforcement.LocOfFirstBar = ModifyStringsDoubles.ToString(mildRebarReinforcement.LocOfFirstBar, dialog.txtLocFromStart.Text);
 					}
 				}
-				if (_winMildTransReinfEdit.txtDepth.Text != string.Empty)
+				if (dialog.txtDepth.Text != string.Empty)
 				{
 					foreach (MildRebarReinforcement mildRebarReinforcement in SelectedMildTransReinf)
 					{
-						mildRebarReinforcement.Depth = ModifyStringsDoubles.ToString(mildRebarReinforcement.Depth, _winMildTransReinfEdit.txtDepth.Text);
+						mildRebarReinforcement.Depth = ModifyStringsDoubles.ToString(mildRebarReinforcement.Depth, dialog.txtDepth.Text);
 					}
 				}
-				if (_winMildTransReinfEdit.cmbMaterial.Text != string.Empty)
+				if (dialog.cmbMaterial.Text != string.Empty)
 				{
 					foreach (MildRebarReinforcement mildRebarReinforcement in SelectedMildTransReinf)
 					{
 						foreach (Steel mildMaterialsProp in Member.MildMaterialsProps)
 						{
-							if (mildMaterialsProp.Label != _winMildTransReinfEdit.cmbMaterial.Text)
+							if (mildMaterialsProp.Label != dialog.cmbMaterial.Text)
 							{
 								continue;
 							}
