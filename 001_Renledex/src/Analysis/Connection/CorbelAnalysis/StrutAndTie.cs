@@ -154,7 +154,7 @@ namespace Renledex.Analysis.Connection.CorbelAnalysis
             }
         }
 
-        public void CreateAnalysisModel(Core.Connection.CorbelProject obj)
+        public void CreateAnalysisModel(Core.Connection.CorbelProject project)
         {
             Reset();
 
@@ -162,7 +162,7 @@ namespace Renledex.Analysis.Connection.CorbelAnalysis
             Core.Geometry.Point2D top, bot, bearing, topRight,
                                   syCentroid, topTieLocation;
 
-            obj.Corbel.LocateModelPoints(out top, out bot, out bearing, out topRight,
+            project.Corbel.LocateModelPoints(out top, out bot, out bearing, out topRight,
                                             out syCentroid, out topTieLocation);
 
             // The vertex order is fixed: 0 top (loaded), 1 bot, 2 bearing, 3 topRight. The member
@@ -230,14 +230,14 @@ namespace Renledex.Analysis.Connection.CorbelAnalysis
             return;
         }
 
-        public void RunAnalysis(Core.Connection.CorbelProject obj)
+        public void RunAnalysis(Core.Connection.CorbelProject project)
         {
-            CreateAnalysisModel(obj);
+            CreateAnalysisModel(project);
 
             var tempEnvelope = new Dictionary<TrussElement2D, MemberEnvelope>();
             foreach (var line in this.Members)
             {
-                line.section.matProps = new Concrete { Fc = obj.Corbel.Concrete.Fc };
+                line.section.matProps = new Concrete { Fc = project.Corbel.Concrete.Fc };
                 tempEnvelope.Add(line, new MemberEnvelope());
             }
 
@@ -246,17 +246,17 @@ namespace Renledex.Analysis.Connection.CorbelAnalysis
             // has. The horizontal load is a NuPercent fraction of it, so it shares that sign. For
             // example, Vu = 50 and NuPercent = 0.2 give fy = −50 and fX = −10; the analysis keeps
             // their sizes, Vu 50 and Nu 10, and Pc scales Vu.
-            var fy = -obj.Corbel.Vu.Abs();
+            var fy = -project.Corbel.Vu.Abs();
 
-            var fX = fy * obj.Corbel.NuPercent;
+            var fX = fy * project.Corbel.NuPercent;
             Vu = -fy;
             Nu = -fX;
             // The top node must be placed before the strut solve, because
             // SetCompressionStrutLocation reads Verticies[0].X as its load location.
-            SetTopNodeLocations(fX, fy, obj.Corbel.TopCover, obj.Corbel.Length - obj.Corbel.LoadLocation);
+            SetTopNodeLocations(fX, fy, project.Corbel.TopCover, project.Corbel.Length - project.Corbel.LoadLocation);
             // A load the compression zone can't balance leaves the strut unplaced and no
             // strut-and-tie capacity (Pc 0).
-            if (!SetCompressionStrutLocation(fX, fy, obj, Verticies[0].X))
+            if (!SetCompressionStrutLocation(fX, fy, project, Verticies[0].X))
             {
                 Pc = 0;
                 return;
@@ -289,14 +289,14 @@ namespace Renledex.Analysis.Connection.CorbelAnalysis
 
             Envelopes = tempEnvelope;
 
-            SetStrutGeometry(obj.Corbel);
-            SetTieCapacities(obj.Corbel);
-            CalculateCapacity(obj);
+            SetStrutGeometry(project.Corbel);
+            SetTieCapacities(project.Corbel);
+            CalculateCapacity(project);
 
             return;
         }
 
-        private void CalculateCapacity(Core.Connection.CorbelProject obj)
+        private void CalculateCapacity(Core.Connection.CorbelProject project)
         {
             var minRatio = Double.PositiveInfinity;
             // The governing capacity is the smallest capacity-to-force ratio, and Pc scales Vu by
@@ -331,36 +331,36 @@ namespace Renledex.Analysis.Connection.CorbelAnalysis
             return;
         }
 
-        public void SetStrutGeometry(Core.Connection.Corbel obj)
+        public void SetStrutGeometry(Core.Connection.Corbel corbel)
         {
             // The compression zone width is twice the bearing node's offset past the corbel
             // length, matching the ws/2 placement. Each strut width is that width projected across
             // the strut angle.
-            var reinforcementLength = (this.Verticies[2].X - obj.Length) * 2;
+            var reinforcementLength = (this.Verticies[2].X - corbel.Length) * 2;
 
             var strut = Struts[0];
             var angle = strut.GetAngle().Abs();
             var depth = reinforcementLength / Math.Sin(angle);
             strut.Width = depth;
             strut.BetaS = .6;
-            strut.Strength = strut.BetaS * .85 * obj.Concrete.Fc;
+            strut.Strength = strut.BetaS * .85 * corbel.Concrete.Fc;
             // The 0.75 factor is applied to the nominal strength, which is 0.6 × 0.85 × fc per
             // unit area.
-            strut.Capacity = strut.Strength * .75 * obj.Width * strut.Width;
+            strut.Capacity = strut.Strength * .75 * corbel.Width * strut.Width;
 
             strut = Struts[1];
             angle = strut.GetAngle().Abs();
             depth = reinforcementLength / Math.Sin(angle);
             strut.Width = depth;
             strut.BetaS = .6;
-            strut.Strength = strut.BetaS * .85 * obj.Concrete.Fc;
-            strut.Capacity = strut.Strength * .75 * obj.Width * strut.Width;
+            strut.Strength = strut.BetaS * .85 * corbel.Concrete.Fc;
+            strut.Capacity = strut.Strength * .75 * corbel.Width * strut.Width;
 
             return;
         }
 
 
-        private bool SetCompressionStrutLocation(double fx, double fy, Core.Connection.CorbelProject obj, double loadLocation)
+        private bool SetCompressionStrutLocation(double fx, double fy, Core.Connection.CorbelProject project, double loadLocation)
         {
             var test = 4.9;
 
@@ -369,32 +369,32 @@ namespace Renledex.Analysis.Connection.CorbelAnalysis
             // balance the load) the steps never settle, so after 100 steps, or once a zero
             // derivative (ws equal to ColumnDepth) has sent test to infinity or NaN, it returns
             // false and places no node.
-            for (var iteration = 0; !(CompressionStrutResidual(fx, fy, obj, test, loadLocation).Abs() <= .001); iteration++)
+            for (var iteration = 0; !(CompressionStrutResidual(fx, fy, project, test, loadLocation).Abs() <= .001); iteration++)
             {
                 if (iteration == 100)
                     return false;
 
-                var residual = CompressionStrutResidual(fx, fy, obj, test, loadLocation);
+                var residual = CompressionStrutResidual(fx, fy, project, test, loadLocation);
 
-                var derivative = CompressionStrutResidualDerivative(fx, fy, obj, test);
+                var derivative = CompressionStrutResidualDerivative(fx, fy, project, test);
                 test -= residual / derivative;
             }
 
             // The bearing node sits at the centre of the compression zone, half of ws beyond the
             // corbel length. For example, Length 10 and ws 4 put the node at x = 12.
-            Verticies[2].X = obj.Corbel.Length + (test /2);
+            Verticies[2].X = project.Corbel.Length + (test /2);
 
             return true;
         }
 
 
-        private double CompressionStrutResidual(double fx, double fy, Core.Connection.CorbelProject obj, double ws, double loadLocation)
+        private double CompressionStrutResidual(double fx, double fy, Core.Connection.CorbelProject project, double ws, double loadLocation)
         {
-            var d = obj.Corbel.Height - obj.Corbel.TopCover;
+            var d = project.Corbel.Height - project.Corbel.TopCover;
 
-            var fc = obj.Corbel.Concrete.Fc;
-            var b = obj.Corbel.Width;
-            var cd = obj.Corbel.ColumnDepth;
+            var fc = project.Corbel.Concrete.Fc;
+            var b = project.Corbel.Width;
+            var cd = project.Corbel.ColumnDepth;
 
             // Moment balance about the column face. The horizontal load acts over the effective
             // depth, the concrete block force 0.51·fc·b·ws acts at ColumnDepth minus ws/2, and the
@@ -408,17 +408,17 @@ namespace Renledex.Analysis.Connection.CorbelAnalysis
             var comp3 = contribution * ws / 2;
 
 
-            var l = (obj.Corbel.Length + obj.Corbel.ColumnDepth) - loadLocation;
+            var l = (project.Corbel.Length + project.Corbel.ColumnDepth) - loadLocation;
             var comp4 = l * fy;
 
             return comp1 + comp2 - comp3 + comp4;
         }
 
-        private double CompressionStrutResidualDerivative(double fx, double fy, Core.Connection.CorbelProject obj, double ws)
+        private double CompressionStrutResidualDerivative(double fx, double fy, Core.Connection.CorbelProject project, double ws)
         {
-            var fc = obj.Corbel.Concrete.Fc;
-            var b = obj.Corbel.Width;
-            var cd = obj.Corbel.ColumnDepth;
+            var fc = project.Corbel.Concrete.Fc;
+            var b = project.Corbel.Width;
+            var cd = project.Corbel.ColumnDepth;
             var comp2 = (.51 * b * fc);
 
             comp2 *= cd;
