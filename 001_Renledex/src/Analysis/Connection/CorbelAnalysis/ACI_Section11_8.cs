@@ -318,18 +318,18 @@ namespace Renledex.Analysis.Connection.CorbelAnalysis
         /// reads Asc and An. The capacity ratios read every result, so CalculateCapacity must run
         /// last.
         /// </summary>
-        public void RunAnalysis(Core.Connection.CorbelProject obj)
+        public void RunAnalysis(Core.Connection.CorbelProject project)
         {
-            this.SetLoads(obj);
-            this.SetParameters(obj);
-            this.DesignForAxial(obj);
-            this.DesignForFlexure(obj);
-            this.DesignForShear(obj);
-            this.CheckDimensionLimits(obj);
-            this.CalculateCapacity(obj);
+            this.SetLoads(project);
+            this.SetParameters(project);
+            this.DesignForAxial(project);
+            this.DesignForFlexure(project);
+            this.DesignForShear(project);
+            this.CheckDimensionLimits(project);
+            this.CalculateCapacity(project);
         }
 
-        private void CalculateCapacity(Core.Connection.CorbelProject obj)
+        private void CalculateCapacity(Core.Connection.CorbelProject project)
         {
             // Pc scales Vu by the governing utilisation. For example, Vu = 100 with ratios 0.8 and
             // 0.5 gives Pc = 125, the shear at which the governing check reaches 1.
@@ -337,13 +337,13 @@ namespace Renledex.Analysis.Connection.CorbelAnalysis
             Pc = Vu / max;
         }
 
-        private void CheckDimensionLimits(Core.Connection.CorbelProject obj)
+        private void CheckDimensionLimits(Core.Connection.CorbelProject project)
         {
             // Each limit is stored as the demand Vu/phi divided by a capacity bound, so a value
             // above 1 means the bound is exceeded.
             var Num = this.Vu / this.Phi;
-            var fc = obj.Corbel.Concrete.Fc;
-            if (obj.Corbel.Concrete.ConcreteType == Core.Material.ConcreteTypes.Normalweight)
+            var fc = project.Corbel.Concrete.Fc;
+            if (project.Corbel.Concrete.ConcreteType == Core.Material.ConcreteTypes.Normalweight)
             {
                 this.LightWeightConcrete = Visibility.Collapsed;
                 this.DimensionLimitA = Num / (0.2 * fc * bw * d);
@@ -361,23 +361,23 @@ namespace Renledex.Analysis.Connection.CorbelAnalysis
             }
         }
 
-        private void DesignForAxial(Core.Connection.CorbelProject obj)
+        private void DesignForAxial(Core.Connection.CorbelProject project)
         {
-            this.Asc = obj.Corbel.TensileReinforcement.Area;
-            double tns = obj.Corbel.TensileReinforcement.Steel.Yield;
+            this.Asc = project.Corbel.TensileReinforcement.Area;
+            double tns = project.Corbel.TensileReinforcement.Steel.Yield;
             // An is capped at the provided Asc, so Asc - An in Mn and Ah_Min never goes negative.
             // For example, Nuc/(phi*fy) = 600 with Asc = 500 gives An = 500 and Mn = 0.
             this.An = DoubleExtensionMethods.Min((Nuc / (phi * tns)), this.Asc);
             this.Nn = this.An * tns;
         }
 
-        private void DesignForFlexure(Core.Connection.CorbelProject obj)
+        private void DesignForFlexure(Core.Connection.CorbelProject project)
         {
-            double fc = obj.Corbel.Concrete.Fc;
+            double fc = project.Corbel.Concrete.Fc;
             //************Calculate Flexure Moment
             this.Mu = (Vu * av + Nuc * (h - d)).Abs();
             //**********Calculate Required Area
-            double tns = obj.Corbel.TensileReinforcement.Steel.Yield;
+            double tns = project.Corbel.TensileReinforcement.Steel.Yield;
             this.Af = this.Mu / (phi * tns * this.d);
             this.Mn = (this.Asc - this.An) * tns * d;
             // The three candidates are stored as ratios to Asc and multiplied back by Asc below.
@@ -392,35 +392,35 @@ namespace Renledex.Analysis.Connection.CorbelAnalysis
             AscMinimum = list.Max * Asc;
         }
 
-        private void DesignForShear(Core.Connection.CorbelProject obj)
+        private void DesignForShear(Core.Connection.CorbelProject project)
         {
-            double tns = obj.Corbel.Stirrup.Steel.Yield;
+            double tns = project.Corbel.Stirrup.Steel.Yield;
             // This local shadows the Asc property. Ah is twice the stirrup area, while this.Asc
             // below is still the tensile reinforcement.
-            var Asc = obj.Corbel.Stirrup.Area * 2;
+            var Asc = project.Corbel.Stirrup.Area * 2;
             Ah = Asc;
             Vn = this.friction * Ah * tns;
             Ah_Min = 0.5 * (this.Asc - this.An) / this.Ah;
         }
 
-        private void SetLoads(Core.Connection.CorbelProject obj)
+        private void SetLoads(Core.Connection.CorbelProject project)
         {
-            this.Vu = obj.Corbel.Vu.Abs();
+            this.Vu = project.Corbel.Vu.Abs();
             // The axial load is a fraction of the shear. Because Vu is taken as an absolute value,
             // Nuc keeps the sign of NuPercent.
-            this.Nuc = obj.Corbel.NuPercent * this.Vu;
+            this.Nuc = project.Corbel.NuPercent * this.Vu;
         }
 
-        private void SetParameters(Core.Connection.CorbelProject obj)
+        private void SetParameters(Core.Connection.CorbelProject project)
         {
-            var fy = obj.Corbel.Stirrup.Steel.Yield;
-            h = obj.Corbel.Height;
+            var fy = project.Corbel.Stirrup.Steel.Yield;
+            h = project.Corbel.Height;
             // The effective depth runs to the bar centre. For example, h = 500, cover = 40 and a
             // 20 bar diameter give d = 450.
-            double v = h - obj.Corbel.TopCover - obj.Corbel.TensileReinforcement.Diameter / 2;
+            double v = h - project.Corbel.TopCover - project.Corbel.TensileReinforcement.Diameter / 2;
             d = v;
-            av = obj.Corbel.LoadLocation;
-            bw = obj.Corbel.Width;
+            av = project.Corbel.LoadLocation;
+            bw = project.Corbel.Width;
             // Avf uses the stirrup yield, the same friction factor as Vn and phi, all fixed for
             // the whole analysis.
             this.Avf = this.Vu / (phi * fy * friction);
