@@ -58,16 +58,16 @@ namespace Renledex.Analysis.SAC2.Methods
             InputData.Restraints restraints, int[,] ID,
             double[,] Kglobal)
         {
-            int jESpring;
+            int stiffnessChoice;
             int iESpring;
             int[] spr_ID;
             int[] masterSlaveNeq;
-            int slave_node = restraints.CoupledSprings_Nodes.GetLength(0);
+            int springCount = restraints.CoupledSprings_Nodes.GetLength(0);
 
-            for (int intSpring = 0; intSpring < slave_node; intSpring++)
+            for (int intSpring = 0; intSpring < springCount; intSpring++)
             {
                 int master_node = restraints.CoupledSprings_Nodes[intSpring, 0];
-                jESpring = restraints.CoupledSprings_Nodes[intSpring, 1];
+                stiffnessChoice = restraints.CoupledSprings_Nodes[intSpring, 1];
                 spr_ID = new int[6];
                 for (iESpring = 0; iESpring < 6; iESpring++)
                     spr_ID[iESpring] = ID[master_node, iESpring];
@@ -79,26 +79,26 @@ namespace Renledex.Analysis.SAC2.Methods
                 {
                     masterSlaveNeq[iNode] = spr_ID[iNode];
                 }
-                for (int Master = 0; Master < 6; Master++)
-                    for (int Slave = 0; Slave < 6; Slave++)
+                for (int row = 0; row < 6; row++)
+                    for (int col = 0; col < 6; col++)
                     {
-                        int Maste = masterSlaveNeq[Master];
-                        int Slav = spr_ID[Slave];
+                        int rowEquation = masterSlaveNeq[row];
+                        int colEquation = spr_ID[col];
                         // Terms on a restrained DOF (-1) are dropped, which removes that row and
                         // column of the spring.
-                        if (Maste != -1 && Slav != -1)
+                        if (rowEquation != -1 && colEquation != -1)
                         {
-                            if (jESpring == 0)
+                            if (stiffnessChoice == 0)
                             {
-                                Kglobal[Maste, Slav] =
-                                    Kglobal[Maste, Slav] +
-                                    restraints.Stiffness_1[Master, Slave];
+                                Kglobal[rowEquation, colEquation] =
+                                    Kglobal[rowEquation, colEquation] +
+                                    restraints.Stiffness_1[row, col];
                             }
                             else
                             {
-                                Kglobal[Maste, Slav] =
-                                    Kglobal[Maste, Slav] +
-                                    restraints.Stiffness_2[Master, Slave];
+                                Kglobal[rowEquation, colEquation] =
+                                    Kglobal[rowEquation, colEquation] +
+                                    restraints.Stiffness_2[row, col];
                             }
                         }
                     }
@@ -113,14 +113,14 @@ namespace Renledex.Analysis.SAC2.Methods
         /// </summary>
         public static double[,] AddUncoupledSpringStiffness(InputData.Restraints restraints, int[,] ID, double[,] Kglobal)
         {
-            var N = restraints.Uncoupled_Spring;
-            for (int i = 0; i < N.GetLength(0); i++)
+            var springs = restraints.Uncoupled_Spring;
+            for (int i = 0; i < springs.GetLength(0); i++)
                 for (int j = 0; j < 6; j++)
                 {
-                    int num = Convert.ToInt16(restraints.Uncoupled_Spring[i, 0]);
-                    if (ID[num, j] == -1)
+                    int node = Convert.ToInt16(restraints.Uncoupled_Spring[i, 0]);
+                    if (ID[node, j] == -1)
                         continue;
-                     Kglobal[ID[num, j], ID[num, j]] = Kglobal[ID[num, j], ID[num, j]] + restraints.Uncoupled_Spring[i, j + 1];
+                     Kglobal[ID[node, j], ID[node, j]] = Kglobal[ID[node, j], ID[node, j]] + restraints.Uncoupled_Spring[i, j + 1];
                          //to the diagonal the additional stiffness of the spring
                 }
             return Kglobal;
@@ -329,7 +329,6 @@ namespace Renledex.Analysis.SAC2.Methods
         /// </summary>
         public static int Check_Releases_Legal(int[,] Release, int[,] CON, int nels)
         {
-            int i = 0;
             for (int ie = 0; ie < nels; ie++)
             {
                 int ER = CON[ie, 2];
@@ -422,7 +421,7 @@ namespace Renledex.Analysis.SAC2.Methods
                     }
                 }
             }
-            return i;
+            return 0;
         }
     }
 }
