@@ -23,7 +23,7 @@ namespace Renledex.Analysis.SAC2.Methods
             do
             {
                 overlapCount = 0;
-                List<double[]> Nodes = new List<double[]>();
+                List<double[]> segments = new List<double[]>();
                 int rows = Loads.Trapezoidal.GetLength(0);
                 bool lastMerged = false;
                 for (int idx = 0; idx < Loads.Trapezoidal.GetLength(0) - 1; idx++)
@@ -48,72 +48,72 @@ namespace Renledex.Analysis.SAC2.Methods
                             // Merged pieces are uniform: both ends take the column 2 intensity of
                             // their source row.
                             Segment_1 = new double[4]; Segment_1[0] = start1; Segment_1[1] = Loads.Trapezoidal[idx, 2]; Segment_1[2] = start2; Segment_1[3] = Loads.Trapezoidal[idx, 2];
-                            Nodes.Add(Segment_1);
+                            segments.Add(Segment_1);
                             Segment_2 = new double[4]; Segment_2[0] = start2; Segment_2[1] = Loads.Trapezoidal[idx + 1, 2] + Loads.Trapezoidal[idx, 2]; Segment_2[2] = end1; Segment_2[3] = Loads.Trapezoidal[idx + 1, 2] + Loads.Trapezoidal[idx, 2];
-                            Nodes.Add(Segment_2);
+                            segments.Add(Segment_2);
                             Segment_3 = new double[4]; Segment_3[0] = end1; Segment_3[1] = Loads.Trapezoidal[idx + 1, 2]; Segment_3[2] = end2; Segment_3[3] = Loads.Trapezoidal[idx + 1, 2];
-                            Nodes.Add(Segment_3);
+                            segments.Add(Segment_3);
                             overlapCount++;
                         }
                         else if (start2 < start1 && end2 < end1 && start1 < end2)
                         {
                             Segment_1 = new double[4]; Segment_1[0] = start2; Segment_1[1] = Loads.Trapezoidal[idx + 1, 2]; Segment_1[2] = start1; Segment_1[3] = Loads.Trapezoidal[idx + 1, 2];
-                            Nodes.Add(Segment_1);
+                            segments.Add(Segment_1);
                             Segment_2 = new double[4]; Segment_2[0] = start1; Segment_2[1] = Loads.Trapezoidal[idx, 2] + Loads.Trapezoidal[idx + 1, 2]; Segment_2[2] = end2; Segment_2[3] = Loads.Trapezoidal[idx, 2] + Loads.Trapezoidal[idx + 1, 2];
-                            Nodes.Add(Segment_2);
+                            segments.Add(Segment_2);
                             Segment_3 = new double[4]; Segment_3[0] = end2; Segment_3[1] = Loads.Trapezoidal[idx, 2]; Segment_3[2] = end1; Segment_3[3] = Loads.Trapezoidal[idx, 2];
-                            Nodes.Add(Segment_3);
+                            segments.Add(Segment_3);
                             overlapCount++;
                         }
                         else if (start1 < start2 && end2 < end1)
                         {
                             Segment_1 = new double[4]; Segment_1[0] = start1; Segment_1[1] = Loads.Trapezoidal[idx, 2]; Segment_1[2] = start2; Segment_1[3] = Loads.Trapezoidal[idx, 2];
-                            Nodes.Add(Segment_1);
+                            segments.Add(Segment_1);
                             Segment_2 = new double[4]; Segment_2[0] = start2; Segment_2[1] = Loads.Trapezoidal[idx + 1, 2] + Loads.Trapezoidal[idx, 2]; Segment_2[2] = end2; Segment_2[3] = Loads.Trapezoidal[idx + 1, 2] + Loads.Trapezoidal[idx, 2];
-                            Nodes.Add(Segment_2);
+                            segments.Add(Segment_2);
                             Segment_3 = new double[4]; Segment_3[0] = end2; Segment_3[1] = Loads.Trapezoidal[idx, 2]; Segment_3[2] = end1; Segment_3[3] = Loads.Trapezoidal[idx, 2];
-                            Nodes.Add(Segment_3);
+                            segments.Add(Segment_3);
                             overlapCount++;
                         }
                         else if (start2 < start1 && end1 < end2)
                         {
                             Segment_4 = new double[4]; Segment_4[0] = start2; Segment_4[1] = Loads.Trapezoidal[idx + 1, 2]; Segment_4[2] = start1; Segment_4[3] = Loads.Trapezoidal[idx + 1, 2];
-                            Nodes.Add(Segment_4);
+                            segments.Add(Segment_4);
                             Segment_3 = new double[4]; Segment_3[0] = start1; Segment_3[1] = Loads.Trapezoidal[idx + 1, 2] + Loads.Trapezoidal[idx, 2]; Segment_3[2] = end1; Segment_3[3] = Loads.Trapezoidal[idx + 1, 2] + Loads.Trapezoidal[idx, 2];
-                            Nodes.Add(Segment_3);
+                            segments.Add(Segment_3);
                             Segment_2 = new double[4]; Segment_2[0] = end1; Segment_2[1] = Loads.Trapezoidal[idx + 1, 2]; Segment_2[2] = end2; Segment_2[3] = Loads.Trapezoidal[idx + 1, 2];
-                            Nodes.Add(Segment_2);
+                            segments.Add(Segment_2);
                             overlapCount++;
                         }
                         else if (start1 == start2 && end1 == end2)
                         {
                             Segment_1 = new double[4]; Segment_1[0] = start1; Segment_1[1] = Loads.Trapezoidal[idx + 1, 2] + Loads.Trapezoidal[idx, 2]; Segment_1[2] = end1; Segment_1[3] = Loads.Trapezoidal[idx + 1, 2] + Loads.Trapezoidal[idx, 2];
-                            Nodes.Add(Segment_1);
+                            segments.Add(Segment_1);
                             overlapCount++;
                         }
                         else if (start1 == start2 && end1 < end2)
                         {
                             Segment_1 = new double[4]; Segment_1[0] = start1; Segment_1[1] = Loads.Trapezoidal[idx + 1, 2] + Loads.Trapezoidal[idx, 2]; Segment_1[2] = end1; Segment_1[3] = Loads.Trapezoidal[idx + 1, 2] + Loads.Trapezoidal[idx, 2];
-                            Nodes.Add(Segment_1);
+                            segments.Add(Segment_1);
                             Segment_2 = new double[4]; Segment_2[0] = end1; Segment_2[1] = Loads.Trapezoidal[idx + 1, 2]; Segment_2[2] = end2; Segment_2[3] = Loads.Trapezoidal[idx + 1, 2];
-                            Nodes.Add(Segment_2);
+                            segments.Add(Segment_2);
                             overlapCount++;
                         }
                         else if (start1 == start2 && end1 > end2)
                         {
                             Segment_1 = new double[4]; Segment_1[0] = start2; Segment_1[1] = Loads.Trapezoidal[idx + 1, 2] + Loads.Trapezoidal[idx, 2]; Segment_1[2] = end2; Segment_1[3] = Loads.Trapezoidal[idx + 1, 2] + Loads.Trapezoidal[idx, 2];
-                            Nodes.Add(Segment_1);
+                            segments.Add(Segment_1);
                             Segment_2 = new double[4]; Segment_2[0] = end2; Segment_2[1] = Loads.Trapezoidal[idx, 2]; Segment_2[2] = end1; Segment_2[3] = Loads.Trapezoidal[idx, 2];
-                            Nodes.Add(Segment_2);
+                            segments.Add(Segment_2);
                             overlapCount++;
                         }
                         else if (start1 != start2 && end1 == end2 && Math.Max(start1, start2) < end1)
                         {
                             double lead = start1 < start2 ? Loads.Trapezoidal[idx, 2] : Loads.Trapezoidal[idx + 1, 2];
                             Segment_1 = new double[4]; Segment_1[0] = Math.Min(start1, start2); Segment_1[1] = lead; Segment_1[2] = Math.Max(start1, start2); Segment_1[3] = lead;
-                            Nodes.Add(Segment_1);
+                            segments.Add(Segment_1);
                             Segment_2 = new double[4]; Segment_2[0] = Math.Max(start1, start2); Segment_2[1] = Loads.Trapezoidal[idx + 1, 2] + Loads.Trapezoidal[idx, 2]; Segment_2[2] = end1; Segment_2[3] = Loads.Trapezoidal[idx + 1, 2] + Loads.Trapezoidal[idx, 2];
-                            Nodes.Add(Segment_2);
+                            segments.Add(Segment_2);
                             overlapCount++;
                         }
                         else
@@ -121,13 +121,13 @@ namespace Renledex.Analysis.SAC2.Methods
                             // No overlap with the next row, so this row is kept as a uniform load
                             // at its column 2 intensity.
                             Segment_4 = new double[4]; Segment_4[0] = start1; Segment_4[1] = Loads.Trapezoidal[idx, 2]; Segment_4[2] = end1; Segment_4[3] = Loads.Trapezoidal[idx, 2];
-                            Nodes.Add(Segment_4);
+                            segments.Add(Segment_4);
                         }
                     }
                     else
                     {
                         var Segment_5 = new double[4]; Segment_5[0] = start1; Segment_5[1] = Loads.Trapezoidal[idx, 0]; Segment_5[2] = end1; Segment_5[3] = Loads.Trapezoidal[idx, 2];
-                        Nodes.Add(Segment_5);
+                        segments.Add(Segment_5);
                     }
                     if (overlapCount > mergedBefore)
                     {
@@ -137,21 +137,21 @@ namespace Renledex.Analysis.SAC2.Methods
                 }
                 if (rows > 0 && !lastMerged)
                 {
-                    Nodes.Add(new double[] { Loads.Trapezoidal[rows - 1, 1], Loads.Trapezoidal[rows - 1, 0], Loads.Trapezoidal[rows - 1, 3], Loads.Trapezoidal[rows - 1, 2] });
+                    segments.Add(new double[] { Loads.Trapezoidal[rows - 1, 1], Loads.Trapezoidal[rows - 1, 0], Loads.Trapezoidal[rows - 1, 3], Loads.Trapezoidal[rows - 1, 2] });
                 }
                 // The table is replaced only when something merged. Otherwise it is left
                 // untouched, and that ends the loop.
                 if (overlapCount > 0)
                 {
-                    double[,] T = new double[Nodes.Count, 4];
-                    for (int idx = 0; idx < Nodes.Count; idx++)
+                    double[,] T = new double[segments.Count, 4];
+                    for (int idx = 0; idx < segments.Count; idx++)
                     {
-                        // Nodes stores [start, w, end, w]. The table stores [w, start, w, end], so
-                        // the columns are swapped back here.
-                        T[idx, 1] = Nodes[idx][0];
-                        T[idx, 0] = Nodes[idx][1];
-                        T[idx, 3] = Nodes[idx][2];
-                        T[idx, 2] = Nodes[idx][3];
+                        // segments stores [start, w, end, w]. The table stores [w, start, w, end],
+                        // so the columns are swapped back here.
+                        T[idx, 1] = segments[idx][0];
+                        T[idx, 0] = segments[idx][1];
+                        T[idx, 3] = segments[idx][2];
+                        T[idx, 2] = segments[idx][3];
                     }
                     Loads.Trapezoidal = T;
                 }
@@ -168,7 +168,7 @@ namespace Renledex.Analysis.SAC2.Methods
             int nDivs_Moment = moment.GetLength(0);
             // Column 0 of row RowNum holds the number of section rows that follow it for this
             // member.
-            short juncts = Convert.ToInt16(MemSecs[RowNum, 0]);
+            short sectionRows = Convert.ToInt16(MemSecs[RowNum, 0]);
             double[,] MomCurvature = new double[nDivs_Moment, 2];
             for (int ind = 0; ind < nDivs_Moment; ind++)
             {
@@ -186,28 +186,28 @@ namespace Renledex.Analysis.SAC2.Methods
             }
             for (int indx2 = 0; indx2 < nDivs_Moment; indx2++)
             {
-                for (int ii = 1; ii <= juncts; ii++)
+                for (int ii = 1; ii <= sectionRows; ii++)
                 { 
-                    double x1 = MemSecs[RowNum + ii, 0];
-                    double x2 = MemSecs[RowNum + ii, 1];
-                    double x3 = moment[indx2, 0];
+                    double sectionStart = MemSecs[RowNum + ii, 0];
+                    double sectionEnd = MemSecs[RowNum + ii, 1];
+                    double station = moment[indx2, 0];
                     int section_no = (int)MemSecs[RowNum + ii, 2];
                     int matl_no = (int)MemSecs[RowNum + ii, 3];
 
-                    // A station takes the first section row whose x1..x2 range contains it,
-                    // inclusive at both ends. A station outside every range keeps its undivided
-                    // value.
-                    if (x1 > x3 || x3 > x2) continue; 
+                    // A station takes the first section row whose sectionStart..sectionEnd range
+                    // contains it, inclusive at both ends. A station outside every range keeps its
+                    // undivided value.
+                    if (sectionStart > station || station > sectionEnd) continue; 
 
-                    double depth = SecProps[SecPropsPtr[section_no, 0], 1];
-                    double width = SecProps[SecPropsPtr[section_no, 1], 1];
-                    int topDamage = SecPropsPtr[section_no, 3];
+                    double izStart = SecProps[SecPropsPtr[section_no, 0], 1];
+                    double izEnd = SecProps[SecPropsPtr[section_no, 1], 1];
+                    int inertiaExponent = SecPropsPtr[section_no, 3];
                     double elasticMod = MatProps[matl_no, 0];
 
-                    // A zero damage pointer is replaced by 1 before InertiaZ is called.
-                    if (topDamage == 0) topDamage = 1;
+                    // A zero inertia exponent is replaced by 1 before InertiaZ is called.
+                    if (inertiaExponent == 0) inertiaExponent = 1;
 
-                    MomCurvature[indx2, 1] = MomCurvature[indx2, 1] / Math.Abs(elasticMod * InertiaZ(depth, width, length, MomCurvature[indx2, 0], topDamage));
+                    MomCurvature[indx2, 1] = MomCurvature[indx2, 1] / Math.Abs(elasticMod * InertiaZ(izStart, izEnd, length, MomCurvature[indx2, 0], inertiaExponent));
                     break;
                 }
             }
@@ -228,18 +228,18 @@ namespace Renledex.Analysis.SAC2.Methods
         {
             int n = Curvature.GetLength(0);
             double[,] d = new double[n, 2];
-            double La;
+            double step;
             for (int ind = 0; ind < n; ind++)
                 d[ind, 0] = Curvature[ind, 0];
-            La = length / nPts;
+            step = length / nPts;
             
             for (int ind = 1; ind < nPts + 1; ind++)
             {
-                double x1 = Curvature[ind - 1, 1];
-                double x2 = Curvature[ind, 1];
-                // Example: curvatures 0.1 and 0.3 with La=2 add 0.5*0.4*2 = 0.4 to the previous
-                // deflection.
-                d[ind, 1] = d[ind - 1, 1] + 0.5 * (x2 + x1) * La;
+                double prevCurvature = Curvature[ind - 1, 1];
+                double curvature = Curvature[ind, 1];
+                // Example: curvatures 0.1 and 0.3 with step=2 add 0.5*0.4*2 = 0.4 to the
+                // previous deflection.
+                d[ind, 1] = d[ind - 1, 1] + 0.5 * (curvature + prevCurvature) * step;
             }
 
             //BOUNDARY CONDITIONS
@@ -287,11 +287,11 @@ namespace Renledex.Analysis.SAC2.Methods
             double x_diff_ = 0, y_diff_ = 0, z_diff_ = 0;
             for (int ind = 0; ind < nels; ind++)
             {
-                int temp_node = CON[ind, 0],
-                    temp_node1 = CON[ind, 1];
-                x_diff_ = XYZ[temp_node1, 0] - XYZ[temp_node, 0];
-                y_diff_ = XYZ[temp_node1, 1] - XYZ[temp_node, 1];
-                z_diff_ = XYZ[temp_node1, 2] - XYZ[temp_node, 2];
+                int iNode = CON[ind, 0],
+                    jNode = CON[ind, 1];
+                x_diff_ = XYZ[jNode, 0] - XYZ[iNode, 0];
+                y_diff_ = XYZ[jNode, 1] - XYZ[iNode, 1];
+                z_diff_ = XYZ[jNode, 2] - XYZ[iNode, 2];
                 double L_ = Math.Sqrt(x_diff_ * x_diff_ + y_diff_ * y_diff_ + z_diff_ * z_diff_);
 
 
@@ -316,17 +316,17 @@ namespace Renledex.Analysis.SAC2.Methods
         /// </summary>
         public static double[] ElementDC(int i, int j, double[,] XYZ)
         {
-            double[] LYZ_ = new double[3];
+            double[] cosines = new double[3];
             double x = XYZ[j, 0] - XYZ[i, 0];
             double y = XYZ[j, 1] - XYZ[i, 1];
             double z = XYZ[j, 2] - XYZ[i, 2];
             
             /* DIRECTION COSINES */
-            double LG_ = Math.Sqrt(x * x + y * y);
-            LYZ_[0] = x / LG_;
-            LYZ_[1] = y / LG_;
-            LYZ_[2] = z / LG_;
-            return LYZ_;
+            double planLength = Math.Sqrt(x * x + y * y);
+            cosines[0] = x / planLength;
+            cosines[1] = y / planLength;
+            cosines[2] = z / planLength;
+            return cosines;
         }
         
         /// <summary>
@@ -338,16 +338,16 @@ namespace Renledex.Analysis.SAC2.Methods
             double[,,] ElementForces_ = new double[12, 1, nels];
             for (int ind = 0; ind < nels; ind++)
             {
-                int temp_node = CON[ind, 0];
+                int iNode = CON[ind, 0];
 
-				int temp_node1 = CON[ind, 1];
+				int jNode = CON[ind, 1];
                 double[] u_ = new double[12];
                 // The first six entries belong to node CON[ind,0] and the last six to CON[ind,1].
                 // This order must match the 12x12 khat and T slices.
                 for (int i = 0; i < 6; i++)
                 {
-                    u_[i] = displacement_out[temp_node, i];
-                    u_[i + 6] = displacement_out[temp_node1, i];
+                    u_[i] = displacement_out[iNode, i];
+                    u_[i + 6] = displacement_out[jNode, i];
                 }
                 double[,] k_ = new double[12, 12];
                 double[,] T_ = new double[12, 12];
@@ -375,12 +375,12 @@ namespace Renledex.Analysis.SAC2.Methods
             for (int ind = 0; ind < nels; ind++)
             {
                 double x = 0, y = 0, z = 0;
-                int temp_node = CON[ind, 0];
-                int temp_node1 = CON[ind, 1];
+                int iNode = CON[ind, 0];
+                int jNode = CON[ind, 1];
 
-                x = XYZ[temp_node1, 0] - XYZ[temp_node, 0];
-                y = XYZ[temp_node1, 1] - XYZ[temp_node, 1];
-                z = XYZ[temp_node1, 2] - XYZ[temp_node, 2];
+                x = XYZ[jNode, 0] - XYZ[iNode, 0];
+                y = XYZ[jNode, 1] - XYZ[iNode, 1];
+                z = XYZ[jNode, 2] - XYZ[iNode, 2];
                 L_[ind] = Math.Sqrt(x * x + y * y + z * z);
             }
             return L_;
