@@ -14,34 +14,31 @@ namespace Renledex.Analysis.SAC2.Methods
             // This loop runs once for the element's MemSections row.
             for (Int32 i = inputData.CON[elem, 4]; i < (inputData.CON[elem, 4] + 1); i++)
             {
-                Int32 nElem = Convert.ToInt16(inputData.MemSections[i, 0]);
-                Double moment = 0.0;
+                Int32 nSections = Convert.ToInt16(inputData.MemSections[i, 0]);
+                Double elemLen = 0.0;
                 Double deltaPhi = 0.0;
                 Double deltaTheta = 0.0;
-                Double elemLoadLen;
 
-                for (Int32 j = 0; j < nElem; j++)
+                for (Int32 j = 0; j < nSections; j++)
                 {
-                    Double mbw = inputData.MemSections[i + 1 + j, 0];
+                    Double secStart = inputData.MemSections[i + 1 + j, 0];
                     Double elastMod = inputData.MatProp[Convert.ToInt16(inputData.MemSections[i + 1 + j, 3]), 0];
 
                     Int32 indS = Convert.ToInt16(inputData.MemSections[i + 1 + j, 2]);
-                    Double mew = inputData.MemSections[i + 1 + j,1];
-                    Double len = mew - mbw;
-                    Int32 dcheckGsav;
-                    dcheckGsav = inputData.secProps.Pointer[indS, 2];
-                    Int32 ifixGsav;
-                    if (dcheckGsav == 0) ifixGsav = 1; else ifixGsav = dcheckGsav;
-                    Double Iyy = inputData.secProps.Data[inputData.secProps.Pointer[indS, 0], 0];
-                    Double Izz = inputData.secProps.Data[inputData.secProps.Pointer[indS, 1], 0];
+                    Double secEnd = inputData.MemSections[i + 1 + j,1];
+                    Double len = secEnd - secStart;
+                    Int32 exponentEntry;
+                    exponentEntry = inputData.secProps.Pointer[indS, 2];
+                    Int32 inertiaExponent;
+                    if (exponentEntry == 0) inertiaExponent = 1; else inertiaExponent = exponentEntry;
+                    Double iyStart = inputData.secProps.Data[inputData.secProps.Pointer[indS, 0], 0];
+                    Double iyEnd = inputData.secProps.Data[inputData.secProps.Pointer[indS, 1], 0];
 
                     // Accumulate the segment lengths to give the lever arm of the end shear.
-                    moment = moment + len;
-                    deltaPhi = deltaPhi + Integral_1(mbw, mew, q, 0.0, 0.0, 1.0, 1.0, elastMod, InertiaY, Iyy, Izz, len, ifixGsav);
-                    deltaTheta = deltaTheta + Integral_1(mbw, mew, q, 0.0, 0.0, 0.0, 1.0, elastMod, InertiaY, Iyy, Izz, len, ifixGsav);
+                    elemLen = elemLen + len;
+                    deltaPhi = deltaPhi + Integral_1(secStart, secEnd, q, 0.0, 0.0, 1.0, 1.0, elastMod, InertiaY, iyStart, iyEnd, len, inertiaExponent);
+                    deltaTheta = deltaTheta + Integral_1(secStart, secEnd, q, 0.0, 0.0, 0.0, 1.0, elastMod, InertiaY, iyStart, iyEnd, len, inertiaExponent);
                 }
-
-                elemLoadLen = deltaPhi;
 
                 var flex = new Double[,]
                               {
@@ -49,19 +46,19 @@ namespace Renledex.Analysis.SAC2.Methods
                                   {flexibility[2, 4], flexibility[4, 4]}
                               };
 
-                var ifex = new Double[2, 2];
+                var flexInverse = new Double[2, 2];
                 Boolean dfInvertible;
-                ifex = Inverse2x2(flex, out dfInvertible);
+                flexInverse = Inverse2x2(flex, out dfInvertible);
 
                 if (!dfInvertible) return FEF;
                 // The displacement term is negated here, unlike in the z-direction routines,
                 // because the y-direction sign convention differs.
-                var local = new[] {-elemLoadLen, deltaTheta};
-                local = mvMultiply(ifex, local);
+                var local = new[] {-deltaPhi, deltaTheta};
+                local = mvMultiply(flexInverse, local);
                 var cForce = -local[0];
                 var cMomentbw = -local[1];
-                // moment holds the summed element length, the lever arm of the cForce term.
-                var cMomentew = -1.0*(q + cMomentbw - cForce*moment);
+                // elemLen holds the summed element length, the lever arm of the cForce term.
+                var cMomentew = -1.0*(q + cMomentbw - cForce*elemLen);
 
                 // The shear terms (2 and 8) are equal and opposite; the moments go to terms 4 and
                 // 10.
