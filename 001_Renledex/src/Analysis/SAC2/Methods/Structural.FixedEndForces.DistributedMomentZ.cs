@@ -13,34 +13,31 @@ namespace Renledex.Analysis.SAC2.Methods
             var FEF = new Double[12];
             for (Int32 i = inputData.CON[elem, 4]; i < (inputData.CON[elem, 4] + 1); i++)
             {
-                Int32 nElem = Convert.ToInt16(inputData.MemSections[i, 0]);
-                Double moment = 0.0;
+                Int32 nSections = Convert.ToInt16(inputData.MemSections[i, 0]);
+                Double deltaPhi = 0.0;
                 Double deltaTheta = 0.0;
-                Double commuteMoment = 0.0;
-                Double elemLoadLen;
+                Double elemLen = 0.0;
 
-                for (Int32 j = 0; j < nElem; j++)
+                for (Int32 j = 0; j < nSections; j++)
                 {
-                    Double mbw = inputData.MemSections[i + 1 + j, 0];
+                    Double secStart = inputData.MemSections[i + 1 + j, 0];
                     Double elastMod = inputData.MatProp[Convert.ToInt16(inputData.MemSections[i + 1 + j, 3]), 0];
                     Int32 indS = Convert.ToInt16(inputData.MemSections[i + 1 + j, 2]);
-                    Double mew = inputData.MemSections[i + 1 + j, 1];
-                    Double len = mew - mbw;
-                    Int32 dcheckGsav;
-                    dcheckGsav = inputData.secProps.Pointer[indS, 3];
-                    Int32 ifixGsav;
-                    if (dcheckGsav == 0) ifixGsav = 1; else ifixGsav = dcheckGsav;
-                    Double Izz = inputData.secProps.Data[inputData.secProps.Pointer[indS, 0], 1];
-                    Double Iyy = inputData.secProps.Data[inputData.secProps.Pointer[indS, 1], 1];
-                    // commuteMoment is the cumulative length of the segments so far, e.g. 2.0 then
+                    Double secEnd = inputData.MemSections[i + 1 + j, 1];
+                    Double len = secEnd - secStart;
+                    Int32 exponentEntry;
+                    exponentEntry = inputData.secProps.Pointer[indS, 3];
+                    Int32 inertiaExponent;
+                    if (exponentEntry == 0) inertiaExponent = 1; else inertiaExponent = exponentEntry;
+                    Double izStart = inputData.secProps.Data[inputData.secProps.Pointer[indS, 0], 1];
+                    Double izEnd = inputData.secProps.Data[inputData.secProps.Pointer[indS, 1], 1];
+                    // elemLen is the cumulative length of the segments so far, e.g. 2.0 then
                     // 5.0 for segments of 2.0 and 3.0. The rotation integral uses this running
                     // value.
-                    commuteMoment = commuteMoment + len;
-                    moment = moment + Integral_1(mbw, mew, q, 0.0, 0.0, 1.0, 1.0, elastMod, InertiaZ, Izz, Iyy, len, ifixGsav);
-                    deltaTheta = deltaTheta + Integral_1(mbw, mew, q, 0.0, 0.0, 0.0, 1.0, elastMod, InertiaZ, Izz, Iyy, commuteMoment, ifixGsav);
+                    elemLen = elemLen + len;
+                    deltaPhi = deltaPhi + Integral_1(secStart, secEnd, q, 0.0, 0.0, 1.0, 1.0, elastMod, InertiaZ, izStart, izEnd, len, inertiaExponent);
+                    deltaTheta = deltaTheta + Integral_1(secStart, secEnd, q, 0.0, 0.0, 0.0, 1.0, elastMod, InertiaZ, izStart, izEnd, elemLen, inertiaExponent);
                 }
-
-                elemLoadLen = moment;
 
                 var flex = new Double[,]
                               {
@@ -49,18 +46,18 @@ namespace Renledex.Analysis.SAC2.Methods
                               };
 
 
-                var ifex = new Double[2, 2];
+                var flexInverse = new Double[2, 2];
                 Boolean dfInvertible;
-                ifex = Inverse2x2(flex, out dfInvertible);
+                flexInverse = Inverse2x2(flex, out dfInvertible);
 
                 if (!dfInvertible) return FEF;
-                var local = new[] {elemLoadLen, deltaTheta};
-                local = mvMultiply(ifex, local);
+                var local = new[] {deltaPhi, deltaTheta};
+                local = mvMultiply(flexInverse, local);
                 var cForce = -local[0];
                 var cMomentbw = -local[1];
                 // Equilibrium about the far end, using the total length accumulated over the
                 // segments as the lever arm.
-                var cMomentew = -1.0*(cMomentbw + cForce*commuteMoment);
+                var cMomentew = -1.0*(cMomentbw + cForce*elemLen);
 
                 FEF[11] = cMomentbw;
                 FEF[5] = cMomentew;
