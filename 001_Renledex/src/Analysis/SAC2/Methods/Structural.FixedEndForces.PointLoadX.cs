@@ -12,35 +12,35 @@ namespace Renledex.Analysis.SAC2.Methods
         {
             var FEF = new Double[12];
             Int32 i = inputData.CON[elem, 4];
-            Int32 nElem = Convert.ToInt16(inputData.MemSections[i, 0]);
+            Int32 nSections = Convert.ToInt16(inputData.MemSections[i, 0]);
             Double axial = 0.0;
-            Double load = 0.0;
+            Double totalLoad = 0.0;
 
             for (Int32 k = 0; k < nPtLoads; k++)
             {
-                Double pfx = px[k];
-                Double bfx = bx[k];
+                Double loadValue = px[k];
+                Double fromFarEnd = bx[k];
                 // The total load is needed for the axial balance at the start end.
-                load = load + pfx;
+                totalLoad = totalLoad + loadValue;
 
-                for (Int32 j = 0; j < nElem; j++)
+                for (Int32 j = 0; j < nSections; j++)
                 {
-                    Double mxf = inputData.MemSections[i + 1 + j, 0];
+                    Double secStart = inputData.MemSections[i + 1 + j, 0];
                     Int32 indE = Convert.ToInt16(inputData.MemSections[i + 1 + j, 3]);
                     Double elastMod = inputData.MatProp[indE, 0];
                     Int32 indS = Convert.ToInt16(inputData.MemSections[i + 1 + j, 2]);
-                    Double mfx = inputData.MemSections[i + 1 + j, 1];
-                    Double segLen = mfx - mxf;
+                    Double secEnd = inputData.MemSections[i + 1 + j, 1];
+                    Double segLen = secEnd - secStart;
 
                     // Only the portion from the load point to the far end is strained, so earlier
                     // segments add nothing.
-                    if (bfx <= mxf)
+                    if (fromFarEnd <= secStart)
                     {
-                        axial = axial + Integral_1(mxf, mfx, pfx, 0.0, 0.0, 0.0, 1.0, elastMod, Area, inputData.secProps.Data[inputData.secProps.Pointer[indS, 0], 5], inputData.secProps.Data[inputData.secProps.Pointer[indS, 1], 5], segLen);
+                        axial = axial + Integral_1(secStart, secEnd, loadValue, 0.0, 0.0, 0.0, 1.0, elastMod, Area, inputData.secProps.Data[inputData.secProps.Pointer[indS, 0], 5], inputData.secProps.Data[inputData.secProps.Pointer[indS, 1], 5], segLen);
                     }
-                    else if (bfx > mxf && bfx < mfx)
+                    else if (fromFarEnd > secStart && fromFarEnd < secEnd)
                     {
-                        axial = axial + Integral_1(bfx, mfx, pfx, 0.0, 0.0, 0.0, 1.0, elastMod, Area, inputData.secProps.Data[inputData.secProps.Pointer[indS, 0], 5], inputData.secProps.Data[inputData.secProps.Pointer[indS, 1], 5], segLen);
+                        axial = axial + Integral_1(fromFarEnd, secEnd, loadValue, 0.0, 0.0, 0.0, 1.0, elastMod, Area, inputData.secProps.Data[inputData.secProps.Pointer[indS, 0], 5], inputData.secProps.Data[inputData.secProps.Pointer[indS, 1], 5], segLen);
                     }
                 }
             }
@@ -49,7 +49,7 @@ namespace Renledex.Analysis.SAC2.Methods
             // gives infinity or NaN.
             FEF[6] = -axial / flexibility[0, 0];
             // The two end axial forces sum to minus the total applied load.
-            FEF[0] = -1.0 * (load + FEF[6]);
+            FEF[0] = -1.0 * (totalLoad + FEF[6]);
             return FEF;
         }
     }
