@@ -12,7 +12,7 @@ namespace Renledex.Analysis.SAC2.Methods
         {
             var FEF = new Double[12];
             Int32 i = inputData.CON[elem, 4];
-            Int32 nElem = Convert.ToInt16(inputData.MemSections[i, 0]);
+            Int32 nSections = Convert.ToInt16(inputData.MemSections[i, 0]);
             Double moment = 0.0;
             Double shear = 0.0;
             Double deltaPhiM = 0.0;
@@ -23,52 +23,52 @@ namespace Renledex.Analysis.SAC2.Methods
 
             for (Int32 k = 0; k < nPtLoads; k++)
             {
-                Double pfx = py[k];
-                Double bfx = by[k];
-                Double afx = ay[k];
-                shear = shear + pfx;
-                // pfx * afx adds each load's moment, e.g. 10 at 3.0 adds 30.
-                moment = moment + pfx * afx;
+                Double loadValue = py[k];
+                Double fromFarEnd = by[k];
+                Double fromStart = ay[k];
+                shear = shear + loadValue;
+                // loadValue * fromStart adds each load's moment, e.g. 10 at 3.0 adds 30.
+                moment = moment + loadValue * fromStart;
 
-                for (Int32 j = 0; j < nElem; j++)
+                for (Int32 j = 0; j < nSections; j++)
                 {
-                    Double mxf = inputData.MemSections[i + 1 + j, 0];
+                    Double secStart = inputData.MemSections[i + 1 + j, 0];
                     Double elastMod = inputData.MatProp[Convert.ToInt16(inputData.MemSections[i + 1 + j, 3]), 0];
                     Double poisson = inputData.MatProp[Convert.ToInt16(inputData.MemSections[i + 1 + j, 3]), 1];
                     Double shearMod = elastMod / (2.0 * (1 + poisson));
                     Int32 indS = Convert.ToInt16(inputData.MemSections[i + 1 + j, 2]);
-                    Double mfx = inputData.MemSections[i + 1 + j, 1];
-                    Double segLen = mfx - mxf;
-                    Double cz = inputData.secProps.Data[inputData.secProps.Pointer[indS, 0], 3];
-                    Double cy = inputData.secProps.Data[inputData.secProps.Pointer[indS, 1], 3];
-                    Int32 dcheckGsav;
-                    dcheckGsav = inputData.secProps.Pointer[indS, 3];
-                    Int32 ifixGsav;
+                    Double secEnd = inputData.MemSections[i + 1 + j, 1];
+                    Double segLen = secEnd - secStart;
+                    Double asyStart = inputData.secProps.Data[inputData.secProps.Pointer[indS, 0], 3];
+                    Double asyEnd = inputData.secProps.Data[inputData.secProps.Pointer[indS, 1], 3];
+                    Int32 exponentEntry;
+                    exponentEntry = inputData.secProps.Pointer[indS, 3];
+                    Int32 inertiaExponent;
                     // A zero pointer falls back to 1, as in the other routines.
-                    if (dcheckGsav == 0) ifixGsav = 1; else ifixGsav = dcheckGsav;
+                    if (exponentEntry == 0) inertiaExponent = 1; else inertiaExponent = exponentEntry;
 
-                    Double Izz = inputData.secProps.Data[inputData.secProps.Pointer[indS, 0], 1];
-                    Double Iyy = inputData.secProps.Data[inputData.secProps.Pointer[indS, 1], 1];
+                    Double izStart = inputData.secProps.Data[inputData.secProps.Pointer[indS, 0], 1];
+                    Double izEnd = inputData.secProps.Data[inputData.secProps.Pointer[indS, 1], 1];
 
-                    if (bfx <= mxf)
+                    if (fromFarEnd <= secStart)
                     {
-                        deltaPhiM = deltaPhiM + Integral_1(mxf, mfx, pfx, bfx, 1.0, 1.0, 1.0, elastMod, InertiaZ, Izz, Iyy, segLen, ifixGsav);
-                        deltaTheta = deltaTheta + Integral_1(mxf, mfx, pfx, bfx, 1.0, 0.0, 1.0, elastMod, InertiaZ, Izz, Iyy, segLen, ifixGsav);
+                        deltaPhiM = deltaPhiM + Integral_1(secStart, secEnd, loadValue, fromFarEnd, 1.0, 1.0, 1.0, elastMod, InertiaZ, izStart, izEnd, segLen, inertiaExponent);
+                        deltaTheta = deltaTheta + Integral_1(secStart, secEnd, loadValue, fromFarEnd, 1.0, 0.0, 1.0, elastMod, InertiaZ, izStart, izEnd, segLen, inertiaExponent);
 
                         // Shear deformation is included only when both shear-area coefficients are
                         // nonzero, so sections without them are treated as shear-rigid.
-                        if (cz != 0 && cy != 0)
+                        if (asyStart != 0 && asyEnd != 0)
                         {
-                            deltaPhiV = deltaPhiV + Integral_1(mxf, mfx, pfx, 0.0, 0.0, 0.0, 1.0, shearMod, ShearAreaY, cz, cy, segLen);
+                            deltaPhiV = deltaPhiV + Integral_1(secStart, secEnd, loadValue, 0.0, 0.0, 0.0, 1.0, shearMod, ShearAreaY, asyStart, asyEnd, segLen);
                         }
                     }
-                    else if (bfx > mxf && bfx < mfx)
+                    else if (fromFarEnd > secStart && fromFarEnd < secEnd)
                     {
-                        deltaPhiM = deltaPhiM + Integral_1(bfx, mfx, pfx, bfx, 1.0, 1.0, 1.0, elastMod, InertiaZ, Izz, Iyy, segLen, ifixGsav);
-                        deltaTheta = deltaTheta + Integral_1(bfx, mfx, pfx, bfx, 1.0, 0.0, 1.0, elastMod, InertiaZ, Izz, Iyy, segLen, ifixGsav);
-                        if (cz != 0 && cy != 0)
+                        deltaPhiM = deltaPhiM + Integral_1(fromFarEnd, secEnd, loadValue, fromFarEnd, 1.0, 1.0, 1.0, elastMod, InertiaZ, izStart, izEnd, segLen, inertiaExponent);
+                        deltaTheta = deltaTheta + Integral_1(fromFarEnd, secEnd, loadValue, fromFarEnd, 1.0, 0.0, 1.0, elastMod, InertiaZ, izStart, izEnd, segLen, inertiaExponent);
+                        if (asyStart != 0 && asyEnd != 0)
                         {
-                            deltaPhiV = deltaPhiV + Integral_1(bfx, mfx, pfx, 0.0, 0.0, 0.0, 1.0, shearMod, ShearAreaY, cz, cy, segLen);
+                            deltaPhiV = deltaPhiV + Integral_1(fromFarEnd, secEnd, loadValue, 0.0, 0.0, 0.0, 1.0, shearMod, ShearAreaY, asyStart, asyEnd, segLen);
                         }
                     }
                 }
@@ -83,13 +83,13 @@ namespace Renledex.Analysis.SAC2.Methods
                               {flexibility[1, 5], flexibility[5, 5]}
                           };
 
-            var ifex = new Double[2, 2];
+            var flexInverse = new Double[2, 2];
             Boolean dfInvertible;
-            ifex = Inverse2x2(flex, out dfInvertible);
+            flexInverse = Inverse2x2(flex, out dfInvertible);
 
             if (!dfInvertible) return FEF;
             var local = new[] { deltaPhi, deltaTheta };
-            local = mvMultiply(ifex, local);
+            local = mvMultiply(flexInverse, local);
             var cForce = -local[0];
             var cMoment = -local[1];
 
@@ -97,12 +97,12 @@ namespace Renledex.Analysis.SAC2.Methods
             // lever-arm term.
             var cMomentEW = -1.0 * (moment + cMoment + cForce * len);
             // Vertical equilibrium: the two end shears together balance the total load.
-            var cMomentBW = -1.0 * (cForce + shear);
+            var startShear = -1.0 * (cForce + shear);
 
             FEF[11] = cMoment;
             FEF[5] = cMomentEW;
 
-            FEF[1] = cMomentBW;
+            FEF[1] = startShear;
             FEF[7] = cForce;
 
             return FEF;
