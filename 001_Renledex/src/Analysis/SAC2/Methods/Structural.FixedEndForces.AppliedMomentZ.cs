@@ -16,54 +16,51 @@ namespace Renledex.Analysis.SAC2.Methods
             // CON[elem, 4] is the row in MemSections holding the segment count; the segment rows
             // follow it at i + 1 + l.
             Int32 i = inputData.CON[elem, 4];
-            Double moment = 0;
-            Double deltaX = 0.0;
+            Double totalMoment = 0;
+            Double deltaPhi = 0.0;
             Double deltaTheta = 0.0;
-            Double elemLoadLen;
             Boolean dfInvertible;
 
             for (Int32 k = 0; k < nMoments; k++)
             {
-                Double mom = q[k];
-                Double moz = bz[k];
+                Double momentValue = q[k];
+                Double fromFarEnd = bz[k];
                 // Running total of applied moment, used in the end-moment equilibrium below.
-                moment = moment + mom;
+                totalMoment = totalMoment + momentValue;
 
 
                 for (Int32 l = 0; l < Convert.ToInt16(inputData.MemSections[i, 0]); l++)
                 {
-                    Double mbw = inputData.MemSections[i + 1 + l, 0];
+                    Double secStart = inputData.MemSections[i + 1 + l, 0];
                     Int32 indE = Convert.ToInt16(inputData.MemSections[i + 1 + l, 3]);
                     Double elastMod = inputData.MatProp[indE, 0];
                     Int32 indS = Convert.ToInt16(inputData.MemSections[i + 1 + l, 2]);
-                    Double segLength = inputData.MemSections[i + 1 + l, 1];
+                    Double secEnd = inputData.MemSections[i + 1 + l, 1];
                     // Segment length is end position minus start position, e.g. 4.0 - 1.5 = 2.5.
-                    Double segLen = segLength - mbw;
-                    Int32 dcheckGsav;
-                    dcheckGsav = inputData.secProps.Pointer[indS, 3];
-                    Int32 ifixGsav;
-                    // A zero pointer is replaced by 1, so ifixGsav is never 0.
-                    if (dcheckGsav == 0) ifixGsav = 1; else ifixGsav = dcheckGsav;
-                    Double Izz = inputData.secProps.Data[inputData.secProps.Pointer[indS, 0], 1];
-                    Double Iyy = inputData.secProps.Data[inputData.secProps.Pointer[indS, 1], 1];
+                    Double segLen = secEnd - secStart;
+                    Int32 exponentEntry;
+                    exponentEntry = inputData.secProps.Pointer[indS, 3];
+                    Int32 inertiaExponent;
+                    // A zero pointer is replaced by 1, so inertiaExponent is never 0.
+                    if (exponentEntry == 0) inertiaExponent = 1; else inertiaExponent = exponentEntry;
+                    Double izStart = inputData.secProps.Data[inputData.secProps.Pointer[indS, 0], 1];
+                    Double izEnd = inputData.secProps.Data[inputData.secProps.Pointer[indS, 1], 1];
 
                     // A segment that starts at or past the load point is integrated over its full
                     // length; one that contains the load point is integrated only from the load
                     // point onward; a segment entirely before the load adds nothing.
-                    if (moz <= mbw)
+                    if (fromFarEnd <= secStart)
                     {
-                        deltaX = deltaX + Integral_1(mbw, segLength, mom, 0.0, 0.0, 1.0, 1.0, elastMod, InertiaZ, Izz, Iyy, segLen, ifixGsav);
-                        deltaTheta = deltaTheta + Integral_1(mbw, segLength, mom, 0.0, 0.0, 0.0, 1.0, elastMod, InertiaZ, Izz, Iyy, segLen, ifixGsav);
+                        deltaPhi = deltaPhi + Integral_1(secStart, secEnd, momentValue, 0.0, 0.0, 1.0, 1.0, elastMod, InertiaZ, izStart, izEnd, segLen, inertiaExponent);
+                        deltaTheta = deltaTheta + Integral_1(secStart, secEnd, momentValue, 0.0, 0.0, 0.0, 1.0, elastMod, InertiaZ, izStart, izEnd, segLen, inertiaExponent);
                     }
-                    else if (moz > mbw && moz < segLength)
+                    else if (fromFarEnd > secStart && fromFarEnd < secEnd)
                     {
-                        deltaX = deltaX + Integral_1(moz, segLength, mom, 0.0, 0.0, 1.0, 1.0, elastMod, InertiaZ, Izz, Iyy, segLen, ifixGsav);
-                        deltaTheta = deltaTheta + Integral_1(moz, segLength, mom, 0.0, 0.0, 0.0, 1.0, elastMod, InertiaZ, Izz, Iyy, segLen, ifixGsav);
+                        deltaPhi = deltaPhi + Integral_1(fromFarEnd, secEnd, momentValue, 0.0, 0.0, 1.0, 1.0, elastMod, InertiaZ, izStart, izEnd, segLen, inertiaExponent);
+                        deltaTheta = deltaTheta + Integral_1(fromFarEnd, secEnd, momentValue, 0.0, 0.0, 0.0, 1.0, elastMod, InertiaZ, izStart, izEnd, segLen, inertiaExponent);
                     }
                 }
             }
-
-            elemLoadLen = deltaX;
 
             // The 2x2 block couples end shear (term 1) and end moment (term 5), so the same 2x2
             // solve serves both unknowns.
@@ -73,18 +70,18 @@ namespace Renledex.Analysis.SAC2.Methods
                               {flexibility[1, 5], flexibility[5, 5]}
                           };
 
-            var ifex = new Double[2, 2];
-            ifex = Inverse2x2(flex, out dfInvertible);
+            var flexInverse = new Double[2, 2];
+            flexInverse = Inverse2x2(flex, out dfInvertible);
 
             // A singular block gives an all-zero vector rather than throwing.
             if (!dfInvertible) return FEF;
-            var local = new[] {elemLoadLen, deltaTheta};
-            local = mvMultiply(ifex, local);
+            var local = new[] {deltaPhi, deltaTheta};
+            local = mvMultiply(flexInverse, local);
             var cForce = -local[0];
             var cMomentbw = -local[1];
             // The far-end moment comes from equilibrium: the moments about the far end sum to
             // zero, including the end shear times len.
-            var cMomentew = -1.0*(moment + cMomentbw + cForce*len);
+            var cMomentew = -1.0*(totalMoment + cMomentbw + cForce*len);
 
             FEF[1] = -cForce;
             FEF[7] = cForce;
