@@ -61,17 +61,17 @@ namespace Renledex.Analysis.SAC2.Methods
 		/// </summary>
 		public static double[] FixedEndForce_AppliedMoments(double[,] q, int momentnoX, int momentnoY, int momentnoZ, double[] bx, double[] by, double[] bz, double len, double[,] flexibility, InputData inputData, int elem)
 		{
-			int j, nMaterials;
+			int j, nSections;
 			double fex = 0, fey = 0, fez = 0;		// FixedEndForce due to external loads
 
 			double n_moment;
 			double tBar, pBar;
-			double len1, len2;							// end and start of individual sections
-			bool bob;
+			double secEnd, secStart;							// end and start of individual sections
+			bool invertible;
 			
 			// CON[elem,4] is the header row of this member's block in MemSections; column 0 holds
 			// the number of sections, and the section rows follow it.
-			nMaterials = Convert.ToInt16(inputData.MemSections[inputData.CON[elem, 4], 0]);
+			nSections = Convert.ToInt16(inputData.MemSections[inputData.CON[elem, 4], 0]);
 
 			double[] fe = new double[12];
 
@@ -82,9 +82,9 @@ namespace Renledex.Analysis.SAC2.Methods
 
 			if (momentnoX != -1)
 			{
-				double Gj, dFi = 0, fux = 0;	// Gj torsion constant of a section
-				double Gcomp, G2, tlen;			// temporary shear stiffness
-				int materialno;					// Column number of the material of that section
+				double jStart, dFi = 0, momentSum = 0;	// jStart, jEnd: torsion constants at the section ends
+				double shearMod, jEnd, secLen;			// shear modulus of the section
+				int sectionNo;					// section-property index of that section
 
 				// Always reads four load slots, so q and the b arrays must have at least four rows
 				// even when fewer loads are applied.
@@ -93,42 +93,42 @@ namespace Renledex.Analysis.SAC2.Methods
 					n_moment = q[moment, 0];
 					pBar = bx[moment];
 					
-					for (j = 0; j < nMaterials; j++)
+					for (j = 0; j < nSections; j++)
 					{
-						// len2,len1 distance of the section ends from the first node of the element
-						len2 = inputData.MemSections[inputData.CON[elem, 4]+ 1 + j, 0];
+						// secStart, secEnd: distance of the section ends from the first node of the element
+						secStart = inputData.MemSections[inputData.CON[elem, 4]+ 1 + j, 0];
 						// Column 0 is the section start and column 1 its end, both measured from
-						// the first node, so tlen is positive only when column 1 exceeds column 0.
-						len1 = inputData.MemSections[inputData.CON[elem, 4] + 1 + j, 1];
-						tlen = len1 - len2;		// length of the section
-						materialno = Convert.ToInt16(inputData.MemSections[inputData.CON[elem, 4] + 1 + j, 2]);
+						// the first node, so secLen is positive only when column 1 exceeds column 0.
+						secEnd = inputData.MemSections[inputData.CON[elem, 4] + 1 + j, 1];
+						secLen = secEnd - secStart;		// length of the section
+						sectionNo = Convert.ToInt16(inputData.MemSections[inputData.CON[elem, 4] + 1 + j, 2]);
 						// Shear modulus from G = E / (2(1 + ν)), e.g. E=210, ν=0.3 gives about
 						// 80.8.
-						Gcomp = inputData.MatProp[Convert.ToInt16(inputData.MemSections[inputData.CON[elem, 4] + 1 + j, 3]), 0] / (2*(1+inputData.MatProp[Convert.ToInt16(inputData.MemSections[inputData.CON[elem, 4] + 1 + j, 3]), 1]));
-						Gj = inputData.secProps.Data[inputData.secProps.Pointer[materialno, 0], 2];
-						G2 = inputData.secProps.Data[inputData.secProps.Pointer[materialno, 1], 2];
+						shearMod = inputData.MatProp[Convert.ToInt16(inputData.MemSections[inputData.CON[elem, 4] + 1 + j, 3]), 0] / (2*(1+inputData.MatProp[Convert.ToInt16(inputData.MemSections[inputData.CON[elem, 4] + 1 + j, 3]), 1]));
+						jStart = inputData.secProps.Data[inputData.secProps.Pointer[sectionNo, 0], 2];
+						jEnd = inputData.secProps.Data[inputData.secProps.Pointer[sectionNo, 1], 2];
 
 						// A section that ends at or before the load position adds nothing; a
 						// section containing it is integrated only from the load position onward.
-						if (pBar <= len2)
+						if (pBar <= secStart)
 						{
 							// the whole section lies beyond the moment
-							dFi += Integral_1(len2, len1, n_moment, 0, 0, 0, 1, Gcomp, Torsion, Gj, G2, tlen);
+							dFi += Integral_1(secStart, secEnd, n_moment, 0, 0, 0, 1, shearMod, Torsion, jStart, jEnd, secLen);
 						}
-						else if (pBar > len2 && pBar < len1)
+						else if (pBar > secStart && pBar < secEnd)
 						{
 							// the moment is inside the range of the section 
-							dFi += Integral_1(pBar, len1, n_moment, 0, 0, 0, 1, Gcomp, Torsion, Gj, G2, tlen);
+							dFi += Integral_1(pBar, secEnd, n_moment, 0, 0, 0, 1, shearMod, Torsion, jStart, jEnd, secLen);
 						}
 					}
 					// The sum of the torques is used for equilibrium, so the two end torques
 					// together balance every applied torque.
-					fux += n_moment;
+					momentSum += n_moment;
 				}
 				// Compatibility: the end-twist from the loads is cancelled by the end torque
 				// through the torsional flexibility, which must be nonzero.
 				fe[9] = -dFi / flexibility[3, 3];
-				fe[3] = -1 * (fux + fe[9]);
+				fe[3] = -1 * (momentSum + fe[9]);
 			}
 
 			// ************************************************************
@@ -138,8 +138,8 @@ namespace Renledex.Analysis.SAC2.Methods
 
 			if (momentnoY != -1)
 			{
-				double bendIp = 0, bendIpi = 0, dFi_temp = 0, Ect, Ec1, Ec2, tlen;	// integrals of the applied moments over the sections
-				int materialno, FlagT;																// Column number of the material of that section
+				double bendIp = 0, bendIpi = 0, momentSum = 0, elastMod, inertiaStart, inertiaEnd, secLen;	// integrals of the applied moments over the sections
+				int sectionNo, inertiaExponent;																// section-property index of that section
 
 				for (int moment = 0; moment < 4; moment++)
 				{
@@ -148,36 +148,36 @@ namespace Renledex.Analysis.SAC2.Methods
 					pBar = by[moment];
 					// Sum of the applied moments, used later in the moment equilibrium at the
 					// start node.
-					dFi_temp += n_moment;
+					momentSum += n_moment;
 
-					for (j = 0; j < nMaterials; j++)
+					for (j = 0; j < nSections; j++)
 					{
-						len2 = inputData.MemSections[inputData.CON[elem, 4] + 1 + j, 0];
-						len1 = inputData.MemSections[inputData.CON[elem, 4] + 1 + j, 1];
-						tlen = len1 - len2;
+						secStart = inputData.MemSections[inputData.CON[elem, 4] + 1 + j, 0];
+						secEnd = inputData.MemSections[inputData.CON[elem, 4] + 1 + j, 1];
+						secLen = secEnd - secStart;
 
-						materialno = Convert.ToInt16(inputData.MemSections[inputData.CON[elem, 4] + 1 + j, 2]);
-						Ect = inputData.MatProp[Convert.ToInt16(inputData.MemSections[inputData.CON[elem, 4] + 1 + j, 3]), 0];
-						Ec1 = (inputData.secProps.Data[inputData.secProps.Pointer[materialno, 0], 0]);
-						Ec2 = (inputData.secProps.Data[inputData.secProps.Pointer[materialno, 1], 0]);
-						// A zero flag is replaced by 1 so Integral_1 always gets a valid variation
-						// type between the end properties Ec1 and Ec2.
-						FlagT = (inputData.secProps.Pointer[materialno, 2]);
-						if (FlagT == 0)
-							FlagT = 1;
+						sectionNo = Convert.ToInt16(inputData.MemSections[inputData.CON[elem, 4] + 1 + j, 2]);
+						elastMod = inputData.MatProp[Convert.ToInt16(inputData.MemSections[inputData.CON[elem, 4] + 1 + j, 3]), 0];
+						inertiaStart = (inputData.secProps.Data[inputData.secProps.Pointer[sectionNo, 0], 0]);
+						inertiaEnd = (inputData.secProps.Data[inputData.secProps.Pointer[sectionNo, 1], 0]);
+						// A zero exponent is replaced by 1 so Integral_1 always gets a valid
+						// variation type between the end properties inertiaStart and inertiaEnd.
+						inertiaExponent = (inputData.secProps.Pointer[sectionNo, 2]);
+						if (inertiaExponent == 0)
+							inertiaExponent = 1;
 
-						if (pBar <= len2)
+						if (pBar <= secStart)
 						{
 							// The first integral carries an extra position weight (argument 1
 							// instead of 0), giving the end rotation term; the second gives the
 							// end slope term.
-							bendIpi += Integral_1(len2, len1, n_moment, 0, 0, 1, 1, Ect, InertiaY, Ec1, Ec2, tlen, FlagT);
-							bendIp += Integral_1(len2, len1, n_moment, 0, 0, 0, 1, Ect, InertiaY, Ec1, Ec2, tlen, FlagT);
+							bendIpi += Integral_1(secStart, secEnd, n_moment, 0, 0, 1, 1, elastMod, InertiaY, inertiaStart, inertiaEnd, secLen, inertiaExponent);
+							bendIp += Integral_1(secStart, secEnd, n_moment, 0, 0, 0, 1, elastMod, InertiaY, inertiaStart, inertiaEnd, secLen, inertiaExponent);
 						}
-						else if (pBar > len2 && pBar < len1)
+						else if (pBar > secStart && pBar < secEnd)
 						{
-							bendIpi += Integral_1(pBar, len1, n_moment, 0, 0, 1, 1, Ect, InertiaY, Ec1, Ec2, tlen, FlagT);
-							bendIp += Integral_1(pBar, len1, n_moment, 0, 0, 0, 1, Ect, InertiaY, Ec1, Ec2, tlen, FlagT);
+							bendIpi += Integral_1(pBar, secEnd, n_moment, 0, 0, 1, 1, elastMod, InertiaY, inertiaStart, inertiaEnd, secLen, inertiaExponent);
+							bendIp += Integral_1(pBar, secEnd, n_moment, 0, 0, 0, 1, elastMod, InertiaY, inertiaStart, inertiaEnd, secLen, inertiaExponent);
 						}
 					}
 				}
@@ -189,9 +189,9 @@ namespace Renledex.Analysis.SAC2.Methods
 				double[,] temp_Moment = {{flexibility[2, 2], flexibility[2, 4]},
 																	{flexibility[2, 4], flexibility[4, 4]}};
 				double[,] temp_Inv = new double[2, 2];
-				temp_Inv = Inverse2x2(temp_Moment, out bob);
+				temp_Inv = Inverse2x2(temp_Moment, out invertible);
 				// fixed end force
-				if (bob)
+				if (invertible)
 				{
 					// The sign on dFi follows the sign convention of the xz plane and differs from
 					// the xy plane below, where dFi is positive.
@@ -204,7 +204,7 @@ namespace Renledex.Analysis.SAC2.Methods
 					fe[2] = -tBar;
 					// Start-node moment from moment equilibrium: the applied moments, the end
 					// moment, and the end shear times the member length.
-					fe[4] = -1 * (dFi_temp + pBar - tBar * len);
+					fe[4] = -1 * (momentSum + pBar - tBar * len);
 					fe[8] = tBar;
 					fe[10] = pBar;
 				}
@@ -217,41 +217,41 @@ namespace Renledex.Analysis.SAC2.Methods
 
 			if (momentnoZ != -1)
 			{
-				double bendIp = 0, bendIpi = 0, dFi_temp = 0, Ect, Ec1, Ec2, tlen;
-				int materialno, FlagT;
+				double bendIp = 0, bendIpi = 0, momentSum = 0, elastMod, inertiaStart, inertiaEnd, secLen;
+				int sectionNo, inertiaExponent;
 
 				for (int moment = 0; moment < 4; moment++)
 				{
 					n_moment = q[moment, 2];
 					pBar = bz[moment];
 
-					dFi_temp += n_moment;
+					momentSum += n_moment;
 
-					for (j = 0; j < nMaterials; j++)
+					for (j = 0; j < nSections; j++)
 					{
-						len2 = inputData.MemSections[inputData.CON[elem, 4] + 1 + j, 0];
-						len1 = inputData.MemSections[inputData.CON[elem, 4] + 1 + j, 1];
-						tlen = len1 - len2;
+						secStart = inputData.MemSections[inputData.CON[elem, 4] + 1 + j, 0];
+						secEnd = inputData.MemSections[inputData.CON[elem, 4] + 1 + j, 1];
+						secLen = secEnd - secStart;
 
-						materialno = Convert.ToInt16(inputData.MemSections[inputData.CON[elem, 4] + 1 + j, 2]);
-						Ect = inputData.MatProp[Convert.ToInt16(inputData.MemSections[inputData.CON[elem, 4] + 1 + j, 3]), 0];
+						sectionNo = Convert.ToInt16(inputData.MemSections[inputData.CON[elem, 4] + 1 + j, 2]);
+						elastMod = inputData.MatProp[Convert.ToInt16(inputData.MemSections[inputData.CON[elem, 4] + 1 + j, 3]), 0];
 						// Column 1 of the section data is used for z bending, column 0 for y
 						// bending, and column 2 for torsion.
-						Ec1 = (inputData.secProps.Data[inputData.secProps.Pointer[materialno, 0], 1]);
-						Ec2 = (inputData.secProps.Data[inputData.secProps.Pointer[materialno, 1], 1]);
-						FlagT = (inputData.secProps.Pointer[materialno, 3]);
-						if (FlagT == 0)
-							FlagT = 1;
+						inertiaStart = (inputData.secProps.Data[inputData.secProps.Pointer[sectionNo, 0], 1]);
+						inertiaEnd = (inputData.secProps.Data[inputData.secProps.Pointer[sectionNo, 1], 1]);
+						inertiaExponent = (inputData.secProps.Pointer[sectionNo, 3]);
+						if (inertiaExponent == 0)
+							inertiaExponent = 1;
 
-						if (pBar <= len2)
+						if (pBar <= secStart)
 						{
-							bendIpi += Integral_1(len2, len1, n_moment, 0, 0, 1, 1, Ect, InertiaZ, Ec1, Ec2, tlen, FlagT);
-							bendIp += Integral_1(len2, len1, n_moment, 0, 0, 0, 1, Ect, InertiaZ, Ec1, Ec2, tlen, FlagT);
+							bendIpi += Integral_1(secStart, secEnd, n_moment, 0, 0, 1, 1, elastMod, InertiaZ, inertiaStart, inertiaEnd, secLen, inertiaExponent);
+							bendIp += Integral_1(secStart, secEnd, n_moment, 0, 0, 0, 1, elastMod, InertiaZ, inertiaStart, inertiaEnd, secLen, inertiaExponent);
 						}
-						else if (pBar > len2 && pBar < len1)
+						else if (pBar > secStart && pBar < secEnd)
 						{
-							bendIpi += Integral_1(pBar, len1, n_moment, 0, 0, 1, 1, Ect, InertiaZ, Ec1, Ec2, tlen, FlagT);
-							bendIp += Integral_1(pBar, len1, n_moment, 0, 0, 0, 1, Ect, InertiaZ, Ec1, Ec2, tlen, FlagT);
+							bendIpi += Integral_1(pBar, secEnd, n_moment, 0, 0, 1, 1, elastMod, InertiaZ, inertiaStart, inertiaEnd, secLen, inertiaExponent);
+							bendIp += Integral_1(pBar, secEnd, n_moment, 0, 0, 0, 1, elastMod, InertiaZ, inertiaStart, inertiaEnd, secLen, inertiaExponent);
 						}
 					}
 				}
@@ -261,9 +261,9 @@ namespace Renledex.Analysis.SAC2.Methods
 				double[,] temp_Moment = new double[,]{{flexibility[1, 1], flexibility[1, 5]},
 																		{flexibility[1, 5], flexibility[5, 5]}};
 				double[,] temp_Inv = new double[2, 2];
-				temp_Inv = Inverse2x2(temp_Moment, out bob);
+				temp_Inv = Inverse2x2(temp_Moment, out invertible);
 				// fixed end force
-				if (bob)
+				if (invertible)
 				{
 					double[] vector = { dFi, bendIp };
 
@@ -276,7 +276,7 @@ namespace Renledex.Analysis.SAC2.Methods
 					fez = -fex;
 
 					fe[1] = fez;
-					fe[5] = -1 * (dFi_temp + fey + fex * len);
+					fe[5] = -1 * (momentSum + fey + fex * len);
 					fe[7] = fex;
 					fe[11] = fey;
 				}
@@ -291,43 +291,43 @@ namespace Renledex.Analysis.SAC2.Methods
 		public static double[] FixedEndForce_AppliedMoments_X(double[] q, double[] bx, double len, double[,] flexibility, InputData inputData, int elem, int nMoments)
 		{
 			int j;
-			int nMaterials = Convert.ToInt16(inputData.MemSections[inputData.CON[elem, 4], 0]);
-			double fub = 0;	
-			double len1, len2, tlen;				
+			int nSections = Convert.ToInt16(inputData.MemSections[inputData.CON[elem, 4], 0]);
+			double momentSum = 0;	
+			double secEnd, secStart, secLen;				
 
 			double[] fe = new double[12];
-			double Gj, dFi = 0;				
-			double Gcomp, G2;
-			int materialno;
+			double jStart, dFi = 0;				
+			double shearMod, jEnd;
+			int sectionNo;
 
 			for (int moment = 0; moment < nMoments; moment++)
 			{
 				double n_moment = q[moment];
 				double pBar = bx[moment];
 					
-				for (j = 0; j < nMaterials; j++)
+				for (j = 0; j < nSections; j++)
 				{
-					len2 = inputData.MemSections[inputData.CON[elem, 4]+ 1 + j, 0];
-					len1 = inputData.MemSections[inputData.CON[elem, 4] + 1 + j, 1];
-					tlen = len1 - len2;
-					materialno = Convert.ToInt16(inputData.MemSections[inputData.CON[elem, 4] + 1 + j, 2]);
-					Gcomp = inputData.MatProp[Convert.ToInt16(inputData.MemSections[inputData.CON[elem, 4] + 1 + j, 3]), 0] / (2*(1+inputData.MatProp[Convert.ToInt16(inputData.MemSections[inputData.CON[elem, 4] + 1 + j, 3]), 1]));
-					Gj = inputData.secProps.Data[inputData.secProps.Pointer[materialno, 0], 2];
-					G2 = inputData.secProps.Data[inputData.secProps.Pointer[materialno, 1], 2];
+					secStart = inputData.MemSections[inputData.CON[elem, 4]+ 1 + j, 0];
+					secEnd = inputData.MemSections[inputData.CON[elem, 4] + 1 + j, 1];
+					secLen = secEnd - secStart;
+					sectionNo = Convert.ToInt16(inputData.MemSections[inputData.CON[elem, 4] + 1 + j, 2]);
+					shearMod = inputData.MatProp[Convert.ToInt16(inputData.MemSections[inputData.CON[elem, 4] + 1 + j, 3]), 0] / (2*(1+inputData.MatProp[Convert.ToInt16(inputData.MemSections[inputData.CON[elem, 4] + 1 + j, 3]), 1]));
+					jStart = inputData.secProps.Data[inputData.secProps.Pointer[sectionNo, 0], 2];
+					jEnd = inputData.secProps.Data[inputData.secProps.Pointer[sectionNo, 1], 2];
 						
-					if (pBar <= len2)
+					if (pBar <= secStart)
 					{
-						dFi += Integral_1(len2, len1, n_moment, 0, 0, 0, 1, Gcomp, Torsion, Gj, G2, tlen);
+						dFi += Integral_1(secStart, secEnd, n_moment, 0, 0, 0, 1, shearMod, Torsion, jStart, jEnd, secLen);
 					}
-					else if (pBar > len2 && pBar < len1)
+					else if (pBar > secStart && pBar < secEnd)
 					{
-						dFi += Integral_1(pBar, len1, n_moment, 0, 0, 0, 1, Gcomp, Torsion, Gj, G2, tlen);
+						dFi += Integral_1(pBar, secEnd, n_moment, 0, 0, 0, 1, shearMod, Torsion, jStart, jEnd, secLen);
 					}
 				}
-				fub += n_moment;
+				momentSum += n_moment;
 			}
 			fe[9] = -dFi / flexibility[3, 3];
-			fe[3] = -1 * (fub +fe[9]);
+			fe[3] = -1 * (momentSum +fe[9]);
 
 			return fe;
 		}
@@ -339,49 +339,49 @@ namespace Renledex.Analysis.SAC2.Methods
 		public static double[] FixedEndForce_AppliedMoments_Y(double[] q, double[] by, double len, double[,] flexibility, InputData inputData, int elem, int nMoments)
 		{
 			int j;
-			double fuz = 0;
-			int nM = Convert.ToInt16(inputData.MemSections[inputData.CON[elem, 4], 0]);
+			double momentSum = 0;
+			int nSections = Convert.ToInt16(inputData.MemSections[inputData.CON[elem, 4], 0]);
 			double[,] temp_Moment;
 			double[,] temp_Inv = new double[2, 2];
-			double len1, len2, tlen;
-			bool bob;
+			double secEnd, secStart, secLen;
+			bool invertible;
 
 			double[] fe = new double[12];
 			double bendIp = 0, bendIpi = 0, dFi;		// integrals of the applied moments over the sections
-			double Ect, Ec1, Ec2;	// section stiffness properties
-			int materialno, FlagT;
+			double elastMod, inertiaStart, inertiaEnd;	// section stiffness properties
+			int sectionNo, inertiaExponent;
 
 			for (int moment = 0; moment < nMoments; moment++)
 			{
 				double n_moment = q[moment];	
 				double pBar = by[moment];
 				
-				fuz += n_moment;
+				momentSum += n_moment;
 
-				for (j = 0; j < nM; j++)
+				for (j = 0; j < nSections; j++)
 				{
-					len2 = inputData.MemSections[inputData.CON[elem, 4] + 1 + j, 0];
-					len1 = inputData.MemSections[inputData.CON[elem, 4] + 1 + j, 1];
-					tlen = len1 - len2;
+					secStart = inputData.MemSections[inputData.CON[elem, 4] + 1 + j, 0];
+					secEnd = inputData.MemSections[inputData.CON[elem, 4] + 1 + j, 1];
+					secLen = secEnd - secStart;
 
-					materialno = Convert.ToInt16(inputData.MemSections[inputData.CON[elem, 4] + 1 + j, 2]);
-					Ect = inputData.MatProp[Convert.ToInt16(inputData.MemSections[inputData.CON[elem, 4] + 1 + j, 3]), 0];
+					sectionNo = Convert.ToInt16(inputData.MemSections[inputData.CON[elem, 4] + 1 + j, 2]);
+					elastMod = inputData.MatProp[Convert.ToInt16(inputData.MemSections[inputData.CON[elem, 4] + 1 + j, 3]), 0];
 
-					Ec1 = (inputData.secProps.Data[inputData.secProps.Pointer[materialno, 0], 0]);
-					Ec2 = (inputData.secProps.Data[inputData.secProps.Pointer[materialno, 1], 0]);
-					FlagT = (inputData.secProps.Pointer[materialno, 2]);
-					if (FlagT == 0)
-						FlagT = 1;
+					inertiaStart = (inputData.secProps.Data[inputData.secProps.Pointer[sectionNo, 0], 0]);
+					inertiaEnd = (inputData.secProps.Data[inputData.secProps.Pointer[sectionNo, 1], 0]);
+					inertiaExponent = (inputData.secProps.Pointer[sectionNo, 2]);
+					if (inertiaExponent == 0)
+						inertiaExponent = 1;
 
-					if (pBar <= len2)
+					if (pBar <= secStart)
 					{
-						bendIpi += Integral_1(len2, len1, n_moment, 0, 0, 1, 1, Ect, InertiaY, Ec1, Ec2, tlen, FlagT);
-						bendIp += Integral_1(len2, len1, n_moment, 0, 0, 0, 1, Ect, InertiaY, Ec1, Ec2, tlen, FlagT);
+						bendIpi += Integral_1(secStart, secEnd, n_moment, 0, 0, 1, 1, elastMod, InertiaY, inertiaStart, inertiaEnd, secLen, inertiaExponent);
+						bendIp += Integral_1(secStart, secEnd, n_moment, 0, 0, 0, 1, elastMod, InertiaY, inertiaStart, inertiaEnd, secLen, inertiaExponent);
 					}
-					else if (pBar > len2 && pBar < len1)
+					else if (pBar > secStart && pBar < secEnd)
 					{
-						bendIpi += Integral_1(pBar, len1, n_moment, 0, 0, 1, 1, Ect, InertiaY, Ec1, Ec2, tlen, FlagT);
-						bendIp += Integral_1(pBar, len1, n_moment, 0, 0, 0, 1, Ect, InertiaY, Ec1, Ec2, tlen, FlagT);
+						bendIpi += Integral_1(pBar, secEnd, n_moment, 0, 0, 1, 1, elastMod, InertiaY, inertiaStart, inertiaEnd, secLen, inertiaExponent);
+						bendIp += Integral_1(pBar, secEnd, n_moment, 0, 0, 0, 1, elastMod, InertiaY, inertiaStart, inertiaEnd, secLen, inertiaExponent);
 					}
 				}
 			}
@@ -391,9 +391,9 @@ namespace Renledex.Analysis.SAC2.Methods
 			temp_Moment = new double[,]{{flexibility[2, 2], flexibility[2, 4]},
 																	{flexibility[2, 4], flexibility[4, 4]}};
 
-			temp_Inv = Inverse2x2(temp_Moment, out bob);
+			temp_Inv = Inverse2x2(temp_Moment, out invertible);
 			// fixed end force
-			if (bob)
+			if (invertible)
 			{
 				double[] vector = { -dFi, bendIp };
 
@@ -403,7 +403,7 @@ namespace Renledex.Analysis.SAC2.Methods
 				double pBar = -vector[1];
 
 				fe[2] = -tBar;
-				fe[4] = -1 * (fuz + pBar - tBar * len);
+				fe[4] = -1 * (momentSum + pBar - tBar * len);
 				fe[8] = tBar;
 				fe[10] = pBar;
 			}
