@@ -30,10 +30,10 @@ namespace Renledex.Analysis.SAC2.Methods
             // each: start, end, section pointer and material pointer.
             int nMemSections = System.Convert.ToInt16(inputData.MemSections[ELEMGROUP, 0]);
 
-            int Ix_DataIndex = 0;
-            int Iy_DataIndex = 0;
+            int endRow = 0;
+            int startRow = 0;
 
-            int Ptr_Shear = 0;
+            int inertiaExponent = 0;
 
             // Every point load walks all sections, so the cost is nPtLoads times nMemSections
             // Integral_1 calls.
@@ -63,41 +63,41 @@ namespace Renledex.Analysis.SAC2.Methods
                     // + nu)).
                     double Gzx = (Ez / (2 * (1 + inputData.MatProp[System.Convert.ToInt16(inputData.MemSections[ELEMGROUP + 1 + sect, 3]), 1])));
 
-                    Iy_DataIndex = inputData.secProps.Pointer[secPtr, 0];
+                    startRow = inputData.secProps.Pointer[secPtr, 0];
 
-                    Ix_DataIndex = inputData.secProps.Pointer[secPtr, 1];
+                    endRow = inputData.secProps.Pointer[secPtr, 1];
 
-                    double Jy = inputData.secProps.Data[Iy_DataIndex, 0];
-                    double Jx = inputData.secProps.Data[Ix_DataIndex, 0];
+                    double iyStart = inputData.secProps.Data[startRow, 0];
+                    double iyEnd = inputData.secProps.Data[endRow, 0];
 
-                    double Axz = inputData.secProps.Data[Iy_DataIndex, 4];
-                    double Ayz = inputData.secProps.Data[Ix_DataIndex, 4];
+                    double aszStart = inputData.secProps.Data[startRow, 4];
+                    double aszEnd = inputData.secProps.Data[endRow, 4];
 
-                    Ptr_Shear = inputData.secProps.Pointer[secPtr, 2];
-                    // A shear pointer of 0 is passed on as 1, so Integral_1 always gets an index
-                    // of at least 1.
-                    if (Ptr_Shear == 0)
-                        Ptr_Shear = 1;
+                    inertiaExponent = inputData.secProps.Pointer[secPtr, 2];
+                    // An inertia exponent of 0 is passed on as 1, so Integral_1 always gets an
+                    // exponent of at least 1.
+                    if (inertiaExponent == 0)
+                        inertiaExponent = 1;
 
                     // A load at or before the section start bends the whole section. A load inside
                     // it bends only the part from ez onward. A load past sectionEnd adds nothing
                     // for this section.
                     if (ez <= sectionStart)
                     {
-                        bV = bV + Integral_1(sectionStart, sectionEnd, fz, ez, 1, 1, 1, Ez, Structural.InertiaY, Jy, Jx, sectionLength, Ptr_Shear); // Mvr
+                        bV = bV + Integral_1(sectionStart, sectionEnd, fz, ez, 1, 1, 1, Ez, Structural.InertiaY, iyStart, iyEnd, sectionLength, inertiaExponent); // Mvr
                         // Shear deformation is included only when both shear areas are nonzero, so
                         // a zero area never enters Integral_1.
-                        if (Axz != 0 && Ayz != 0)
-                            bv = bv + Integral_1(sectionStart, sectionEnd, fz, 0, 0, 0, 1, Gzx, Structural.ShearAreaZ, Axz, Ayz, sectionLength); // Vra
-                        bL = bL + Integral_1(sectionStart, sectionEnd, fz, ez, 1, 0, 1, Ez, Structural.InertiaY, Jy, Jx, sectionLength, Ptr_Shear); // Mvl
+                        if (aszStart != 0 && aszEnd != 0)
+                            bv = bv + Integral_1(sectionStart, sectionEnd, fz, 0, 0, 0, 1, Gzx, Structural.ShearAreaZ, aszStart, aszEnd, sectionLength); // Vra
+                        bL = bL + Integral_1(sectionStart, sectionEnd, fz, ez, 1, 0, 1, Ez, Structural.InertiaY, iyStart, iyEnd, sectionLength, inertiaExponent); // Mvl
                     }
                     else if (ez > sectionStart && ez < sectionEnd)
                     {
-                        bV = bV + Integral_1(ez, sectionEnd, fz, ez, 1, 1, 1, Ez, Structural.InertiaY, Jy, Jx, sectionLength, Ptr_Shear);// Mvr
-                        bL = bL + Integral_1(ez, sectionEnd, fz, ez, 1, 0, 1, Ez, Structural.InertiaY, Jy, Jx, sectionLength, Ptr_Shear);// Mvl
+                        bV = bV + Integral_1(ez, sectionEnd, fz, ez, 1, 1, 1, Ez, Structural.InertiaY, iyStart, iyEnd, sectionLength, inertiaExponent);// Mvr
+                        bL = bL + Integral_1(ez, sectionEnd, fz, ez, 1, 0, 1, Ez, Structural.InertiaY, iyStart, iyEnd, sectionLength, inertiaExponent);// Mvl
 
-                        if (Axz != 0 && Ayz != 0)
-                            bv = bv + Integral_1(ez, sectionEnd, fz, 0, 0, 0, 1, Gzx, Structural.ShearAreaZ, Axz, Ayz, sectionLength);
+                        if (aszStart != 0 && aszEnd != 0)
+                            bv = bv + Integral_1(ez, sectionEnd, fz, 0, 0, 0, 1, Gzx, Structural.ShearAreaZ, aszStart, aszEnd, sectionLength);
                     }
                 }
             }
@@ -112,11 +112,11 @@ namespace Renledex.Analysis.SAC2.Methods
 			};
 
             double[,] inversed = new double[2, 2];
-            bool zeroDet = false;
-            inversed = Structural.Inverse2x2(tempStorage, out zeroDet);
-            // End forces are written only when Inverse2x2 reports true through zeroDet; otherwise
-            // the z and y-moment entries stay zero.
-            if (zeroDet != false)
+            bool invertible = false;
+            inversed = Structural.Inverse2x2(tempStorage, out invertible);
+            // End forces are written only when Inverse2x2 reports true through invertible;
+            // otherwise the z and y-moment entries stay zero.
+            if (invertible != false)
             {
 
                 double[] force = { bH, -bL };
@@ -155,10 +155,10 @@ namespace Renledex.Analysis.SAC2.Methods
             for (int sect = 0; sect < nMemSections; sect++)
             {
                 double sectionStart = inputData.MemSections[ELEMGROUP + 1 + sect, 0];
-                double bL = inputData.MemSections[ELEMGROUP + 1 + sect, 1] - sectionStart;
+                double secLen = inputData.MemSections[ELEMGROUP + 1 + sect, 1] - sectionStart;
 
-                double zI = inputData.secProps.Data[inputData.secProps.Pointer[System.Convert.ToInt16(inputData.MemSections[ELEMGROUP + 1 + sect, 2]), 0], 5];
-                double yI = inputData.secProps.Data[inputData.secProps.Pointer[System.Convert.ToInt16(inputData.MemSections[ELEMGROUP + 1 + sect, 2]), 1], 5];
+                double areaStart = inputData.secProps.Data[inputData.secProps.Pointer[System.Convert.ToInt16(inputData.MemSections[ELEMGROUP + 1 + sect, 2]), 0], 5];
+                double areaEnd = inputData.secProps.Data[inputData.secProps.Pointer[System.Convert.ToInt16(inputData.MemSections[ELEMGROUP + 1 + sect, 2]), 1], 5];
 
                 double gWeight = inputData.MatProp[System.Convert.ToInt16(inputData.MemSections[ELEMGROUP + 1 + sect, 3]), 3];
 
@@ -172,12 +172,12 @@ namespace Renledex.Analysis.SAC2.Methods
                 // can split into up to three local components.
                 LDir = mvMultiply(S, LDir);
 
-                // fStart_S and fLen_S hold the section's start and end positions, so each
+                // loadStart and loadEnd hold the section's start and end positions, so each
                 // trapezoidal call loads exactly that section.
-                double[] fStart_S = new double[3];
-                double[] fLen_S = new double[3];
-                double[] S2 = new double[3];
-                double[] S3 = new double[3];
+                double[] loadStart = new double[3];
+                double[] loadEnd = new double[3];
+                double[] wStart = new double[3];
+                double[] wEnd = new double[3];
 
                 // A zero local component is skipped entirely, so no trapezoidal call and no
                 // mlTrapezoidal row is made for it.
@@ -200,34 +200,34 @@ namespace Renledex.Analysis.SAC2.Methods
                 {
                     // Each local component is scaled by the two section values from column 5 and
                     // passed as the two load values.
-                    S2[0] = LDir[0] * zI;
-                    fStart_S[0] = sectionStart;
-                    fLen_S[0] = sectionStart + bL;
-                    S3[0] = LDir[0] * yI;
+                    wStart[0] = LDir[0] * areaStart;
+                    loadStart[0] = sectionStart;
+                    loadEnd[0] = sectionStart + secLen;
+                    wEnd[0] = LDir[0] * areaEnd;
                 }
 
                 if (Ptr_yDir != -1)
                 {
-                    S2[1] = LDir[1] * zI;
-                    fStart_S[1] = sectionStart;
-                    fLen_S[1] = sectionStart + bL;
-                    S3[1] = LDir[1] * yI;
+                    wStart[1] = LDir[1] * areaStart;
+                    loadStart[1] = sectionStart;
+                    loadEnd[1] = sectionStart + secLen;
+                    wEnd[1] = LDir[1] * areaEnd;
                 }
 
                 if (Ptr_zDir != -1)
                 {
-                    S2[2] = LDir[2] * zI;
-                    fStart_S[2] = sectionStart;
-                    fLen_S[2] = sectionStart + bL;
-                    S3[2] = LDir[2] * yI;
+                    wStart[2] = LDir[2] * areaStart;
+                    loadStart[2] = sectionStart;
+                    loadEnd[2] = sectionStart + secLen;
+                    wEnd[2] = LDir[2] * areaEnd;
                 }
 
                 double[] tempStorage = new double[12];
 
                 if (Ptr_xDir != -1)
                 {
-                    double[] tempLoadVector = { S2[0], S3[0] };
-                    tempStorage = FixedEndForce_TrapezoidalLoad_x(fStart_S[0], fLen_S[0], tempLoadVector, flexibility, inputData, len, elem);
+                    double[] tempLoadVector = { wStart[0], wEnd[0] };
+                    tempStorage = FixedEndForce_TrapezoidalLoad_x(loadStart[0], loadEnd[0], tempLoadVector, flexibility, inputData, len, elem);
                     // Contributions from every direction and every section are summed into the
                     // same 12-entry vector.
                     result = VectorAdd(result, tempStorage);
@@ -236,9 +236,9 @@ namespace Renledex.Analysis.SAC2.Methods
                 if (Ptr_yDir != -1)
                 {
                     // define the load vector
-                    double[] tempLoadVector = { S2[1], S3[1] };
+                    double[] tempLoadVector = { wStart[1], wEnd[1] };
                     // get the fixed end forces
-                    tempStorage = FixedEndForce_TrapezoidalLoad_y(fStart_S[1], fLen_S[1], tempLoadVector, flexibility, inputData, len, elem);
+                    tempStorage = FixedEndForce_TrapezoidalLoad_y(loadStart[1], loadEnd[1], tempLoadVector, flexibility, inputData, len, elem);
                     // add result to Q
                     result = VectorAdd(result, tempStorage);
                 }
@@ -246,9 +246,9 @@ namespace Renledex.Analysis.SAC2.Methods
                 if (Ptr_zDir != -1)
                 {
                     // define the load vector
-                    double[] tempLoadVector = { S2[2], S3[2] };
+                    double[] tempLoadVector = { wStart[2], wEnd[2] };
                     // get the fixed end forces
-                    tempStorage = FixedEndForce_TrapezoidalLoad_z(fStart_S[2], fLen_S[2], tempLoadVector, flexibility, inputData, len, elem);
+                    tempStorage = FixedEndForce_TrapezoidalLoad_z(loadStart[2], loadEnd[2], tempLoadVector, flexibility, inputData, len, elem);
                     // add result to Q
                     result = VectorAdd(result, tempStorage);
                 }
@@ -259,10 +259,10 @@ namespace Renledex.Analysis.SAC2.Methods
                     // One row is added per section that has a nonzero local y component. The
                     // caller must size mlTrapezoidal for that, and the index keeps advancing
                     // across calls.
-                    mlTrapezoidal[mlTrapezoidalIndex, 0] = S2[1];
-                    mlTrapezoidal[mlTrapezoidalIndex, 1] = fStart_S[1];
-                    mlTrapezoidal[mlTrapezoidalIndex, 2] = S3[1];
-                    mlTrapezoidal[mlTrapezoidalIndex, 3] = fLen_S[1];
+                    mlTrapezoidal[mlTrapezoidalIndex, 0] = wStart[1];
+                    mlTrapezoidal[mlTrapezoidalIndex, 1] = loadStart[1];
+                    mlTrapezoidal[mlTrapezoidalIndex, 2] = wEnd[1];
+                    mlTrapezoidal[mlTrapezoidalIndex, 3] = loadEnd[1];
 
                     // Flags that trapezoidal y loads were stored, for the later shear and axial
                     // stress pass.
@@ -278,7 +278,7 @@ namespace Renledex.Analysis.SAC2.Methods
         {
             double[] result = new double[12];
 
-            bool zeroDet = false;
+            bool invertible = false;
 
             double Ex = mem.others.Strain[load_others_strain_pointer, 0];
             double Ey = mem.others.Strain[load_others_strain_pointer, 1];
@@ -312,8 +312,8 @@ namespace Renledex.Analysis.SAC2.Methods
 
                 double[,] inversed = new double[2, 2];
 
-                inversed = Structural.Inverse2x2(tempStorage, out zeroDet);
-                if (zeroDet != false)
+                inversed = Structural.Inverse2x2(tempStorage, out invertible);
+                if (invertible != false)
                 {
                     double[] force = { val_1, 0.0 };
                     force = mvMultiply(inversed, force);
@@ -345,10 +345,10 @@ namespace Renledex.Analysis.SAC2.Methods
 
                 double[,] inversed = new double[2, 2];
 
-                inversed = Structural.Inverse2x2(tempStorage, out zeroDet);
+                inversed = Structural.Inverse2x2(tempStorage, out invertible);
 
 
-                if (zeroDet != false)
+                if (invertible != false)
                 {
                     double[] force = { val_1, 0.0 };
                     force = mvMultiply(inversed, force);
@@ -390,9 +390,9 @@ namespace Renledex.Analysis.SAC2.Methods
 
                 double[,] inversed = new double[2, 2];
 
-                inversed = Structural.Inverse2x2(tempStorage, out zeroDet);
+                inversed = Structural.Inverse2x2(tempStorage, out invertible);
 
-                if (zeroDet != false)
+                if (invertible != false)
                 {
                     double[] force = { -val_2, val_1 };
                     force = mvMultiply(inversed, force);
@@ -426,9 +426,9 @@ namespace Renledex.Analysis.SAC2.Methods
 
                 double[,] inversed = new double[2, 2];
 
-                inversed = Structural.Inverse2x2(tempStorage, out zeroDet);
+                inversed = Structural.Inverse2x2(tempStorage, out invertible);
 
-                if (zeroDet != false)
+                if (invertible != false)
                 {
                     double[] force = { val_2, val_1 };
                     force = mvMultiply(inversed, force);
@@ -458,7 +458,7 @@ namespace Renledex.Analysis.SAC2.Methods
             double TGx = mem.others.Temp[load_others_temperature_pointer, 0];
             double TGy = mem.others.Temp[load_others_temperature_pointer, 1];
             double TGz = mem.others.Temp[load_others_temperature_pointer, 2];
-            bool zeroDet = false;
+            bool invertible = false;
 
             int ELEMGROUP = inputData.CON[elem, 4];
             int nMemSections = System.Convert.ToInt16(inputData.MemSections[ELEMGROUP, 0]);
@@ -494,12 +494,12 @@ namespace Renledex.Analysis.SAC2.Methods
                     double sectionLength = sectionEnd - sectionStart;
                     double thermalCoeff = inputData.MatProp[System.Convert.ToInt16(inputData.MemSections[ELEMGROUP + 1 + sect, 3]), 2];
 
-                    int Ptr = System.Convert.ToInt16(inputData.MemSections[ELEMGROUP + 1 + sect, 2]);
+                    int sectionNo = System.Convert.ToInt16(inputData.MemSections[ELEMGROUP + 1 + sect, 2]);
 
                     // Both depth ends are read from the same entry, so Depth gets equal values at
                     // both ends of the section.
-                    double depth_si = inputData.secProps.Data[inputData.secProps.Pointer[Ptr, 1], 6];
-                    double depth_sj = inputData.secProps.Data[inputData.secProps.Pointer[Ptr, 1], 6];
+                    double depth_si = inputData.secProps.Data[inputData.secProps.Pointer[sectionNo, 1], 6];
+                    double depth_sj = inputData.secProps.Data[inputData.secProps.Pointer[sectionNo, 1], 6];
 
                     Func<double, double> TX = X => ((0.5 * TGy * Depth(depth_si, depth_sj, sectionLength, X)));
 
@@ -521,9 +521,9 @@ namespace Renledex.Analysis.SAC2.Methods
 
                 // Compute the inverse
                 double[,] inversed = new double[2, 2];
-                inversed = Structural.Inverse2x2(tempStorage, out zeroDet);
+                inversed = Structural.Inverse2x2(tempStorage, out invertible);
 
-                if (zeroDet != false)
+                if (invertible != false)
                 {
                     // Both sums are negated here, while the TGz block negates only the right term.
                     // The sign conventions of the two planes differ, so keep them as they are.
@@ -559,11 +559,11 @@ namespace Renledex.Analysis.SAC2.Methods
                     double sectionLength = sectionEnd - sectionStart;
                     double thermalCoeff = inputData.MatProp[System.Convert.ToInt16(inputData.MemSections[ELEMGROUP + 1 + sect, 3]), 2];
 
-                    int Ptr = System.Convert.ToInt16(inputData.MemSections[ELEMGROUP + 1 + sect, 2]);
+                    int sectionNo = System.Convert.ToInt16(inputData.MemSections[ELEMGROUP + 1 + sect, 2]);
 
                     // Width is read from column 7 through the same pointer column 1 as the depth.
-                    double width_si = inputData.secProps.Data[inputData.secProps.Pointer[Ptr, 1], 7];
-                    double width_sj = inputData.secProps.Data[inputData.secProps.Pointer[Ptr, 1], 7];
+                    double width_si = inputData.secProps.Data[inputData.secProps.Pointer[sectionNo, 1], 7];
+                    double width_sj = inputData.secProps.Data[inputData.secProps.Pointer[sectionNo, 1], 7];
 
                     Func<double, double> TX = X => ((0.5 * TGz * Width(width_si, width_sj, sectionLength, X)));
 
@@ -581,9 +581,9 @@ namespace Renledex.Analysis.SAC2.Methods
 
                 // Compute the inverse
                 double[,] inversed = new double[2, 2];
-                inversed = Structural.Inverse2x2(tempStorage, out zeroDet);
+                inversed = Structural.Inverse2x2(tempStorage, out invertible);
 
-                if (zeroDet != false)
+                if (invertible != false)
                 {
                     double[] force = { vWl, -vWr };
                     force = mvMultiply(inversed, force);
