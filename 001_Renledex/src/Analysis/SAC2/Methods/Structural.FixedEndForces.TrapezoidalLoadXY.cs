@@ -20,8 +20,8 @@ namespace Renledex.Analysis.SAC2.Methods
             // CON[elem, 4] points at a row of MemSections. That row's column 0 holds the section
             // count, and each following row i + 1 holds start, end, section index and material
             // index for one section.
-            int elems = inputData.CON[elem, 4];
-            int NoMemberSections = Convert.ToInt16(inputData.MemSections[elems, 0]);
+            int headerRow = inputData.CON[elem, 4];
+            int nSections = Convert.ToInt16(inputData.MemSections[headerRow, 0]);
 
             /*Global Origin Ends At Left Support*/
             double C = load.len - load.b;
@@ -43,64 +43,64 @@ namespace Renledex.Analysis.SAC2.Methods
                 LinearDist = correction.AxialForce;
                 // This is the axial force that the linear part leaves at len - a, the far end of
                 // the loaded span. Beyond that point it acts as a constant force and is integrated
-                // separately into temp1.
+                // separately into axialBeyond.
                 double endForce = LinearDist(len - a);
-                double f0 = 0.0;
-                double temp1 = 0.0;
+                double axialIn = 0.0;
+                double axialBeyond = 0.0;
 
-                for (int i = 0; i < NoMemberSections; i++)
+                for (int i = 0; i < nSections; i++)
                 {
-                    double Refmember_Length = inputData.MemSections[elems + 1 + i, 0];
-                    double Refmember_Deterioration = inputData.MemSections[elems + 1 + i, 1];
-                    double SectionLength = Refmember_Deterioration - Refmember_Length;
-                    double E = inputData.MatProp[Convert.ToInt16(inputData.MemSections[elems + 1 + i, 3]), 0];
-                    double Iz = inputData.secProps.Data[inputData.secProps.Pointer[Convert.ToInt16(inputData.MemSections[elems + 1 + i, 2]), 0], 5];
-                    double Iy = inputData.secProps.Data[inputData.secProps.Pointer[Convert.ToInt16(inputData.MemSections[elems + 1 + i, 2]), 1], 5];
+                    double secStart = inputData.MemSections[headerRow + 1 + i, 0];
+                    double secEnd = inputData.MemSections[headerRow + 1 + i, 1];
+                    double SectionLength = secEnd - secStart;
+                    double E = inputData.MatProp[Convert.ToInt16(inputData.MemSections[headerRow + 1 + i, 3]), 0];
+                    double areaStart = inputData.secProps.Data[inputData.secProps.Pointer[Convert.ToInt16(inputData.MemSections[headerRow + 1 + i, 2]), 0], 5];
+                    double areaEnd = inputData.secProps.Data[inputData.secProps.Pointer[Convert.ToInt16(inputData.MemSections[headerRow + 1 + i, 2]), 1], 5];
 
-                    double Length_along_local_X = 0, Length_along_local_X0 = 0;
-                    double Load_Deterioration_along_local_Y = 0, Load_Deterioration_along_local_Y0 = 0;
+                    double loadedFrom = 0, loadedTo = 0;
+                    double beyondFrom = 0, beyondTo = 0;
                     // These branches clip the loaded interval [C, len - a] to the current section.
                     // If no branch matches, both limits stay 0 and the section contributes an
                     // integral over an empty range.
-                    if (C >= Refmember_Length && len - a <= Refmember_Deterioration)
+                    if (C >= secStart && len - a <= secEnd)
                     {
-                        Length_along_local_X = C;
-                        Length_along_local_X0 = len - a;
+                        loadedFrom = C;
+                        loadedTo = len - a;
                     }
-                    else if (C < Refmember_Length && len - a <= Refmember_Deterioration && len - a > Refmember_Length)
+                    else if (C < secStart && len - a <= secEnd && len - a > secStart)
                     {
-                        Length_along_local_X = Refmember_Length;
-                        Length_along_local_X0 = len - a;
+                        loadedFrom = secStart;
+                        loadedTo = len - a;
                     }
-                    else if (C < Refmember_Length && len - a > Refmember_Deterioration)
+                    else if (C < secStart && len - a > secEnd)
                     {
-                        Length_along_local_X = Refmember_Length;
-                        Length_along_local_X0 = Refmember_Deterioration;
+                        loadedFrom = secStart;
+                        loadedTo = secEnd;
                     }
-                    else if (C >= Refmember_Length && len - a > Refmember_Deterioration && C < Refmember_Deterioration)
+                    else if (C >= secStart && len - a > secEnd && C < secEnd)
                     {
-                        Length_along_local_X = C;
-                        Length_along_local_X0 = Refmember_Deterioration;
+                        loadedFrom = C;
+                        loadedTo = secEnd;
                     }
 
                     // This picks the part of the section lying beyond the loaded span, over which
                     // the constant end force acts.
-                    if (len - a <= Refmember_Length)
+                    if (len - a <= secStart)
                     {
-                        Load_Deterioration_along_local_Y = Refmember_Length;
-                        Load_Deterioration_along_local_Y0 = Refmember_Deterioration;
+                        beyondFrom = secStart;
+                        beyondTo = secEnd;
                     }
-                    else if (len - a > Refmember_Length && len - a <= Refmember_Deterioration)
+                    else if (len - a > secStart && len - a <= secEnd)
                     {
-                        Load_Deterioration_along_local_Y = len - a;
-                        Load_Deterioration_along_local_Y0 = Refmember_Deterioration;
+                        beyondFrom = len - a;
+                        beyondTo = secEnd;
                     }
 
-                    f0 += Integral_2(Length_along_local_X, Length_along_local_X0, 1, 0, E, LinearDist, new Func<double, double, double, double, double>(Area), Iz, Iy, SectionLength);
-                    temp1 += Integral_1(Load_Deterioration_along_local_Y, Load_Deterioration_along_local_Y0, endForce, 0, 0, 0, 1, E, new Func<double, double, double, double, double>(Area), Iz, Iy, SectionLength);
+                    axialIn += Integral_2(loadedFrom, loadedTo, 1, 0, E, LinearDist, new Func<double, double, double, double, double>(Area), areaStart, areaEnd, SectionLength);
+                    axialBeyond += Integral_1(beyondFrom, beyondTo, endForce, 0, 0, 0, 1, E, new Func<double, double, double, double, double>(Area), areaStart, areaEnd, SectionLength);
                 }
 
-                double Hz = f0 + temp1;
+                double Hz = axialIn + axialBeyond;
                 // This is a compatibility step. Dividing the summed axial deformation by the axial
                 // flexibility term flexibility[0, 0] gives the restraining force at index 6. A
                 // zero flexibility[0, 0] yields an infinite or NaN result.
@@ -117,53 +117,53 @@ namespace Renledex.Analysis.SAC2.Methods
             {
                 double Bz = 0, Bx = 0;
 
-                for (int i = 0; i < NoMemberSections; i++)
+                for (int i = 0; i < nSections; i++)
                 {
-                    double Refmember_Length = inputData.MemSections[elems + 1 + i, 0];
-                    double Refmember_Deterioration = inputData.MemSections[elems + 1 + i, 1];
-                    double SectionLength = Refmember_Deterioration - Refmember_Length;
-                    double E = inputData.MatProp[Convert.ToInt16(inputData.MemSections[elems + 1 + i, 3]), 0];
-                    double Iz = inputData.secProps.Data[inputData.secProps.Pointer[Convert.ToInt16(inputData.MemSections[elems + 1 + i, 2]), 0], 5];
-                    double Iy = inputData.secProps.Data[inputData.secProps.Pointer[Convert.ToInt16(inputData.MemSections[elems + 1 + i, 2]), 1], 5];
+                    double secStart = inputData.MemSections[headerRow + 1 + i, 0];
+                    double secEnd = inputData.MemSections[headerRow + 1 + i, 1];
+                    double SectionLength = secEnd - secStart;
+                    double E = inputData.MatProp[Convert.ToInt16(inputData.MemSections[headerRow + 1 + i, 3]), 0];
+                    double areaStart = inputData.secProps.Data[inputData.secProps.Pointer[Convert.ToInt16(inputData.MemSections[headerRow + 1 + i, 2]), 0], 5];
+                    double areaEnd = inputData.secProps.Data[inputData.secProps.Pointer[Convert.ToInt16(inputData.MemSections[headerRow + 1 + i, 2]), 1], 5];
 
-                    double Length_along_local_X = 0, Length_along_local_X0 = 0;
-                    double Load_Deterioration_along_local_Y = 0, Load_Deterioration_along_local_Y0 = 0;
-                    if (C >= Refmember_Length && len - a <= Refmember_Deterioration)
+                    double loadedFrom = 0, loadedTo = 0;
+                    double beyondFrom = 0, beyondTo = 0;
+                    if (C >= secStart && len - a <= secEnd)
                     {
-                        Length_along_local_X = C;
-                        Length_along_local_X0 = len - a;
+                        loadedFrom = C;
+                        loadedTo = len - a;
                     }
-                    else if (C < Refmember_Length && len - a <= Refmember_Deterioration && len - a > Refmember_Length)
+                    else if (C < secStart && len - a <= secEnd && len - a > secStart)
                     {
-                        Length_along_local_X = Refmember_Length;
-                        Length_along_local_X0 = len - a;
+                        loadedFrom = secStart;
+                        loadedTo = len - a;
                     }
-                    else if (C < Refmember_Length && len - a > Refmember_Deterioration)
+                    else if (C < secStart && len - a > secEnd)
                     {
-                        Length_along_local_X = Refmember_Length;
-                        Length_along_local_X0 = Refmember_Deterioration;
+                        loadedFrom = secStart;
+                        loadedTo = secEnd;
                     }
-                    else if (C >= Refmember_Length && len - a > Refmember_Deterioration && C < Refmember_Deterioration)
+                    else if (C >= secStart && len - a > secEnd && C < secEnd)
                     {
-                        Length_along_local_X = C;
-                        Length_along_local_X0 = Refmember_Deterioration;
-                    }
-
-                    if (len - a <= Refmember_Length)
-                    {
-                        Load_Deterioration_along_local_Y = Refmember_Length;
-                        Load_Deterioration_along_local_Y0 = Refmember_Deterioration;
-                    }
-                    else if (len - a > Refmember_Length && len - a <= Refmember_Deterioration)
-                    {
-                        Load_Deterioration_along_local_Y = len - a;
-                        Load_Deterioration_along_local_Y0 = Refmember_Deterioration;
+                        loadedFrom = C;
+                        loadedTo = secEnd;
                     }
 
-                    Bz += Integral_1(Length_along_local_X, Length_along_local_X0, delta, C, 1, 0, 1, E, new Func<double, double, double, double, double>(Area), Iz, Iy, SectionLength);
+                    if (len - a <= secStart)
+                    {
+                        beyondFrom = secStart;
+                        beyondTo = secEnd;
+                    }
+                    else if (len - a > secStart && len - a <= secEnd)
+                    {
+                        beyondFrom = len - a;
+                        beyondTo = secEnd;
+                    }
+
+                    Bz += Integral_1(loadedFrom, loadedTo, delta, C, 1, 0, 1, E, new Func<double, double, double, double, double>(Area), areaStart, areaEnd, SectionLength);
                     // delta * (b - a) is the resultant of the uniform part. For example, delta 2
                     // over b - a = 3 gives 6.
-                    Bx += Integral_1(Load_Deterioration_along_local_Y, Load_Deterioration_along_local_Y0, delta * (b - a), 0, 0, 0, 1, E, new Func<double, double, double, double, double>(Area), Iz, Iy, SectionLength);
+                    Bx += Integral_1(beyondFrom, beyondTo, delta * (b - a), 0, 0, 0, 1, E, new Func<double, double, double, double, double>(Area), areaStart, areaEnd, SectionLength);
                 }
 
                 double Hx = Bz + Bx;
@@ -201,14 +201,14 @@ namespace Renledex.Analysis.SAC2.Methods
 
             double[] fixEndF = new double[12];
 
-            int elems = inputData.CON[elem, 4];
-            int NoMemberSections = Convert.ToInt16(inputData.MemSections[elems, 0]);
+            int headerRow = inputData.CON[elem, 4];
+            int nSections = Convert.ToInt16(inputData.MemSections[headerRow, 0]);
             // The shear and bending flexibility terms at indices 1 and 5 form a symmetric 2x2
             // block. Its inverse turns the end deformations into the end shear and moment at index
             // 7 and 11.
-            double[,] fsSecFlexr1 = new double[,] { { flexibility[1, 1], flexibility[1, 5] }, { flexibility[1, 5], flexibility[5, 5] } };
+            double[,] flexInverse = new double[,] { { flexibility[1, 1], flexibility[1, 5] }, { flexibility[1, 5], flexibility[5, 5] } };
             bool inverted;
-            fsSecFlexr1 = Inverse2x2(fsSecFlexr1, out inverted);
+            flexInverse = Inverse2x2(flexInverse, out inverted);
             // When the block cannot be inverted, nothing is computed and every fixed-end force is
             // returned as zero.
             if (inverted)
@@ -231,8 +231,8 @@ namespace Renledex.Analysis.SAC2.Methods
 
                 Func<double, double> ShearDist = shape.UniformShear;
 
-                double f0 = 0.0;
-                double temp1 = 0.0;
+                double uniformShearIn = 0.0;
+                double uniformShearBeyond = 0.0;
 
                 // The smaller magnitude is subtracted for positive q[0] and added for negative
                 // q[0], so the linear remainder starts from zero. With q = {-2, -5}, A is 0 and B
@@ -292,84 +292,84 @@ namespace Renledex.Analysis.SAC2.Methods
 
                     double Hz = 0, Hx = 0, Bz = 0, Bx = 0, Sz = 0, Sx = 0;
 
-                    for (int i = 0; i < NoMemberSections; i++)
+                    for (int i = 0; i < nSections; i++)
                     {
-                        double Refmember_Length = inputData.MemSections[elems + 1 + i, 0];
-                        double Refmember_Deterioration = inputData.MemSections[elems + 1 + i, 1];
-                        double SectionLength = Refmember_Deterioration - Refmember_Length;
-                        double E = inputData.MatProp[Convert.ToInt16(inputData.MemSections[elems + 1 + i, 3]), 0];
+                        double secStart = inputData.MemSections[headerRow + 1 + i, 0];
+                        double secEnd = inputData.MemSections[headerRow + 1 + i, 1];
+                        double SectionLength = secEnd - secStart;
+                        double E = inputData.MatProp[Convert.ToInt16(inputData.MemSections[headerRow + 1 + i, 3]), 0];
                         // The shear modulus comes from E and Poisson's ratio in MatProp column 1.
                         // For example, E = 200000 and ratio 0.3 give G of about 76923.
-                        double G = E / (2 * (1 + inputData.MatProp[Convert.ToInt16(inputData.MemSections[elems + 1 + i, 3]), 1]));
-                        double temp = inputData.secProps.Data[inputData.secProps.Pointer[Convert.ToInt16(inputData.MemSections[elems + 1 + i, 2]), 0], 1];
-                        double temp2 = inputData.secProps.Data[inputData.secProps.Pointer[Convert.ToInt16(inputData.MemSections[elems + 1 + i, 2]), 1], 1];
-                        double Av = inputData.secProps.Data[inputData.secProps.Pointer[Convert.ToInt16(inputData.MemSections[elems + 1 + i, 2]), 0], 3];
-                        double Ay = inputData.secProps.Data[inputData.secProps.Pointer[Convert.ToInt16(inputData.MemSections[elems + 1 + i, 2]), 1], 3];
-                        int sectionNo = Convert.ToInt16(inputData.MemSections[elems + 1 + i, 2]);
-                        int v1 = inputData.secProps.Pointer[sectionNo, 3];
+                        double G = E / (2 * (1 + inputData.MatProp[Convert.ToInt16(inputData.MemSections[headerRow + 1 + i, 3]), 1]));
+                        double izStart = inputData.secProps.Data[inputData.secProps.Pointer[Convert.ToInt16(inputData.MemSections[headerRow + 1 + i, 2]), 0], 1];
+                        double izEnd = inputData.secProps.Data[inputData.secProps.Pointer[Convert.ToInt16(inputData.MemSections[headerRow + 1 + i, 2]), 1], 1];
+                        double asyStart = inputData.secProps.Data[inputData.secProps.Pointer[Convert.ToInt16(inputData.MemSections[headerRow + 1 + i, 2]), 0], 3];
+                        double asyEnd = inputData.secProps.Data[inputData.secProps.Pointer[Convert.ToInt16(inputData.MemSections[headerRow + 1 + i, 2]), 1], 3];
+                        int sectionNo = Convert.ToInt16(inputData.MemSections[headerRow + 1 + i, 2]);
+                        int inertiaExponent = inputData.secProps.Pointer[sectionNo, 3];
                         // A stored value of 0 is treated as 1 when passed to InertiaZ.
-                        if (v1 == 0) v1 = 1;
+                        if (inertiaExponent == 0) inertiaExponent = 1;
 
-                        double Length_along_local_X = 0, Length_along_local_X0 = 0;
-                        double Load_Deterioration_along_local_Y = 0, Load_Deterioration_along_local_Y0 = 0;
-                        if (C >= Refmember_Length && len - a <= Refmember_Deterioration)
+                        double loadedFrom = 0, loadedTo = 0;
+                        double beyondFrom = 0, beyondTo = 0;
+                        if (C >= secStart && len - a <= secEnd)
                         {
-                            Length_along_local_X = C;
-                            Length_along_local_X0 = len - a;
+                            loadedFrom = C;
+                            loadedTo = len - a;
                         }
-                        else if (C < Refmember_Length && len - a <= Refmember_Deterioration && len - a > Refmember_Length)
+                        else if (C < secStart && len - a <= secEnd && len - a > secStart)
                         {
-                            Length_along_local_X = Refmember_Length;
-                            Length_along_local_X0 = len - a;
+                            loadedFrom = secStart;
+                            loadedTo = len - a;
                         }
-                        else if (C < Refmember_Length && len - a > Refmember_Deterioration)
+                        else if (C < secStart && len - a > secEnd)
                         {
-                            Length_along_local_X = Refmember_Length;
-                            Length_along_local_X0 = Refmember_Deterioration;
+                            loadedFrom = secStart;
+                            loadedTo = secEnd;
                         }
-                        else if (C >= Refmember_Length && len - a > Refmember_Deterioration && C < Refmember_Deterioration)
+                        else if (C >= secStart && len - a > secEnd && C < secEnd)
                         {
-                            Length_along_local_X = C;
-                            Length_along_local_X0 = Refmember_Deterioration;
-                        }
-
-                        if (len - a <= Refmember_Length)
-                        {
-                            Load_Deterioration_along_local_Y = Refmember_Length;
-                            Load_Deterioration_along_local_Y0 = Refmember_Deterioration;
-                        }
-                        else if (len - a > Refmember_Length && len - a < Refmember_Deterioration)
-                        {
-                            Load_Deterioration_along_local_Y = len - a;
-                            Load_Deterioration_along_local_Y0 = Refmember_Deterioration;
+                            loadedFrom = C;
+                            loadedTo = secEnd;
                         }
 
-                        Hz += Integral_2(Length_along_local_X, Length_along_local_X0, 1, 1, E, ShearDist2, new Func<double, double, double, double, double, double>(InertiaZ), temp, temp2, SectionLength, v1);
-                        Hx += Integral_2(Length_along_local_X, Length_along_local_X0, 1, 0, E, ShearDist2, new Func<double, double, double, double, double, double>(InertiaZ), temp, temp2, SectionLength, v1);
+                        if (len - a <= secStart)
+                        {
+                            beyondFrom = secStart;
+                            beyondTo = secEnd;
+                        }
+                        else if (len - a > secStart && len - a < secEnd)
+                        {
+                            beyondFrom = len - a;
+                            beyondTo = secEnd;
+                        }
+
+                        Hz += Integral_2(loadedFrom, loadedTo, 1, 1, E, ShearDist2, new Func<double, double, double, double, double, double>(InertiaZ), izStart, izEnd, SectionLength, inertiaExponent);
+                        Hx += Integral_2(loadedFrom, loadedTo, 1, 0, E, ShearDist2, new Func<double, double, double, double, double, double>(InertiaZ), izStart, izEnd, SectionLength, inertiaExponent);
                         // Shear deformation is included only when both shear areas are nonzero.
                         // This prevents division by a zero area.
-                        if (Av != 0 && Ay != 0)
+                        if (asyStart != 0 && asyEnd != 0)
                         {
-                            Sz += Integral_2(Length_along_local_X, Length_along_local_X0, 1, 0, G, ShearDist1, new Func<double, double, double, double, double>(ShearAreaY), Av, Ay, SectionLength);
-                            f0 += Integral_1(Length_along_local_X, Length_along_local_X0, delta, C, 1, 0, 1, G, new Func<double, double, double, double, double>(ShearAreaY), Av, Ay, SectionLength);
+                            Sz += Integral_2(loadedFrom, loadedTo, 1, 0, G, ShearDist1, new Func<double, double, double, double, double>(ShearAreaY), asyStart, asyEnd, SectionLength);
+                            uniformShearIn += Integral_1(loadedFrom, loadedTo, delta, C, 1, 0, 1, G, new Func<double, double, double, double, double>(ShearAreaY), asyStart, asyEnd, SectionLength);
                         }
-                        Bz += Integral_2(Load_Deterioration_along_local_Y, Load_Deterioration_along_local_Y0, endShear, 1, E, Ydist, new Func<double, double, double, double, double, double>(InertiaZ), temp, temp2, SectionLength, v1);
-                        Bx += Integral_2(Load_Deterioration_along_local_Y, Load_Deterioration_along_local_Y0, endShear, 0, E, Ydist, new Func<double, double, double, double, double, double>(InertiaZ), temp, temp2, SectionLength, v1);
-                        if (Av != 0 && Ay != 0)
+                        Bz += Integral_2(beyondFrom, beyondTo, endShear, 1, E, Ydist, new Func<double, double, double, double, double, double>(InertiaZ), izStart, izEnd, SectionLength, inertiaExponent);
+                        Bx += Integral_2(beyondFrom, beyondTo, endShear, 0, E, Ydist, new Func<double, double, double, double, double, double>(InertiaZ), izStart, izEnd, SectionLength, inertiaExponent);
+                        if (asyStart != 0 && asyEnd != 0)
                         {
-                            Sx += Integral_1(Load_Deterioration_along_local_Y, Load_Deterioration_along_local_Y0, endShear, 0, 0, 0, 1, G, new Func<double, double, double, double, double>(ShearAreaY), Av, Ay, SectionLength);
-                            temp1 += Integral_1(Load_Deterioration_along_local_Y, Load_Deterioration_along_local_Y0, delta * (b - a), 0, 0, 0, 1, G, new Func<double, double, double, double, double>(ShearAreaY), Av, Ay, SectionLength);
+                            Sx += Integral_1(beyondFrom, beyondTo, endShear, 0, 0, 0, 1, G, new Func<double, double, double, double, double>(ShearAreaY), asyStart, asyEnd, SectionLength);
+                            uniformShearBeyond += Integral_1(beyondFrom, beyondTo, delta * (b - a), 0, 0, 0, 1, G, new Func<double, double, double, double, double>(ShearAreaY), asyStart, asyEnd, SectionLength);
                         }
                     }
 
                     // M3e01 sums the rotation-type terms, including shear deformation, and M4e01
                     // sums the displacement-type terms. The order must match the rows of
-                    // fsSecFlexr1.
+                    // flexInverse.
                     double M3e01 = Hz + Bz + Sz + Sx, M4e01 = Hx + Bx;
                     double[] Rz01 = new double[] { M3e01, M4e01 };
                     // The inverted flexibility applied to the deformations gives the restraint at
                     // the far end. The sign is flipped to obtain forces that cancel them.
-                    Rz01 = mvMultiply(fsSecFlexr1, Rz01);
+                    Rz01 = mvMultiply(flexInverse, Rz01);
                     double Cv01 = -Rz01[0];
                     double Cx01 = -Rz01[1];
                     double totalLoad = Integral_2(C, len - a, 1, 0, 1, LinearDist, new Func<double, double, double, double, double>(Area), 1, 1, len);
@@ -395,84 +395,84 @@ namespace Renledex.Analysis.SAC2.Methods
                     // resultant.
                     double loadStart = C, loadEnd = len - a, beyondStart = len - a, beyondEnd = len;
 
-                    for (int i = 0; i < NoMemberSections; i++)
+                    for (int i = 0; i < nSections; i++)
                     {
-                        double Refmember_Length = inputData.MemSections[elems + 1 + i, 0];
-                        double Refmember_Deterioration = inputData.MemSections[elems + 1 + i, 1];
-                        double SectionLength = Refmember_Deterioration - Refmember_Length;
-                        double E = inputData.MatProp[Convert.ToInt16(inputData.MemSections[elems + 1 + i, 3]), 0];
-                        double temp = inputData.secProps.Data[inputData.secProps.Pointer[Convert.ToInt16(inputData.MemSections[elems + 1 + i, 2]), 0], 1];
-                        double temp2 = inputData.secProps.Data[inputData.secProps.Pointer[Convert.ToInt16(inputData.MemSections[elems + 1 + i, 2]), 1], 1];
-                        int sectionNo = Convert.ToInt16(inputData.MemSections[elems + 1 + i, 2]);
-                        int v1 = inputData.secProps.Pointer[sectionNo, 3];
-                        if (v1 == 0) v1 = 1;
+                        double secStart = inputData.MemSections[headerRow + 1 + i, 0];
+                        double secEnd = inputData.MemSections[headerRow + 1 + i, 1];
+                        double SectionLength = secEnd - secStart;
+                        double E = inputData.MatProp[Convert.ToInt16(inputData.MemSections[headerRow + 1 + i, 3]), 0];
+                        double izStart = inputData.secProps.Data[inputData.secProps.Pointer[Convert.ToInt16(inputData.MemSections[headerRow + 1 + i, 2]), 0], 1];
+                        double izEnd = inputData.secProps.Data[inputData.secProps.Pointer[Convert.ToInt16(inputData.MemSections[headerRow + 1 + i, 2]), 1], 1];
+                        int sectionNo = Convert.ToInt16(inputData.MemSections[headerRow + 1 + i, 2]);
+                        int inertiaExponent = inputData.secProps.Pointer[sectionNo, 3];
+                        if (inertiaExponent == 0) inertiaExponent = 1;
 
                         // These four cases cover a section that contains the span, lies inside it,
                         // overlaps its start, or overlaps its end. Sections outside the span add
                         // nothing.
-                        if (Refmember_Length <= loadStart && loadEnd <= Refmember_Deterioration)
+                        if (secStart <= loadStart && loadEnd <= secEnd)
                         {
-                            Hx0 += Integral_1(loadStart, loadEnd, delta, C, 2, 0, 2, E, new Func<double, double, double, double, double, double>(InertiaZ), temp, temp2, SectionLength, v1);
-                            Hz0 += Integral_1(loadStart, loadEnd, delta, C, 2, 1, 2, E, new Func<double, double, double, double, double, double>(InertiaZ), temp, temp2, SectionLength, v1);
+                            Hx0 += Integral_1(loadStart, loadEnd, delta, C, 2, 0, 2, E, new Func<double, double, double, double, double, double>(InertiaZ), izStart, izEnd, SectionLength, inertiaExponent);
+                            Hz0 += Integral_1(loadStart, loadEnd, delta, C, 2, 1, 2, E, new Func<double, double, double, double, double, double>(InertiaZ), izStart, izEnd, SectionLength, inertiaExponent);
                         }
-                        else if (loadStart <= Refmember_Length && Refmember_Deterioration <= loadEnd)
+                        else if (loadStart <= secStart && secEnd <= loadEnd)
                         {
-                            Hx0 += Integral_1(Refmember_Length, Refmember_Deterioration, delta, C, 2, 0, 2, E, new Func<double, double, double, double, double, double>(InertiaZ), temp, temp2, SectionLength, v1);
-                            Hz0 += Integral_1(Refmember_Length, Refmember_Deterioration, delta, C, 2, 1, 2, E, new Func<double, double, double, double, double, double>(InertiaZ), temp, temp2, SectionLength, v1);
+                            Hx0 += Integral_1(secStart, secEnd, delta, C, 2, 0, 2, E, new Func<double, double, double, double, double, double>(InertiaZ), izStart, izEnd, SectionLength, inertiaExponent);
+                            Hz0 += Integral_1(secStart, secEnd, delta, C, 2, 1, 2, E, new Func<double, double, double, double, double, double>(InertiaZ), izStart, izEnd, SectionLength, inertiaExponent);
                         }
-                        else if (loadStart <= Refmember_Length && loadEnd <= Refmember_Deterioration && Refmember_Length < loadEnd)
+                        else if (loadStart <= secStart && loadEnd <= secEnd && secStart < loadEnd)
                         {
-                            Hx0 += Integral_1(Refmember_Length, loadEnd, delta, C, 2, 0, 2, E, new Func<double, double, double, double, double, double>(InertiaZ), temp, temp2, SectionLength, v1);
-                            Hz0 += Integral_1(Refmember_Length, loadEnd, delta, C, 2, 1, 2, E, new Func<double, double, double, double, double, double>(InertiaZ), temp, temp2, SectionLength, v1);
+                            Hx0 += Integral_1(secStart, loadEnd, delta, C, 2, 0, 2, E, new Func<double, double, double, double, double, double>(InertiaZ), izStart, izEnd, SectionLength, inertiaExponent);
+                            Hz0 += Integral_1(secStart, loadEnd, delta, C, 2, 1, 2, E, new Func<double, double, double, double, double, double>(InertiaZ), izStart, izEnd, SectionLength, inertiaExponent);
                         }
-                        else if (Refmember_Length <= loadStart && Refmember_Deterioration <= loadEnd && loadStart < Refmember_Deterioration)
+                        else if (secStart <= loadStart && secEnd <= loadEnd && loadStart < secEnd)
                         {
-                            Hx0 += Integral_1(loadStart, Refmember_Deterioration, delta, C, 2, 0, 2, E, new Func<double, double, double, double, double, double>(InertiaZ), temp, temp2, SectionLength, v1);
-                            Hz0 += Integral_1(loadStart, Refmember_Deterioration, delta, C, 2, 1, 2, E, new Func<double, double, double, double, double, double>(InertiaZ), temp, temp2, SectionLength, v1);
+                            Hx0 += Integral_1(loadStart, secEnd, delta, C, 2, 0, 2, E, new Func<double, double, double, double, double, double>(InertiaZ), izStart, izEnd, SectionLength, inertiaExponent);
+                            Hz0 += Integral_1(loadStart, secEnd, delta, C, 2, 1, 2, E, new Func<double, double, double, double, double, double>(InertiaZ), izStart, izEnd, SectionLength, inertiaExponent);
                         }
                     }
 
-                    for (int i = 0; i < NoMemberSections; i++)
+                    for (int i = 0; i < nSections; i++)
                     {
-                        double Refmember_Length = inputData.MemSections[elems + 1 + i, 0];
-                        double Refmember_Deterioration = inputData.MemSections[elems + 1 + i, 1];
-                        double SectionLength = Refmember_Deterioration - Refmember_Length;
-                        double E = inputData.MatProp[Convert.ToInt16(inputData.MemSections[elems + 1 + i, 3]), 0];
-                        double temp = inputData.secProps.Data[inputData.secProps.Pointer[Convert.ToInt16(inputData.MemSections[elems + 1 + i, 2]), 0], 1];
-                        double temp2 = inputData.secProps.Data[inputData.secProps.Pointer[Convert.ToInt16(inputData.MemSections[elems + 1 + i, 2]), 1], 1];
-                        int sectionNo = Convert.ToInt16(inputData.MemSections[elems + 1 + i, 2]);
-                        int v1 = inputData.secProps.Pointer[sectionNo, 3];
-                        if (v1 == 0) v1 = 1;
+                        double secStart = inputData.MemSections[headerRow + 1 + i, 0];
+                        double secEnd = inputData.MemSections[headerRow + 1 + i, 1];
+                        double SectionLength = secEnd - secStart;
+                        double E = inputData.MatProp[Convert.ToInt16(inputData.MemSections[headerRow + 1 + i, 3]), 0];
+                        double izStart = inputData.secProps.Data[inputData.secProps.Pointer[Convert.ToInt16(inputData.MemSections[headerRow + 1 + i, 2]), 0], 1];
+                        double izEnd = inputData.secProps.Data[inputData.secProps.Pointer[Convert.ToInt16(inputData.MemSections[headerRow + 1 + i, 2]), 1], 1];
+                        int sectionNo = Convert.ToInt16(inputData.MemSections[headerRow + 1 + i, 2]);
+                        int inertiaExponent = inputData.secProps.Pointer[sectionNo, 3];
+                        if (inertiaExponent == 0) inertiaExponent = 1;
 
-                        if (Refmember_Length <= beyondStart && beyondEnd <= Refmember_Deterioration)
+                        if (secStart <= beyondStart && beyondEnd <= secEnd)
                         {
-                            Bz0 += Integral_2(beyondStart, beyondEnd, delta * (b - a), 1, E, ShearDist, new Func<double, double, double, double, double, double>(InertiaZ), temp, temp2, SectionLength, v1);
-                            Bx0 += Integral_2(beyondStart, beyondEnd, delta * (b - a), 0, E, ShearDist, new Func<double, double, double, double, double, double>(InertiaZ), temp, temp2, SectionLength, v1);
+                            Bz0 += Integral_2(beyondStart, beyondEnd, delta * (b - a), 1, E, ShearDist, new Func<double, double, double, double, double, double>(InertiaZ), izStart, izEnd, SectionLength, inertiaExponent);
+                            Bx0 += Integral_2(beyondStart, beyondEnd, delta * (b - a), 0, E, ShearDist, new Func<double, double, double, double, double, double>(InertiaZ), izStart, izEnd, SectionLength, inertiaExponent);
                         }
-                        else if (beyondStart <= Refmember_Length && Refmember_Deterioration <= beyondEnd)
+                        else if (beyondStart <= secStart && secEnd <= beyondEnd)
                         {
-                            Bz0 += Integral_2(Refmember_Length, Refmember_Deterioration, delta * (b - a), 1, E, ShearDist, new Func<double, double, double, double, double, double>(InertiaZ), temp, temp2, SectionLength, v1);
-                            Bx0 += Integral_2(Refmember_Length, Refmember_Deterioration, delta * (b - a), 0, E, ShearDist, new Func<double, double, double, double, double, double>(InertiaZ), temp, temp2, SectionLength, v1);
+                            Bz0 += Integral_2(secStart, secEnd, delta * (b - a), 1, E, ShearDist, new Func<double, double, double, double, double, double>(InertiaZ), izStart, izEnd, SectionLength, inertiaExponent);
+                            Bx0 += Integral_2(secStart, secEnd, delta * (b - a), 0, E, ShearDist, new Func<double, double, double, double, double, double>(InertiaZ), izStart, izEnd, SectionLength, inertiaExponent);
                         }
-                        else if (beyondStart <= Refmember_Length && beyondEnd <= Refmember_Deterioration && Refmember_Length < beyondEnd)
+                        else if (beyondStart <= secStart && beyondEnd <= secEnd && secStart < beyondEnd)
                         {
-                            Bz0 += Integral_2(Refmember_Length, beyondEnd, delta * (b - a), 1, E, ShearDist, new Func<double, double, double, double, double, double>(InertiaZ), temp, temp2, SectionLength, v1);
-                            Bx0 += Integral_2(Refmember_Length, beyondEnd, delta * (b - a), 0, E, ShearDist, new Func<double, double, double, double, double, double>(InertiaZ), temp, temp2, SectionLength, v1);
+                            Bz0 += Integral_2(secStart, beyondEnd, delta * (b - a), 1, E, ShearDist, new Func<double, double, double, double, double, double>(InertiaZ), izStart, izEnd, SectionLength, inertiaExponent);
+                            Bx0 += Integral_2(secStart, beyondEnd, delta * (b - a), 0, E, ShearDist, new Func<double, double, double, double, double, double>(InertiaZ), izStart, izEnd, SectionLength, inertiaExponent);
                         }
-                        else if (Refmember_Length <= beyondStart && Refmember_Deterioration <= beyondEnd && beyondStart < Refmember_Deterioration)
+                        else if (secStart <= beyondStart && secEnd <= beyondEnd && beyondStart < secEnd)
                         {
-                            Bz0 += Integral_2(beyondStart, Refmember_Deterioration, delta * (b - a), 1, E, ShearDist, new Func<double, double, double, double, double, double>(InertiaZ), temp, temp2, SectionLength, v1);
-                            Bx0 += Integral_2(beyondStart, Refmember_Deterioration, delta * (b - a), 0, E, ShearDist, new Func<double, double, double, double, double, double>(InertiaZ), temp, temp2, SectionLength, v1);
+                            Bz0 += Integral_2(beyondStart, secEnd, delta * (b - a), 1, E, ShearDist, new Func<double, double, double, double, double, double>(InertiaZ), izStart, izEnd, SectionLength, inertiaExponent);
+                            Bx0 += Integral_2(beyondStart, secEnd, delta * (b - a), 0, E, ShearDist, new Func<double, double, double, double, double, double>(InertiaZ), izStart, izEnd, SectionLength, inertiaExponent);
                         }
                     }
 
                     double M1e02 = Hz0 + Bz0;
                     double M2e02 = Hx0 + Bx0;
-                    // The shear-deformation terms f0 and temp1 come from the linear block. They
-                    // stay zero when that block did not run.
-                    double M3e02 = M1e02 + f0 + temp1;
+                    // The shear-deformation terms uniformShearIn and uniformShearBeyond come from
+                    // the linear block. They stay zero when that block did not run.
+                    double M3e02 = M1e02 + uniformShearIn + uniformShearBeyond;
                     double[] Rz02 = new double[] { M3e02, M2e02 };
-                    Rz02 = mvMultiply(fsSecFlexr1, Rz02);
+                    Rz02 = mvMultiply(flexInverse, Rz02);
                     double Cv02 = -Rz02[0];
                     double Cx02 = -Rz02[1];
                     double uniformLoad = delta * (b - a);
