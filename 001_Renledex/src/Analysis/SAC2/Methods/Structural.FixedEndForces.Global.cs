@@ -12,36 +12,36 @@ namespace Renledex.Analysis.SAC2.Methods
         {
             var R = T.GetLength(0);
             var C = T.GetLength(1);
-            var b = FEF.GetLength(1);
+            var fefCols = FEF.GetLength(1);
             var eqvec = new int[6 * 2];
             var i = 0;
-            int iel1 = 0, iel2 = 0;
-            double[,] T1 = { { } }, Fed = { { } }, M = { { } };
+            int iNode = 0, jNode = 0;
+            double[,] memberT = { { } }, localFef = { { } }, globalFef = { { } };
             while (i < nels)
             {
-                iel1 = CON[i, 0];
-                iel2 = CON[i, 1];
+                iNode = CON[i, 0];
+                jNode = CON[i, 1];
                 var k = 0;
                 while (k < 6)
                 {
                     // First six entries come from the start node, last six from the end node,
                     // matching the 12 rows of the member vector.
-                    eqvec[k] = ID[iel1, k];
-                    eqvec[k + 6] = ID[iel2, k];
+                    eqvec[k] = ID[iNode, k];
+                    eqvec[k + 6] = ID[jNode, k];
                     k += 1;
                 }
-                T1 = new double[C, R];
-                T1 = Slice(T, R, C, i);
-                Fed = new double[C, b];
-                Fed = Slice(FEF, R, b, i);
-                M = new double[C, b];
-                M = mmMultiply(Transpose(T1), Fed, C, R, C, b);
+                memberT = new double[C, R];
+                memberT = Slice(T, R, C, i);
+                localFef = new double[C, fefCols];
+                localFef = Slice(FEF, R, fefCols, i);
+                globalFef = new double[C, fefCols];
+                globalFef = mmMultiply(Transpose(memberT), localFef, C, R, C, fefCols);
                 var l = 0;
                 while (l < 12)
                 {
                     // A -1 in ID marks a restrained DOF, which receives no load.
                     if (eqvec[l] != -1)
-                        Qload[eqvec[l]] += M[l, 0];
+                        Qload[eqvec[l]] += globalFef[l, 0];
                     l += 1;
                 }
 
