@@ -97,7 +97,7 @@ namespace Renledex.Analysis.SAC2.Methods
             Int32 nels)
         {
             #region Variables
-            double[,] kt, K_G, k;
+            double[,] memberT, K_G, k;
             Int32 size = 0, i, j;
             Int32[] idloc;
             Int32 s, r;
@@ -120,37 +120,37 @@ namespace Renledex.Analysis.SAC2.Methods
 
             for (Int32 m = 0; m < nels; m++)
             {
-                kt = Slice(T, 12, 12, m);
+                memberT = Slice(T, 12, 12, m);
 
-                double[,] ktt;
-                double[,] ktt1;
-                double[,] ktt2;
+                double[,] memberTt;
+                double[,] memberKhat;
+                double[,] TtKhat;
 
-                ktt = Transpose(kt);
-                ktt1 = Slice(khat, 12, 12, m);
-                ktt2 = new double[12, 12];
-                ktt2 = mmMultiply(ktt, ktt1, 12, 12, 12, 12);
+                memberTt = Transpose(memberT);
+                memberKhat = Slice(khat, 12, 12, m);
+                TtKhat = new double[12, 12];
+                TtKhat = mmMultiply(memberTt, memberKhat, 12, 12, 12, 12);
 
                 // Element stiffness in global axes, k = T^T * khat * T, with T and khat taken from
                 // slice m of the 12x12xnels arrays.
-                k = mmMultiply(ktt2, kt, 12, 12, 12, 12);
+                k = mmMultiply(TtKhat, memberT, 12, 12, 12, 12);
                 #endregion
 
                 idloc = new int[12];
-                Int32 i1 = CON[m, 0];
-                Int32 j1 = CON[m, 1];
+                Int32 iNode = CON[m, 0];
+                Int32 jNode = CON[m, 1];
 
                 #region Assembly
                 // The first six local coordinates belong to the start node CON[m,0], the last six
                 // to the end node CON[m,1].
                 for (i = 0; i < 6; i++)
                 {
-                    idloc[i] = ID[i1, i];
+                    idloc[i] = ID[iNode, i];
                 }
 
                 for (i = 0; i < 6; i++)
                 {
-                    idloc[i + 6] = ID[j1, i];
+                    idloc[i + 6] = ID[jNode, i];
                 }
 
                 for (i = 0; i < 12; i++)
@@ -311,7 +311,7 @@ namespace Renledex.Analysis.SAC2.Methods
 
             double[,] moment;
             double[,] shear;
-            double[,] smoment;
+            double[,] curvature;
 
             double[,] deflection;
             Int32 memsec;
@@ -397,22 +397,22 @@ namespace Renledex.Analysis.SAC2.Methods
 
                     #region Find Curvature
 
-                    smoment = CurvatureDiagram(ref moment, ref inputData.MemSections,
+                    curvature = CurvatureDiagram(ref moment, ref inputData.MemSections,
                         ref inputData.secProps.Data, ref inputData.secProps.Pointer, ref inputData.MatProp,
                         memsec, beamLength[el], BC);
 
                     //save
-                    SliceInsertion(ref Curvature, smoment, n + 1, 2, el);
+                    SliceInsertion(ref Curvature, curvature, n + 1, 2, el);
 
-                    MaxPos[el, 4] = (Extremes(smoment, 1, n + 1))[0];
-                    MaxNeg[el, 4] = (Extremes(smoment, 1, n + 1))[1];
+                    MaxPos[el, 4] = (Extremes(curvature, 1, n + 1))[0];
+                    MaxNeg[el, 4] = (Extremes(curvature, 1, n + 1))[1];
                     #endregion
 
                     #region Find the maximum deflections v
 
                     // Deflection is derived from the curvature diagram, so curvature must be
                     // computed first.
-                    deflection = DeflectionDiagram(n, beamLength[el], smoment, BC);
+                    deflection = DeflectionDiagram(n, beamLength[el], curvature, BC);
 
                     // Store the Deflection shape to the matrix of all defls
                     SliceInsertion(ref Deflection, deflection, n + 1, 2, el);
@@ -448,14 +448,14 @@ namespace Renledex.Analysis.SAC2.Methods
             #region variables
 
             Double[,] k;
-            Double l;
-            Double e;
-            Double d;
+            Double secLen;
+            Double secEnd;
+            Double secStart;
             Double nu;
-            Int32 Ssection;
-            Int32 imattype;
-            Int32 nes;
-            Int32 nee;
+            Int32 sectionNo;
+            Int32 materialNo;
+            Int32 yExponent;
+            Int32 zExponent;
 
             double iyS;   // moment of inertia about y, start section
             double iyE;   // moment of inertia about y, end section
@@ -478,7 +478,7 @@ namespace Renledex.Analysis.SAC2.Methods
             #region Input
             for (Int32 n = 0; n < nels; n++)
             {
-                Int32 sectionno = inputData.CON[n, 4];
+                Int32 headerRow = inputData.CON[n, 4];
 
                 #region Initialize intermediate stiffness matrix with zeros
                 double[,] kint = new double[6, 6];
@@ -487,35 +487,35 @@ namespace Renledex.Analysis.SAC2.Methods
                 #region Obtain information about the section of all elements
                 // Section rows are offset by one, so the first row of MemSections is not read as a
                 // member section.
-                d = inputData.MemSections[sectionno + 1, 0];
-                e = inputData.MemSections[sectionno + 1, 1];
-                Ssection = Convert.ToInt16(inputData.MemSections[sectionno + 1, 2]);
-                imattype = Convert.ToInt16(inputData.MemSections[sectionno + 1, 3]);
+                secStart = inputData.MemSections[headerRow + 1, 0];
+                secEnd = inputData.MemSections[headerRow + 1, 1];
+                sectionNo = Convert.ToInt16(inputData.MemSections[headerRow + 1, 2]);
+                materialNo = Convert.ToInt16(inputData.MemSections[headerRow + 1, 3]);
 
                 #region Get material Properties E and nu
-                Double E = inputData.MatProp[imattype, 0];
-                nu = inputData.MatProp[imattype, 1];
+                Double E = inputData.MatProp[materialNo, 0];
+                nu = inputData.MatProp[materialNo, 1];
                 // Shear modulus from E and Poisson's ratio, G = E / (2(1 + nu)); e.g. nu = 0.3
                 // gives G = E / 2.6.
                 Double G = E / (2 * (1 + nu));
                 #endregion
                 #region Length of the segment
-                l = e - d;
+                secLen = secEnd - secStart;
                 #endregion
 
                 // Exponents of the variation of the moments of inertia along the member
-                Int32 Spoint = inputData.secProps.Pointer[Ssection, 2];
-                Int32 Epoint = inputData.secProps.Pointer[Ssection, 3];
-                nes = Spoint;
-                nee = Epoint;
+                Int32 yExponentEntry = inputData.secProps.Pointer[sectionNo, 2];
+                Int32 zExponentEntry = inputData.secProps.Pointer[sectionNo, 3];
+                yExponent = yExponentEntry;
+                zExponent = zExponentEntry;
                 // A zero exponent in the pointer table is treated as 1, i.e. linear variation,
                 // which also keeps 1/n in InertiaY and InertiaZ finite.
-                if (Spoint == 0) { nes = 1; }
-                if (Epoint == 0) { nee = 1; }
+                if (yExponentEntry == 0) { yExponent = 1; }
+                if (zExponentEntry == 0) { zExponent = 1; }
 
                 // Rows of the section data for the start and end of the member
-                Int32 startRow = inputData.secProps.Pointer[Ssection, 0];
-                Int32 endRow = inputData.secProps.Pointer[Ssection, 1];
+                Int32 startRow = inputData.secProps.Pointer[sectionNo, 0];
+                Int32 endRow = inputData.secProps.Pointer[sectionNo, 1];
                 #endregion
 
                 #region Section properties at both ends
@@ -534,15 +534,15 @@ namespace Renledex.Analysis.SAC2.Methods
                 #endregion
 
                 #region Axial and torsional terms
-                kint[0, 0] = kint[0, 0] + Integral_1(d, e, 1, 0, 0, 0, 1, E,
-                    Area, areaS, areaE, l);
-                kint[3, 3] = kint[3, 3] + Integral_1(d, e, 1, 0, 0, 0, 1, G,
-                    Torsion, jS, jE, l);
+                kint[0, 0] = kint[0, 0] + Integral_1(secStart, secEnd, 1, 0, 0, 0, 1, E,
+                    Area, areaS, areaE, secLen);
+                kint[3, 3] = kint[3, 3] + Integral_1(secStart, secEnd, 1, 0, 0, 0, 1, G,
+                    Torsion, jS, jE, secLen);
                 #endregion
 
                 #region Get integrals for movement about Z Axis
-                bending = Integral_1(d, e, 1, 0, 0, 2, 1, E,
-                    InertiaZ, izS, izE, l, nee);
+                bending = Integral_1(secStart, secEnd, 1, 0, 0, 2, 1, E,
+                    InertiaZ, izS, izE, secLen, zExponent);
                 // A zero shear area at either end drops the shear term, so the member is taken as
                 // shear-rigid in that plane.
                 if (asyS == 0 || asyE == 0)
@@ -551,42 +551,42 @@ namespace Renledex.Analysis.SAC2.Methods
                 }
                 else
                 {
-                    ShearY = Integral_1(d, e, 1, 0, 0, 0, 1, G,
-                        ShearAreaY, asyS, asyE, l);
+                    ShearY = Integral_1(secStart, secEnd, 1, 0, 0, 0, 1, G,
+                        ShearAreaY, asyS, asyE, secLen);
                 }
                 kint[1, 1] = kint[1, 1] + bending + ShearY;
 
-                kint[1, 5] = kint[1, 5] + Integral_1(d, e, 1, 0, 0, 1, 1, E,
-                    InertiaZ, izS, izE, l, nee);
+                kint[1, 5] = kint[1, 5] + Integral_1(secStart, secEnd, 1, 0, 0, 1, 1, E,
+                    InertiaZ, izS, izE, secLen, zExponent);
                 kint[5, 1] = kint[1, 5];
                 #endregion
 
                 #region Get integrals for movement about Y Axis
-                bending = Integral_1(d, e, 1, 0, 0, 2, 1, E,
-                    InertiaY, iyS, iyE, l, nes);
+                bending = Integral_1(secStart, secEnd, 1, 0, 0, 2, 1, E,
+                    InertiaY, iyS, iyE, secLen, yExponent);
                 if (aszS == 0 || aszE == 0)
                 {
                     ShearZ = 0;
                 }
                 else
                 {
-                    ShearZ = Integral_1(d, e, 1, 0, 0, 0, 1, G,
-                        ShearAreaZ, aszS, aszE, l);
+                    ShearZ = Integral_1(secStart, secEnd, 1, 0, 0, 0, 1, G,
+                        ShearAreaZ, aszS, aszE, secLen);
                 }
                 kint[2, 2] = kint[2, 2] + bending + ShearZ;
                 #endregion
 
                 // The y-plane coupling term is subtracted, while the z-plane one at [1,5] is
                 // added, following the sign of rotation about each axis.
-                kint[2, 4] = kint[2, 4] - Integral_1(d, e, 1, 0, 0, 1, 1, E,
-                    InertiaY, iyS, iyE, l, nes);
+                kint[2, 4] = kint[2, 4] - Integral_1(secStart, secEnd, 1, 0, 0, 1, 1, E,
+                    InertiaY, iyS, iyE, secLen, yExponent);
                 kint[4, 2] = kint[2, 4];
-                kint[4, 4] = kint[4, 4] + Integral_1(d, e, 1, 0, 0, 0, 1, E,
-                    InertiaY, iyS, iyE, l, nes);
+                kint[4, 4] = kint[4, 4] + Integral_1(secStart, secEnd, 1, 0, 0, 0, 1, E,
+                    InertiaY, iyS, iyE, secLen, yExponent);
 
                 
-                kint[5, 5] = kint[5, 5] + Integral_1(d, e, 1, 0, 0, 0, 1, E,
-                    InertiaZ, izS, izE, l, nee);
+                kint[5, 5] = kint[5, 5] + Integral_1(secStart, secEnd, 1, 0, 0, 0, 1, E,
+                    InertiaZ, izS, izE, secLen, zExponent);
 
                 // khat comes from the start-section properties and the member length only; the
                 // integrated terms go to dtilde through kint.
