@@ -224,13 +224,13 @@ namespace Renledex.Analysis.SAC2.Methods
         * This subroutine calculates the member shear diagram.
         */
         {
-            double Uniform, MaxTrapLoad;
+            double Uniform, prevStart;
             double[,] V;
             int[] iLIndex;
-            double dx, y, a, b2, My1, Mx, Vx;
+            double dx, wStart, slope, intercept, dV, wHere, wPrev;
             int n, i, iL;
             int np;
-            int n4, iFirst, iLast, i4, i9, i11, iStart, nSwaps;
+            int iTrap, iFirst, iLast, i4, iBeyond, iStation, iStart, nSwaps;
 
             // nPts intervals give nPts + 1 stations. For example, length 6 and nPts 3 give dx = 2
             // and stations at 0, 2, 4 and 6.
@@ -247,23 +247,23 @@ namespace Renledex.Analysis.SAC2.Methods
                 CombineOverlappingTrapezoidalLoads(ref Loads);
             }
 
-            int nc = 0;
-            int Nr = 0;
+            int nPoint = 0;
+            int nTrap = 0;
             // A load kind counts only when its Type flag is 1; otherwise its array is ignored even
             // if it holds rows.
             if (Loads.Type[0] == 1)
             {
-                nc = Loads.Point.GetLength(0);                           // Number of concentrated loads.
+                nPoint = Loads.Point.GetLength(0);                           // Number of concentrated loads.
             }
             if (Loads.Type[1] == 1)
             {
-                Nr = Loads.Trapezoidal.GetLength(0);                       // Number of trapezoidal loads.
+                nTrap = Loads.Trapezoidal.GetLength(0);                       // Number of trapezoidal loads.
             }
-            iLIndex = new int[Nr];
+            iLIndex = new int[nTrap];
 
-            if (Nr > 1)
+            if (nTrap > 1)
             {
-                for (i = 0; i < Nr; i++)
+                for (i = 0; i < nTrap; i++)
                 {
                     iLIndex[i] = i;
                 }
@@ -274,11 +274,11 @@ namespace Renledex.Analysis.SAC2.Methods
                 while (nSwaps > 0)
                 {
                     nSwaps = 0;
-                    MaxTrapLoad = Loads.Trapezoidal[iLIndex[0], 1];
-                    for (i = 1; i < Nr; i++)
+                    prevStart = Loads.Trapezoidal[iLIndex[0], 1];
+                    for (i = 1; i < nTrap; i++)
                     {
-                        MaxTrapLoad = Loads.Trapezoidal[iLIndex[i - 1], 1];
-                        if (Loads.Trapezoidal[iLIndex[i], 1] < MaxTrapLoad)
+                        prevStart = Loads.Trapezoidal[iLIndex[i - 1], 1];
+                        if (Loads.Trapezoidal[iLIndex[i], 1] < prevStart)
                         {              // Reorder list.
                             i4 = iLIndex[i - 1];
                             iLIndex[i - 1] = iLIndex[i];
@@ -296,9 +296,9 @@ namespace Renledex.Analysis.SAC2.Methods
                 V[n, 1] = Reaction[0];
             }
 
-            for (n4 = 0; n4 < Nr; n4++)
+            for (iTrap = 0; iTrap < nTrap; iTrap++)
             {
-                iL = iLIndex[n4];
+                iL = iLIndex[iTrap];
                 if (Loads.Trapezoidal[iL, 0] != 0 || Loads.Trapezoidal[iL, 2] != 0)
                 {
                     iFirst = 0;
@@ -320,51 +320,51 @@ namespace Renledex.Analysis.SAC2.Methods
                         }
                     }
                     // Column 0 and column 2 are the start and end intensities, negated, and
-                    // columns 1 and 3 are the start and end positions. a and b2 describe the
-                    // straight line of intensity along x. If the start and end positions are
-                    // equal, a divides by zero.
-                    y = -Loads.Trapezoidal[iL, 0];
-                    double y2 = -Loads.Trapezoidal[iL, 2];
-                    double y1 = Loads.Trapezoidal[iL, 1];
-                    double y3 = Loads.Trapezoidal[iL, 3];
-                    a = (y2 - y) / (y3 - y1);
-                    b2 = y - (a * y1);
-                    Vx = (a * V[iFirst, 0]) + b2;
+                    // columns 1 and 3 are the start and end positions. slope and intercept
+                    // describe the straight line of intensity along x. If the start and end
+                    // positions are equal, slope divides by zero.
+                    wStart = -Loads.Trapezoidal[iL, 0];
+                    double wEnd = -Loads.Trapezoidal[iL, 2];
+                    double xStart = Loads.Trapezoidal[iL, 1];
+                    double xEnd = Loads.Trapezoidal[iL, 3];
+                    slope = (wEnd - wStart) / (xEnd - xStart);
+                    intercept = wStart - (slope * xStart);
+                    wPrev = (slope * V[iFirst, 0]) + intercept;
                     // The accumulation runs to the last station, not just iLast; the loop below
                     // then overwrites everything past iLast with the value at iLast, so the shear
                     // stays constant beyond the load.
                     for (i4 = iFirst + 1; i4 <= nPts; i4++)
                     {
-                        Mx = (a * V[i4, 0]) + b2;
-                        if (Math.Abs(Mx) > Math.Abs(Vx))
+                        wHere = (slope * V[i4, 0]) + intercept;
+                        if (Math.Abs(wHere) > Math.Abs(wPrev))
                         {
                             // This is the area under the load line over one step, a rectangle plus
                             // a triangle, taken on absolute values. The sign is applied afterwards
                             // from the start intensity in column 0.
-                            My1 = (Math.Abs(Vx) * dx) + ((Math.Abs(Mx) - Math.Abs(Vx)) * dx * 0.5);
+                            dV = (Math.Abs(wPrev) * dx) + ((Math.Abs(wHere) - Math.Abs(wPrev)) * dx * 0.5);
                         }
                         else
                         {
-                            My1 = (Math.Abs(Mx) * dx) + ((Math.Abs(Vx) - Math.Abs(Mx)) * dx * 0.5);
+                            dV = (Math.Abs(wHere) * dx) + ((Math.Abs(wPrev) - Math.Abs(wHere)) * dx * 0.5);
                         }
                         if (Loads.Trapezoidal[iL, 0] > 0)
                         {
-                            V[i4, 1] = V[i4 - 1, 1] + My1;
+                            V[i4, 1] = V[i4 - 1, 1] + dV;
                         }
                         else
                         {
-                            V[i4, 1] = V[i4 - 1, 1] - My1;
+                            V[i4, 1] = V[i4 - 1, 1] - dV;
                         }
-                        Vx = Mx;
+                        wPrev = wHere;
                     }
-                    for (i9 = iLast + 1; i9 <= nPts; i9++)
+                    for (iBeyond = iLast + 1; iBeyond <= nPts; iBeyond++)
                     {
-                        V[i9, 1] = V[iLast, 1];
+                        V[iBeyond, 1] = V[iLast, 1];
                     }
                 }
             }
 
-            for (np = 0; np < nc; np++)
+            for (np = 0; np < nPoint; np++)
             {
                 iStart = nPts + 1;
                 for (i = 0; i < nPts + 1; i++)
@@ -377,9 +377,9 @@ namespace Renledex.Analysis.SAC2.Methods
                         break;
                     }
                 }
-                for (i11 = iStart; i11 < nPts + 1; i11++)
+                for (iStation = iStart; iStation < nPts + 1; iStation++)
                 {
-                    V[i11, 1] = V[i11, 1] + Loads.Point[np, 0];
+                    V[iStation, 1] = V[iStation, 1] + Loads.Point[np, 0];
                 }
             }
 
@@ -431,39 +431,39 @@ namespace Renledex.Analysis.SAC2.Methods
 
         public static void ThreeD_Frame_Build_AnalysisModel(Structural.InputData inputData, ref Structural.AnalysisModel AnalysisModel)
         {
-            int ElementIndex, iCol, SectionType, numCoupledSprings;
+            int ElementIndex, iSection, headerRow, nSectionRows;
 
-            int len = inputData.CON.GetLength(0);
+            int nels = inputData.CON.GetLength(0);
 
-            double[,,] DC = new double[3, 1, len];  // direction cosines
+            double[,,] DC = new double[3, 1, nels];  // direction cosines
 
-            double[,,] DS = new double[3, 1, len];  // direction sines
+            double[,,] DS = new double[3, 1, nels];  // direction sines
 
-            DirectionCosines(inputData.XYZ, inputData.CON, len, ref DC, ref DS);
+            DirectionCosines(inputData.XYZ, inputData.CON, nels, ref DC, ref DS);
 
-            AnalysisModel.Length = ElementLength(inputData.XYZ, inputData.CON, len);  // Compute element lengths.
+            AnalysisModel.Length = ElementLength(inputData.XYZ, inputData.CON, nels);  // Compute element lengths.
 
-            for (ElementIndex = 0; ElementIndex < len; ElementIndex++)
+            for (ElementIndex = 0; ElementIndex < nels; ElementIndex++)
             {
 
-                SectionType = inputData.CON[ElementIndex, 4];  // Section being used by element.
+                headerRow = inputData.CON[ElementIndex, 4];  // Section being used by element.
 
                 // Column 0 of the section row gives the count of following rows for this section.
-                // Those rows sit directly below the section index, at SectionType + 1 onward.
-                numCoupledSprings = Convert.ToInt16(inputData.MemSections[SectionType, 0]);
+                // Those rows sit directly below the section index, at headerRow + 1 onward.
+                nSectionRows = Convert.ToInt16(inputData.MemSections[headerRow, 0]);
 
                 // Copy the size of this segmemt to section "MemberResults" to be used when 
                 // calculating member stresses because stresses remain constant over the 
                 // length of a segment.
 
-                for (iCol = 0; iCol < numCoupledSprings; iCol++)
+                for (iSection = 0; iSection < nSectionRows; iSection++)
                 {
 
                     // A positive length is kept, so each segment row is filled only once, by the
                     // first element that uses the section.
-                    if (inputData.MemSections[SectionType + iCol + 1, 1] > 0) continue;
+                    if (inputData.MemSections[headerRow + iSection + 1, 1] > 0) continue;
 
-                    inputData.MemSections[SectionType + iCol + 1, 1] = AnalysisModel.Length[ElementIndex];
+                    inputData.MemSections[headerRow + iSection + 1, 1] = AnalysisModel.Length[ElementIndex];
                 }
             }
 
@@ -472,35 +472,35 @@ namespace Renledex.Analysis.SAC2.Methods
 
             
 
-            double[,,] khat = new double[12, 12, len];
+            double[,,] khat = new double[12, 12, nels];
 
             
-            double[,,] khat_old = new double[12, 12, len];
+            double[,,] khat_old = new double[12, 12, nels];
 
-            double[,,] dtilde = new double[6, 6, len];
+            double[,,] dtilde = new double[6, 6, nels];
 
             AnalysisModel.ID = IDmatrix(inputData.restraints);
 
-            LocalStiffness(inputData, AnalysisModel.Length, len, ref khat, ref dtilde);
+            LocalStiffness(inputData, AnalysisModel.Length, nels, ref khat, ref dtilde);
 
             // An unmodified copy of the local stiffness is kept before releases and rigid ends
             // change khat; the fixed-end force modification needs that copy.
-            Equate(ref khat_old, khat, 12, 12, len);
+            Equate(ref khat_old, khat, 12, 12, nels);
 
             AnalysisModel.khat_old = khat_old;
 
             AnalysisModel.dtilde = dtilde;
 
-            AnalysisModel.T = TransformationMatrix_BetaAngle(inputData.XYZ, inputData.CON, AnalysisModel.Length, len);
+            AnalysisModel.T = TransformationMatrix_BetaAngle(inputData.XYZ, inputData.CON, AnalysisModel.Length, nels);
 
             // This must run after the copy and before global assembly, so the global matrix
             // reflects the releases and rigid ends.
-            Release_RigidEnd_Modification_K(inputData.Releases, inputData.RigidEndLength, inputData.CON, len, ref khat);
+            Release_RigidEnd_Modification_K(inputData.Releases, inputData.RigidEndLength, inputData.CON, nels, ref khat);
 
             
             AnalysisModel.khat = khat;
 
-            AnalysisModel.Kglobal = GlobalStiffness(inputData.CON, AnalysisModel.ID, AnalysisModel.T, AnalysisModel.khat, len);
+            AnalysisModel.Kglobal = GlobalStiffness(inputData.CON, AnalysisModel.ID, AnalysisModel.T, AnalysisModel.khat, nels);
 
             // Springs are added after member assembly, directly onto the global terms of the
             // restrained degrees of freedom.
@@ -568,11 +568,11 @@ namespace Renledex.Analysis.SAC2.Methods
             FixedEndForceGlobal(inputData.CON, AnalysisModel.ID, AnalysisModel.T, FEF, nels, MaxID, MaxID, ref
                 FEFglobal);
 
-            double[] Load2 = new double[MaxID + 1];
+            double[] imposedLoads = new double[MaxID + 1];
 
             // Imposed deflections may change Kglobal in place and supply their equivalent loads in
-            // Load2, which is added to the totals before each solve.
-            Add_ImposedDeflection(inputData, AnalysisModel.ID, ref AnalysisModel.Kglobal, ref Load2);
+            // imposedLoads, which is added to the totals before each solve.
+            Add_ImposedDeflection(inputData, AnalysisModel.ID, ref AnalysisModel.Kglobal, ref imposedLoads);
 
             double[] ForceTotal = new double[MaxID + 1];
 
@@ -588,16 +588,16 @@ namespace Renledex.Analysis.SAC2.Methods
             {
                 // The P-delta path first solves under gravity loads only, to get the axial forces
                 // that build the geometric stiffness.
-                double[] VL = ApplyOnlyGravietyLoads(ForceTotal, inputData.CON, AnalysisModel.ID, nels);
+                double[] gravityLoads = ApplyOnlyGravietyLoads(ForceTotal, inputData.CON, AnalysisModel.ID, nels);
 
-                VL = VectorAdd(VL, Load2);
+                gravityLoads = VectorAdd(gravityLoads, imposedLoads);
 
-                double[] Displacements = LinearSolve(AnalysisModel.Kglobal, VL, ref success);
+                double[] Displacements = LinearSolve(AnalysisModel.Kglobal, gravityLoads, ref success);
 
-                double[,] releases = TabulateDisplacements(AnalysisModel.ID, Displacements, IDrows, IDcols);
+                double[,] gravityDisplacements = TabulateDisplacements(AnalysisModel.ID, Displacements, IDrows, IDcols);
 
                 double[,,] GeoStiffness = GeomerticStiffness(ElementForces(inputData.CON, AnalysisModel.T,
-                                                AnalysisModel.khat, FEF, releases, nels), AnalysisModel.Length, nels);
+                                                AnalysisModel.khat, FEF, gravityDisplacements, nels), AnalysisModel.Length, nels);
 
                 double[,] GeoGlobalStiffness = GlobalStiffness(inputData.CON, AnalysisModel.ID, AnalysisModel.T, GeoStiffness, nels);
 
@@ -605,7 +605,7 @@ namespace Renledex.Analysis.SAC2.Methods
                 // includes the geometric stiffness twice.
                 AnalysisModel.Kglobal = MatrixAdd(AnalysisModel.Kglobal, GeoGlobalStiffness);
 
-                ForceTotal = VectorAdd(ForceTotal, Load2);
+                ForceTotal = VectorAdd(ForceTotal, imposedLoads);
 
                 // A failed solve is reported only through success; displacements are still
                 // tabulated below.
@@ -613,7 +613,7 @@ namespace Renledex.Analysis.SAC2.Methods
             }
             else
             {
-                ForceTotal = VectorAdd(ForceTotal, Load2);
+                ForceTotal = VectorAdd(ForceTotal, imposedLoads);
 
                 Nodal_Displacements = LinearSolve(AnalysisModel.Kglobal, ForceTotal, ref success);
             }
