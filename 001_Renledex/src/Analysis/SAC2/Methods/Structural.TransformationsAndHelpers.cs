@@ -16,9 +16,9 @@ namespace Renledex.Analysis.SAC2.Methods
                 i,
                 j;
             double
-                E, F,
-                a, b, c, d, e, f,
-                P, p, t, wY, wZ, xy, dE;
+                cx, cy,
+                xi, yi, zi, xj, yj, zj,
+                P, p, cz, wY, wZ, xy, dE;
             double[,] mt = new double[3, 3];
             double[,,] R = new double[12, 12, nels];
 
@@ -27,21 +27,21 @@ namespace Renledex.Analysis.SAC2.Methods
                 Zero(ref mt, 3, 3);
 
                 j = CON[i, 0];
-                a = XYZ[j, 0];
-                b = XYZ[j, 1];
-                c = XYZ[j, 2];
+                xi = XYZ[j, 0];
+                yi = XYZ[j, 1];
+                zi = XYZ[j, 2];
 
                 j = CON[i, 1];
-                d = XYZ[j, 0];
-                e = XYZ[j, 1];
-                f = XYZ[j, 2];
+                xj = XYZ[j, 0];
+                yj = XYZ[j, 1];
+                zj = XYZ[j, 2];
 
                 // A member is treated as vertical only when both ends share exact X and Y. The
                 // sign of Z then decides which way the local x axis points.
-                if (a == d && b == e)             //  If this member is vertical,
+                if (xi == xj && yi == yj)             //  If this member is vertical,
                 {
                     // Equal Z at both ends also falls into this branch.
-                    if (!(f > c))
+                    if (!(zj > zi))
                     {
                         mt[0, 2] = -1;
                         mt[1, 1] = 1;
@@ -57,42 +57,42 @@ namespace Renledex.Analysis.SAC2.Methods
                 else
                 {                    //  If this member is not vertical,
                     dE = Length[i];
-                    E = (d - a) / dE;
-                    F = (e - b) / dE;
-                    t = (f - c) / dE; //  then the transformation matrix
+                    cx = (xj - xi) / dE;
+                    cy = (yj - yi) / dE;
+                    cz = (zj - zi) / dE; //  then the transformation matrix
                     // P is the length of the direction cosines' projection on the XY plane. It is
                     // nonzero here because the member is not vertical.
-                    P = Math.Sqrt(E * E + F * F); //  is as follows.
+                    P = Math.Sqrt(cx * cx + cy * cy); //  is as follows.
 
                     // This branch runs only when all three coordinates differ between the ends. A
                     // member lying in a coordinate plane uses the simpler closed form below.
-                    if (a != d && b != e && c != f)
+                    if (xi != xj && yi != yj && zi != zj)
                     {
-                        dE = Math.Atan2(F, E);
-                        wZ = -F / P;
-                        p = E / P;
-                        mt[0, 0] = E;
-                        mt[1, 0] = (-E * t * Math.Sin(dE) - F * Math.Cos(dE)) / P;
-                        mt[2, 0] = (-E * t * Math.Cos(dE) + F * Math.Sin(dE)) / P;
-                        mt[0, 1] = F;
-                        mt[1, 1] = (-F * t * Math.Sin(dE) + E * Math.Cos(dE)) / P;
-                        mt[2, 1] = (-F * t * Math.Cos(dE) - E * Math.Sin(dE)) / P;
-                        mt[0, 2] = t;
+                        dE = Math.Atan2(cy, cx);
+                        wZ = -cy / P;
+                        p = cx / P;
+                        mt[0, 0] = cx;
+                        mt[1, 0] = (-cx * cz * Math.Sin(dE) - cy * Math.Cos(dE)) / P;
+                        mt[2, 0] = (-cx * cz * Math.Cos(dE) + cy * Math.Sin(dE)) / P;
+                        mt[0, 1] = cy;
+                        mt[1, 1] = (-cy * cz * Math.Sin(dE) + cx * Math.Cos(dE)) / P;
+                        mt[2, 1] = (-cy * cz * Math.Cos(dE) - cx * Math.Sin(dE)) / P;
+                        mt[0, 2] = cz;
                         mt[1, 2] = Math.Sin(dE) * P;
                         mt[2, 2] = Math.Cos(dE) * P;
                     }
                     else
                     {
-                        wZ = -F / P;
-                        wY = -(E * t) / P;
-                        xy = -(F * t) / P;
-                        mt[0, 0] = E;
+                        wZ = -cy / P;
+                        wY = -(cx * cz) / P;
+                        xy = -(cy * cz) / P;
+                        mt[0, 0] = cx;
                         mt[1, 0] = wZ;
                         mt[2, 0] = wY;
-                        mt[0, 1] = F;
-                        mt[1, 1] = E / P;
+                        mt[0, 1] = cy;
+                        mt[1, 1] = cx / P;
                         mt[2, 1] = xy;
-                        mt[0, 2] = t;
+                        mt[0, 2] = cz;
                         mt[1, 2] = 0;
                         mt[2, 2] = P;
                     }
@@ -240,10 +240,10 @@ namespace Renledex.Analysis.SAC2.Methods
         /// </summary>
         private static double DotProduct(double[] a, double[] b)
         {
-            int i, a1 = a.GetLength(0);
+            int i, n = a.GetLength(0);
             double DP = 0;
 
-            for (i = 0; i < a1; i++)
+            for (i = 0; i < n; i++)
             {
                 DP = DP + a[i] * b[i];
             }
@@ -342,22 +342,22 @@ namespace Renledex.Analysis.SAC2.Methods
         private static double[] Extremes(double[,] m, int col, int nr)
         {              // in m(row,row,row,row) returns the extreme values of columns,
             int i;                                    // res[0] = maximum, res[1] = minimum
-            double x = 0,                             // col index of the column,
-            y = 0,                                    // nr number of rows
-            svalue = 0;
+            double max = 0,                             // col index of the column,
+            min = 0,                                    // nr number of rows
+            value = 0;
             for (i = 0; i < nr; i++)
             {
-                svalue = m[i, col];
-                if (svalue > x)
+                value = m[i, col];
+                if (value > max)
                 {
-                    x = svalue;
+                    max = value;
                 }
-                if (svalue < y)
+                if (value < min)
                 {
-                    y = svalue;
+                    min = value;
                 }
             }
-            return new double[] { x, y };       //return from the previous loop the max and min values
+            return new double[] { max, min };       //return from the previous loop the max and min values
         }              //res[0] = maximum value, res[1] = minimum value
     }
 }
