@@ -112,8 +112,9 @@ namespace Renledex.Analysis.SAC2.Methods
         #endregion
         #region PCA_CODE_HelperMethods
         /// <summary>
-        /// Five-point Gauss quadrature over [lower, upper] of c*(x-b)^m*x^e / (n*prop*extern0),
-        /// where extern0 is F evaluated at the distance from lower.
+        /// Five-point Gauss quadrature over [lower, upper] of
+        /// c*(x-b)^m*x^e / (n*prop*sectionValue), where sectionValue is F evaluated at the
+        /// distance from lower.
         /// </summary>
         private static double Integral_1(double lower, double upper, double c, double b, double m, double e, double n, double prop, Func<double, double, double, double, double> F, double arg1, double arg2, double arg3)
         {
@@ -123,46 +124,46 @@ namespace Renledex.Analysis.SAC2.Methods
             double IntegratedForce = 0;
             int i;
             int n_points = 5;
-            double[,] result = new double[n_points, 2];
+            double[,] gauss = new double[n_points, 2];
 
-            GaussPoints(ref result, n_points);
+            GaussPoints(ref gauss, n_points);
 
             for (i = 0; i < n_points; i++)
             {
                 double x;
-                double Area;
+                double modulusFactor;
 
                 // Maps t in [-1, 1] to x in [lower, upper]; e.g. lower 2, upper 6, t 0.5 gives x =
                 // 4 + 2*0.5 = 5.
-                x = .5 * (lower + upper) + .5 * (upper - lower) * result[i, 0];
-                double extern0 = 0;
+                x = .5 * (lower + upper) + .5 * (upper - lower) * gauss[i, 0];
+                double sectionValue = 0;
                 
                
                 // When arg1 equals arg2 the divisor is taken as arg1 itself and F is never called,
                 // so F may be null in that case.
                 if (arg1 == arg2)
                 {
-                    extern0 = arg1;
+                    sectionValue = arg1;
                 }
                 else
                 {
                     // F receives the offset x - lower, not the absolute position x.
-                    extern0 = F(arg1, arg2, arg3, x - lower);
+                    sectionValue = F(arg1, arg2, arg3, x - lower);
 
                 }
 
                 // Math.Pow returns NaN for a negative base with a non-integer exponent, so x - b
                 // and x must stay non-negative unless m and e are whole numbers.
-                double denom = (c * Math.Pow((x - b), m) * Math.Pow(x, e));
+                double numerator = (c * Math.Pow((x - b), m) * Math.Pow(x, e));
 
-                Area = n * prop;
+                modulusFactor = n * prop;
 
-                // A zero extern0, n or prop makes this term infinite or NaN, and that carries into
-                // the sum.
-                double force = ((denom / Area) * (1 / extern0) );
+                // A zero sectionValue, n or prop makes this term infinite or NaN, and that carries
+                // into the sum.
+                double force = ((numerator / modulusFactor) * (1 / sectionValue) );
                 // Scales by the Jacobian (upper - lower)/2 and the point weight; with lower equal
                 // to upper the result is 0.
-                double force_1 = (force * (.5 * (upper - lower)) * result[i, 1]);
+                double force_1 = (force * (.5 * (upper - lower)) * gauss[i, 1]);
                 IntegratedForce += force_1;
             }
             return IntegratedForce;
@@ -177,33 +178,33 @@ namespace Renledex.Analysis.SAC2.Methods
             double IntegratedForce = 0;
             int i;
             int n_points = 5;
-            double[,] result = new double[n_points, 2];
+            double[,] gauss = new double[n_points, 2];
 
-            GaussPoints(ref result, n_points);
+            GaussPoints(ref gauss, n_points);
 
             for (i = 0; i < n_points; i++)
             {
                 double x;
-                double Area;
+                double modulusFactor;
 
-                x = .5 * (lower + upper) + .5 * (upper - lower) * result[i, 0];
-                double extern0 = 0;
+                x = .5 * (lower + upper) + .5 * (upper - lower) * gauss[i, 0];
+                double sectionValue = 0;
                 if(arg1 == arg2)
                 {
-                    extern0 = arg1;
+                    sectionValue = arg1;
                 }
                 else
                 {
-                    extern0 = F(arg1, arg2, arg3, x - lower, arg4);
+                    sectionValue = F(arg1, arg2, arg3, x - lower, arg4);
                    
                 }
                
-                double denom = (c* Math.Pow((x - b), m) * Math.Pow(x, e));
+                double numerator = (c* Math.Pow((x - b), m) * Math.Pow(x, e));
 
-                Area = n * prop;
+                modulusFactor = n * prop;
 
-                double force = ((denom / Area) * (1 /extern0)); 
-                double force_1 = (force * (.5 * (upper - lower)) * result[i, 1]);
+                double force = ((numerator / modulusFactor) * (1 /sectionValue)); 
+                double force_1 = (force * (.5 * (upper - lower)) * gauss[i, 1]);
                 IntegratedForce += force_1;
             }
             return IntegratedForce;
@@ -218,33 +219,33 @@ namespace Renledex.Analysis.SAC2.Methods
 
             int i;
             int n_points = 5;
-            // result = [x, w]
-            double[,] result = new double[n_points, 2];
+            // gauss = [x, w]
+            double[,] gauss = new double[n_points, 2];
 
-            GaussPoints(ref result, n_points);
+            GaussPoints(ref gauss, n_points);
             for (i = 0; i < n_points; i++)
             {
                 double x;
-                double Area;
+                double modulusFactor;
 
-                x = .5 * (lower + upper) + .5 * (upper - lower) * result[i, 0];
-                double extern0 = 0;
+                x = .5 * (lower + upper) + .5 * (upper - lower) * gauss[i, 0];
+                double sectionValue = 0;
                 if (arg1 == arg2)
                 {
-                    extern0 = arg1;
+                    sectionValue = arg1;
                 }
                 else
                 {
-                    extern0 = F(arg1, arg2, arg3, x - lower);
+                    sectionValue = F(arg1, arg2, arg3, x - lower);
 
                 }
 
-                double denom = c * G(x) * Math.Pow(x, e);
+                double numerator = c * G(x) * Math.Pow(x, e);
 
-                Area = (prop );
+                modulusFactor = (prop );
 
-                double force = (denom / Area)*(1 / extern0);
-                double force_1 = (force * (.5 * (upper - lower)) * result[i, 1]);
+                double force = (numerator / modulusFactor)*(1 / sectionValue);
+                double force_1 = (force * (.5 * (upper - lower)) * gauss[i, 1]);
                 IntegratedForce += force_1;
             }
             return IntegratedForce;
@@ -259,33 +260,33 @@ namespace Renledex.Analysis.SAC2.Methods
 
             int i;
             int n_points = 5;
-            // result = [x, w]
-            double[,] result = new double[n_points, 2];
+            // gauss = [x, w]
+            double[,] gauss = new double[n_points, 2];
 
-            GaussPoints(ref result, n_points);
+            GaussPoints(ref gauss, n_points);
             for (i = 0; i < n_points; i++)
             {
                 double x;
-                double Area;
+                double modulusFactor;
 
-                x = .5 * (lower + upper) + .5 * (upper - lower) * result[i, 0];
-                double extern0 = 0;
+                x = .5 * (lower + upper) + .5 * (upper - lower) * gauss[i, 0];
+                double sectionValue = 0;
                 if (arg1 == arg2)
                 {
-                    extern0 = arg1;
+                    sectionValue = arg1;
                 }
                 else
                 {
-                    extern0 = F(arg1, arg2, arg3, x - lower, arg4);
+                    sectionValue = F(arg1, arg2, arg3, x - lower, arg4);
 
                 }
 
-                double denom = c * G(x) * Math.Pow(x, e);
+                double numerator = c * G(x) * Math.Pow(x, e);
 
-                Area = (prop);
+                modulusFactor = (prop);
 
-                double force = (denom / Area) * (1 / extern0);
-                double force_1 = (force * (.5 * (upper - lower)) * result[i, 1]);
+                double force = (numerator / modulusFactor) * (1 / sectionValue);
+                double force_1 = (force * (.5 * (upper - lower)) * gauss[i, 1]);
                 IntegratedForce += force_1;
             }
             return IntegratedForce;
@@ -329,16 +330,15 @@ namespace Renledex.Analysis.SAC2.Methods
             double dd = M[1, 1];
             success = true;
             double invdet = 1 / (aa * dd - bb * cc);
-            double det = invdet;
 
             // inv = A^-1
-            if (double.IsInfinity(det) || double.IsNaN(det))
+            if (double.IsInfinity(invdet) || double.IsNaN(invdet))
             {
                 success = false;
             }
 
             // For [[1,2],[3,4]] det is -2, invdet -0.5, giving [[-2,1],[1.5,-0.5]].
-            return new double[,] { { det * dd, -1 * det * bb }, { -1 * det * cc, det * aa } };
+            return new double[,] { { invdet * dd, -1 * invdet * bb }, { -1 * invdet * cc, invdet * aa } };
         }
         /// <summary>
         /// Gaussian elimination with partial pivoting on an n x (n+1) augmented copy, so A and b
@@ -352,16 +352,16 @@ namespace Renledex.Analysis.SAC2.Methods
             double[] x;
             x = new double[n];
             // create the augmented matrix.
-            double[,] aATemp;
+            double[,] augmented;
 
-            aATemp = new double[n, n + 1];
+            augmented = new double[n, n + 1];
             for (i = 0; i < n; i++)
             {
                 for (j = 0; j < n; j++)
                 {
-                    aATemp[i, j] = A[i, j];
+                    augmented[i, j] = A[i, j];
                 }
-                aATemp[i, n] = b[i];
+                augmented[i, n] = b[i];
             }
 
             // adjust A to reduced row echelon form
@@ -373,15 +373,15 @@ namespace Renledex.Analysis.SAC2.Methods
                 {
                     // Any row with a larger pivot magnitude is swapped in as it is found, so after
                     // the loop row k holds the largest |value| in column k.
-                    if (Math.Abs(aATemp[i, k]) > Math.Abs(aATemp[k, k]))
+                    if (Math.Abs(augmented[i, k]) > Math.Abs(augmented[k, k]))
                     {
-                        mSwapRows(ref aATemp, k, i);
+                        mSwapRows(ref augmented, k, i);
                     }
                 }
 
                 for (i = k + 1; i < n; i++)
                 {
-                    double term = aATemp[i, k] / aATemp[k, k];
+                    double term = augmented[i, k] / augmented[k, k];
                     // Skipping rows whose entry is already zero saves work; columns left of k+1
                     // are never updated because back substitution does not read them.
                     if (term == 0)
@@ -390,14 +390,14 @@ namespace Renledex.Analysis.SAC2.Methods
                     }
                     for (j = k + 1; j < n + 1; j++)
                     {
-                        aATemp[i, j] = aATemp[i, j] - term * aATemp[k, j];
+                        augmented[i, j] = augmented[i, j] - term * augmented[k, j];
                     }
                 }
             }
 
             // A zero final pivot gives infinity or NaN here and is reported through success.
-            x[n - 1] = aATemp[n - 1, n] / aATemp[n - 1, n - 1];
-            if (0 == aATemp[n - 1, n - 1])
+            x[n - 1] = augmented[n - 1, n] / augmented[n - 1, n - 1];
+            if (0 == augmented[n - 1, n - 1])
             {
                 success = false;
             }
@@ -406,12 +406,12 @@ namespace Renledex.Analysis.SAC2.Methods
                 double sum = 0;
                 for (j = m + 1; j < n; j++)
                 {
-                    sum += aATemp[m, j] * x[j];
+                    sum += augmented[m, j] * x[j];
                 }
-                x[m] = (aATemp[m, n] - sum) / aATemp[m, m];
+                x[m] = (augmented[m, n] - sum) / augmented[m, m];
                 // The check comes after the division, so x[m] already holds the infinite or NaN
                 // value when success is cleared.
-                if (0 == aATemp[m, m])
+                if (0 == augmented[m, m])
                 {
                     success = false;
                 }
@@ -429,13 +429,13 @@ namespace Renledex.Analysis.SAC2.Methods
         /// </summary>
         private static double[,] MatrixAdd(double[,] a, double[,] b)
         {
-            int cols = a.GetLength(0);
-            int rows = a.GetLength(1);
-            double[,] c = new double[cols, rows];
+            int rows = a.GetLength(0);
+            int cols = a.GetLength(1);
+            double[,] c = new double[rows, cols];
 
-            for (int i = 0; i < cols; i++)
+            for (int i = 0; i < rows; i++)
             {
-                for (int j = 0; j < rows; j++)
+                for (int j = 0; j < cols; j++)
                 {
                     c[i, j] = a[i, j] + b[i, j];
                 }
@@ -448,13 +448,13 @@ namespace Renledex.Analysis.SAC2.Methods
         /// </summary>
         private static double[,] MatrixSub(double[,] a, double[,] b)
         {
-            int cols = a.GetLength(0);
-            int rows = a.GetLength(1);
-            double[,] c = new double[cols, rows];
+            int rows = a.GetLength(0);
+            int cols = a.GetLength(1);
+            double[,] c = new double[rows, cols];
 
-            for (int i = 0; i < cols; i++)
+            for (int i = 0; i < rows; i++)
             {
-                for (int j = 0; j < rows; j++)
+                for (int j = 0; j < cols; j++)
                 {
                     c[i, j] = a[i, j] - b[i, j];
                 }
