@@ -45,25 +45,25 @@ namespace Renledex.Analysis.SAC2.Methods
         {
             // The dimensions are passed in rather than read, so the caller can multiply the
             // leading block of larger arrays. a_cols must equal b_rows for the dot product.
-            double[,] r = new double[a_rows, b_cols];
-            double[] d = null;
-            double[] f = null;
-            int x;
-            int y;
-            for (x = 0; x < a_rows; x++)
+            double[,] result = new double[a_rows, b_cols];
+            double[] rowArray = null;
+            double[] columnArray = null;
+            int row;
+            int col;
+            for (row = 0; row < a_rows; row++)
             {
-                d = new double[a_cols];
+                rowArray = new double[a_cols];
                 // This replaces the array allocated on the line above.
-                d = ExtractRow(a, a_cols, x);
-                for (y = 0; y < b_cols; y++)
+                rowArray = ExtractRow(a, a_cols, row);
+                for (col = 0; col < b_cols; col++)
                 {
-                    f = new double[b_rows];
+                    columnArray = new double[b_rows];
                     // This replaces the array allocated on the line above.
-                    f = ExtractColumn(b, b_rows, y);
-                    r[x, y] = DotProduct(d, f);
+                    columnArray = ExtractColumn(b, b_rows, col);
+                    result[row, col] = DotProduct(rowArray, columnArray);
                 }
             }
-            return r;
+            return result;
         }
 
         /// <summary>
