@@ -136,9 +136,9 @@ namespace Renledex.Analysis.SAC2.Methods
                     var iyEnd = inputData.secProps.Data[inputData.secProps.Pointer[secId, 1], 0];
                     var aszStart = inputData.secProps.Data[inputData.secProps.Pointer[secId, 0], 4];
                     var aszEnd = inputData.secProps.Data[inputData.secProps.Pointer[secId, 1], 4];
-                    var elastMod = inputData.MatProp[(int) Convert.ToInt16(inputData.MemSections[headerRow + 1 + i, 3]), 0];
+                    var elastMod = inputData.MatProp[Convert.ToInt16(inputData.MemSections[headerRow + 1 + i, 3]), 0];
                     var shearMod = elastMod / (2 * (1 + inputData.MatProp[
-                                          (int) Convert.ToInt16(inputData.MemSections[headerRow + 1 + i, 3]), 1]));
+                                          Convert.ToInt16(inputData.MemSections[headerRow + 1 + i, 3]), 1]));
                     // A section type of zero is treated as 1 before it is passed to the inertia
                     // integrals.
                     if (inertiaExponent == 0)
@@ -257,9 +257,9 @@ namespace Renledex.Analysis.SAC2.Methods
                     var iyEnd = inputData.secProps.Data[inputData.secProps.Pointer[secId, 1], 0];
                     var aszStart = inputData.secProps.Data[inputData.secProps.Pointer[secId, 0], 4];
                     var aszEnd = inputData.secProps.Data[inputData.secProps.Pointer[secId, 1], 4];
-                    var elastMod = inputData.MatProp[(int) Convert.ToInt16(inputData.MemSections[headerRow + 1 + i, 3]), 0];
+                    var elastMod = inputData.MatProp[Convert.ToInt16(inputData.MemSections[headerRow + 1 + i, 3]), 0];
                     var shearMod = elastMod / (2 * (1 + inputData.MatProp[
-                                           (int) Convert.ToInt16(inputData.MemSections[headerRow + 1 + i, 3]), 1]));
+                                           Convert.ToInt16(inputData.MemSections[headerRow + 1 + i, 3]), 1]));
                     var inertiaExponent = inputData.secProps.Pointer[secId, 2];
                     if (inertiaExponent == 0)
                         inertiaExponent = 1;
@@ -384,9 +384,9 @@ namespace Renledex.Analysis.SAC2.Methods
                     var secStart = inputData.MemSections[headerRow + 1 + memSecCount, 0];
                     var secEnd = inputData.MemSections[headerRow + 1 + memSecCount, 1];
                     var secLen = secEnd - secStart;
-                    var E = inputData.MatProp[(int)Convert.ToInt16(inputData.MemSections[headerRow + 1 + memSecCount, 3]), 0];
-                    double areaStart = inputData.secProps.Data[inputData.secProps.Pointer[(int)Convert.ToInt16(inputData.MemSections[headerRow + 1 + memSecCount, 2]), 0], 5];
-                    double areaEnd = inputData.secProps.Data[inputData.secProps.Pointer[(int)Convert.ToInt16(inputData.MemSections[headerRow + 1 + memSecCount, 2]), 1], 5];
+                    var E = inputData.MatProp[Convert.ToInt16(inputData.MemSections[headerRow + 1 + memSecCount, 3]), 0];
+                    double areaStart = inputData.secProps.Data[inputData.secProps.Pointer[Convert.ToInt16(inputData.MemSections[headerRow + 1 + memSecCount, 2]), 0], 5];
+                    double areaEnd = inputData.secProps.Data[inputData.secProps.Pointer[Convert.ToInt16(inputData.MemSections[headerRow + 1 + memSecCount, 2]), 1], 5];
                     strainE += Integral_1(secStart, secEnd, udlx, 0, 0, 1.0, 1.0, E, Area, areaStart, areaEnd, secLen);
                 }
 
@@ -410,8 +410,8 @@ namespace Renledex.Analysis.SAC2.Methods
                     var secStart = inputData.MemSections[headerRow + 1 + nn, 0];
                     var secEnd = inputData.MemSections[headerRow + 1 + nn, 1];
                     var secLen = secEnd - secStart;
-                    var elastMod = inputData.MatProp[(int)Convert.ToInt16(inputData.MemSections[headerRow + 1 + nn, 3]), 0];
-                    var shearMod = elastMod / (2 * (1 + inputData.MatProp[(int)Convert.ToInt16(inputData.MemSections[headerRow + 1 + nn, 3]), 1]));
+                    var elastMod = inputData.MatProp[Convert.ToInt16(inputData.MemSections[headerRow + 1 + nn, 3]), 0];
+                    var shearMod = elastMod / (2 * (1 + inputData.MatProp[Convert.ToInt16(inputData.MemSections[headerRow + 1 + nn, 3]), 1]));
                     var izStart = inputData.secProps.Data[inputData.secProps.Pointer[secId, 0], 1];
                     var izEnd = inputData.secProps.Data[inputData.secProps.Pointer[secId, 1], 1];
                     var asyStart = inputData.secProps.Data[inputData.secProps.Pointer[secId, 0], 3];
@@ -474,8 +474,8 @@ namespace Renledex.Analysis.SAC2.Methods
                     var secStart = inputData.MemSections[headerRow + 1 + nn, 0];
                     var secEnd = inputData.MemSections[headerRow + 1 + nn, 1];
                     var secLen = secEnd - secStart;
-                    var elastMod = inputData.MatProp[(int)Convert.ToInt16(inputData.MemSections[headerRow + 1 + nn, 3]), 0];
-                    var shearMod = elastMod / (2 * (1 + inputData.MatProp[(int)Convert.ToInt16(inputData.MemSections[headerRow + 1 + nn, 3]), 1]));
+                    var elastMod = inputData.MatProp[Convert.ToInt16(inputData.MemSections[headerRow + 1 + nn, 3]), 0];
+                    var shearMod = elastMod / (2 * (1 + inputData.MatProp[Convert.ToInt16(inputData.MemSections[headerRow + 1 + nn, 3]), 1]));
                     var iyStart = inputData.secProps.Data[inputData.secProps.Pointer[secId, 0], 0];
                     var iyEnd = inputData.secProps.Data[inputData.secProps.Pointer[secId, 1], 0];
                     var aszStart = inputData.secProps.Data[inputData.secProps.Pointer[secId, 0], 4];
