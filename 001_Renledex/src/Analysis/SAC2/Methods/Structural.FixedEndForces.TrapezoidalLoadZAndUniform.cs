@@ -139,8 +139,8 @@ namespace Renledex.Analysis.SAC2.Methods
                     var elastMod = inputData.MatProp[Convert.ToInt16(inputData.MemSections[headerRow + 1 + i, 3]), 0];
                     var shearMod = elastMod / (2 * (1 + inputData.MatProp[
                                           Convert.ToInt16(inputData.MemSections[headerRow + 1 + i, 3]), 1]));
-                    // A section type of zero is treated as 1 before it is passed to the inertia
-                    // integrals.
+                    // An inertia exponent of zero is treated as 1 before it is passed to the
+                    // inertia integrals.
                     if (inertiaExponent == 0)
                         inertiaExponent = 1;
                     double wCheckL = 0.0;
@@ -416,8 +416,8 @@ namespace Renledex.Analysis.SAC2.Methods
                     var izEnd = inputData.secProps.Data[inputData.secProps.Pointer[secId, 1], 1];
                     var asyStart = inputData.secProps.Data[inputData.secProps.Pointer[secId, 0], 3];
                     var asyEnd = inputData.secProps.Data[inputData.secProps.Pointer[secId, 1], 3];
-                    // Bending about z reads Pointer column 3 for the section type, while bending
-                    // about y reads column 2.
+                    // Bending about z reads Pointer column 3 for the inertia exponent, while
+                    // bending about y reads column 2.
                     int inertiaExponent = inputData.secProps.Pointer[secId, 3];
                     if (inertiaExponent == 0)
                         inertiaExponent = 1;
