@@ -241,9 +241,9 @@ namespace Renledex.Core.Members
 
             if (type == Renledex.Core.Reinforcement.StrandTypes.StressRelieved)
             {
-                // This is an exact floating-point comparison, so only an Fpu of exactly 250.00
-                // selects the first relaxation constants.
-                if (Fpu == 250.00)
+                // Fpu is the area-weighted ultimate in psi, so 250-grade strand averages to 250000
+                // up to rounding; it selects the first relaxation constants.
+                if (Math.Round(Fpu) == 250000.00)
                 {
                     Kre = 18500.00; J = 0.14;
                 }
