@@ -179,9 +179,9 @@ namespace Renledex.Analysis.StrutAndTie
             // Setup Load Vector
             loadVector = BuildLoadVector();
             // Extract Free Stiffness Matrix
-            var Kff = stiffness.ExtractSubMatrix(0, 0, vertices.Count * 2 - restraintCount, vertices.Count * 2 - restraintCount);
+            var Kff = stiffness.ExtractSubMatrix(0, 0, vertices.Count * dofPerVertex - restraintCount, vertices.Count * dofPerVertex - restraintCount);
             //Extract Free Load Vector
-            var Qf = loadVector.ExtractVector(0, vertices.Count * 2 - restraintCount);
+            var Qf = loadVector.ExtractVector(0, vertices.Count * dofPerVertex - restraintCount);
             foreach (var restraint in restraints)
             {
                 var r = dofMap[restraint.vertex * dofPerVertex + restraint.dof];
@@ -201,7 +201,7 @@ namespace Renledex.Analysis.StrutAndTie
         /// </summary>
         private Vector CreateGlobalResults(Vector u)
         {
-            var disp = new Vector(vertices.Count * 2);
+            var disp = new Vector(vertices.Count * dofPerVertex);
             // 1. Insert Displacements
             foreach (var restraint in restraints)
                 disp[dofMap[restraint.vertex * dofPerVertex + restraint.dof]] = restraint.value;
@@ -269,7 +269,7 @@ namespace Renledex.Analysis.StrutAndTie
         /// </summary>
         private Matrix BuildGlobalStiffness()
         {
-            var stiff = new Matrix(vertices.Count * 2, vertices.Count * 2);
+            var stiff = new Matrix(vertices.Count * dofPerVertex, vertices.Count * dofPerVertex);
             foreach (var member in members)
             {
                 var i = vertices.IndexOf(member.iEnd);
@@ -308,7 +308,7 @@ namespace Renledex.Analysis.StrutAndTie
             var load = new Vector(vertices.Count * dofPerVertex);
             foreach (var boundaryCondition in loads)
             {
-                var index = dofMap[boundaryCondition.vertex * 2 + boundaryCondition.dof];
+                var index = dofMap[boundaryCondition.vertex * dofPerVertex + boundaryCondition.dof];
                 load[index] = boundaryCondition.value;
             }
 
@@ -328,10 +328,10 @@ namespace Renledex.Analysis.StrutAndTie
                 var delta = new Vector(4);
                 // These are global-frame displacements of the i and j ends, in the order that
                 // GetElementStiffness expects.
-                delta[0] = results[dofMap[iV * 2]];
-                delta[1] = results[dofMap[iV * 2 + 1]];
-                delta[2] = results[dofMap[jV * 2]];
-                delta[3] = results[dofMap[jV * 2 + 1]];
+                delta[0] = results[dofMap[iV * dofPerVertex]];
+                delta[1] = results[dofMap[iV * dofPerVertex + 1]];
+                delta[2] = results[dofMap[jV * dofPerVertex]];
+                delta[3] = results[dofMap[jV * dofPerVertex + 1]];
                 member.SetBarForces(delta);
             }
         }
