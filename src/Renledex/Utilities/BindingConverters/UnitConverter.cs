@@ -258,9 +258,12 @@ namespace Renledex.Utilities.BindingConverters
                         return new object[] { d.Convert((SectionModulus)DisplayUnits, (SectionModulus)StorageUnits) };
                     }
                 }
-                // If parsing fails, or no quantity branch matches, this returns d as is. TryParse
-                // leaves d at 0 on failure, and a matched-type miss passes the parsed number
-                // through unconverted.
+                else
+                {
+                    // Text that does not parse sets nothing, so the stored value is kept.
+                    return new object[] { DependencyProperty.UnsetValue };
+                }
+                // If no quantity branch matches, the parsed number is passed through unconverted.
                 return new object[] { d };
             }
             else if (targetTypes[0] == typeof(Double))
@@ -311,8 +314,12 @@ namespace Renledex.Utilities.BindingConverters
                         return new object[] { d.Convert((SectionModulus)DisplayUnits, (SectionModulus)StorageUnits) };
                     }
                 }
-                // This follows the same rule as the float branch above: on a failed parse or an
-                // unknown quantity kind, d is returned without unit conversion.
+                else
+                {
+                    return new object[] { DependencyProperty.UnsetValue };
+                }
+                // This follows the same rule as the float branch above: on a failed parse nothing
+                // is set, and on an unknown quantity kind, d is returned without unit conversion.
                 return new object[] { d };
             }
             // For any other stored type, the value cached by the last Convert is written back

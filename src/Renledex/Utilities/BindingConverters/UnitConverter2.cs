@@ -94,7 +94,7 @@ namespace Renledex.Utilities.BindingConverters
             {
                 float f = 0f;
 
-                // Unparseable text falls through and returns 0 without conversion.
+                // Unparseable text sets nothing, so the stored value is kept.
                 if (float.TryParse((string) value, out f))
                 {
                     // StorageUnits must be set here, because GetType is called on it.
@@ -121,6 +121,8 @@ namespace Renledex.Utilities.BindingConverters
                     if (type == typeof (SectionModulus))
                         return FloatExtensionMethods.Convert(f, (SectionModulus) DisplayUnits, (SectionModulus) StorageUnits);
                 }
+                else
+                    return DependencyProperty.UnsetValue;
 
                 // A unit type not listed above returns the parsed number unchanged, in display
                 // units.
@@ -155,9 +157,11 @@ namespace Renledex.Utilities.BindingConverters
                     if (type == typeof (SectionModulus))
                         return DoubleExtensionMethods.Convert(d, (SectionModulus) DisplayUnits, (SectionModulus) StorageUnits);
                 }
+                else
+                    return DependencyProperty.UnsetValue;
 
-                // As in the float branch, unparsed text gives 0, and unlisted unit types return
-                // the number unconverted.
+                // As in the float branch, unparsed text sets nothing, and unlisted unit types
+                // return the number unconverted.
                 return d;
             }
 
