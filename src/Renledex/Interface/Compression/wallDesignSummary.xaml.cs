@@ -161,18 +161,18 @@ namespace Renledex.Interface.Compression
                         }
 
                         File.Copy(dialog.FileName, CompanyLogoPath);
+
+                        // From here on, the project refers to the default copy rather than the
+                        // file the user picked; a failed copy keeps the picked file.
+                        ViewModel.Project.CompanyLogoPath = CompanyLogoPath;
                     }
                     catch (Exception)
                     {
                         System.Windows.MessageBox.Show("Unable to set default company logo");
                     }
-
-                    // From here on, the project refers to the default copy rather than the file
-                    // the user picked.
-                    ViewModel.Project.CompanyLogoPath = CompanyLogoPath;
                 }
                 
-                // Shows the picked file, or the default copy when the user answered Yes.
+                // Shows the picked file, or the default copy when it was made.
                 CompanyLogo.Source = new System.Windows.Media.Imaging.WriteableBitmap(new System.Windows.Media.Imaging.BitmapImage(new Uri(ViewModel.Project.CompanyLogoPath)));
             }
         }
