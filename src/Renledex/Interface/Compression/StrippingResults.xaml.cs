@@ -67,9 +67,9 @@ namespace Renledex.Interface.Compression
                 StrippingResultsProperties oldValue = Properties;
                 StrippingResultsProperties newValue = value;
 
-                // This is a reference check. Assigning the same object again returns here, so that
-                // object is never subscribed twice and nothing is redrawn.
-                if (oldValue == newValue) return;
+                // This is a reference check. Assigning the same object again only redraws the four
+                // diagrams and returns here, so that object is never subscribed twice.
+                if (oldValue == newValue) { Update(); return; }
 
                 if (newValue != null) newValue.PropertyChanged += new PropertyChangedEventHandler(Properties_PropertyChanged);
                 // Properties still returns the old object here because SetValue has not run yet.
@@ -107,9 +107,8 @@ namespace Renledex.Interface.Compression
             cvsShear.Children.Clear();
             cvsMoment.Children.Clear();
             
-            // Drawing happens only inside this setter. A results object different from the current
-            // one draws all four diagrams onto the canvases cleared above; the same object draws
-            // nothing.
+            // Drawing happens only inside this setter. It draws all four diagrams onto the canvases
+            // cleared above, for the same results object as well as for a new one.
             this.Properties = project.Member.Output.StrippingResults;
 
             // Returning here leaves the text blocks, the insert list and the section views showing
