@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using System.Windows;
 using System.Windows.Data;
 
 namespace Renledex.Utilities.BindingConverters
@@ -25,9 +26,9 @@ namespace Renledex.Utilities.BindingConverters
 
             double degrees = 0.0;
 
-            // Text that does not parse leaves degrees at 0, so 0 is written back instead of the
-            // binding failing.
-            double.TryParse((string) value, out degrees);
+            // Text that does not parse sets nothing, so the stored angle is kept.
+            if (!double.TryParse((string) value, out degrees))
+                return DependencyProperty.UnsetValue;
 
             return degrees.DEG_RAD();
         }
