@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
+using Renledex.Core;
 using Renledex.Core.Geometry;
+using Renledex.Core.Math;
 using Renledex.Core.Section;
 using Renledex.Core.Voids;
 using Xunit;
@@ -122,6 +124,21 @@ namespace CallaDor.Tests
             });
 
             Assert.True(diamond.ContainsPoint(new Point2D(0, 0)));
+        }
+
+        [Fact]
+        public void BoundRegionClipsBothEndsToTheRange()
+        {
+            // 10 wide, 4 high at x = 0 growing linearly to 8 high at x = 10, bounded to 2..6:
+            // heights 4 + 4 * 2/10 = 4.8 at the new start and 4 + 4 * 6/10 = 6.4 at the new end.
+            var region = new Region<BaseSection> { iEnd = new RectangularSection(10, 4), jEnd = new RectangularSection(10, 8), InterpolationMethod = InterpolationTypes.Linear };
+            region.End.X = 10;
+            region.BoundRegion(2, 6);
+
+            Assert.Equal(2, region.Start.X, 9);
+            Assert.Equal(6, region.End.X, 9);
+            Assert.Equal(4.8, region.iEnd.Height, 9);
+            Assert.Equal(6.4, region.jEnd.Height, 9);
         }
     }
 }

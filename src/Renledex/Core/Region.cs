@@ -22,8 +22,8 @@ namespace Renledex.Core
         }
 
         /// <summary>
-        /// BoundRegion only ever moves an end forward in X. An end that is already past the
-        /// requested value stays where it is.
+        /// BoundRegion clips the region to start..end: an end outside the range is moved onto it,
+        /// and an end already inside stays where it is.
         /// </summary>
         public void BoundRegion(double start, double end)
         {
@@ -37,7 +37,7 @@ namespace Renledex.Core
                 this.iEnd = iSection;
             }
 
-            if (End.X < end)
+            if (End.X > end)
             {
                 // jEnd is sampled before End.X moves, for the same reason as the start end.
                 T jSection = this.GetSection(end).DeepClone();
