@@ -444,7 +444,7 @@ namespace Renledex.Interface.Compression
             g.DrawOnCanvas(ref cvsDeflections);
 
             g.FillArea(aDeflect, maxLine, Brushes.Red);
-            g.FillArea(minPoints, aDeflect, Brushes.Red);
+            g.FillArea(maxPoints, minPoints, Brushes.Red);
         }
 
         /// <summary>
