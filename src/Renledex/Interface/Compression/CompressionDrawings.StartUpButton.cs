@@ -309,10 +309,10 @@ namespace Renledex.Interface.Compression
 
                 borderRect.StrokeThickness = 1;
 
-                // The insulation starts one interior wythe thickness in from the exterior face. It
+                // The insulation starts one exterior wythe thickness in from the exterior face. It
                 // runs between the end blocks, so its height is the panel height less both end
                 // blocks.
-                System.Windows.Controls.Canvas.SetLeft(borderRect, m.MapX(width + offsetX + c.Member.InteriorWytheThickness / 12 + extremeLeft));
+                System.Windows.Controls.Canvas.SetLeft(borderRect, m.MapX(width + offsetX + c.Member.ExteriorWytheThickness / 12 + extremeLeft));
                 System.Windows.Controls.Canvas.SetBottom(borderRect, m.MapY(insDepth + offsetY + c.Member.BottomEndBlock / 12));
 
                 borderRect.Width = c.Member.InsulationThickness / 12 * m.Scale;
