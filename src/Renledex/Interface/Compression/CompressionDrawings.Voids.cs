@@ -158,9 +158,9 @@ namespace Renledex.Interface.Compression
                         PointCollection points = new PointCollection();
                         Point p1 = new Point();
 
-                        // The first corner is placed from the left edge plus i spacings, in the
-                        // same way as the other shapes.
-                        p1.X = crossMapper.MapX(c.Member.VoidLocations[v].LocFromStart / 12.0 + i * spaceBtwVoids / 12.0);
+                        // The first corner is placed from the left edge plus i spacings and the
+                        // single-void centering offset, in the same way as the other shapes.
+                        p1.X = crossMapper.MapX(c.Member.VoidLocations[v].LocFromStart / 12.0 + i * spaceBtwVoids / 12.0 + extraDistAtFirstVoid);
                         if (c.Member.TopInForm == SideLocation.Exterior)
                             p1.Y = crossMapper.MapY(panelHeight - lThickness - c.Member.VoidLocations[v].Depth / 12.0);
                         else
