@@ -337,13 +337,6 @@ namespace Renledex.Interface.Compression
 
 		void WallReinforcement_PropertyChanged(object sender, PropertyChangedEventArgs e)
 		{
-			// The elevation is redrawn before the rebuild below, from the reinforcement as it
-			// stands.
-			if (RedrawElevationProperty(e.PropertyName))
-			{
-				RedrawElevation();
-			}
-
 			if (RedrawSectionProperty(e.PropertyName))
 			{
 				// Notifications are paused while the reinforcement is rebuilt so the rebuild does
@@ -353,6 +346,13 @@ namespace Renledex.Interface.Compression
 				this.ViewModel.Project.Member.CreateReinforcement();
 				this.ViewModel.Project.Member.UnpauseAndClearPropertyChanged();
 				RedrawSection();
+			}
+
+			// The elevation is redrawn after the rebuild above, so it shows the rebuilt
+			// reinforcement.
+			if (RedrawElevationProperty(e.PropertyName))
+			{
+				RedrawElevation();
 			}
 
 			// The change is raised again with a "ViewModel." prefix so bindings that go through
