@@ -453,13 +453,15 @@ namespace Renledex.Interface.Compression
         }
 
         /// <summary>
-        /// This builds a separate control that shares the given view model. It also subscribes to
-        /// that view model's changes, and its navigation nodes point at its own panels.
+        /// This builds a separate control that shares the given view model, and its navigation
+        /// nodes point at its own panels. It draws from its canvases' size changes, so it is
+        /// unsubscribed from that view model's changes and the view model does not keep it alive.
         /// </summary>
         internal static UIElement GetPrintingItems(wallConcreteExtentsViewModel viewModel, CompressionProject project, List<TreeViewItem> tvis)
         {
             var figs = new wallConcreteExtents();
             figs.ViewModel = viewModel;
+            viewModel.PropertyChanged -= figs.wallConcreteExtents_PropertyChanged;
             tvis.AddRange(figs.NavigationNodes());
             return figs;
         }

@@ -336,9 +336,11 @@ namespace Renledex.Interface.Compression
 		internal static System.Windows.UIElement GetPrintingItems(wallDesignCriteriaViewModel viewModel, Renledex.Core.Project.CompressionProject project, List<TreeViewItem> treeViewItems)
 		{
 			// A separate instance is built for printing, and its navigation items are appended to
-			// the caller's list.
+			// the caller's list. It needs no change events, so it is unsubscribed from the shared
+			// view model again and the view model does not keep it alive.
 			var value = new wallDesignCriteria();
 			value.ViewModel = viewModel;
+			viewModel.PropertyChanged -= value.WallDesignCriterial_PropertyChanged;
 			treeViewItems.AddRange(value.NavigationNodes());
 
 			return value;

@@ -104,9 +104,12 @@ namespace Renledex.Interface.Compression
         internal static UIElement GetPrintingItems(wallModelViewModel viewModel, CompressionProject project, List<TreeViewItem> tvis)
         {
             // Builds a separate instance for printing. Its navigation nodes are added to the
-            // caller's list so the printed sections can be toggled the same way.
+            // caller's list so the printed sections can be toggled the same way. The copy draws
+            // from its canvases' size changes, so it is unsubscribed from the shared view model
+            // again and the view model does not keep it alive.
             var wallModel = new wallModel();
             wallModel.ViewModel = viewModel;
+            viewModel.PropertyChanged -= wallModel.WallModel_PropertyChanged;
             tvis.AddRange(wallModel.NavigationNodes());
             return wallModel;
         }

@@ -103,9 +103,11 @@ namespace Renledex.Interface.Compression
 		internal static UIElement GetPrintingItems(wallReinforcementViewModel viewModel, Renledex.Core.Project.CompressionProject project, List<TreeViewItem> tvis)
 		{
 			// A separate instance is built for printing. Setting ViewModel subscribes it to the
-			// same view model's changes.
+			// same view model's changes; the copy draws from its canvases' size changes and needs
+			// none, so it is unsubscribed again and the view model does not keep it alive.
 			wallReinforcement wr = new wallReinforcement();
 			wr.ViewModel = viewModel;
+			viewModel.PropertyChanged -= wr.WallReinforcement_PropertyChanged;
 			tvis.AddRange(wr.NavigationNodes());
 
 			return wr;
