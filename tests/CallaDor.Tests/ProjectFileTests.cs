@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using Renledex.Core.Geometry;
 using Renledex.Core.Project;
+using Renledex.Core.Reinforcement;
 using Renledex.Utilities;
 using Xunit;
 
@@ -49,6 +50,25 @@ namespace CallaDor.Tests
             // A material that came with the file can be selected for removal like a new one.
             reopened.Member.MildMaterialsProps[0].Selected = true;
             Assert.True(reopened.RemoveSteelMaterialCommand.CanExecute(null));
+        }
+
+        [Fact]
+        public void ReopenedStrandsSitAtTheDefaultOffsetsOfTheirPanel()
+        {
+            var project = new CompressionProject();
+            project.Member.PanelWidth = 4;
+            project.Member.StrandGridReinforcement.Add(new StrandReinforcement(project.Member));
+            var stream = new MemoryStream();
+            var writer = new RenledexWriter(stream);
+            var written = new Dictionary<object, int>();
+            writer.Write(ref project, ref written);
+            stream.Position = 0;
+            var reader = new BinaryReader(stream);
+            var read = new Dictionary<int, object>();
+            var reopened = CompressionProject.Read(ref reader, ref read);
+
+            // 4 strands on a 4 ft panel: offsets 6, (48 - 12) / 3 = 12, 12, 12 from the edge.
+            Assert.Equal(new[] { 6.0, 18.0, 30.0, 42.0 }, reopened.Member.StrandReinforcement.Select(s => s.FirstPoint.Z));
         }
 
         [Fact]

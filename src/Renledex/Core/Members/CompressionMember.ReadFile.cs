@@ -611,6 +611,7 @@ namespace Renledex.Core.Members
                 for (int j = 0; j < additionalCount; j++)
                 {
                     StrandReinforcement strand = Core.Reinforcement.StrandReinforcement.Read(ref reader, ref references, checkReferences);
+                    strand.Member = this;
                     StrandGridExtWytheReinforcement.Add(strand);
                 }
             }
@@ -642,6 +643,7 @@ namespace Renledex.Core.Members
                 for (int j = 0; j < additionalCount; j++)
                 {
                     StrandReinforcement strand = Core.Reinforcement.StrandReinforcement.Read(ref reader, ref references, checkReferences);
+                    strand.Member = this;
                     StrandGridIntWytheReinforcement.Add(strand);
                 }
             }
@@ -673,6 +675,7 @@ namespace Renledex.Core.Members
                 for (int j = 0; j < additionalCount; j++)
                 {
                     StrandReinforcement strand = Core.Reinforcement.StrandReinforcement.Read(ref reader, ref references, checkReferences);
+                    strand.Member = this;
                     StrandGridReinforcement.Add(strand);
                 }
             }
