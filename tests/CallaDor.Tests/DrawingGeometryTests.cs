@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Renledex.Core.Geometry;
+using Renledex.Core.LinAlg;
 using Renledex.Graphics.Dimension;
 using Xunit;
 
@@ -23,6 +24,28 @@ namespace CallaDor.Tests
             Assert.Equal(2, extents[0].End.Y, 9);
             Assert.Equal(10, extents[1].End.X, 9);
             Assert.Equal(5, extents[1].End.Y, 9);
+        }
+
+        [Fact]
+        public void LineTransformationRotatesItsPointsBeforeTranslatingThem()
+        {
+            // Q turns a quarter about z, (x, y) -> (-y, x); t = (10, 20, 0).
+            // (1, 2) -> (-2, 1) + t = (8, 21); (3, 0) -> (0, 3) + t = (10, 23).
+            var line = new Line(new Point(1, 2, 0), new Point(3, 0, 0));
+            var q = new Matrix(3, 3);
+            q[0, 1] = -1;
+            q[1, 0] = 1;
+            q[2, 2] = 1;
+            var t = new Vector(3);
+            t.data[0] = 10;
+            t.data[1] = 20;
+
+            line.LinearTransformation(ref q, ref t);
+
+            Assert.Equal(8, line.pts[0].X, 9);
+            Assert.Equal(21, line.pts[0].Y, 9);
+            Assert.Equal(10, line.pts[1].X, 9);
+            Assert.Equal(23, line.pts[1].Y, 9);
         }
     }
 }

@@ -117,15 +117,14 @@ namespace Renledex.Core.LinAlg
         }
 
         /// <summary>
-        /// a is zeroed before the product, so b becomes all zeros and the result is a = t; the
-        /// original contents of a never reach the output.
+        /// Replaces a with this matrix times a, plus t.
         /// </summary>
         public void LinearTransformation(ref Vector a, ref Vector t)
         {
             Vector b = new Vector(a.Length());
 
-            a.Zero();
             Mult(ref a, ref b);
+            a.Zero();
             a.Summation(ref b);
             a.Summation(ref t);
         }
