@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Renledex.Analysis.SAC2.Methods;
+using Renledex.Analysis.SAC2.Preprocessing;
 using Renledex.Core.Geometry;
 using Renledex.Core.Material;
 using Renledex.Core.Members;
@@ -302,6 +303,48 @@ namespace CallaDor.Tests
             props.Update();
             Assert.Equal(90, Assert.Single(props.ZeroMomentLocations), 6);
             Assert.Equal(90, Assert.Single(props.ZeroShearLocations), 6);
+        }
+
+        [Fact]
+        public void CombiningLoadsKeepsTheLocalAndTemperatureLoadsOfTheSecondModel()
+        {
+            // Two one-element models of 120 in, E = 4e6 psi, A = 100 in^2, alpha = 1e-5 /F,
+            // merged into one two-element beam. The second carries a local uniform w = 10 lb/in
+            // along y and an axial temperature rise of 10 F. Fixed-end forces on element 1:
+            // Vi = -wL/2 = -600, Mi = -wL^2/12 = -12000, and the clamps hold back E A alpha dT
+            // = 4e6 * 100 * 1e-5 * 10 = 40000 lb. Element 0 carries nothing.
+            var beam = Prismatic(240, 2, 4e6, 1000, 100);
+            beam.MatProp[0, 2] = 1e-5;
+            Func<int, List<double>[], double[,], Structural.AnalysisStaticLoads> model = (nodes, localY, temp) =>
+            {
+                var l = GlobalYLoads(nodes, Each(1), Each(1));
+                var m = l.mem;
+                m.global.Point.X = Each(1);
+                m.global.Point.Z = Each(1);
+                m.global.Trapezoidal.X = Each(1);
+                m.global.Trapezoidal.Z = Each(1);
+                m.global.Moment = new Structural.LoadStruct { X = Each(1), Y = Each(1), Z = Each(1) };
+                m.Pointer[0, 0] = m.Pointer[0, 3] = 0;
+                m.local.Pointer = new[,] { { -1, 0, 0, 0 } };
+                m.local.Point = new Structural.LoadStruct { Pointer = new int[1, 3], X = Each(1), Y = Each(1), Z = Each(1) };
+                m.local.Moment = new Structural.LoadStruct { Pointer = new int[1, 3], X = Each(1), Y = Each(1), Z = Each(1) };
+                m.local.Trapezoidal = new Structural.LoadStruct { Pointer = new int[1, 3], X = Each(1), Y = localY, Z = Each(1) };
+                m.others.Pointer = new[,] { { -1, 0, -1 } };
+                m.others.Temp = temp;
+                return l;
+            };
+            var combined = CombineLoads.CombineSACloadData(model(2, Each(1), new double[1, 3]),
+                model(1, Each(1, 0, 10, 1, 10), new double[,] { { 10, 0, 0 } }), beam);
+
+            var analysisModel = new Structural.AnalysisModel();
+            Structural.ThreeD_Frame_Build_AnalysisModel(beam, ref analysisModel);
+            var ml = new Structural.MemberLoads[2];
+            var f = Structural.FixedEndForces(beam, combined, analysisModel, 2, ref ml);
+            Assert.Equal(40000, f[0, 0, 1], 0.01);
+            Assert.Equal(-40000, f[6, 0, 1], 0.01);
+            Assert.Equal(-600, f[1, 0, 1], 0.01);
+            Assert.Equal(-12000, f[5, 0, 1], 0.1);
+            Assert.All(Enumerable.Range(0, 12), i => Assert.Equal(0, f[i, 0, 0], 9));
         }
     }
 }

@@ -26,10 +26,26 @@ namespace Renledex.Analysis.SAC2.Preprocessing
             MemberLoadsPointer(nElems, out loads.mem.Pointer);
             LoadsPointer(nElems, out loads.mem.global.Pointer);
 
-            // Only the global point, moment and trapezoidal tables are filled here; the local
-            // tables and temperature loads are left as a new AnalysisStaticLoads has them.
             AddGlobalPointLoadsAndMoments(nElems, nMemfix1, Loads1, Loads2, ref loads);
             AddGlobalTrapezoidalLoads(nElems, nMemfix1, Loads1, Loads2, ref loads);
+
+            // The local tables and the temperature loads are merged the same way when both models
+            // carry them, and each member's pointer then points at its own rows.
+            if (Loads1.mem.local.Pointer != null && Loads2.mem.local.Pointer != null)
+            {
+                LoadsPointer(nElems, out loads.mem.local.Pointer);
+                AddLocalPointLoadsAndMoments(nElems, nMemfix1, Loads1, Loads2, ref loads);
+                AddLocalTrapezoidalLoads(nElems, nMemfix1, Loads1, Loads2, ref loads);
+                for (int iMem = 0; iMem < nElems; iMem++)
+                    loads.mem.Pointer[iMem, 0] = iMem;
+            }
+            if (Loads1.mem.others.Temp != null && Loads2.mem.others.Temp != null)
+            {
+                OtherLoadsPointer(nElems, out loads.mem.others.Pointer);
+                TemperatureLoads(nElems, nMemfix1, Loads1.mem.others.Temp, Loads2.mem.others.Temp, out loads.mem.others.Temp);
+                for (int iMem = 0; iMem < nElems; iMem++)
+                    loads.mem.Pointer[iMem, 3] = iMem;
+            }
             return loads;
         }
 
