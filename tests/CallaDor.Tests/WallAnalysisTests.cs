@@ -346,5 +346,27 @@ namespace CallaDor.Tests
             Assert.Equal(-12000, f[5, 0, 1], 0.1);
             Assert.All(Enumerable.Range(0, 12), i => Assert.Equal(0, f[i, 0, 0], 9));
         }
+
+        [Fact]
+        public void ConjugateGradientSolvesToTheRmsResidualAskedFor()
+        {
+            // A = [[4, 1], [1, 3]], b = (1, 2): x = (1/11, 7/11). From x = 0 the first Jacobi step
+            // is 19/23 along p = (1/4, 2/3): x = (0.2065, 0.5507), residual (0.3768, -0.1413),
+            // RMS 0.285 (mean square 0.081). That is above the 0.1 asked for, so a second step is
+            // taken, and two steps solve a 2 x 2 system.
+            var x = Structural.CGSolve(0.1, new double[] { 1, 2 }, new double[,] { { 4, 1 }, { 1, 3 } });
+            Assert.Equal(1.0 / 11, x[0], 9);
+            Assert.Equal(7.0 / 11, x[1], 9);
+        }
+
+        [Fact]
+        public void ConjugateGradientStopsAfterNStepsWhenTheResidualCannotReachEpsilon()
+        {
+            // No residual is below 0, so the solve stops after N = 2 steps, the two that solve the
+            // 2 x 2 system above.
+            var x = Structural.CGSolve(0, new double[] { 1, 2 }, new double[,] { { 4, 1 }, { 1, 3 } });
+            Assert.Equal(1.0 / 11, x[0], 9);
+            Assert.Equal(7.0 / 11, x[1], 9);
+        }
     }
 }

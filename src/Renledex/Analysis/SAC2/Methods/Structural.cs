@@ -219,8 +219,9 @@ namespace Renledex.Analysis.SAC2.Methods
             {
                 return x0;
             }
-            // There is no iteration limit; the loop runs until the residual falls below epsilon.
-            for (it = 1; f >= epsilon; it++)
+            // The loop runs until the residual falls below epsilon, for at most N steps, which
+            // solve the system in exact arithmetic.
+            for (it = 1; f >= epsilon && it <= N; it++)
             {
                 //first solve the system
                 for (int k = 0; k < N; k++)
@@ -309,9 +310,8 @@ namespace Renledex.Analysis.SAC2.Methods
                     x0[i] = x1[i];
 
                 }
-                // This test uses the mean square, with no square root, so it is not the same
-                // measure as the first test against epsilon.
-                f = f / N;
+                // The same RMS measure as the first test against epsilon.
+                f = Math.Sqrt(f / N);
                 if (f < epsilon)
                 {
 
