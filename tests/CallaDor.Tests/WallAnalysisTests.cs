@@ -348,6 +348,24 @@ namespace CallaDor.Tests
         }
 
         [Fact]
+        public void DeflectionsAddTheDatumOfTheirOwnNode()
+        {
+            // The simply supported beam above (0.108 in at midspan, node 2) on a datum bowed by
+            // 0.01 in a node: node 2 reads 0.108 + 0.02 = 0.128 in, the roller at node 4 0.04 in.
+            var beam = SimplySupported(240, 4, 4e6, 1000, 100);
+            var output = Structural.RunAnalysis(beam, GlobalYLoads(5, Each(4, 0, 10, 1, 10), Each(4)), out bool ok);
+            Assert.True(ok);
+            beam.XYZ_Datum = new double[5, 3];
+            for (int i = 0; i < 5; i++) beam.XYZ_Datum[i, 1] = 0.01 * i;
+            var member = new CompressionProject().Member.StructuralMember;
+            member.Length = 240;
+            var result = member.GenerateAnalysisResult(new List<StructuralMember> { member }, 0, beam, output);
+            Assert.Equal(0, result[0].Forces.Dy.Value, 6);
+            Assert.Equal(0.128, result[2].Forces.Dy.Value, 6);
+            Assert.Equal(0.04, result[4].Forces.Dy.Value, 6);
+        }
+
+        [Fact]
         public void ConjugateGradientSolvesToTheRmsResidualAskedFor()
         {
             // A = [[4, 1], [1, 3]], b = (1, 2): x = (1/11, 7/11). From x = 0 the first Jacobi step

@@ -34,10 +34,9 @@ namespace Renledex.Analysis.SAC2.Postprocessing
 			for (var i = 0; i < SACresults.Displacement.GetLength(0); i++)
 			{
 				var dx = SACresults.Displacement[i, direction];
-				// Each entry adds the Datum value of the previous node, and the first node gets
-				// zero.
-				result.Add(dx + displacement);
+				// Each entry adds the Datum value of its own node.
 				displacement = Datum[i, direction];
+				result.Add(dx + displacement);
 			}
 			return result;
 		}
