@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using Renledex.Analysis.SAC2.Methods;
 using Renledex.Analysis.SAC2.Preprocessing;
 using Renledex.Core.Geometry;
@@ -385,6 +386,14 @@ namespace CallaDor.Tests
             var x = Structural.CGSolve(0, new double[] { 1, 2 }, new double[,] { { 4, 1 }, { 1, 3 } });
             Assert.Equal(1.0 / 11, x[0], 9);
             Assert.Equal(7.0 / 11, x[1], 9);
+        }
+
+        [Fact]
+        public async Task SecantSolveReturnsWhenTheFunctionNeverReachesTheSolution()
+        {
+            // F = 1 is flat, so it never comes within tolerance of 0.
+            var solve = Task.Run(() => Renledex.Core.Math.General.Solve(0, x => 1.0, 1e-6));
+            Assert.Same(solve, await Task.WhenAny(solve, Task.Delay(10000)));
         }
     }
 }

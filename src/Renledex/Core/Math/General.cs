@@ -59,9 +59,11 @@ namespace Renledex.Core.Math
 
             var j = 0;
 
+            var i = 0;
+
             // The loop ends once the squared residual is below tol, so tol is compared against a
-            // squared value.
-            while (a.Power(2) > tol)
+            // squared value, or after 100 steps, when the last estimate is returned.
+            while (a.Power(2) > tol && i++ < 100)
             {
                 var f_prime = (d - a) / (b - c);
 
