@@ -741,6 +741,7 @@ namespace CallaDor
             {
                 FileStream fStream = new FileStream(fileName, FileMode.Open, FileAccess.Read);
                 BinaryFormatter bFormatter = new BinaryFormatter();
+                bFormatter.Binder = new ProjectFileBinder();
                 ExceptionData exceptionData = (ExceptionData)bFormatter.Deserialize(fStream);
 
                 (exceptionData.data as CompressionProject).EstablishNotifyParents();

@@ -1,18 +1,21 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Runtime.Serialization.Formatters.Binary;
+using ExceptionSender.ExceptionCatcher;
 using Renledex.Core.Geometry;
 using Renledex.Core.Project;
 using Renledex.Core.Reinforcement;
+using Renledex.Interface;
 using Renledex.Utilities;
 using Xunit;
 
 namespace CallaDor.Tests
 {
     /// <summary>
-    /// SaveFile and OpenFile show message boxes (WPF, which Mono lacks) on failure, and the
-    /// BinaryFormatter format carries the result pages' WPF view models, so these tests take the
-    /// Renledex binary format one step below OpenFile.
+    /// SaveFile and OpenFile show message boxes (WPF, which Mono lacks) on failure, so these tests
+    /// take the file formats one step below them: the Renledex binary format, and the
+    /// BinaryFormatter stream of a project built here, without the result pages' WPF view models.
     /// </summary>
     public class ProjectFileTests
     {
@@ -69,6 +72,30 @@ namespace CallaDor.Tests
 
             // 4 strands on a 4 ft panel: offsets 6, (48 - 12) / 3 = 12, 12, 12 from the edge.
             Assert.Equal(new[] { 6.0, 18.0, 30.0, 42.0 }, reopened.Member.StrandReinforcement.Select(s => s.FirstPoint.Z));
+        }
+
+        [Fact]
+        public void ProjectErrorReportAndCrashFileReadBackThroughTheBinder()
+        {
+            // Written as SaveFile and the report and crash records write, read as OpenFile and
+            // OpenCrashFile read, with the binder that refuses types a project does not hold.
+            var saved = WallAnalysisTests.Analyse(EditedProject());
+            saved.AddSteelMaterialCommand.Execute(null);
+            var files = new object[] { saved, new ErrorReport { projectFile = saved }, new ExceptionData { data = saved } };
+            foreach (var file in files)
+            {
+                var stream = new MemoryStream();
+                new BinaryFormatter().Serialize(stream, file);
+                stream.Position = 0;
+                object read = new BinaryFormatter { Binder = new ProjectFileBinder() }.Deserialize(stream);
+                var reopened = (CompressionProject)((read as ErrorReport)?.projectFile ?? (read as ExceptionData)?.data ?? read);
+
+                Assert.Equal(24, reopened.Member.Height);
+                Assert.Equal(6000, reopened.Member.ConcreteData.Fc);
+                // The commands come back with their delegates: adding a material still adds one.
+                reopened.AddSteelMaterialCommand.Execute(null);
+                Assert.Equal(2, reopened.Member.MildMaterialsProps.Count);
+            }
         }
 
         [Fact]

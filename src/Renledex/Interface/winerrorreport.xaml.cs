@@ -1,6 +1,7 @@
 using DevExpress.Mvvm;
 using DevExpress.Xpf.Core;
 using Renledex.Core;
+using Renledex.Utilities;
 using Microsoft.Win32;
 using System;
 using System.Collections.Generic;
@@ -206,6 +207,7 @@ namespace Renledex.Interface
             try
             {
                 IFormatter formatter = new BinaryFormatter();
+                formatter.Binder = new ProjectFileBinder();
                 og = (ErrorReport)formatter.Deserialize(fs);
             }
             catch (Exception e)

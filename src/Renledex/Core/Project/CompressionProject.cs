@@ -207,6 +207,7 @@ namespace Renledex.Core.Project
                     try
                     {
                         BinaryFormatter oBF = new BinaryFormatter();
+                        oBF.Binder = new ProjectFileBinder();
                         if (FileName.EndsWith(".eer"))
                         {
                             ErrorReport report = (ErrorReport)oBF.Deserialize(o_FileStream);
