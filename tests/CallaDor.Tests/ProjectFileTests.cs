@@ -99,6 +99,24 @@ namespace CallaDor.Tests
         }
 
         [Fact]
+        public void StripFootingProjectReadsBackThroughTheBinder()
+        {
+            // Written as StripFootingProject.SaveFile writes, read as its OpenFile reads.
+            var saved = new StripFootingProject();
+            saved.Member.SlabWidth = 30;
+            saved.AddLoadCommand.Execute(null);
+            var stream = new MemoryStream();
+            new BinaryFormatter().Serialize(stream, saved);
+            stream.Position = 0;
+            var reopened = (StripFootingProject)new BinaryFormatter { Binder = new ProjectFileBinder() }.Deserialize(stream);
+
+            Assert.Equal(30, reopened.Member.SlabWidth);
+            Assert.Single(reopened.Member.StripFootingLoadEntities);
+            reopened.AddLoadCommand.Execute(null);
+            Assert.Equal(2, reopened.Member.StripFootingLoadEntities.Count);
+        }
+
+        [Fact]
         public void PolygonReadsBackWhatItWritesAndStaysShared()
         {
             var polygon = Polygon.CreateRectangle(2, 3);

@@ -11,6 +11,7 @@ using Renledex.Core.Foundations;
 using Renledex.Core.Material;
 using Renledex.Core.Members;
 using Renledex.Core.Reinforcement;
+using Renledex.Utilities;
 using AlreDor;
 using CallaDor;
 
@@ -134,7 +135,7 @@ namespace Renledex.Core.Project
 			FileStream fileStream = new FileStream(FileName, FileMode.Open, FileAccess.Read);
 			try
 			{
-				structure = (StripFootingProject)(new BinaryFormatter()).Deserialize(fileStream);
+				structure = (StripFootingProject)(new BinaryFormatter { Binder = new ProjectFileBinder() }).Deserialize(fileStream);
 				structure.EstablishNotifyParents();
 			}
 			catch (Exception exception)
