@@ -113,6 +113,7 @@ namespace Renledex.Core.Connection
             try
             {
                 BinaryFormatter formatter = new BinaryFormatter();
+                formatter.Binder = new ProjectFileBinder();
                 plate = (EmbeddedStudPlate)formatter.Deserialize(fileStream);
             }
             catch (Exception e)
