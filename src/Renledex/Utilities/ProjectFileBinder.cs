@@ -33,18 +33,21 @@ namespace Renledex.Utilities
         /// <summary>
         /// The framework types in the files besides primitives and strings: the collections and
         /// the comparers a Dictionary keeps, the holders of RelayCommand's delegates, and the
-        /// holder of LoadCombinationCollection.enumType.
+        /// holder of LoadCombinationCollection.enumType. A field's declared type is bound too, so
+        /// interfaces, delegate types, Type and Nullable, which make no object of their own, pass.
         /// </summary>
         private static readonly HashSet<Type> Framework = new HashSet<Type>
         {
             typeof(Enum),
-            typeof(IEnumerable<>),
+            typeof(Type),
+            typeof(Nullable<>),
             typeof(List<>),
             typeof(Queue<>),
             typeof(Dictionary<,>),
             typeof(KeyValuePair<,>),
             typeof(EqualityComparer<>).Assembly.GetType("System.Collections.Generic.GenericEqualityComparer`1"),
             typeof(EqualityComparer<>).Assembly.GetType("System.Collections.Generic.ObjectEqualityComparer`1"),
+            typeof(EqualityComparer<>).Assembly.GetType("System.Collections.Generic.EnumEqualityComparer`1"),
             typeof(ObservableCollection<>),
             typeof(ObservableCollection<>).GetNestedType("SimpleMonitor", BindingFlags.NonPublic),
             typeof(object).Assembly.GetType("System.DelegateSerializationHolder"),
@@ -75,7 +78,8 @@ namespace Renledex.Utilities
                 return IsAllowed(type.GetElementType());
             if (type.IsGenericType && !type.IsGenericTypeDefinition)
                 return IsAllowed(type.GetGenericTypeDefinition()) && type.GetGenericArguments().All(IsAllowed);
-            return type.Assembly == Program || type.IsPrimitive || type == typeof(string) || Framework.Contains(type);
+            return type.Assembly == Program || type.IsPrimitive || type == typeof(string) || type.IsInterface
+                || typeof(Delegate).IsAssignableFrom(type) || Framework.Contains(type);
         }
     }
 }
