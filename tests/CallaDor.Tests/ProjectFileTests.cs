@@ -27,19 +27,34 @@ namespace CallaDor.Tests
             return project;
         }
 
-        [Fact]
-        public void RenledexBinaryFormatReadsBackWhatItWrites()
+        /// <summary>Writes the project in the Renledex binary format and reads it back.</summary>
+        private static CompressionProject WrittenAndRead(CompressionProject project, MemoryStream stream)
         {
-            var project = EditedProject();
-            project.AddSteelMaterialCommand.Execute(null);
-            var stream = new MemoryStream();
             var writer = new RenledexWriter(stream);
             var written = new Dictionary<object, int>();
             writer.Write(ref project, ref written);
             stream.Position = 0;
             var reader = new BinaryReader(stream);
             var read = new Dictionary<int, object>();
-            var reopened = CompressionProject.Read(ref reader, ref read);
+            return CompressionProject.Read(ref reader, ref read);
+        }
+
+        /// <summary>Written as SaveFile writes, read as OpenFile reads: through the binder.</summary>
+        private static object ThroughTheBinder(object file)
+        {
+            var stream = new MemoryStream();
+            new BinaryFormatter().Serialize(stream, file);
+            stream.Position = 0;
+            return new BinaryFormatter { Binder = new ProjectFileBinder() }.Deserialize(stream);
+        }
+
+        [Fact]
+        public void RenledexBinaryFormatReadsBackWhatItWrites()
+        {
+            var project = EditedProject();
+            project.AddSteelMaterialCommand.Execute(null);
+            var stream = new MemoryStream();
+            var reopened = WrittenAndRead(project, stream);
 
             Assert.Equal(24, reopened.Member.Height);
             Assert.Equal(6000, reopened.Member.ConcreteData.Fc);
@@ -61,14 +76,7 @@ namespace CallaDor.Tests
             var project = new CompressionProject();
             project.Member.PanelWidth = 4;
             project.Member.StrandGridReinforcement.Add(new StrandReinforcement(project.Member));
-            var stream = new MemoryStream();
-            var writer = new RenledexWriter(stream);
-            var written = new Dictionary<object, int>();
-            writer.Write(ref project, ref written);
-            stream.Position = 0;
-            var reader = new BinaryReader(stream);
-            var read = new Dictionary<int, object>();
-            var reopened = CompressionProject.Read(ref reader, ref read);
+            var reopened = WrittenAndRead(project, new MemoryStream());
 
             // 4 strands on a 4 ft panel: offsets 6, (48 - 12) / 3 = 12, 12, 12 from the edge.
             Assert.Equal(new[] { 6.0, 18.0, 30.0, 42.0 }, reopened.Member.StrandReinforcement.Select(s => s.FirstPoint.Z));
@@ -77,17 +85,14 @@ namespace CallaDor.Tests
         [Fact]
         public void ProjectErrorReportAndCrashFileReadBackThroughTheBinder()
         {
-            // Written as SaveFile and the report and crash records write, read as OpenFile and
-            // OpenCrashFile read, with the binder that refuses types a project does not hold.
+            // A project, and the report and crash records that carry one, as OpenFile and
+            // OpenCrashFile read them.
             var saved = WallAnalysisTests.Analyse(EditedProject());
             saved.AddSteelMaterialCommand.Execute(null);
             var files = new object[] { saved, new ErrorReport { projectFile = saved }, new ExceptionData { data = saved } };
             foreach (var file in files)
             {
-                var stream = new MemoryStream();
-                new BinaryFormatter().Serialize(stream, file);
-                stream.Position = 0;
-                object read = new BinaryFormatter { Binder = new ProjectFileBinder() }.Deserialize(stream);
+                object read = ThroughTheBinder(file);
                 var reopened = (CompressionProject)((read as ErrorReport)?.projectFile ?? (read as ExceptionData)?.data ?? read);
 
                 Assert.Equal(24, reopened.Member.Height);
@@ -101,14 +106,10 @@ namespace CallaDor.Tests
         [Fact]
         public void StripFootingProjectReadsBackThroughTheBinder()
         {
-            // Written as StripFootingProject.SaveFile writes, read as its OpenFile reads.
             var saved = new StripFootingProject();
             saved.Member.SlabWidth = 30;
             saved.AddLoadCommand.Execute(null);
-            var stream = new MemoryStream();
-            new BinaryFormatter().Serialize(stream, saved);
-            stream.Position = 0;
-            var reopened = (StripFootingProject)new BinaryFormatter { Binder = new ProjectFileBinder() }.Deserialize(stream);
+            var reopened = (StripFootingProject)ThroughTheBinder(saved);
 
             Assert.Equal(30, reopened.Member.SlabWidth);
             Assert.Single(reopened.Member.StripFootingLoadEntities);
