@@ -186,6 +186,24 @@ namespace CallaDor.Tests
         }
 
         [Fact]
+        public void UniformLoadOnAShearFlexibleMemberKeepsTheTextbookFixedEndForces()
+        {
+            // One element, L = 120 in, shear area 10 in^2 (G = E/2.4), w = 10 lb/in over the whole
+            // span: by symmetry shear deformation leaves Vi = Vj = -wL/2 = -600, Mi = -wL^2/12 =
+            // -12000, Mj = +12000.
+            var beam = Prismatic(120, 1, 4e6, 1000, 100);
+            beam.secProps.Data[0, 3] = beam.secProps.Data[0, 4] = 10;
+            var model = new Structural.AnalysisModel();
+            Structural.ThreeD_Frame_Build_AnalysisModel(beam, ref model);
+            var ml = new Structural.MemberLoads[1];
+            var f = Structural.FixedEndForces(beam, GlobalYLoads(2, Each(1, 0, 10, 1, 10), Each(1)), model, 1, ref ml);
+            Assert.Equal(-600, f[1, 0, 0], 0.01);
+            Assert.Equal(-12000, f[5, 0, 0], 0.1);
+            Assert.Equal(-600, f[7, 0, 0], 0.01);
+            Assert.Equal(12000, f[11, 0, 0], 0.1);
+        }
+
+        [Fact]
         public void ShearDiagramIgnoresAPointLoadAtTheMemberEnd()
         {
             // L = 100, 4 steps (stations 0, 25, 50, 75, 100), i-end shear 300, P = -200 at 50 and

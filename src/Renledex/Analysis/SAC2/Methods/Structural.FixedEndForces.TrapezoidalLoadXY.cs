@@ -351,14 +351,12 @@ namespace Renledex.Analysis.SAC2.Methods
                         if (asyStart != 0 && asyEnd != 0)
                         {
                             Sz += Integral_2(loadedFrom, loadedTo, 1, 0, G, ShearDist1, new Func<double, double, double, double, double>(ShearAreaY), asyStart, asyEnd, SectionLength);
-                            uniformShearIn += Integral_1(loadedFrom, loadedTo, delta, C, 1, 0, 1, G, new Func<double, double, double, double, double>(ShearAreaY), asyStart, asyEnd, SectionLength);
                         }
                         Bz += Integral_2(beyondFrom, beyondTo, endShear, 1, E, Ydist, new Func<double, double, double, double, double, double>(InertiaZ), izStart, izEnd, SectionLength, inertiaExponent);
                         Bx += Integral_2(beyondFrom, beyondTo, endShear, 0, E, Ydist, new Func<double, double, double, double, double, double>(InertiaZ), izStart, izEnd, SectionLength, inertiaExponent);
                         if (asyStart != 0 && asyEnd != 0)
                         {
                             Sx += Integral_1(beyondFrom, beyondTo, endShear, 0, 0, 0, 1, G, new Func<double, double, double, double, double>(ShearAreaY), asyStart, asyEnd, SectionLength);
-                            uniformShearBeyond += Integral_1(beyondFrom, beyondTo, delta * (b - a), 0, 0, 0, 1, G, new Func<double, double, double, double, double>(ShearAreaY), asyStart, asyEnd, SectionLength);
                         }
                     }
 
@@ -406,6 +404,13 @@ namespace Renledex.Analysis.SAC2.Methods
                         int sectionNo = Convert.ToInt16(inputData.MemSections[headerRow + 1 + i, 2]);
                         int inertiaExponent = inputData.secProps.Pointer[sectionNo, 3];
                         if (inertiaExponent == 0) inertiaExponent = 1;
+                        // Shear deformation of the uniform part over the loaded span in this
+                        // section, when both shear areas are nonzero.
+                        double G = E / (2 * (1 + inputData.MatProp[Convert.ToInt16(inputData.MemSections[headerRow + 1 + i, 3]), 1]));
+                        double asyStart = inputData.secProps.Data[inputData.secProps.Pointer[sectionNo, 0], 3];
+                        double asyEnd = inputData.secProps.Data[inputData.secProps.Pointer[sectionNo, 1], 3];
+                        if (asyStart != 0 && asyEnd != 0 && Math.Max(loadStart, secStart) < Math.Min(loadEnd, secEnd))
+                            uniformShearIn += Integral_1(Math.Max(loadStart, secStart), Math.Min(loadEnd, secEnd), delta, C, 1, 0, 1, G, new Func<double, double, double, double, double>(ShearAreaY), asyStart, asyEnd, SectionLength);
 
                         // These four cases cover a section that contains the span, lies inside it,
                         // overlaps its start, or overlaps its end. Sections outside the span add
@@ -443,6 +448,11 @@ namespace Renledex.Analysis.SAC2.Methods
                         int sectionNo = Convert.ToInt16(inputData.MemSections[headerRow + 1 + i, 2]);
                         int inertiaExponent = inputData.secProps.Pointer[sectionNo, 3];
                         if (inertiaExponent == 0) inertiaExponent = 1;
+                        double G = E / (2 * (1 + inputData.MatProp[Convert.ToInt16(inputData.MemSections[headerRow + 1 + i, 3]), 1]));
+                        double asyStart = inputData.secProps.Data[inputData.secProps.Pointer[sectionNo, 0], 3];
+                        double asyEnd = inputData.secProps.Data[inputData.secProps.Pointer[sectionNo, 1], 3];
+                        if (asyStart != 0 && asyEnd != 0 && Math.Max(beyondStart, secStart) < Math.Min(beyondEnd, secEnd))
+                            uniformShearBeyond += Integral_1(Math.Max(beyondStart, secStart), Math.Min(beyondEnd, secEnd), delta * (b - a), 0, 0, 0, 1, G, new Func<double, double, double, double, double>(ShearAreaY), asyStart, asyEnd, SectionLength);
 
                         if (secStart <= beyondStart && beyondEnd <= secEnd)
                         {
@@ -469,7 +479,7 @@ namespace Renledex.Analysis.SAC2.Methods
                     double M1e02 = Hz0 + Bz0;
                     double M2e02 = Hx0 + Bx0;
                     // The shear-deformation terms uniformShearIn and uniformShearBeyond come from
-                    // the linear block. They stay zero when that block did not run.
+                    // the two loops above. They stay zero when the shear areas are zero.
                     double M3e02 = M1e02 + uniformShearIn + uniformShearBeyond;
                     double[] Rz02 = new double[] { M3e02, M2e02 };
                     Rz02 = mvMultiply(flexInverse, Rz02);
