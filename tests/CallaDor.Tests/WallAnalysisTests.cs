@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Renledex.Analysis.SAC2.Methods;
 using Renledex.Analysis.SAC2.Preprocessing;
+using Renledex.Core.Force;
 using Renledex.Core.Geometry;
 using Renledex.Core.Material;
 using Renledex.Core.Members;
@@ -51,6 +52,27 @@ namespace CallaDor.Tests
             var project = AnalyseDefaultProject();
             Assert.Empty(CompressionProject.Errors);
             Assert.NotEmpty(project.Member.StructuralMember.factoredLoadResults);
+        }
+
+        [Fact]
+        public void WindStartingAboveAPanelLoadsOnlyThePanelItReaches()
+        {
+            // Two stacked panels of equal length L ft (the Add Panel Above command), pressure from
+            // 1.5 L (in inches, as the members are) up to the top: only the top panel is loaded,
+            // from 0.5 to 1 of its length.
+            var project = new CompressionProject();
+            var member = project.Member;
+            member.StructuralSegments.Insert(0, new CompressionMember.StructuralSegment(member));
+            double length = member.StructuralSegments[1].Length;
+            member.DistLoadEntities.Add(new WindLoadEntity { StartLocation = 1.5 * 12 * length, StartMagPressure = 0.02 });
+            member.CreateReinforcement();
+            project.BuildModel(out bool built);
+            Assert.True(built);
+            var wind = member.StructuralSystem.Members.SelectMany(m => m.Loads)
+                .Where(l => Equals(l.LoadType, ACI318_14_LoadTypes.Wp)).Select(l => l.Force).OfType<DistributedLoad>();
+            var load = Assert.Single(wind);
+            Assert.Equal(0.5, load.StartLoad.Location.X, 9);
+            Assert.Equal(1.0, load.EndLoad.Location.X, 9);
         }
 
         // ---- Hand-built frame models, laid out as BuildGeometry and BuildLoads lay them out ----

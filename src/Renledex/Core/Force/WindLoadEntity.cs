@@ -240,7 +240,7 @@ namespace Renledex.Core.Force {
                 var topLoad = Min(totalHeight - EndLocation, startLoc);
 
                 if (topLoad <= startLoc) {
-                    if (topLoad <= location) { continue; }
+                    if (topLoad <= location || bottomLoad >= startLoc) { continue; }
                 } else if (bottomLoad <= startLoc || bottomLoad < location) { continue; }
 
                 var topLocationsCalc = (bottomLoad - location) / item.Length;
