@@ -88,7 +88,7 @@ namespace CallaDor.Tests
         }
 
         [Fact]
-        public void SubtractingAStripLeavesTheRectangleLessTheStrip()
+        public void SubtractingAStripLeavesTheRectangleLessTheStripAndAMissedStripLeavesItInPlace()
         {
             // 10 x 10 square less a strip 2 thick crossing it fully: 100 - 10*2 = 80, in two 4 x 10
             // pieces. Horizontal strip y 4..6 (long side first), then vertical strip x 4..6 (long
@@ -110,6 +110,17 @@ namespace CallaDor.Tests
                 Assert.Equal(10, rest.BoxMax().X, 6);
                 Assert.Equal(10, rest.BoxMax().Y, 6);
             }
+
+            // A vertical strip x 14..16 misses the square: no intersection, and the square, turned
+            // by 90 degrees to level the strip, is turned back to 0..10 both ways.
+            var beside = Polygon.CreateRectangle(2, 20);
+            beside.Translate(14, -5);
+            var square = Polygon.CreateRectangle(10, 10);
+            Assert.Null(square.Intersection(beside));
+            Assert.Equal(0, square.BoxMin().X, 6);
+            Assert.Equal(0, square.BoxMin().Y, 6);
+            Assert.Equal(10, square.BoxMax().X, 6);
+            Assert.Equal(10, square.BoxMax().Y, 6);
         }
 
         [Fact]

@@ -332,11 +332,6 @@ namespace Renledex.Core.Geometry
             //Do the intersection
             var intersection = PolygonSplitter.RectangularIntersection(this, pos, wid);
 
-            // A null result means the strip misses the section. Callers must handle null, not an
-            // empty MultiPolygon.
-            if (intersection.Count == 0)
-                return null;
-
             // Only this polygon and the pieces are turned back to the original orientation.
             Rotate(pol1, rotationAngle);
 
@@ -344,6 +339,11 @@ namespace Renledex.Core.Geometry
             {
                 intersection[i].Rotate(pol1, rotationAngle);
             }
+
+            // A null result means the strip misses the section. Callers must handle null, not an
+            // empty MultiPolygon.
+            if (intersection.Count == 0)
+                return null;
 
             return new MultiPolygon() { Polygons = intersection };
         }
