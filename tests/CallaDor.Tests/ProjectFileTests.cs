@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Runtime.Serialization.Formatters.Binary;
 using ExceptionSender.ExceptionCatcher;
+using Renledex.Core.Force;
 using Renledex.Core.Geometry;
 using Renledex.Core.Project;
 using Renledex.Core.Reinforcement;
@@ -134,6 +135,24 @@ namespace CallaDor.Tests
 
             Assert.Equal(6, first.Area());
             Assert.Same(first, second);
+            Assert.Equal(stream.Length, stream.Position);
+        }
+
+        [Fact]
+        public void DistributedLoadReadsBackItsAxis()
+        {
+            var load = new DistributedLoadEntity { Direction = Bases.X, StartMag = 1, EndMag = 4, StartLocation = 2, EndLocation = 8 };
+            var stream = new MemoryStream();
+            var writer = new RenledexWriter(stream);
+            var written = new Dictionary<object, int>();
+            writer.Write(ref load, ref written);
+            stream.Position = 0;
+            var reader = new BinaryReader(stream);
+            var read = new Dictionary<int, object>();
+            var reopened = DistributedLoadEntity.Read(ref reader, ref read);
+
+            Assert.Equal(Bases.X, reopened.Direction);
+            Assert.Equal(4, reopened.EndMag);
             Assert.Equal(stream.Length, stream.Position);
         }
 

@@ -92,8 +92,8 @@ namespace Renledex.Core.Force
             reader.ReadString();
 
             // The fields are read in the same order WriteFile writes them: base data, then EndMag,
-            // StartMag, EndLocation, StartLocation. Changing one side without the other shifts
-            // every later value.
+            // StartMag, EndLocation, StartLocation, Direction. Changing one side without the other
+            // shifts every later value.
             base.ReadFile(ref reader, ref references, false);
 
             EndMag = reader.ReadDouble();
@@ -103,6 +103,8 @@ namespace Renledex.Core.Force
             EndLocation = reader.ReadDouble();
 
             StartLocation = reader.ReadDouble();
+
+            Direction = (Bases)reader.ReadInt32();
 
             return this;
         }
@@ -143,6 +145,8 @@ namespace Renledex.Core.Force
             writer.Write(endLocation);
 
             writer.Write(startLocation);
+
+            writer.Write((int)_Direction);
         }
 
         /// <summary>
