@@ -242,6 +242,16 @@ namespace CallaDor.Tests
         }
 
         [Fact]
+        public void DeflectionDiagramOffsetsEveryStationByTheBoundaryDeflection()
+        {
+            // L = 10, 2 steps (stations 0, 5, 10), slope 0.1 throughout: 0, 0.5, 1.0, each raised
+            // by the i-end deflection 0.25.
+            var curvature = new double[,] { { 0, 0.1 }, { 5, 0.1 }, { 10, 0.1 } };
+            var d = Structural.DeflectionDiagram(2, 10, curvature, new[] { new double[] { 0, 0.25, 0, 0, 0, 0 } });
+            Assert.Equal(new[] { 0.25, 0.75, 1.25 }, Enumerable.Range(0, 3).Select(i => Math.Round(d[i, 1], 9)));
+        }
+
+        [Fact]
         public void PDeltaAmplifiesThePinnedColumnDeflection()
         {
             // Pinned column L = 240 in, 20 elements, EI = 4e9 lb-in^2: Pe = pi^2 EI/L^2 = 685,389 lb.

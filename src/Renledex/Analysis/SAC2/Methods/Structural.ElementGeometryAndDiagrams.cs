@@ -243,10 +243,10 @@ namespace Renledex.Analysis.SAC2.Methods
             }
 
             //BOUNDARY CONDITIONS
-            for (int indc = 0; indc < nPts; indc++)
+            for (int indc = 0; indc < nPts + 1; indc++)
             {
-                // The deflection offset from BoundaryConditions[0][1] is added to the first nPts
-                // stations.
+                // The deflection offset from BoundaryConditions[0][1] is added to every station,
+                // 0 to nPts.
                 d[indc, 1] += BoundaryConditions[0][1];
             }
             
