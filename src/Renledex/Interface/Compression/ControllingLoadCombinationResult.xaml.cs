@@ -496,10 +496,11 @@ namespace Renledex.Interface.Compression
             }
             var range = max - min;
             // A flat diagram has no range, so its magnitude is used instead and the axis is
-            // stretched to include zero. All values at 5 plot from 0 to 5 with a unit of 1. When
-            // every value is 0, the range stays 0 and Log10 gives negative infinity.
+            // stretched to include zero. All values at 5 plot from 0 to 5 with a unit of 1, and
+            // all at 0 from 0 to 1.
             if (range == 0.0)
             {
+                if (max == 0.0) max = 1.0;
                 range = Renledex.Utilities.DoubleExtensionMethods.Abs(max);
                 if (max < 0.0)
                 {
@@ -638,6 +639,7 @@ namespace Renledex.Interface.Compression
             var range = max - min;
             if (range == 0.0)
             {
+                if (max == 0.0) max = 1.0;
                 range = Renledex.Utilities.DoubleExtensionMethods.Abs(max);
                 if (max < 0.0)
                 {

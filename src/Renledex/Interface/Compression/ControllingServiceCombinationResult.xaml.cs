@@ -399,11 +399,12 @@ namespace Renledex.Interface.Compression
 
             double range = maxy - miny;
             // With all values equal, the span falls back to their size and the axis is widened to
-            // include zero: all at 5 gives range 5 and axis 0..5. All at zero leaves range 0 and
-            // pow at -Infinity. With no points at all, maxy stays -Infinity and miny +Infinity, so
-            // range is -Infinity and pow is NaN.
+            // include zero: all at 5 gives range 5 and axis 0..5, all at zero an axis 0..1. With no
+            // points at all, maxy stays -Infinity and miny +Infinity, so range is -Infinity and pow
+            // is NaN.
             if (range == 0) //All data is the same value
             {
+                if (maxy == 0) maxy = 1;
                 range = Math.Abs(maxy);
                 if (maxy < 0) maxy = 0;
                 if (miny > 0) miny = 0;

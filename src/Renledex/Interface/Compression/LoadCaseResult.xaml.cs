@@ -224,6 +224,7 @@ namespace Renledex.Interface.Compression
             // Same equal-value handling as the axial diagram, so the axis still reaches 0.
             if (range == 0)
             {
+                if (maxY == 0) maxY = 1;
                 range = maxY.Abs();
                 if (maxY < 0) maxY = 0;
                 if (minY > 0) minY = 0;
@@ -305,6 +306,7 @@ namespace Renledex.Interface.Compression
             // Same equal-value handling as the axial diagram, so the axis still reaches 0.
             if (range == 0)
             {
+                if (maxY == 0) maxY = 1;
                 range = maxY.Abs();
                 if (maxY < 0) maxY = 0;
                 if (minY > 0) minY = 0;

@@ -361,6 +361,7 @@ namespace Renledex.Interface.Compression
 
             if (range == 0)
             {
+                if (maxValue == 0) maxValue = 1;
                 range = Math.Abs(maxValue);
                 if (maxValue < 0) maxValue = 0;
                 if (minValue > 0) minValue = 0;

@@ -222,14 +222,14 @@ namespace Renledex.Interface.Compression
             }
 
             // An empty Result leaves topLimit at -∞ and bottomLimit at +∞, so range is -∞ and
-            // Log10 gives NaN. If every value is 0, range stays 0 after the branch and Log10(0) is
-            // -∞. Either way the axis values can end up NaN.
+            // Log10 gives NaN, and the axis values end up NaN.
             double range = topLimit - bottomLimit;
             // When every point has the same value, the span falls back to its magnitude and zero
             // is pulled onto the axis. All points at 5 give range 5 and an axis from 0 to 5; all
-            // at -5 give -5 to 0.
+            // at -5 give -5 to 0; all at 0 give 0 to 1.
             if (range == 0)
             {
+                if (topLimit == 0) topLimit = 1;
                 range = topLimit.Abs();
                 if (topLimit < 0) topLimit = 0;
                 if (bottomLimit > 0) bottomLimit = 0;
