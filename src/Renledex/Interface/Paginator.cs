@@ -648,7 +648,9 @@ namespace Renledex.Interface
                         }
                         else
                         {
-                            System.Diagnostics.Debugger.Break();
+                            // Any other element is not split: the item goes whole, in the content
+                            // control it was rendered in.
+                            q.Enqueue(cc);
                         }
                     }
                 }
