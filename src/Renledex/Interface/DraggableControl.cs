@@ -66,7 +66,7 @@ namespace Renledex.Interface {
             // Walks up the logical parents and divides by each ancestor's ScaleTransform, so
             // window-space mouse movement becomes local movement. For example, under an ancestor
             // scaled by 2, a 10 px mouse move shifts the element by 5.
-            while (senderElement.Parent != null) {
+            while (senderElement.Parent is FrameworkElement) {
                 senderElement = senderElement.Parent as FrameworkElement;
                 if (senderElement.LayoutTransform is ScaleTransform scale) {
                     multiplierX /= scale.ScaleX;
