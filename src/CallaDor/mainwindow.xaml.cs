@@ -1311,7 +1311,7 @@ namespace CallaDor
                 tab.IsSelected = true;
             }
 
-            ScrollViewer scrollViewer = nodeData._ElementTab.Content as ScrollViewer;
+            ScrollViewer scrollViewer = nodeData._ElementTab?.Content as ScrollViewer;
 
             if (scrollViewer != null)
             {
@@ -1338,7 +1338,7 @@ namespace CallaDor
                 nodeData._ElementTab.IsSelected = true;
             }
 
-            ScrollViewer scrollViewer = nodeData._ElementTab.Content as ScrollViewer;
+            ScrollViewer scrollViewer = nodeData._ElementTab?.Content as ScrollViewer;
 
             if (scrollViewer != null)
             {
