@@ -13,7 +13,7 @@ namespace Renledex.Core.Force
 
         #region Public Properties
         /// <summary>
-        /// Side and Type take the first enum value, Interior and Soil, until they are set.
+        /// Side and Type take the first enum value, Left and Uniform, until they are set.
         /// </summary>
         public WallSurchargeSide Side
         {
