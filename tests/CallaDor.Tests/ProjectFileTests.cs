@@ -25,6 +25,7 @@ namespace CallaDor.Tests
             var project = new CompressionProject();
             project.Member.Height = 24;
             project.Member.ConcreteData.Fc = 6000;
+            project.Member.DistLoadEntities.Add(new WindLoadEntity { StartMagPressure = 0.02, EndMagPressure = 0.03 });
             return project;
         }
 
@@ -59,6 +60,8 @@ namespace CallaDor.Tests
 
             Assert.Equal(24, reopened.Member.Height);
             Assert.Equal(6000, reopened.Member.ConcreteData.Fc);
+            Assert.Equal(0.02, reopened.Member.DistLoadEntities[0].StartMagPressure);
+            Assert.Equal(0.03, reopened.Member.DistLoadEntities[0].EndMagPressure);
             Assert.Equal(stream.Length, stream.Position);
             // The reopened project analyses to the same results as the one saved.
             var saved = WallAnalysisTests.Analyse(EditedProject()).Member.StructuralMember.factoredLoadResults.Values.First();
