@@ -404,13 +404,19 @@ namespace Renledex.Analysis.SAC2.Methods
                         int sectionNo = Convert.ToInt16(inputData.MemSections[headerRow + 1 + i, 2]);
                         int inertiaExponent = inputData.secProps.Pointer[sectionNo, 3];
                         if (inertiaExponent == 0) inertiaExponent = 1;
-                        // Shear deformation of the uniform part over the loaded span in this
-                        // section, when both shear areas are nonzero.
+                        // Shear deformation of the uniform part over the loaded span and beyond it,
+                        // for the part of each within this section, when both shear areas are
+                        // nonzero.
                         double G = E / (2 * (1 + inputData.MatProp[Convert.ToInt16(inputData.MemSections[headerRow + 1 + i, 3]), 1]));
                         double asyStart = inputData.secProps.Data[inputData.secProps.Pointer[sectionNo, 0], 3];
                         double asyEnd = inputData.secProps.Data[inputData.secProps.Pointer[sectionNo, 1], 3];
-                        if (asyStart != 0 && asyEnd != 0 && Math.Max(loadStart, secStart) < Math.Min(loadEnd, secEnd))
-                            uniformShearIn += Integral_1(Math.Max(loadStart, secStart), Math.Min(loadEnd, secEnd), delta, C, 1, 0, 1, G, new Func<double, double, double, double, double>(ShearAreaY), asyStart, asyEnd, SectionLength);
+                        if (asyStart != 0 && asyEnd != 0)
+                        {
+                            if (Math.Max(loadStart, secStart) < Math.Min(loadEnd, secEnd))
+                                uniformShearIn += Integral_1(Math.Max(loadStart, secStart), Math.Min(loadEnd, secEnd), delta, C, 1, 0, 1, G, new Func<double, double, double, double, double>(ShearAreaY), asyStart, asyEnd, SectionLength);
+                            if (Math.Max(beyondStart, secStart) < Math.Min(beyondEnd, secEnd))
+                                uniformShearBeyond += Integral_1(Math.Max(beyondStart, secStart), Math.Min(beyondEnd, secEnd), delta * (b - a), 0, 0, 0, 1, G, new Func<double, double, double, double, double>(ShearAreaY), asyStart, asyEnd, SectionLength);
+                        }
 
                         // These four cases cover a section that contains the span, lies inside it,
                         // overlaps its start, or overlaps its end. Sections outside the span add
@@ -448,11 +454,6 @@ namespace Renledex.Analysis.SAC2.Methods
                         int sectionNo = Convert.ToInt16(inputData.MemSections[headerRow + 1 + i, 2]);
                         int inertiaExponent = inputData.secProps.Pointer[sectionNo, 3];
                         if (inertiaExponent == 0) inertiaExponent = 1;
-                        double G = E / (2 * (1 + inputData.MatProp[Convert.ToInt16(inputData.MemSections[headerRow + 1 + i, 3]), 1]));
-                        double asyStart = inputData.secProps.Data[inputData.secProps.Pointer[sectionNo, 0], 3];
-                        double asyEnd = inputData.secProps.Data[inputData.secProps.Pointer[sectionNo, 1], 3];
-                        if (asyStart != 0 && asyEnd != 0 && Math.Max(beyondStart, secStart) < Math.Min(beyondEnd, secEnd))
-                            uniformShearBeyond += Integral_1(Math.Max(beyondStart, secStart), Math.Min(beyondEnd, secEnd), delta * (b - a), 0, 0, 0, 1, G, new Func<double, double, double, double, double>(ShearAreaY), asyStart, asyEnd, SectionLength);
 
                         if (secStart <= beyondStart && beyondEnd <= secEnd)
                         {
@@ -479,7 +480,7 @@ namespace Renledex.Analysis.SAC2.Methods
                     double M1e02 = Hz0 + Bz0;
                     double M2e02 = Hx0 + Bx0;
                     // The shear-deformation terms uniformShearIn and uniformShearBeyond come from
-                    // the two loops above. They stay zero when the shear areas are zero.
+                    // the first loop above. They stay zero when the shear areas are zero.
                     double M3e02 = M1e02 + uniformShearIn + uniformShearBeyond;
                     double[] Rz02 = new double[] { M3e02, M2e02 };
                     Rz02 = mvMultiply(flexInverse, Rz02);
